@@ -1,0 +1,92 @@
+using lannevik.Framework;
+using lannevik.IO;
+using lannevik.Reflector;
+using lannevik.StringExtensions;
+using lannevik.Types;
+using System.Diagnostics;
+using static lannevik.Basic.TryCatches;
+
+namespace lannevik.Framework
+{
+    //+++++++++++++++++
+    //+ PersistenceLastUsed +
+    //+++++++++++++++++
+    [DebuggerDisplay("{DebuggerDisplay(),nq}")]
+    public class PersistenceLastUsed 
+    {
+        public string PathFilename;
+        public IO.File.FileTypes FileType;
+        public string PartName;
+        public bool Compressed;
+        public bool Encrypted;
+        public PersistenceLastUsed() { }
+        /// <summary>
+        /// "C:\a.ext|Sheet1" gives path "C:\a.ext" and PartName "Sheet1". Without '|', PartName is
+        /// empty, and pieces after the second are ignored.
+        /// </summary>
+        public PersistenceLastUsed(string PathFilename, IO.File.FileTypes FileType)
+        {
+            this.FileType = FileType;
+            var strings = PathFilename.Split('|');
+            this.PathFilename = strings[0];
+            this.PartName = "";
+            if (strings.Length > 1)
+                this.PartName = strings[1];
+        }
+        /// <summary>
+        /// Values are taken as given, with no '|' split.
+        /// </summary>
+        public PersistenceLastUsed(string PathFilename, IO.File.FileTypes FileType, string PartName)
+        {
+            this.PathFilename = PathFilename;
+            this.FileType = FileType;
+            this.PartName = PartName;
+        }
+
+        private string DebuggerDisplay()
+        {
+            Text display = new Text();
+            display.AppendDebuggerDisplay("PathFilename", PathFilename, true);
+            display.AppendDebuggerDisplay("PartName", PartName, true);
+            display.AppendDebuggerDisplay("FileType", FileType, false);
+            return display.ToString();
+        }
+        public override string ToString()
+        {
+            using(var result = new Text())
+            {
+                // Path and part name are joined with ':'.
+                result.Concat(":", true, true, true, PathFilename, PartName);
+                return result.ToString();
+            }
+        }
+        public string FullName 
+        {
+            get
+            {
+                // Only the text after the last backslash is kept, so the part name stays attached.
+                // With no backslash the whole string is returned.
+                var result = ToString();
+                int lastSlash = result.LastIndexOf('\\');
+                if (lastSlash >= 0)
+                    result = result.Subtext(lastSlash + 1);
+                return result;
+            }
+        }
+        public string Extension
+        {
+            get => new PathFile(PathFilename).Ext;
+            // Changing the extension rewrites PathFilename through PathFile.
+            set
+            {
+                var path = new PathFile(PathFilename);
+                path.Ext = value;
+                PathFilename = path.PathFilename;
+            }
+        }
+        public string DrivePath
+        {
+            get => new PathFile(PathFilename).DrivePath;
+        }
+    }
+}

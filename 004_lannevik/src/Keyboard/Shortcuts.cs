@@ -1,0 +1,38 @@
+using System.Windows.Forms;
+using lannevik.Text;
+using lannevik.Framework;
+
+namespace lannevik.Keyboard
+{
+public static class Shortcuts
+{ private static int filter = 0x70000; 
+  private static int Filter {get{return filter;}}
+  public static bool Compare(this Keys ShortcutKeys, KeyEventArgs e)
+  {
+   int mask = (int)ShortcutKeys & 0xFF; 
+
+   if ((int)e.KeyCode != (int)mask) return false; 
+
+   mask = (int)ShortcutKeys & filter; 
+   int mask2 = (int)e.KeyData & filter; 
+
+   if (mask == mask2) return true; 
+
+   return false; 
+  }
+
+  public static string AsString(this Keys ShortcutKeys)
+  {
+   int key  = (int)ShortcutKeys;
+
+   //  recognizes only Ctrl, Alt and Shift
+   TextBuilder tb = new TextBuilder(); 
+   if ((key & 0x20000) != 0) tb.Append(Language.Translate["Ctrl"], "+"); 
+   if ((key & 0x40000) != 0) tb.Append(Language.Translate["Alt"], "+"); 
+   if ((key & 0x10000) != 0) tb.Append(Language.Translate["Shift"], "+"); 
+   tb.Append((char)((int)ShortcutKeys & 0xff)); 
+
+   return tb.ToString(); 
+  }
+}
+}

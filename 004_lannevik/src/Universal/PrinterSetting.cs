@@ -1,0 +1,14 @@
+using lannevik.Dialog;
+using lannevik.Types;
+using lannevik.Unmanaged;
+
+namespace lannevik.Universal
+{
+    /// <summary>
+    /// Holds a printer name.
+    /// </summary>
+    public class PrinterSetting 
+    {
+        public string PrinterName;
+    }
+}

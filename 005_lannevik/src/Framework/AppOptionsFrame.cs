@@ -1,0 +1,22 @@
+using System;
+using lannevik.Database;
+using static System.Windows.WindowState;
+using lannevik.Types;
+using System.Windows;
+using lannevik.Interfaces;
+
+namespace lannevik.Framework
+{
+    /// <summary>
+    /// Holds only the version number passed in.
+    /// </summary>
+    public class AppOptionsFrame : RecordBase
+    {
+        public int Version;
+
+        public AppOptionsFrame(int Version)
+        {
+            this.Version = Version;
+        }
+    }
+}

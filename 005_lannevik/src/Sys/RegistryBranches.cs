@@ -1,0 +1,10 @@
+namespace lannevik.Sys
+{
+    public enum RegistryBranches
+	{
+		/// <summary>
+		/// HKEY_LOCAL_MACHINE is an alias with the same value as HKLM.
+		/// </summary>
+		HKCR, HKCU, HKLM, HKEY_LOCAL_MACHINE = HKLM, HKUS, HKCC
+	}
+}

@@ -1,0 +1,10 @@
+namespace lannevik.Text
+{
+    /// <summary>
+    /// Each value equals the code of its character.
+    /// </summary>
+    public enum DelimiterChars
+    {
+        Space = (int)' ',
+    }
+}

@@ -1,0 +1,10 @@
+namespace lannevik.Types
+{
+    public enum EncloseMode
+    {
+        All,
+        Compact,
+        Minimal,
+        None
+    }
+}

@@ -1,0 +1,12 @@
+namespace lannevik.Types
+{
+    /// <summary>
+    /// Values are single bits, so modes can be combined with a bitwise OR.
+    /// </summary>
+    public enum InitDefaultMode
+    {
+        ValueTypesOnly = 0x01,
+        CreateMissingReferenceTypes = 0x02,
+        ForcedOverwriteExisting = 0x04
+    }
+}

@@ -1,0 +1,12 @@
+namespace lannevik.Universal
+{
+    /// <summary>
+    /// Sorts a class type as unstructured, structured, or compact.
+    /// </summary>
+    public enum CompactClassTypes
+    {
+		IsNotAStructuredClass,
+		IsStructuredClassButNotCompact,
+		IsCompactClass
+    }
+}

@@ -1,0 +1,116 @@
+using System;
+using static lannevik.Transform.TransformInt;
+using static lannevik.Transform.Enumeration;
+
+
+namespace lannevik.Universal
+{
+    [Serializable]
+    public class Result : Result<object>
+    {
+        public Result(int State) : base(State)
+        {
+        }
+        public Result(bool State) : base(State)
+        {
+        }
+        public Result(CommonStatus State) : base(State)
+        {
+        }
+        public Result(object Value, CommonStatus State) : base(State)
+        {
+            this.Value = Value;
+        }
+        public Result(object Value, bool State) : base(State)
+        {
+            this.Value = Value;
+        }
+    }
+
+    [Serializable]
+    public class Result<T>
+    {
+        /// <summary>
+        /// Only this exact value counts as Ok. Any other state counts as Failed.
+        /// </summary>
+        const int okay_state = 0b0001000000010000;
+        const int not_found_state = 0b0001000000100111;
+
+        public T Value;
+        int state = not_found_state;
+
+        public Result(int State)
+            => state = State;
+        public Result(bool State)
+        {
+            if (State)
+                state = okay_state;
+            else
+                state = not_found_state;
+        }
+        public Result(CommonStatus State)
+            => state = ToInt32(State);
+        public Result(T Value)
+        {
+            state = okay_state;
+            this.Value = Value;
+        }
+        public Result(T Value, int State)
+        {
+            state = State;
+            this.Value = Value;
+        }
+        public Result(T Value, CommonStatus State)
+        {
+            // Uses a direct cast, while the constructor that takes only a CommonStatus uses
+            // ToInt32.
+            state = (int)State;
+            this.Value = Value;
+        }
+        public Result(T Value, bool State) : this(State)
+        {
+            this.Value = Value;
+        }
+
+        public Tx GetState<Tx>()
+            => IntToEnum<Tx>((int)state);
+
+        /// <summary>
+        /// Ok is true only when the state equals okay_state exactly.
+        /// </summary>
+        public bool Ok => state == okay_state;
+        public bool Failed => (state != okay_state);
+
+        /// <summary>
+        /// Status is false only for not_found_state, so any other error state still reads true.
+        /// </summary>
+        public bool Status
+        { 
+            get => !(state == not_found_state);
+            set
+            {
+                state = not_found_state;
+                if (value)
+                    state = okay_state;
+            }
+        }
+        public int ErrorState { get => state; set => state = value; } 
+
+        public CommonStatus CommonStatus 
+        { 
+            get => IntToEnum<CommonStatus>(state);
+            set => state = ToInt32(value);
+        }
+
+        public override string ToString()
+            => $"{CommonStatus.ToString()} : {Value?.ToString()}";
+        /// <summary>
+        /// Compares against a boxed int state. Any other argument type throws.
+        /// </summary>
+        public override bool Equals(object State)
+            => state == (int)State;
+        public override int GetHashCode()
+            => state;
+    }
+
+}

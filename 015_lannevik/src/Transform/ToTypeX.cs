@@ -1,0 +1,33 @@
+using System;
+using System.ComponentModel;
+
+namespace lannevik.Transform
+{
+    /// <summary>
+    /// Version 1.0.0
+    /// Dynamische Konvertierung in einen anderen Typ.
+    /// </summary>
+    public static class ToTypeX
+    {
+        /// <summary>
+        /// Convert a value into a specific type (ommitting need for Convert.ToDouble and simlar construct).
+        /// </summary>
+        /// <typeparam name="T">Specify Type</typeparam>
+        /// <param name="Value">Value that needs to converted</param>
+        /// <returns>Returns new Value as type T.</returns>
+        public static T ToType<T>(this object Value)
+        {
+            // Same type already - no conversion, but need to cast
+            if (Value.GetType() == typeof(T))
+                return (T)Value;
+
+            // A converter that has no conversion from the value's type throws
+            // NotSupportedException.
+            var Converter = TypeDescriptor.GetConverter(typeof(T));
+
+            // Only an exact type match skips the converter; a subclass of T or an int passed for
+            // long still goes through ConvertFrom, and a null Value throws before that at GetType.
+            return (T)(Converter.ConvertFrom(Value));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace lannevik.Universal
+{
+    public class AttributeHandling
+    {
+
+    }
+}

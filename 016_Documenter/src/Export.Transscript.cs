@@ -1,0 +1,6 @@
+namespace Documenter
+{
+	partial class Export
+	{
+	}
+}

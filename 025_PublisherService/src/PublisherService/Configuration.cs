@@ -1,0 +1,15 @@
+using lannevik.Framework;
+using lannevik.Sys;
+using lannevik.Sys.Xmls;
+
+
+namespace PublisherService
+{
+	public class Configuration
+	{
+		/// <summary>
+		/// 0 means no port has been assigned yet. Start overwrites this with the discovered port.
+		/// </summary>
+		public int ServicePort = 0;
+	}
+}
