@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 
 namespace BoxMapping
 {
-    class Transformer
+    public class Transformer
     {
         public Bitmap Transform(Bitmap Source, PointF[] Vertex, Point Location, bool Bilinear)
         {

@@ -8,10 +8,10 @@ using System.ComponentModel;
 using lannevik.Dispatcher;
 using lannevik.Generics;
 using lannevik.Crypt;
-using lannevik.Unmanaged;
 
 namespace lannevik.Transform
 {
+	using Enum = System.Enum;
     public class Serializer
     {
         private const int FIRST_FREE_TYPE_ID = 30;
@@ -879,7 +879,7 @@ namespace lannevik.Transform
                 if (Left.Length != Right.Length)
                     return false;
 
-                return CompareArray.Compare(Left, 0, Right, 0, Left.Length);
+                return Adapter.ArrayCompare.Compare(Left, 0, Right, 0, Left.Length);
             }
 
             public int GetHashCode(byte[] Bytes)

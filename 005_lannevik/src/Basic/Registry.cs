@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Microsoft.Win32;
 
-namespace lannevik.Basic {
+namespace lannevik.Sys {
     public class Registry {
         public static RegistryKey GetBranch(RegistryBranches Branch) {
             RegistryKey branch = null;
@@ -83,6 +83,9 @@ namespace lannevik.Basic {
             return true;
         }
     }
+}
+
+namespace lannevik.Basic {
     public enum RegistryBranches {
         HKCR, HKCU, HKLM, HKUS, HKCC
     }

@@ -5,6 +5,7 @@ using lannevik.Types;
 
 namespace lannevik.Basic
 {
+	using Text = lannevik.Types.Text;
   //////////////////////////////////////////////////////////////////////////////
   // ID Generation
 

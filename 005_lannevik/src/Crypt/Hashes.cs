@@ -10,6 +10,7 @@ using lannevik.Sys;
 
 namespace lannevik.Crypt
 {
+	using Text = lannevik.Types.Text;
  /// <summary>
  /// Hashing helpers that turn strings, numbers, byte ranges, images and the machine setup into 32
  /// bit hash values or 8 digit hex strings.
@@ -75,6 +76,21 @@ namespace lannevik.Crypt
   }
 
 
+  public static int GetHashCode(string Value)
+  {
+   return UnsafeFixes.GetHashCode(Value);
+  }
+
+  public static int GetHashCode(char[] Value, int Offset, int Length)
+  {
+   return UnsafeFixes.GetHashCode(Value, Offset, Length);
+  }
+
+  public static int GetHashCode(byte[] Value, int Offset, int Length)
+  {
+   return UnsafeFixes.GetHashCode(Value, Offset, Length);
+  }
+
   public static int GetHashCode(this long Value)
   {
    // The "Int64_" prefix keeps this code apart from the hash of the same digits as a plain string.
@@ -138,7 +154,7 @@ namespace lannevik.Crypt
 
   public static Text GetHashText(this Text Value)
   {
-   return (TransformInt.IntToHexText(Value.GetRealHashCode()));
+   return (TransformInt.IntToHexText(GetRealHashCode(Value)));
   }
 
 
@@ -232,7 +248,7 @@ namespace lannevik.Crypt
    catch (Exception)
    { };
 
-   return (s.GetHashString());
+   return (GetHashString(s));
   }
  }
 }

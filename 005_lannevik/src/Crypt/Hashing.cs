@@ -11,6 +11,7 @@ using lannevik.Sys;
 using lannevik.Basic;
 
 namespace lannevik.Crypt {
+	using Text = lannevik.Types.Text;
 	public static class Hashing {
 
 		public static string GetHashString(this string Value) {
@@ -56,7 +57,7 @@ namespace lannevik.Crypt {
 		}
 
 		public static Text GetHashText(this Text Value) {
-			return TransformInt.IntToHexText(Value.GetRealHashCode());
+			return TransformInt.IntToHexText(GetRealHashCode(Value));
 		}
 
 		public static int CompareInt(int a, int b) {
@@ -66,7 +67,7 @@ namespace lannevik.Crypt {
 		public static string GetHashString(this Image Image) {
 			MemoryStream ms = new MemoryStream();
 			Image.Save(ms, ImageFormat.Png);
-			return TransformByteArray.ArrayToCleanBase64(ms.ToArray()).GetHashString();
+			return GetHashString(TransformByteArray.ArrayToCleanBase64(ms.ToArray()));
 		}
 
 		public static string GetHardwareHash() {
@@ -117,7 +118,7 @@ namespace lannevik.Crypt {
 			} catch(Exception e) {
 			}
 
-			return id.GetHashString();
+			return GetHashString(id);
 		}
 
 	}

@@ -10,6 +10,7 @@ using lannevik.Types;
 using lannevik.Transform;
 
 namespace lannevik.Crypt {
+	using Text = lannevik.Types.Text;
 	public static class Str {
 		private static readonly byte[] key_salt = Encoding.ASCII.GetBytes("SALT_PLACEHOLDER");
 
@@ -73,7 +74,7 @@ namespace lannevik.Crypt {
 			int i;
 			Text temp, result = new Text();
 
-			temp = Text.GetHashText();
+			temp = Hashes.GetHashText(Text);
 
 			if(Count < 0) {
 				Count = -Count;
@@ -81,7 +82,7 @@ namespace lannevik.Crypt {
 			for(i = 0; i < Count; i++) {
 				temp.AppendText(Text);
 				temp.AppendString(i.ToString());
-				temp = temp.GetHashText();
+				temp = Hashes.GetHashText(temp);
 				result.Prepend(temp);
 			}
 

@@ -3,7 +3,6 @@ using lannevik.Database;
 using static System.Windows.WindowState;
 using lannevik.Types;
 using System.Windows;
-using lannevik.Interfaces;
 
 namespace lannevik.Framework
 {

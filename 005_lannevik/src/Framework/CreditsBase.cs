@@ -5,6 +5,7 @@ using lannevik.Types;
 
 namespace lannevik.Framework
 {
+	using Text = lannevik.Types.Text;
     public class CreditsBase
     {
         public static string GUID

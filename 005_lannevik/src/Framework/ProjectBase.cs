@@ -1,4 +1,3 @@
-using lannevik.Interfaces.Model;
 using lannevik.Types;
 using System;
 

@@ -1,4 +1,3 @@
-using lannevik.Interfaces.ViewModel;
 using lannevik.Types;
 using System;
 

@@ -11,6 +11,8 @@ using static lannevik.Transform.xKeysTo;
 
 namespace lannevik.Keyboard
 {
+	using Enum = System.Enum;
+	using Text = lannevik.Types.Text;
 	[TypeConverter(typeof(xKeysConverter))]
 	public class xKeysConverter: TypeConverter, IComparer
 	{
@@ -101,11 +103,11 @@ namespace lannevik.Keyboard
 			{
 				// The string form is built from ToText and does not depend on the culture
 				// argument.
-				return ToText((xKeys)value).ToString();
+				return ((xKeys)value).ToText().ToString();
 			}
 			if (destinationType == typeof(Text))
 			{
-				return ToText((xKeys)value);
+				return ((xKeys)value).ToText();
 			}
 			if (destinationType == typeof(int))
 			{
@@ -121,7 +123,7 @@ namespace lannevik.Keyboard
 			=> xKeys.A;
 
 		public string ConvertToString(object value)
-			=> ToText((xKeys)value).ToString();
+			=> ((xKeys)value).ToText().ToString();
 
 		/// <summary>
 		/// Shifts move each modifier flag bit down: 0x10000 to 4, 0x20000 to 2, 0x40000 to 1,

@@ -8,6 +8,7 @@ using System.Text;
 
 namespace lannevik.StringExtensions
 {
+	using Text = lannevik.Types.Text;
  /// <summary>
  /// Extensionclass for reading and writing CSV-files
  /// </summary>

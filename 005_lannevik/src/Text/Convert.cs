@@ -80,7 +80,7 @@ namespace lannevik.Text
 		public static string FromCString(byte[] Data, Int32 Offset, Int32 Length)
 		{
 			var txt = lannevik.Transform.TransformArray.ArrayToText(Data, Offset, Length, System.Text.Encoding.GetEncoding(29001));
-			var idx = txt.IndexOf('\0');
+			var idx = txt.IndexOfChar('\0');
 			if (idx == -1)
 				return txt;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using lannevik.Structure;
+using lannevik.Generics;
 
 namespace lannevik.Text
 {

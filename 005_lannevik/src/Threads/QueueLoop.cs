@@ -51,7 +51,7 @@ namespace lannevik.Threads
 
             // Runs once for every semaphore pass, so there must be one Add, and one wakeup, for
             // every item queued.
-            Value = queue.Pop();
+            Value = (T)queue.Pop();
             action.Invoke(Value);
         }
         //-----------------------------------------------

@@ -182,7 +182,7 @@ namespace lannevik.Threads
         {
             // Blocks until ReleaseId, then unregisters, so each registered id can be waited on
             // once.
-            wait_id_list[Id].WaitOne();
+            wait_id_list[(long)Id].WaitOne();
             wait_id_list.Remove(Id);
         }
         //---------------------------------------------------
@@ -192,7 +192,7 @@ namespace lannevik.Threads
             {
                 try
                 {
-                    wait_id_list[Id].Release();
+                    wait_id_list[(long)Id].Release();
                 }
                 catch (Exception)
                 {

@@ -43,7 +43,7 @@ namespace lannevik.Threads
         private void Loop()
         {
             int id = System.Threading.Thread.CurrentThread.ManagedThreadId;
-            var MyLoopItem = loops[id];
+            var MyLoopItem = loops[(long)id];
             do
             {
                 // Each pass needs one semaphore count; Wakeup releases only on the change from 0
@@ -82,9 +82,9 @@ namespace lannevik.Threads
 
             // Cleared so waiters that loop until waken reaches 0 can return after the loop ends.
             MyLoopItem.waken = 0;
-            if (loops[id].ThreadEnded != null)
+            if (loops[(long)id].ThreadEnded != null)
             {
-                loops[id].ThreadEnded.Invoke(id, new EventArgs());
+                loops[(long)id].ThreadEnded.Invoke(id, new EventArgs());
             }
         }
         //---------------------------------------------------
@@ -99,7 +99,7 @@ namespace lannevik.Threads
 
             try
             {
-                LoopItem MyLoopItem = loops[ThreadId];
+                LoopItem MyLoopItem = loops[(long)ThreadId];
                 lock (MyLoopItem)
                 {
                     // Only the first pending wakeup releases the semaphore; later ones add to
@@ -124,7 +124,7 @@ namespace lannevik.Threads
 
             try
             {
-                LoopItem MyLoopItem = loops[ThreadId];
+                LoopItem MyLoopItem = loops[(long)ThreadId];
                 lock (MyLoopItem)
                 {
                     // Subtracts Count - 1, not Count; DroppWaken(id, 1) leaves waken unchanged.
@@ -140,7 +140,7 @@ namespace lannevik.Threads
         public static void WaitForTicket(int ThreadId)
         {
             int LocalTicket;
-            LoopItem MyLoopItem = loops[ThreadId];
+            LoopItem MyLoopItem = loops[(long)ThreadId];
             // The ticket is read before the wakeup so that the pass this call triggers is what
             // changes it.
             LocalTicket = MyLoopItem.ticket;
@@ -154,7 +154,7 @@ namespace lannevik.Threads
         // Waits for next Loop end by Thread that will be newly started
         public static void WaitForSignal(int ThreadId)
         {
-            LoopItem MyLoopItem = loops[ThreadId];
+            LoopItem MyLoopItem = loops[(long)ThreadId];
             Wakeup(ThreadId);
             // AutoResetEvent: a signal already set by an earlier pass satisfies this wait at once.
             MyLoopItem.signal.WaitOne();
@@ -164,7 +164,7 @@ namespace lannevik.Threads
         // and End it. So the Thread is definitely Sleeping
         public static void WaitSleeping(int ThreadId, int Milliseconds = 50)
         {
-            LoopItem MyLoopItem = loops[ThreadId];
+            LoopItem MyLoopItem = loops[(long)ThreadId];
             // Polls instead of blocking; it returns once every requested pass is done or the loop
             // has ended.
             while ((MyLoopItem.waken != 0))
@@ -176,7 +176,7 @@ namespace lannevik.Threads
         // if number of actions exceeds Max then wait
         public static void WaitMaxOutstanding(int ThreadId, int MaxOutstanding, int Milliseconds = 50)
         {
-            LoopItem MyLoopItem = loops[ThreadId];
+            LoopItem MyLoopItem = loops[(long)ThreadId];
             // Throttles producers until no more than MaxOutstanding passes are pending.
             while (MyLoopItem.waken > MaxOutstanding)
             {
@@ -186,7 +186,7 @@ namespace lannevik.Threads
         //------------------------------------------------------------------
         public static int Outstanding(int ThreadId)
         {
-            LoopItem MyLoopItem = loops[ThreadId];
+            LoopItem MyLoopItem = loops[(long)ThreadId];
             return MyLoopItem.waken;
         }
 
@@ -200,13 +200,13 @@ namespace lannevik.Threads
             {
                 // Stop takes effect after the current pass; the wakeup makes sure a sleeping
                 // thread sees go as false.
-                loops[ThreadId].go = false;
+                loops[(long)ThreadId].go = false;
                 Wakeup(ThreadId);
             }
             catch (Exception)
             {
                 // An unknown id throws here as well, out of the catch.
-                ThreadHandling.Kill(loops[ThreadId].Thread);
+                ThreadHandling.Kill(loops[(long)ThreadId].Thread);
             }
         }
         //---------------------------------------------------
@@ -217,7 +217,7 @@ namespace lannevik.Threads
 
             try
             {
-                LoopItem MyLoopItem = loops[ThreadId];
+                LoopItem MyLoopItem = loops[(long)ThreadId];
                 // Lets all pending passes finish before stopping, unlike Stop.
                 while (MyLoopItem.waken != 0)
                 {
@@ -228,7 +228,7 @@ namespace lannevik.Threads
             }
             catch (Exception)
             {
-                ThreadHandling.Kill(loops[ThreadId].Thread);
+                ThreadHandling.Kill(loops[(long)ThreadId].Thread);
             }
         }
         //---------------------------------------------------
@@ -240,11 +240,11 @@ namespace lannevik.Threads
 
             try
             {
-                ThreadHandling.WaitEnd(loops[ThreadId].Thread);
+                ThreadHandling.WaitEnd(loops[(long)ThreadId].Thread);
             }
             catch (Exception)
             {
-                ThreadHandling.Kill(loops[ThreadId].Thread);
+                ThreadHandling.Kill(loops[(long)ThreadId].Thread);
             }
         }
         //---------------------------------------------------

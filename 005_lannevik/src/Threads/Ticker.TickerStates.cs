@@ -7,6 +7,7 @@ namespace lannevik.Threads
     {
         Stopped = 0,
         Ticking = 1,
-        StoppSignaled = 2
+        StoppSignaled = 2,
+        TickingButPaused = 3
     }
 }

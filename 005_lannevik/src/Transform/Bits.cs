@@ -8,6 +8,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
 	public static class Bits
 	{
 		/// <summary>

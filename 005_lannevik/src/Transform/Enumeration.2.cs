@@ -5,6 +5,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Enum = System.Enum;
 	public static class Enumeration<T>
 	{
 		/// <summary>

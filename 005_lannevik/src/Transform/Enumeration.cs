@@ -2,6 +2,7 @@ using System;
 
 namespace lannevik.Transform
 {
+	using Enum = System.Enum;
     public static class Enumeration
     {
         public static long ToInt64(this Enum Value)

@@ -4,6 +4,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
 	public static class TransformArray
 	{
 		public static string ArrayToString(this byte[] Data)

@@ -4,6 +4,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
     public static class TransformByte
     {
         public static char ByteToChar(this byte Value)

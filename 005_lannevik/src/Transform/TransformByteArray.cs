@@ -7,6 +7,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
 	public static class TransformByteArray
 	{
 		/// <summary>
@@ -25,17 +26,17 @@ namespace lannevik.Transform
 			return FileHeader;
 		}
 
-		public static string ArrayToString(this byte[] Data) { return Data.ArrayToString(Encoding.GetEncoding(29001)); }
-		public static string ArrayToString(this byte[] Data, Encoding Encoding) { return Encoding.GetString(Data); }
-		public static string ArrayToString(this byte[] Data, int Offset, int Length, Encoding Encoding) { return Encoding.GetString(Data, Offset, Length); }
-		public static string ArrayToString(this byte[] Data, int Offset, int Length) { return Data.ArrayToString(Offset, Length, Encoding.GetEncoding(29001)); }
-		public static string ArrayToString(this byte[] Data, int Offset, int Length, EncodingTypes EncodingType) { return Data.ArrayToString(Offset, Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
-		public static string ArrayToString(this byte[] Data, EncodingTypes EncodingType) { return Data.ArrayToString(0, Data.Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
+		public static string ArrayToString(byte[] Data) { return Data.ArrayToString(Encoding.GetEncoding(29001)); }
+		public static string ArrayToString(byte[] Data, Encoding Encoding) { return Encoding.GetString(Data); }
+		public static string ArrayToString(byte[] Data, int Offset, int Length, Encoding Encoding) { return Encoding.GetString(Data, Offset, Length); }
+		public static string ArrayToString(byte[] Data, int Offset, int Length) { return Data.ArrayToString(Offset, Length, Encoding.GetEncoding(29001)); }
+		public static string ArrayToString(byte[] Data, int Offset, int Length, EncodingTypes EncodingType) { return Data.ArrayToString(Offset, Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
+		public static string ArrayToString(byte[] Data, EncodingTypes EncodingType) { return Data.ArrayToString(0, Data.Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
 
-		public static Text ArrayToText(this byte[] Data, int Offset, int Length, Encoding Encoding) { return (Text)Encoding.GetString(Data, Offset, Length); }
-		public static Text ArrayToText(this byte[] Data, int Offset, int Length, EncodingTypes EncodingType) { return Data.ArrayToText(Offset, Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
-		public static Text ArrayToText(this byte[] Data, EncodingTypes EncodingType) { return Data.ArrayToText(0, Data.Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
-		public static Text ArrayToText(this byte[] Data) { return Data.ArrayToText(0, Data.Length, Encoding.UTF8); }
+		public static Text ArrayToText(byte[] Data, int Offset, int Length, Encoding Encoding) { return (Text)Encoding.GetString(Data, Offset, Length); }
+		public static Text ArrayToText(byte[] Data, int Offset, int Length, EncodingTypes EncodingType) { return Data.ArrayToText(Offset, Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
+		public static Text ArrayToText(byte[] Data, EncodingTypes EncodingType) { return Data.ArrayToText(0, Data.Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
+		public static Text ArrayToText(byte[] Data) { return Data.ArrayToText(0, Data.Length, Encoding.UTF8); }
 
 		/// <summary>
 		/// This method converts a byte array into a String, using the Microsoft ASCII encoding.
@@ -47,7 +48,7 @@ namespace lannevik.Transform
 		/// Two nulls compare equal; a null and a non-null array never do. Lengths are checked
 		/// before contents.
 		/// </summary>
-		public static bool Compare(this byte[] Left, byte[] Right)
+		public static bool Compare(byte[] Left, byte[] Right)
 		{
 			if (Left == null) return Right == null;
 			if (Right == null) return false;
@@ -56,16 +57,16 @@ namespace lannevik.Transform
 			return true;
 		}
 
-		public static string ArrayToBase64(this byte[] Value) { return Convert.ToBase64String(Value, System.Base64FormattingOptions.InsertLineBreaks); }
+		public static string ArrayToBase64(byte[] Value) { return Convert.ToBase64String(Value, System.Base64FormattingOptions.InsertLineBreaks); }
 		/// <summary>
 		/// Only '/' is replaced; '+' and '=' padding stay.
 		/// </summary>
-		public static string ArrayToCleanBase64(this byte[] binary) { return Convert.ToBase64String(binary).Replace('/', '_'); }
+		public static string ArrayToCleanBase64(byte[] binary) { return Convert.ToBase64String(binary).Replace('/', '_'); }
 
 		private static byte LowCharToByte(char Ch)
 		{ if (Ch <= '9') return (byte)(Ch - '0'); else return (byte)(Ch - 'A' + 10); }
 
-		public static Text ArrayToHexText(this byte[] Value)
+		public static Text ArrayToHexText(byte[] Value)
 		{
 			int iValue;
 			Text Output = new Text((Value.Length < 1));
@@ -73,7 +74,7 @@ namespace lannevik.Transform
 			return Output;
 		}
 
-		public static string ArrayToHexString(this byte[] Value)
+		public static string ArrayToHexString(byte[] Value)
 		{
 			int iValue;
 			StringBuilder Output = new StringBuilder();
@@ -81,7 +82,7 @@ namespace lannevik.Transform
 			return Output.ToString();
 		}
 
-		public static Image ArrayToImage(this byte[] Image)
+		public static Image ArrayToImage(byte[] Image)
 		{
 			// Null or empty input yields null rather than a converter exception.
 			if (Image == null || Image.Length == 0) return null;
@@ -89,13 +90,13 @@ namespace lannevik.Transform
 			return IC.ConvertFrom(Image) as Image;
 		}
 
-		public static bool ArrayToBoolean(this byte[] Value, int Index) { return System.BitConverter.ToBoolean(Value, Index); }
-		public static Int32 ArrayToInt32(this byte[] Value, int Index) { return BitConverter.ToInt32(Value, Index); }
+		public static bool ArrayToBoolean(byte[] Value, int Index) { return System.BitConverter.ToBoolean(Value, Index); }
+		public static Int32 ArrayToInt32(byte[] Value, int Index) { return BitConverter.ToInt32(Value, Index); }
 		/// <summary>
 		/// Reads 16 bytes from Index as four Int32 in the order the Decimal(int[]) constructor
 		/// expects: low, mid, high, flags. Invalid flags make it throw.
 		/// </summary>
-		public static Decimal ArrayToDecimal(this byte[] Value, int Index)
+		public static Decimal ArrayToDecimal(byte[] Value, int Index)
 		{
 			int iArray;
 			int[] Parts = new int[4];
@@ -107,7 +108,7 @@ namespace lannevik.Transform
 		/// Splits bytes into 4- or 6-bit groups, low bits first; output length rounds up, e.g.
 		/// three bytes give four 6-bit groups.
 		/// </summary>
-		public static byte[] ArrayToBits(this byte[] Value, int Bits)
+		public static byte[] ArrayToBits(byte[] Value, int Bits)
 		{
 			if (Bits != 6 && Bits != 4) throw new Exception("Allowed values for Bits: 4, 6");
 			uint Low, High;

@@ -3,6 +3,7 @@ using lannevik.Generics;
 
 namespace lannevik.Transform
 {
+    using Enum = System.Enum;
     public static class TransformCharacter
     {
         // Provided here to compliment numbers conversions.

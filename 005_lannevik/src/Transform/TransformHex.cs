@@ -6,6 +6,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
 	public static class TransformHex
 	{
 		/// <summary>

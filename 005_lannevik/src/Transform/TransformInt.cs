@@ -2,6 +2,8 @@ using System;
 using lannevik.Types;
 
 namespace lannevik.Transform {
+	using Enum = System.Enum;
+	using Text = lannevik.Types.Text;
 	public static class TransformInt {
 		public static bool IntToBool(this int I) {
 			// Any nonzero value gives true.

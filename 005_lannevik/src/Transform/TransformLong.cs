@@ -3,6 +3,7 @@ using System.Text;
 
 namespace lannevik.Transform
 {
+    using Enum = System.Enum;
     //-------------------------------------------------------------------
     public static class TransformLong
     {

@@ -5,6 +5,8 @@ using lannevik.Types;
 using lannevik.Generics;
 
 namespace lannevik.Transform {
+	using Text = lannevik.Types.Text;
+	using Enum = System.Enum;
 	public static class TransformString {
 		public static Text ToText(this string Text) {
 			return new Text(Text);

@@ -5,6 +5,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
 	public static class TransformText
 	{
 		public static byte[] TextToArray(this Text Text) { return Text.TextToArray(Encoding.UTF8); }

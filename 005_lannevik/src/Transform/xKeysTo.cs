@@ -9,6 +9,7 @@ using lannevik.Types;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
     public static class xKeysTo
     {
         private static TypeConverter tc = TypeDescriptor.GetConverter(typeof(Keys));

@@ -96,7 +96,7 @@ namespace lannevik.Types {
       if((object)Right == null) {
         return 1;
       }
-      int length = Basic.Numeric.Minor<int>(Left.Length, Right.Length);
+      int length = Generics.GenericMajorMinor.Minor<int>(Left.Length, Right.Length);
       int index = 0;
       while(index < length) {
         if((int)Left.text[index] < (int)Right.text[index]) {

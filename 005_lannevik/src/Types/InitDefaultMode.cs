@@ -7,6 +7,10 @@ namespace lannevik.Types
     {
         ValueTypesOnly = 0x01,
         CreateMissingReferenceTypes = 0x02,
-        ForcedOverwriteExisting = 0x04
+        ForcedOverwriteExisting = 0x04,
+        SetPublics = CreateMissingReferenceTypes,
+        SetAll = CreateMissingReferenceTypes,
+        OverwriteIfValueIsNull = CreateMissingReferenceTypes,
+        Overwrite_prefilled = ForcedOverwriteExisting
     }
 }

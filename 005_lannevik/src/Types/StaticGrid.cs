@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using lannevik.Generic.Adapter;
+using lannevik.Generics;
 
 namespace lannevik.Types
 {

@@ -39,7 +39,43 @@ namespace lannevik.Universal                                                    
 
         AlreadyExists = 0x1051,
 
-        CloseForm = 0x1101
+        CloseForm = 0x1101,
+
+        // Further states; names on one line share one value.
+        Running = 0x0003, WorkRunning = Running, InProgress = Running,
+        WorkPausing = Paused, StartInactive = Paused,
+        Canceled = Cancel,
+        none = None, UNDEFINED = Undefined,
+        OK = Ok, SUCCESS = Ok, Success = Ok, Successful = Ok, Succeeded = Ok, CommandSucceeded = Ok, StatusOK = Ok,
+        FINISHED_OK = Ok, FinishedRight = Ok, WorkCompleted = Ok, DataLoaded = Ok,
+        WorkCompletedWithWarnings = DoneWithWarnings, WorkCompletedWithError = DoneWithErrors,
+        FAILED = Failed, FAIL = Failed, Failed_Equal = Failed,
+        NOT_OK = FailedOnErrors, Error = FailedOnErrors, ERROR = FailedOnErrors, UNKNOWN_ERROR = FailedOnErrors,
+        InternalError = FailedOnErrors, Impossible = FailedOnErrors,
+        EXCEPTION = ExeptionRaised, Exception = ExeptionRaised,
+        INVALID = InvalidData, NULLVALUE = InvalidData,
+        NOT_FOUND = NotFound, ItemNotFound = NotFound, FileNotFound = NotFound, NODATA = NotFound,
+        FileExists = AlreadyExists,
+        NetworkError = 0x1040, NotConnected = NetworkError, NOT_CONNECTED = NetworkError, NotAvailable = NetworkError,
+        OperatingSystemError = 0x1041,
+        DeviceError = 0x1042, DeviceCorrupted = DeviceError,
+        ReadError = 0x1043,
+        DecodeError = 0x1044,
+        ErrorOpenFile = 0x1045,
+        File_Creation_Error = 0x1046,
+        DeleteFailed = 0x1047,
+        CannotStoreData_0030 = 0x1048,
+        IncompatibleVersion = 0x1049,
+        DatabaseMayBeCorrupt = 0x1060,
+        DatabaseInconsistent = 0x1061,
+        ErrorLicHashFailed = 0x1062,
+        NoRessource = 0x1063,
+        NotContinued = 0x1064,
+        Busy = 0x1065,
+        initialize = 0x1102,
+        finalized = 0x1103,
+        CompactIndices = 0x1110,
+        DebugRun = 0x1111
     }
 
     /// <summary>

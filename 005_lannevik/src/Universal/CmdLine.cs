@@ -4,6 +4,7 @@ using lannevik.Types;
 
 namespace lannevik.Universal
 {
+	using Text = lannevik.Types.Text;
     public class CmdLine
     {
         [Flags]

@@ -49,7 +49,7 @@ namespace lannevik.Universal
                 state = not_found_state;
         }
         public Result(CommonStatus State)
-            => state = ToInt32(State);
+            => state = State.ToInt32();
         public Result(T Value)
         {
             state = okay_state;
@@ -73,7 +73,7 @@ namespace lannevik.Universal
         }
 
         public Tx GetState<Tx>()
-            => IntToEnum<Tx>((int)state);
+            => ((int)state).IntToEnum<Tx>();
 
         /// <summary>
         /// Ok is true only when the state equals okay_state exactly.
@@ -98,8 +98,8 @@ namespace lannevik.Universal
 
         public CommonStatus CommonStatus 
         { 
-            get => IntToEnum<CommonStatus>(state);
-            set => state = ToInt32(value);
+            get => state.IntToEnum<CommonStatus>();
+            set => state = value.ToInt32();
         }
 
         public override string ToString()

@@ -22,5 +22,9 @@ namespace lannevik.Xml
 		/// </summary>
 		Default = 0x01,
 		ChunckingForced = 0x08,
+		PresetModes = ChunckingForced,
+		Natural = Default,
+		OnlyCostumConverters = Default,
+		Content = Default,
 	}
 }

@@ -9,6 +9,7 @@ using lannevik.Types;
 using lannevik.Transform;
 
 namespace lannevik.Xml {
+	using Text = lannevik.Types.Text;
 	public class XmlComposer {
 		private int tabbing;
 

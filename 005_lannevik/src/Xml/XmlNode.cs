@@ -19,6 +19,8 @@ using static lannevik.Transform.TransformString;
 
 namespace lannevik.Xml
 {
+    using Text = lannevik.Types.Text;
+    using Enum = System.Enum;
     public class XmlNode : IClassToInstanceTransformer<XmlNode, XmlNode>,
                            IValueToInstanceTransformer,
                            IClassToMappingTransformer<XmlNode, XmlNode>,
@@ -254,7 +256,7 @@ namespace lannevik.Xml
                     return Activator.CreateInstance(DataType);
 
                 String[] StroupOfTwo = ParseNumbers(2, RawDataAsString);
-                return new Size(StringToInt32(StroupOfTwo[0]), StringToInt32(StroupOfTwo[1]));
+                return new Size(StroupOfTwo[0].StringToInt32(), StroupOfTwo[1].StringToInt32());
             }
             throw new System.Exception("ClassToDispatcher: Unsupported Value type! Type is:" +
                             DataType.ToString());
@@ -286,7 +288,7 @@ namespace lannevik.Xml
             }
             Text Data = new Text(RawData as System.String);
             Data.RemoveAllChar(false, ' ', '\t', '\r', '\n');
-            return HexToArray(Data);
+            return Data.HexToArray();
         }
 
         public System.Object ToByteArray(XmlNode Data, string Name)
@@ -296,7 +298,7 @@ namespace lannevik.Xml
                 return null;
             Text Temp = new Text(FoundNode.Value);
             Temp.RemoveAllChar(false, ' ', '\t', '\r', '\n');
-            return HexToArray(Temp);
+            return Temp.HexToArray();
         }
 
         public System.Object ToEnum(System.Object RawData, Type DataType)

@@ -10,6 +10,7 @@ using System.IO;
 using System.Xml;
 
 namespace lannevik.Xml {
+	using Text = lannevik.Types.Text;
 	public class XmlParser {
 		private Stream stream;
 

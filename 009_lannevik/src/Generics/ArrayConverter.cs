@@ -31,7 +31,7 @@ namespace lannevik.Generics
                 if (Source[z] != null)
                 {
                     // Each non-null element is turned into a new T built from its values.
-                    target[z] = (Source[z] as object).Create<T>();
+                    target[z] = Creator.Create<T>(Source[z]);
                 }
                 else
                 {

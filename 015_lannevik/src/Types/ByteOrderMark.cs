@@ -46,17 +46,17 @@ namespace lannevik.Types
       // A three-byte buffer, or a longer one when Parse is set, is checked against the UTF-8 mark.
       if (ByteOrderMark.Length == 3 || ByteOrderMark.Length > 3 & Parse)
       {
-        if (CompareArray.CompareUnmanaged(ByteOrderMark, 0, Utf8, 0, 3))
+        if (Adapter.ArrayCompare.Compare(ByteOrderMark, 0, Utf8, 0, 3))
           return EncodingTypes.UTF8;
       }
 
       // The four-byte marks are reached only when the shorter checks did not match.
       if (ByteOrderMark.Length == 4 || ByteOrderMark.Length > 4 & Parse)
       {
-        if (CompareArray.CompareUnmanaged(ByteOrderMark, 0, Utf32LE, 0, 4))
+        if (Adapter.ArrayCompare.Compare(ByteOrderMark, 0, Utf32LE, 0, 4))
           return EncodingTypes.UTF32LE;
 
-        if (CompareArray.CompareUnmanaged(ByteOrderMark, 0, Utf32BE, 0, 4))
+        if (Adapter.ArrayCompare.Compare(ByteOrderMark, 0, Utf32BE, 0, 4))
           return EncodingTypes.UTF32BE;
       }
 

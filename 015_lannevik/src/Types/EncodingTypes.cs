@@ -29,5 +29,21 @@ namespace lannevik.Types
         Unknown,
 
         ExtendedASCII,
+
+        // Other names callers use for the values above.
+        Utf8 = UTF8,
+        unicode_ansi = UTF8,
+        _8bit = UTF8,
+        Ansi = ANSI,
+        Ascii_MicrosoftOrEBCDIC = ASCII,
+        UTF16 = UTF16LE,
+        unicode_16_le = UTF16LE,
+        Native = UTF16LE,
+        UTF16Be = UTF16BE,
+        unicode_16_be = UTF16BE,
+        unknown = Unknown,
+        NoUnicodeBom = Unknown,
+        AUTO = Unknown,
+        Automatic = Unknown,
     }
 }

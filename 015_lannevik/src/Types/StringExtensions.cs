@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Text.RegularExpressions;
 using lannevik.Generics;
-using lannevik.Unmanaged;
 using System.Collections.Generic;
 
 

@@ -67,6 +67,10 @@ namespace lannevik.Types {
         internal CultureInfo GetCompatibleCulture() {
             return System.Globalization.CultureInfo.InvariantCulture;
         }
+
+        public int Compare(object x, object y) {
+            return Text.Compare(x, y);
+        }
     }
 
 }

@@ -1,5 +1,4 @@
 using lannevik.Generics;
-using lannevik.Unmanaged;
 using lannevik.x86;
 using System.Collections.Generic;
 

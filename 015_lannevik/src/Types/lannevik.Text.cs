@@ -2179,6 +2179,22 @@ namespace lannevik.Types
             return txps;
         }
         /// <summary>
+        /// Splits a text chain per identifier, keeping empty elements and white space
+        /// </summary>
+        public List<Text> Split(char SplitChar)
+        {
+            return Split(SplitChar, false, false);
+        }
+
+        /// <summary>
+        /// Splits a text chain per string, keeping empty elements and white space
+        /// </summary>
+        public List<Text> Split(string SplitString)
+        {
+            return Split(SplitString, false, TrimMode.None, 0);
+        }
+
+        /// <summary>
         /// Splits a text chain per identifier
         /// </summary>
         /// <param name="SplitChar">Identifier of the struts divided</param>
@@ -3161,7 +3177,13 @@ namespace lannevik.Types
         public enum Order
         {
             Forward = 1,
-            Backward = 2
+            Backward = 2,
+            First = Forward,
+            Next = Forward,
+            Last = Backward,
+            Desc = Backward,
+            Reverse = Backward,
+            Rightmost = Backward
         }
 
         /// <summary>

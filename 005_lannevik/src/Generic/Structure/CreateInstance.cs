@@ -1,4 +1,5 @@
 using System;
+using lannevik.Types;
 
 namespace lannevik.Generic.Structure
 {
@@ -20,7 +21,7 @@ namespace lannevik.Generic.Structure
 
             // Initialize all instantiated classes in the structure
             if (InitDefaults)
-                Fields.SetPublicDefaults(obj, false);
+                Fields.SetPublicDefaults(obj, InitDefaultMode.CreateMissingReferenceTypes);
 
             return obj;
         }
@@ -35,7 +36,7 @@ namespace lannevik.Generic.Structure
         public static void HardInitialize(this object This)
         {
             // define public variables to their default classes
-            Fields.SetPublicDefaults(This, true);
+            Fields.SetPublicDefaults(This, InitDefaultMode.ForcedOverwriteExisting);
         }
 
 		/// <summary>
@@ -45,7 +46,7 @@ namespace lannevik.Generic.Structure
 		public static void Initialize (this object This)
 		{
             // define public variables to their default classes
-            Fields.SetPublicDefaults(This, false);
+            Fields.SetPublicDefaults(This, InitDefaultMode.CreateMissingReferenceTypes);
 		}
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using lannevik.Transform;
 using lannevik.Types;
-using lannevik.StringExtensions;
+
 using lannevik.Universal;
 
 using System.Reflection;
@@ -11,6 +11,7 @@ using System.ComponentModel;
 
 namespace lannevik.Generic.Structure
    {
+   using Text = lannevik.Types.Text;
     public static class Fields
     {
 
@@ -115,7 +116,7 @@ namespace lannevik.Generic.Structure
                 else
                     if (type.ToString().Subtext ( 0, 31 ) == "System.Collections.Generic.List")
                     {
-                        One &= Adapter.ListCompare.Compare(val_left, val_right);
+                        One &= Generics.ListCompare.Compare(val_left, val_right);
                     }
                     else
                         if (type.BaseType == typeof(object))
@@ -126,7 +127,7 @@ namespace lannevik.Generic.Structure
                         else
                             if (type.BaseType == typeof(System.Array))
                             {
-                                One &= Adapter.ArrayCompare.Compare(val_left, val_right);
+                                One &= Generics.ArrayCompare.Compare(val_left, val_right);
                             }
                             else
                                 if (val_left == null && val_right == null)
@@ -680,12 +681,12 @@ namespace lannevik.Generic.Structure
                                             // source type, so SetValue needs Target to have the
                                             // same field, and a mismatch falls into the catch.
                                             case "List`1":
-                                                object val_dest = Adapter.ListClone.Clone(val_source);
+                                                object val_dest = Generics.ListClone.Clone(val_source);
                                                 Info.SetValue(Target, val_dest);
                                                 break;
 
                                             case "Dictionary`2":
-                                                val_dest = Adapter.DictionaryClone.Clone(val_source);
+                                                val_dest = Generics.DictionaryClone.Clone(val_source);
                                                 Info.SetValue(Target, val_dest);
                                                 break;
 

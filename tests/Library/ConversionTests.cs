@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using lannevik.Transform;
+using lannevik.Types;
+using lannevik.Universal;
+using lannevik.Xml;
+using Xunit;
+
+namespace Tests.Library
+{
+	// L3: value conversions and XML object mapping; L4: the binary serializer.
+	public class ConversionTests
+	{
+		public class Record
+		{
+			public string Name;
+			public int Count;
+			public double Ratio;
+			public CommonStatus Status;
+			public List<string> Tags;
+			public Date Day;
+		}
+
+		static Record Sample() => new Record
+		{
+			Name = "a<b & c",
+			Count = 42,
+			Ratio = 0.25,
+			Status = CommonStatus.Paused,
+			Tags = new List<string> { "x", "y" },
+			Day = new Date(2024, 2, 29)
+		};
+
+		static void AssertSame(Record expected, Record actual)
+		{
+			Assert.Equal(expected.Name, actual.Name);
+			Assert.Equal(expected.Count, actual.Count);
+			Assert.Equal(expected.Ratio, actual.Ratio);
+			Assert.Equal(expected.Status, actual.Status);
+			Assert.Equal(expected.Tags, actual.Tags);
+			Assert.True(expected.Day == actual.Day);
+		}
+
+		[Fact]
+		public void ValuesConvertBothWays()
+		{
+			Assert.Equal(new byte[] { 0x0A, 0xFF }, "0AFF".HexToArray());
+			Assert.Equal(CommonStatus.NotFound, ((int)CommonStatus.NotFound).IntToEnum<CommonStatus>());
+			Assert.Equal(-17, "-17".StringToInt32());
+		}
+
+		[Fact]
+		public void ObjectMapsToXmlAndBack()
+		{
+			var node = new XmlNode("Record", Sample());
+			XmlNode parsed = XmlParser.ParseIt(new XmlComposer().ComposeString(node));
+			AssertSame(Sample(), parsed.ToInstance<Record>());
+		}
+
+		[Fact]
+		public void SerializerRoundTripsAnObject()
+		{
+			var serializer = new Serializer();
+			byte[] bytes = serializer.Serialize("Record", Sample());
+			(string name, Record back) = serializer.DeserializeFull<Record>(bytes);
+			Assert.Equal("Record", name);
+			AssertSame(Sample(), back);
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using lannevik.Types;
+using Xunit;
+
+namespace Tests.Library
+{
+	// L2: dates and times.
+	public class DateTimeTests
+	{
+		[Fact]
+		public void DateReadsItsWrittenForms()
+		{
+			var expected = new Date(2024, 3, 5);
+			Assert.True(new Date((Text)"05.03.2024") == expected);
+			Assert.True(new Date((Text)"2024-03-05") == expected);
+			Assert.True(new Date((Text)"03/05/2024") == expected);
+			Assert.True(Date.ParseCultureInvariant(expected.ToCultureInvariant()) == expected);
+		}
+
+		[Fact]
+		public void TimeStampRoundTripsThroughItsInvariantForm()
+		{
+			var stamp = new TimeStamp(2023, 12, 31, 23, 59, 58);
+			TimeStamp back = TimeStamp.ParseCultureInvariant(stamp.ToCultureInvariant());
+			Assert.Equal(new DateTime(2023, 12, 31, 23, 59, 58), back.ToDateTime());
+			Assert.True(new TimeStamp(2024, 1, 1, 0, 0, 0) > back);
+		}
+
+		[Fact]
+		public void LocalTimeComesFromTheClock()
+		{
+			DateTime before = DateTime.Now.AddSeconds(-2);
+			DateTime now = TimeStamp.Now.ToDateTime();
+			Assert.InRange(now, before, DateTime.Now.AddSeconds(1));
+		}
+	}
+}

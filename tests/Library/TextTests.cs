@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using lannevik.StringExtensions;
+using lannevik.Types;
+using Xunit;
+
+namespace Tests.Library
+{
+	// L1: text values, string and CSV helpers.
+	public class TextTests
+	{
+		[Fact]
+		public void SplitsOnOneCharKeepingEmptyParts()
+		{
+			List<Text> parts = new Text("a;;b").Split(';');
+			Assert.Equal(new[] { "a", "", "b" }, parts.ConvertAll(p => (string)p));
+		}
+
+		[Fact]
+		public void OrderNamesPickTheLastOrFirstPart()
+		{
+			var path = new Text("dir.sub.file.txt");
+			Assert.Equal("txt", (string)path.Split('.', false, true, Text.Order.Last));
+			Assert.Equal("dir", (string)path.Split('.', false, true, Text.Order.First));
+			Assert.Equal("dir.sub.file", (string)path.Split('.', false, true, Text.Order.Last, Text.Order.First));
+		}
+
+		[Fact]
+		public void XmlEncodeAndDecodeRoundTrip()
+		{
+			var plain = new Text("a<b & \"c\">'d'");
+			Text encoded = plain.XmlEncode();
+			Assert.Equal("a&lt;b &amp; &quot;c&quot;&gt;&apos;d&apos;", (string)encoded);
+			Assert.Equal((string)plain, (string)encoded.XmlDecode());
+		}
+
+		[Fact]
+		public void CsvLineIsBuiltAndDissectedBack()
+		{
+			var fields = new List<string> { "plain", "with;semicolon", "with \"quote\"" };
+			string line = Csv.BuildCsvLine(fields, ';', '"', EncloseMode.Compact);
+			Assert.Equal(fields, Csv.Dissect(line, ';', '"'));
+		}
+	}
+}
