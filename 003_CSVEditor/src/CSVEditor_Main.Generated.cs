@@ -868,7 +868,7 @@ namespace CSVEditor
 			// disabling them.
 			NewDocument();
 			dbf = new lannevik.Database.dBase(LUD.PathFilename);
-			dt = dbf.GetDataTable();
+			dt = dbf.ReadDataTable();
 
 			// import the data table into our DGV
 			if(ret)

@@ -39,6 +39,9 @@ namespace lannevik.IO
     /// <summary>Unicode Big Endian BOM</summary>
     public static byte[] UTF16BE_BOM = { 0XFE, 0XFF };
 
+    /// <summary>layout version of the persisted program data (Framework.PersistenceData)</summary>
+    public const Int32 PersistenceVersion = 1;
+
     /// <summary>salt bytes (placeholder)</summary>
     public static byte[] RfcArr = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
   }

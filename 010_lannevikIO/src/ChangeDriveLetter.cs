@@ -6,6 +6,7 @@ using System.Linq;
 
 namespace lannevik.IO
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Runtime form of a filter rule, holding the normalised lower-case pattern used for matching.
     /// </summary>

@@ -14,6 +14,8 @@ using PathFile = lannevik.IO.PathFile;
 
 namespace lannevik.IO;
 
+using Text = lannevik.Types.Text;
+
 public static class Directory {
 	const int ERROR_NOT_A_REPARSE_POINT = 4390;
 	const int ERROR_INVALID_REPARSE_DATA = 4392;
@@ -157,7 +159,7 @@ public static class Directory {
 				// we need to add it
 				NewItem = new DirectoryItem(Path + "\\" + FindData.FileName, ItemType);
 				// For NTFS, this attribute can include the reparse point (junction), reparse tag (junction), and sparse file attributes.
-				NewItem.Attributes = FindData.Flags;
+				NewItem.Attributes = (FileAttributes)FindData.Flags;
 				NewItem.ReparsePointType = ReparsePointType.None; // default
 				// Check for ReparsePoint....
 				if ((FindData.Flags & NativeFileAttributes.ReparsePoint) == NativeFileAttributes.ReparsePoint) {
@@ -251,7 +253,7 @@ public static class Directory {
 					// A subdirectory must be emptied before it can be removed. Because of &&, the
 					// first failure skips all remaining deletions.
 					res = res && NewPath.Clear();
-					res = res && NewPath.Delete();
+					res = res && Delete(NewPath);
 				} else {
 					res = res && File.DeleteFiles(p, "*");
 				}
@@ -270,7 +272,7 @@ public static class Directory {
 		var (_, directoryList) = ListDirectoryItems(Path);
 		foreach (DirectoryItem item in directoryList) {
 			if (item.ItemType == DirectoryItemTypes.Dir) {
-				if (item.Name.MatchesPattern(Pattern)) {
+				if (item.Name.MatchesPattern(Pattern, false)) {
 					if (result != null) {
 						if (String.Compare(item.Name, result.Name, true) > 0) {
 							result = item;
@@ -294,7 +296,7 @@ public static class Directory {
 		var (_, directoryList) = ListDirectoryItems(Path);
 		foreach (DirectoryItem item in directoryList) {
 			if (item.ItemType == DirectoryItemTypes.Dir) {
-				if (item.Name.MatchesPattern(Pattern)) {
+				if (item.Name.MatchesPattern(Pattern, false)) {
 					result.Add(item);
 				}
 			}
@@ -321,7 +323,7 @@ public static class Directory {
 			}
 			// Because of &&, the root is removed only if every child was deleted.
 			if (RemoveRoot) {
-				res = res && RootPath.Delete();
+				res = res && Delete(RootPath);
 			}
 			return res;
 		}

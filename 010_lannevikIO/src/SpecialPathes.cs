@@ -13,6 +13,7 @@ using System.ComponentModel;
 
 namespace lannevik.IO
 {
+    using Text = lannevik.Types.Text;
 
     public static class SpecialPathes
     {
@@ -216,7 +217,7 @@ namespace lannevik.IO
             {
                 // A new unique id each time, so every read gives a different file name; the file
                 // itself is not created.
-                return new Text(TmpPath, UidGenerator.Next.GetHashText(), ".tmp");
+                return new Text(TmpPath, Hashes.GetHashText(UidGenerator.Next), ".tmp");
             }
         }
         public static string CurrentWorkingPath

@@ -1,7 +1,7 @@
 namespace lannevik.Database.PersistentIndex
 {
     using lannevik.Transform;
-    using lannevik.Transform.Serializer;
+    using static lannevik.Transform.Serializer;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -859,7 +859,7 @@ namespace lannevik.IO {
     /// blocks.
     /// </summary>
     public static void Tests () {
-      string pathfile = @"Y:\TEMP\ContainerTests.musco";
+      string pathfile = SpecialPathes.TmpPath + "ContainerTests.musco";
       lannevik.IO.File.Delete(pathfile);
 
       using (MetronStreamsContainer msc = new MetronStreamsContainer(pathfile, lannevik.IO.File.OpenReadWrite)) {

@@ -20,6 +20,14 @@ namespace lannevik.Database
             FoundMultiple = 0x2865            // 10341
         }
 
+        /// <summary>
+        /// The state a call returns when it succeeded.
+        /// </summary>
+        public ExecState Success
+        {
+            get { return ExecState.Ok; }
+        }
+
         #endregion ExecState
     }
 }

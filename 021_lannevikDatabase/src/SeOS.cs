@@ -142,23 +142,23 @@ namespace lannevik.Database
                         ThreadHandling.Sleep(300);
                     }
                 } while (lck == null);
-                counter++;
                 metron_container = new NamedMetronStreamsContainer(seos_path_filename, File.OpenOrCreateReadWrite);
-                // An existing file is opened as a container; otherwise a new one is created with
-                // the block size given to the constructor.
-                if (File.FileExists(seos_path_filename))
-                {
-                    metron_container.OpenExistingContainer();
-                }
-                else
-                {
-                    metron_container.CreateNewContainer(metron_blocksize);
-                }
 
                 Stream persistance_stream;
 
                 try
                 {
+                    // An existing file is opened as a container; otherwise a new one is created with
+                    // the block size given to the constructor.
+                    if (File.FileExists(seos_path_filename))
+                    {
+                        metron_container.OpenExistingContainer();
+                    }
+                    else
+                    {
+                        metron_container.CreateNewContainer(metron_blocksize);
+                    }
+
                     persistance_stream = metron_container.OpenFile(Firm.COLLECTIONS_LIST, true);
                     collections_list = new KeyObjectIndex<string>(DebugInfo + Firm.COLLECTIONS_LIST, persistance_stream);
                     persistance_stream = metron_container.OpenFile(Firm.SEOS_STATES_INDEX, true);
@@ -171,12 +171,15 @@ namespace lannevik.Database
                     // later.
                     disposing = false;
                     connected = true;
+                    // Counted only once connected, so a failed Connect is tried again by the next one.
+                    counter++;
                     return ExecState.Ok;
                 }
                 catch (Exception)
                 {
                     connected = false;
                     metron_container.Dispose();
+                    lck.Close();
                     return ExecState.Failure;
                 }
             }
@@ -960,7 +963,7 @@ namespace lannevik.Database
             }
             if (Log != null)
             {
-                Log.SetDetailsEnabled();
+                Log.SetDetailsEnabled(1L);
             }
         }
 
@@ -2634,7 +2637,7 @@ namespace lannevik.Database
             }
         }
 
-        public (ExecState, Collection) GetCollection(string CollectionName)
+        public (ExecState Status, Collection Collection) GetCollection(string CollectionName)
         {
             WorkingCollection working;
             lock (collections_list)

@@ -18,6 +18,14 @@ namespace lannevik.Database
             {
                 return Left.Position.CompareTo(Right.Position);
             }
+
+            /// <summary>
+            /// Items order by their key.
+            /// </summary>
+            public int CompareTo(object obj)
+            {
+                return Key.CompareTo((obj as StorageItem<TKey>).Key);
+            }
         }
     }
 }

@@ -2,17 +2,18 @@ namespace lannevik.Database
 {
     using System.Collections.Generic;
     using System.Diagnostics;
+    using lannevik.IO;
     using File = lannevik.IO.File;
 
     public partial class SeOS
     {
         /// <summary>
-        /// Manual test scenarios using fixed local paths; running them deletes those files.
+        /// Manual test scenarios using files in the temporary folder; running them deletes those files.
         /// </summary>
         public class Tests
         {
-            private static string seos_path_filename = @"Y:\TEMP\StorageTests.seos";
-            private static string restored_path_filename = @"Y:\TEMP\StorageTests.restored";
+            private static string seos_path_filename = SpecialPathes.TmpPath + "StorageTests.seos";
+            private static string restored_path_filename = SpecialPathes.TmpPath + "StorageTests.restored";
             private static string test_collection_name = "MyTestCollection";
 
             public static void CloningTest()

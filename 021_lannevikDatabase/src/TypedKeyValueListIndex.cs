@@ -17,6 +17,14 @@ namespace lannevik.Database
         {
             internal Dictionary<TValue, TKey> ReversIndex;
 
+            /// <summary>
+            /// Used by Creator.Create, which makes the index from its key type at runtime; the
+            /// stream is assigned afterwards through PersistentStream.
+            /// </summary>
+            public TypedKeyValueListIndex() : this(typeof(TKey).Name + "TypedIndex")
+            {
+            }
+
             public TypedKeyValueListIndex(string DebugInfo) :
                 base(DebugInfo, null, default, default, default)
             {

@@ -12,6 +12,7 @@ using Action = System.Action;
 
 namespace lannevik.Actuator
 {
+	using Enum = System.Enum;
 	[Translation(false)]
 	public partial class ComboTextBox : UserControl, ValueInterface
 	{
@@ -31,7 +32,7 @@ namespace lannevik.Actuator
 			// Must follow InitializeComponent, which sets the mode to Normal.
 			this.enhancedTextbox.Mode = EnhancedTextBoxModes.Enumeration;
 
-			this.AcceptUpDownMode = lannevik.Actuator.AcceptUpDownMode.AltUpDown;
+			this.AcceptUpDownMode = lannevik.Actuator.AcceptUpDownModes.AltUpDown;
 
 			this.enum_value = null;
 
@@ -396,8 +397,8 @@ namespace lannevik.Actuator
 		[EditorBrowsable(EditorBrowsableState.Always)]
 		[Browsable(true)]
 		[Bindable(true)]
-		[DefaultValue(AcceptReturnMode.OpenSelectBox)]
-		public AcceptReturnMode AcceptReturn
+		[DefaultValue(AcceptReturnModes.OpenSelectBox)]
+		public AcceptReturnModes AcceptReturn
 		{
 			get
 			{
@@ -415,8 +416,8 @@ namespace lannevik.Actuator
 		[EditorBrowsable(EditorBrowsableState.Always)]
 		[Browsable(true)]
 		[Bindable(true)]
-		[DefaultValue(lannevik.Actuator.AcceptUpDownMode.AltUpDown)]
-		public AcceptUpDownMode AcceptUpDownMode
+		[DefaultValue(lannevik.Actuator.AcceptUpDownModes.AltUpDown)]
+		public AcceptUpDownModes AcceptUpDownMode
 		{
 			get
 			{

@@ -541,6 +541,7 @@ namespace lannevik.Actuator
 				item1.TabIndex = index * columns.Count + column + 1;
 			}
 			ResumeLayout();
+			if (Parent is TableGrid) (Parent as TableGrid).ColumnMoved(this, column);
 			if (Left) current_column--; else current_column++;
 		}
 
@@ -814,7 +815,7 @@ namespace lannevik.Actuator
 			item.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ControlGrid_MouseDown);
 			item.GotFocus += new EventHandler(this.ControlGrid_GotFocus);
 			if (item is ValueInterface) (item as ValueInterface).ValueChanged += this.ControlGrid_ValueChanged;
-			if (item is LanguageInterface) (item as LanguageInterface).LanguagePaint();
+			if (item is LanguageInterface) (item as LanguageInterface).LanguagePaint(null);
 			item.Width = columns[ColumnIndex].Width;
 			// Cell height is capped at the row height minus 4, so a row 25 high allows at most 21.
 			if (item.Height > Row.Height - 4) item.Height = Row.Height - 4;
@@ -923,8 +924,8 @@ namespace lannevik.Actuator
 		}
 		public void RemoveRow(int Row)
 		{
-			SuspendLayout();
 			if (this.RowCount == 0) return;
+			SuspendLayout();
 
 			foreach (Control item in this[Row])
 			{
@@ -965,12 +966,13 @@ namespace lannevik.Actuator
 			int index;
 			foreach (ControlGridRowItem row_items in rows)
 			{
-				for (index = columns.Count - 1; index >= Index; index--)
+				// The cells from Index on move one place right; columns already holds the new item,
+				// so the old last cell is at Count - 2.
+				for (index = columns.Count - 2; index >= Index; index--)
 				{
-					// item array index findings
 					row_items[index + 1] = row_items[index];
 				}
-				CreateControl(Index, row_items);
+				row_items[Index] = CreateControl(Index, row_items);
 			}
 			ResumeLayout();
 		}

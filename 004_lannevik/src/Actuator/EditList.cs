@@ -6,13 +6,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 
-using lannevik.Compress;
 using lannevik.Framework;
-using lannevik.Class.File;
 using lannevik.Dialog;
-using lannevik.Class.Action;
 using lannevik.Generics;
-using lannevik.Pure.Executioner;
 using lannevik.Sys;
 using lannevik.Types;
 

@@ -1,6 +1,6 @@
 using lannevik.Basic.Colors;
 using lannevik.Dialog;
-using lannevik.Dialog.xForm;
+using static lannevik.Dialog.xForm;
 using lannevik.IO;
 using lannevik.IO.Filesystem;
 using lannevik.Media;
@@ -19,6 +19,7 @@ using static lannevik.Framework.Setting;
 namespace lannevik.Actuator
 {
 	using Keyboard = lannevik.Keyboard.xKeys;
+	using Text = lannevik.Types.Text;
 
 	public class FileFolderSelectionList : GiantSelectionList, Interface.ValueInterface
 	{
@@ -96,8 +97,8 @@ namespace lannevik.Actuator
 					// a backslash.
 					if (path.Length > 3)
 					{
-						path.Truncate("\\", Text.Order.Last, Text.Order.Last, true);
-						path.Truncate("\\", Text.Order.Last, Text.Order.Last, true);
+						path.Truncate("\\", lannevik.Types.Text.Order.Last, lannevik.Types.Text.Order.Last, true);
+						path.Truncate("\\", lannevik.Types.Text.Order.Last, lannevik.Types.Text.Order.Last, true);
 						path.Append("\\");
 						Value = path.ToString();
 					}
@@ -112,8 +113,8 @@ namespace lannevik.Actuator
 						// A network path may or may not end in a backslash, so the trailing one is
 						// only cut when present.
 						if (path.EndsWith("\\", true))
-							path.Truncate("\\", Text.Order.Last, Text.Order.Last, true);
-						path.Truncate("\\", Text.Order.Last, Text.Order.Last, false);
+							path.Truncate("\\", lannevik.Types.Text.Order.Last, lannevik.Types.Text.Order.Last, true);
+						path.Truncate("\\", lannevik.Types.Text.Order.Last, lannevik.Types.Text.Order.Last, false);
 						path.Append("\\");
 						Value = path.ToString();
 					}
@@ -125,8 +126,8 @@ namespace lannevik.Actuator
 				{
 					if (path.Length > 2)
 					{
-						path.Truncate("\\", Text.Order.Last, Text.Order.Last, true);
-						path.Truncate("\\", Text.Order.Last, Text.Order.Last, false);
+						path.Truncate("\\", lannevik.Types.Text.Order.Last, lannevik.Types.Text.Order.Last, true);
+						path.Truncate("\\", lannevik.Types.Text.Order.Last, lannevik.Types.Text.Order.Last, false);
 						path.Append("\\");
 						Value = path.ToString();
 					}
@@ -180,10 +181,10 @@ namespace lannevik.Actuator
 		private void FirstTime()
 		{
 			// Values of three chars or less are reset to the root list on first focus.
-			if (((string)this.GetInvoke<object>("Value")).Length <= 3)
-				this.SetInvoke<object>("Value", "\\");
+			if (((string)GenericInvoker.GetInvoke<object>(this, "Value")).Length <= 3)
+				GenericInvoker.SetInvoke<object>(this, "Value", "\\");
 
-			this.GenericFunctionInvoker<bool>("Focus");
+			this.Invoke((Func<bool>)Focus);
 
 			if (this.Selected < 0)
 				this.Selected = 0;
@@ -201,17 +202,19 @@ namespace lannevik.Actuator
 
 
 
+		// Where two special folders are one folder (on Unix the documents folder is the home folder),
+		// the later name is kept.
 		private static readonly xDictionary<string, string> special_pathes = new xDictionary<string, string>
 		{
-			{ SpecialPathes.UserPath			, "UserPath" },
-			{ SpecialPathes.UserDesktopPath		, "UserDesktopPath" },
-			{ SpecialPathes.CommonDesktopPath	, "CommonDesktopPath" },
-			{ SpecialPathes.DocumentsPath		, "DocumentsPath" },
-			{ SpecialPathes.DownloadPath		, "DownloadPath" },
-			{ SpecialPathes.PicturePath			, "PicturePath" },
-			{ SpecialPathes.MusikPath			, "MusikPath" },
-			{ SpecialPathes.VideoPath			, "VideoPath" },
-			{ SpecialPathes.UserProfileAppDataPath,"UserProfileAppDataPath" }
+			[SpecialPathes.UserPath] = "UserPath",
+			[SpecialPathes.UserDesktopPath] = "UserDesktopPath",
+			[SpecialPathes.CommonDesktopPath] = "CommonDesktopPath",
+			[SpecialPathes.DocumentsPath] = "DocumentsPath",
+			[SpecialPathes.DownloadPath] = "DownloadPath",
+			[SpecialPathes.PicturePath] = "PicturePath",
+			[SpecialPathes.MusikPath] = "MusikPath",
+			[SpecialPathes.VideoPath] = "VideoPath",
+			[SpecialPathes.UserProfileAppDataPath] = "UserProfileAppDataPath"
 		};
 
 		private static System.Drawing.Image folder_up_invers = Picture.Invert(Resources.folder_up_lannevik);
@@ -334,6 +337,33 @@ namespace lannevik.Actuator
 
 		public event EventHandler SpecialPathSelected;
 
+		/// <summary>
+		/// Raised when an item is opened: double-clicked, or Enter pressed on it.
+		/// </summary>
+		public event SelectedItemEventHandler DoubleClickedItem;
+
+		protected override void OnMouseDoubleClick(MouseEventArgs e)
+		{
+			base.OnMouseDoubleClick(e);
+			OnDoubleClickedItem();
+		}
+
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+			if (e.KeyCode == Keys.Return && !e.Handled)
+			{
+				e.Handled = true;
+				OnDoubleClickedItem();
+			}
+		}
+
+		private void OnDoubleClickedItem()
+		{
+			if (this.Selected >= 0)
+				DoubleClickedItem?.Invoke(this, new SelectedItemEventArgs(this.Selected, this.SelectedItem<SelectionItem>(), null));
+		}
+
 		private void FileFolderSelectionList_SelectionChanged(object sender, EventArgs e)
 		{
 			OnValueChanged(e);
@@ -360,7 +390,12 @@ namespace lannevik.Actuator
 			/// Standard combines Local, Network and Special (1 + 2 + 4); Devices is not included.
 			/// </summary>
 			Standard = 7,
+			/// <summary>
+			/// Recently used folders; the dialog has no tab of its own for them.
+			/// </summary>
+			History = 16,
 			All = 0xFFFF,
+			PortableDevices = Devices, Drives = Local, SpecialFolders = Special,
 		}
 
 		public Type ValueType => typeof(string);
@@ -469,6 +504,11 @@ namespace lannevik.Actuator
 					{
 						if (si.Path != "<=")
 						{
+							// As for Network: a folder set without its closing backslash gets one
+							// before the item name.
+							if (!value.EndsWith("\\", true))
+								value.Append('\\');
+
 							if (si.UsageType == UsageType.Directory)
 								value.Append(si.Name, "\\");
 							else
@@ -510,8 +550,9 @@ namespace lannevik.Actuator
 				Text old_name = null;
 
 				// The list mode follows the shape of the value: a leading backslash means Network,
-				// a drive letter and colon mean Local. Any other value keeps the current mode.
-				if (((Text)value).StartsWith("\\", true))
+				// a drive letter and colon mean Local. Any other value, and the root marker "\\" of
+				// every mode, keeps the current mode.
+				if (((Text)value).StartsWith("\\", true) && ((Text)value).Length > 1)
 					ListMode = ListModes.Network;
 				else
 				if (((Text)value).Length >= 2 && ((Text)value)[1] == ':')
@@ -585,8 +626,8 @@ namespace lannevik.Actuator
 									// A file path is split into its last part (the file name, kept
 									// for re-selection) and the folder before it, which then gets
 									// exactly one trailing backslash.
-									old_name = folder.Split('\\', false, true, Text.Order.Last);
-									folder = folder.Split('\\', false, true, Text.Order.Last, Text.Order.First);
+									old_name = folder.Split('\\', false, true, lannevik.Types.Text.Order.Last);
+									folder = folder.Split('\\', false, true, lannevik.Types.Text.Order.Last, lannevik.Types.Text.Order.First);
 									folder.TrimEnd('\\');
 									folder.AppendChar('\\');
 								}

@@ -239,7 +239,7 @@ namespace lannevik.Actuator
         {
           get
           {
-              return Value;
+              return (string)Value;
           }
           set
           {

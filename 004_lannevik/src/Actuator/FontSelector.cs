@@ -12,6 +12,7 @@ using lannevik.Types;
 
 namespace lannevik.Actuator
 {
+	using Text = lannevik.Types.Text;
 	/// <summary>
 	/// Read-only field showing a font description. A click or Return opens a FontDialog.
 	/// </summary>
@@ -27,7 +28,7 @@ namespace lannevik.Actuator
 			InitializeComponent();
 
 			BorderStyle = BorderStyle.None;
-			BackColor = Colors.ColorsConst.RegularBackColor;
+			BackColor = Basic.Colors.ColorsConst.RegularBackColor;
 			TextBoxReadOnly = true;
 			Click += iconButton_Click;
 			ValueType = typeof(Font);

@@ -14,6 +14,8 @@ using System.Threading;
 
 namespace lannevik.Actuator
 {
+using Text = lannevik.Types.Text;
+
 public class GiantSelectionList: SelectionList
 {
 	private Semaphore sema=new Semaphore(1,1);
@@ -221,7 +223,7 @@ public class GiantSelectionList: SelectionList
 		foreach(GiantSelectionListItemCacheItem item in data_cache)
 		{
 			T Value=(T)item.Tag;
-			if(StringExtensions.Compare((string)Fields.GetFieldValue(Value,FieldName),CompareIt)==0)
+			if(lannevik.Types.StringExtensions.Compare((string)Fields.GetFieldValue(Value,FieldName),CompareIt)==0)
 			{
 				ret.Add(new SelectionListItem<T>(index,item.ListViewItem,Value));
 			}
@@ -277,7 +279,7 @@ public class GiantSelectionList: SelectionList
 		// Indices are removed from highest to lowest, so each removal leaves the lower indices
 		// still to be removed where they were. Example: removing {2,5} takes out 5 first, then 2.
 		// Out-of-range and negative indices, such as the -1 from a failed Find, are skipped.
-		QuickSort.SortTyped<int>(Index,BasicComparers.IntDescending);
+		QuickSort.SortTyped<int>(Index,BasicComparers.IntDescending,false);
 		int                 sel             =Selected             ;
 		int                 back            =0                    ;
 
@@ -625,7 +627,7 @@ public class GiantSelectionList: SelectionList
 											Text tmp=new Text(FieldValue);
 											if(tmp.Length!=0)
 											{
-												showtests[i]=tmp.MatchesPlaceholder(filter_values[i].value);
+												showtests[i]=tmp.MatchesPlaceholder(filter_values[i].value,false);
 												if(filter_values[i].invert)
 												{
 													showtests[i]=showtests[i]^filter_values[i].invert;

@@ -2,7 +2,8 @@ namespace lannevik.Actuator
     {
     public enum AcceptReturnModes
         {
-        None, NextField, OpenSelectBox
+        None, NextField, OpenSelectBox,
+        NotUsed = None
         }
 
     public enum AcceptUpDownModes
@@ -15,4 +16,39 @@ namespace lannevik.Actuator
         }
 
     public delegate void SelectedItemEventHandler(object sender, SelectedItemEventArgs e);
+
+    /// <summary>
+    /// The button an OkCancel bar reports through Choosen; each value equals the matching
+    /// DialogResult (OkCancelDialog casts it).
+    /// </summary>
+    public enum OkCancelResults
+        {
+        Ok = 1, Cancel = 2, Abort = 3, Ignore = 5, Yes = 6, No = 7,
+        OK = Ok, CANCEL = Cancel
+        }
+
+    /// <summary>
+    /// Button flags of OkCancel: Style shows, DetailsEnabled enables, CloseFormOn closes. The
+    /// upper-case and other spellings are aliases; AlwaysHide and Close are the OK button that
+    /// hides the window, ClickHide leaves nothing clickable.
+    /// </summary>
+    [System.Flags]
+    public enum OkClickStyles
+        {
+        None = 0, Ok = 1, Cancel = 2, Help = 4, Save = 8, Ignore = 16, Abort = 32, Yes = 64, No = 128,
+        OkCancel = Ok | Cancel, OkCancelHelp = OkCancel | Help, YesNo = Yes | No,
+        SaveAbortIgnore = Save | Abort | Ignore, All = 255,
+        OK = Ok, CANCEL = Cancel, ALL = All, Any = All, AlwaysHide = Ok, Close = Ok, ClickHide = None
+        }
+
+    public delegate void OkCancelChoosen(OkCancelResults Result);
+
+    /// <summary>
+    /// TickBox states; Uncheked 0 and Checked 1 match Convert.ToInt32(bool) in TickBox.Checked.
+    /// </summary>
+    public enum TickStates
+        {
+        Uncheked = 0, Checked = 1, Undecided = 2,
+        False = Uncheked, True = Checked, Yes = Checked, true_state = Checked
+        }
     }

@@ -106,7 +106,7 @@ namespace lannevik.Actuator
                     // none again.
                     if (control.Hotkey == (sender as HotkeyActionAssignmentActuator).Hotkey)
                     {
-                        control.Value.ho = Keys.None;
+                        control.Hotkey = xKeys.None;
                     }
                 }
             }
@@ -119,11 +119,11 @@ namespace lannevik.Actuator
         /// </summary>
         private Int32 HotkeyFunktionAssignCompare(HotkeyActionAssignmentActuator Left, HotkeyActionAssignmentActuator Right)
         {
-            return BasicComparers.StringAscending(Left.Value.FunctionName, Right.Value.FunctionName);
+            return BasicComparers.StringAscending(((HotkeyActionAssignment)Left.Value).Name, ((HotkeyActionAssignment)Right.Value).Name);
         }
 
         /// <summary>
-        /// A row stays visible only if its MethodName matches every filter text. Hidden rows remain
+        /// A row stays visible only if its Name matches every filter text. Hidden rows remain
         /// in Items.
         /// </summary>
         private void FilterUpdate(List<Text> Values, FieldIdentifiers FieldIdentifiers)
@@ -133,7 +133,7 @@ namespace lannevik.Actuator
             verticalScrollPanel.SuspendLayout();
             foreach (HotkeyActionAssignmentActuator item in verticalScrollPanel.Items)
             {
-                if (!Fields.MatchesAllFields((item.Value as HotkeyMethodAssignment).MethodName, Values, true))
+                if (!Fields.MatchesAllFields((item.Value as HotkeyActionAssignment).Name, Values, true))
                     item.Visible = false;
                 else
                     item.Visible = true;
@@ -155,7 +155,7 @@ namespace lannevik.Actuator
                 foreach (HotkeyActionAssignmentActuator item in verticalScrollPanel.Items)
                 {
                     if (item.IsModified)
-                        hotkeyActionAssignments.Add(item.Value);
+                        hotkeyActionAssignments.Add((HotkeyActionAssignment)item.Value);
                 }
                 return hotkeyActionAssignments;
             }
@@ -208,7 +208,7 @@ namespace lannevik.Actuator
                 List<HotkeyActionAssignment> r = new List<HotkeyActionAssignment>();
                 foreach (HotkeyActionAssignmentActuator item in verticalScrollPanel.Items)
                 {
-                    r.Add(item.Value);
+                    r.Add((HotkeyActionAssignment)item.Value);
                 }
                 return r;
             }

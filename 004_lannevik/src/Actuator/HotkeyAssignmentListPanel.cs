@@ -6,7 +6,7 @@ namespace lannevik.Actuator
 	using Keyboard;
 	using Framework;
 	using Generics;
-	using Dialog;
+	using lannevik.Dialog;
 	using Types;
 	using static lannevik.Generics.FieldIdentifiers;
 
@@ -96,7 +96,7 @@ namespace lannevik.Actuator
 
 		private int HotkeyFunktionAssignCompare(HotkeyAssignmentActuator Left, HotkeyAssignmentActuator Right)
 		{
-			return BasicComparers.StringAscending(Left.Value.FunctionName, Right.Value.FunctionName);
+			return BasicComparers.StringAscending(((HotkeyMethodAssignment)Left.Value).MethodName, ((HotkeyMethodAssignment)Right.Value).MethodName);
 		}
 
 
@@ -133,7 +133,7 @@ namespace lannevik.Actuator
 				if (Setting.Designtime) return null;
 
 				List<HotkeyMethodAssignment> values = new List<HotkeyMethodAssignment>();
-				foreach (HotkeyAssignmentActuator item in verticalScrollPanel.Items) values.Add(item.Value);
+				foreach (HotkeyAssignmentActuator item in verticalScrollPanel.Items) values.Add((HotkeyMethodAssignment)item.Value);
 				return values;
 			}
 			set
@@ -167,7 +167,7 @@ namespace lannevik.Actuator
 				List<HotkeyMethodAssignment> values = new List<HotkeyMethodAssignment>();
 				foreach (HotkeyAssignmentActuator item in verticalScrollPanel.Items)
 				{
-					if (item.IsModified) values.Add(item.Value);
+					if (item.IsModified) values.Add((HotkeyMethodAssignment)item.Value);
 				}
 				return values;
 			}

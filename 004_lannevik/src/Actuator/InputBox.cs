@@ -162,10 +162,10 @@ namespace lannevik.Actuator
 
 			if (selecting)
 			{
-				int selected_min = Minor(position, selected_start);
+				int selected_min = Generics.GenericMajorMinor.Minor(position, selected_start);
 				// The highlight is clamped to offset so that only the visible part is shaded.
-				selected_min = Major(selected_min, offset);
-				int selected_max = Major(position, selected_start);
+				selected_min = Generics.GenericMajorMinor.Major(selected_min, offset);
+				int selected_max = Generics.GenericMajorMinor.Major(position, selected_start);
 				selected_string = text.Subtext(selected_min, selected_max - selected_min);
 				System.Drawing.SizeF size = g.MeasureString(selected_string, Font, frame_size, format);
 				selection_position = new System.Drawing.Point((int)g.MeasureString(text.Subtext(offset, selected_min - offset), Font, frame_size, format).Width + p.X, p.Y);
@@ -222,7 +222,7 @@ namespace lannevik.Actuator
 					return true;
 
 				case xKeys.Back: // Back space
-					DeleteChar(Types.Text.Order.Back);
+					DeleteChar(Types.Text.Order.Backward);
 					selecting = false;
 					return true;
 

@@ -38,6 +38,13 @@ namespace lannevik.Actuator
         public OkClickStyles CloseFormOn { get; set; } = OkClickStyles.OkCancel;
 
         /// <summary>
+        /// Other name of CloseFormOn.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public OkClickStyles CloseForm { get => CloseFormOn; set => CloseFormOn = value; }
+
+        /// <summary>
         /// Only affects the keyboard path; clicking the button is unaffected.
         /// </summary>
         [Category("_lannevik")]

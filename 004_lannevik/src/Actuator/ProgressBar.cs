@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using lannevik.Basic;
 using lannevik.Basic.Colors;
-using lannevik.Basic.Logic;
 
 namespace lannevik.Actuator
     {

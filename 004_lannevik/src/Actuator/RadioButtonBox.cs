@@ -15,6 +15,7 @@ using lannevik.Framework;
 
 namespace lannevik.Actuator
 {
+	using Enum = System.Enum;
     /// <summary>
     /// Group box with one radio button per caption, sized to fit the widest caption.
     /// </summary>

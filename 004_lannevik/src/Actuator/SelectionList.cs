@@ -9,11 +9,9 @@ using System.Threading;
 using System.Windows.Forms;
 using lannevik.Basic;
 using lannevik.Basic.Colors;
-using lannevik.Basic.Conversion;
 using lannevik.Dialog;
 using lannevik.Framework;
 using lannevik.Generics;
-using lannevik.Generics.Reflection;
 using lannevik.Generics.Sort;
 using lannevik.Interface;
 using lannevik.Threads;
@@ -24,6 +22,8 @@ using Microsoft.CSharp;
 
 namespace lannevik.Actuator
 {
+	using Text = lannevik.Types.Text;
+
 	[Serializable]
 	[Designer("System.Windows.Forms.Design.ParentControlDesigner, System.Design", typeof(IDesigner))]
 	public partial class SelectionList : PatchedListView, LanguageInterface, PersistenceInterface
@@ -164,7 +164,7 @@ namespace lannevik.Actuator
 		{
 			if (InvokeRequired)
 			{
-				Invoke(new Action<int, FontStyle>(SetFontStyle), Item, FontStyle);
+				Invoke(new Action<T, FontStyle>(SetFontStyle), Item, FontStyle);
 			}
 			else
 			{
@@ -601,8 +601,8 @@ namespace lannevik.Actuator
 						if (Setting.Runtime)
 						{
 							// The header key is LanguagePrefix or the control Name, then "." and
-							// the column name. A result starting with "~" counts as untranslated
-							// and falls back to the column Text.
+							// the column name. A result starting with "~", or the key itself (no
+							// entry), counts as untranslated and falls back to the column Text.
 							if (language_prefix.IsEmpty())
 							{
 								str = Language.Translate[name + "." + column_items[i].Name];
@@ -613,7 +613,7 @@ namespace lannevik.Actuator
 							}
 						}
 
-						if (str[0] == '~')
+						if (str[0] == '~' || str == (language_prefix.IsEmpty() ? name : language_prefix) + "." + column_items[i].Name)
 						{
 							if (column_items[i].Text.IsNotEmpty())
 							{
@@ -1106,7 +1106,7 @@ namespace lannevik.Actuator
 							}
 						}
 
-						if (Text[0] == '~')
+						if (Text[0] == '~' || Text == (language_prefix.IsEmpty() ? name : language_prefix) + "." + column_items[i].Name)
 						{
 							if (column_items[i].Text.IsNotEmpty())
 							{
@@ -1152,6 +1152,24 @@ namespace lannevik.Actuator
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[DefaultValue(false)]
 		public bool Locked {get;set;}
+
+		/// <summary>
+		/// Rows added while the list was disabled (e.g. between Suspend and Resume) are drawn when
+		/// it is enabled again.
+		/// </summary>
+		[Category("_lannevik")]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+		[DefaultValue(true)]
+		public bool UpdateOnEnabled {get;set;} = true;
+
+		protected override void OnEnabledChanged(EventArgs e)
+		{
+			base.OnEnabledChanged(e);
+			if (UpdateOnEnabled && base.Enabled)
+			{
+				Invalidate();
+			}
+		}
 
 		[Category("_lannevik")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
@@ -1940,7 +1958,7 @@ namespace lannevik.Actuator
 		{
 			if (InvokeRequired)
 			{
-				Invoke(new Action<int, Color>(SetBackcolor), Item, Color);
+				Invoke(new Action<T, Color>(SetBackcolor), Item, Color);
 			}
 			else
 			{
@@ -2000,7 +2018,7 @@ namespace lannevik.Actuator
 		{
 			if (InvokeRequired)
 			{
-				Invoke(new Action<int, Color>(this.SetForecolor), Item, Color);
+				Invoke(new Action<T, Color>(this.SetForecolor), Item, Color);
 			}
 			else
 			{
@@ -2022,6 +2040,28 @@ namespace lannevik.Actuator
 			else
 			{
 				return ListViewItem.Index;
+			}
+		}
+
+		/// <summary>
+		/// Index of the row whose object equals Tag, or -1.
+		/// </summary>
+		public virtual int Find<T>(T Tag)
+		{
+			if (InvokeRequired)
+			{
+				return (int)Invoke(new Func<T, int>(Find<T>), Tag);
+			}
+			else
+			{
+				for (int i = 0; i < Items.Count; i++)
+				{
+					if (Tag.Equals(Items[i].Tag))
+					{
+						return i;
+					}
+				}
+				return -1;
 			}
 		}
 
@@ -2220,7 +2260,7 @@ namespace lannevik.Actuator
 
 				// Indices are removed from highest to lowest, so each removal leaves the lower
 				// indices still valid. For example, [1, 3] removes 3 first, then 1.
-				QuickSort.SortTyped(Index, BasicComparers.IntDescending);
+				QuickSort.SortTyped(Index, BasicComparers.IntDescending, false);
 				m = Selected;
 				ret = 0;
 				try

@@ -12,6 +12,7 @@ using System.Windows.Forms;
 
 namespace lannevik.Actuator
 {
+	using Enum = System.Enum;
     /// <summary>
     /// ParentControlDesigner lets the designer drop SelectorButtons into the box.
     /// </summary>

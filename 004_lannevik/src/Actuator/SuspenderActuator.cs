@@ -4,10 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using lannevik.Actuator;
 using lannevik.Basic;
-using lannevik.Collections;
-using lannevik.Generic.Boxer;
 using lannevik.Generic;
-using lannevik.Reflector;
 using lannevik.StringExtensions;
 using lannevik.Threads;
 using System.Drawing.Text;
@@ -55,7 +52,7 @@ namespace lannevik.Actuator
             // never reach 1.
             for (int i = 0; i< color_steps; i++)
             {
-                Color right = Colors.ColorAction.Fading(EndColor, StartColor, i * (1 / (float)color_steps));
+                Color right = Basic.Colors.ColorAction.Fading(EndColor, StartColor, i * (1 / (float)color_steps));
                 pens[i] = new Pen(right);
                 brushes[i] = new SolidBrush(right);
             };
@@ -142,7 +139,7 @@ namespace lannevik.Actuator
         {
             // 100×100 gives radius 48 and ball 19, then radius 39, so the balls stay inside the
             // control.
-            radius = Numeric.Minor(Width / 2, Height / 2) - 2;
+            radius = lannevik.Generics.GenericMajorMinor.Minor(Width / 2, Height / 2) - 2;
             var ball_size = (int)(radius * 40 / 100);
             radius -= ball_size / 2;
             var ball = new Size(ball_size, ball_size);

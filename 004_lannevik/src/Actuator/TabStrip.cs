@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 
 using lannevik.Basic.Colors;
-using lannevik.Basic.Logic;
 using lannevik.Text;
 using lannevik.Delegates;
 

@@ -69,7 +69,7 @@ namespace lannevik.Actuator
             }
         }
         public void SetTime(Time Time) {
-            string str = Time.ToString(Time.Formats.HHMM);
+            string str = Time.ToString(Time.Formats.HourMinute);
             maskedTextBoxTime.Text = str;
         }
         public Time GetTime() {

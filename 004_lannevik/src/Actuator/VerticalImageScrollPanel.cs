@@ -280,6 +280,8 @@ namespace lannevik.Actuator
 
     }
 
+    public delegate void ImageRequired(object sender, ImageRequiredEventArgs e);
+
     // Provides data for the add event handlers.
     public class ImageRequiredEventArgs : EventArgs
     {

@@ -200,7 +200,7 @@ namespace lannevik.Actuator
 		public int Add()
         {
 			// Creates the item from the type name in ItemsTypeName.
-			Control i = Creator.Create(ItemsTypeName);
+			Control i = (Control)Creator.Create(ItemsTypeName);
             return Add(i);
         }
 		/// <summary>

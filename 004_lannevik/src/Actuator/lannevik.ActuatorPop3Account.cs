@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using lannevik.Basic.Node;
 using lannevik.Basic.Colors;
 using lannevik.Generics.Actuator;
 using lannevik.Structure.Mail;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 
 using lannevik.Basic.Colors;
-using lannevik.Types.Cast;
 
 namespace lannevik.Actuator
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using lannevik.Basic.Colors;
-using lannevik.PureDoMOS.Sys;
 
 namespace lannevik.Actuator
 {

@@ -9,12 +9,10 @@ namespace lannevik.Basic {
 	using lannevik.IO.Http;
 	using lannevik.Java;
 	using lannevik.Sys;
-	using lannevik.Sys.Exceptions;
 	using lannevik.Sys.Log;
 	using lannevik.Threads;
 	using lannevik.Types;
 	using lannevik.Universal;
-	using lannevik.XML;
 
 	/// <summary>  licence handling object.</summary>
 	public class LicenseCode {
@@ -82,7 +80,7 @@ namespace lannevik.Basic {
 			var major = osVersion.Version.Major;
 			var minor = osVersion.Version.Minor;
 
-			string s = Registry.GetValue(RegistryBranches.HKLM, @"SOFTWARE\Microsoft\Cryptography", "MachineGuid");
+			string s = Registry.GetValue(lannevik.Sys.RegistryBranches.HKLM, @"SOFTWARE\Microsoft\Cryptography", "MachineGuid");
 			if (s.IsEmpty()) {
 				Logger.Write(MsgLogLevel.Error, "LIC", "OS failure: " + major + "." + minor);
 				MessageBox.Show("The operating system does not meet the minimum requirements!", "Fatal error!", MessageBoxButtons.OK, MessageBoxIcon.Hand);

@@ -37,7 +37,7 @@ namespace lannevik.Basic
         public Resources(string resource_filename)
         {
             // The resource file is looked for beside the executable first. Only if it is missing
-            // there is the fixed fallback directory used.
+            // there is the Resources folder of the shared lannevik data folder used.
             pathfilename = SpecialPathes.ExePath;
             pathfilename = pathfilename + @"\" + resource_filename;
             if (lannevik.IO.File.FileExists(pathfilename))
@@ -45,7 +45,7 @@ namespace lannevik.Basic
                 reader = new ResourceReader(pathfilename);
                 return;
             }
-            pathfilename = @"O:\Daten\VisualStudio2012\Resources\" + resource_filename;
+            pathfilename = SpecialPathes.CommonDataLannevikPath + @"Resources\" + resource_filename;
             // The fallback path is opened without an existence check, so a missing file surfaces
             // as an exception from this constructor.
             reader = new ResourceReader(pathfilename);

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using lannevik.Types;
 
 namespace lannevik.Basic {
+	using Text = lannevik.Types.Text;
 	// -----------------------------------------------------
 	//
 	// -----------------------------------------------------

@@ -1,7 +1,6 @@
 using lannevik.Basic;
 using lannevik.Framework;
 using lannevik.IO;
-using lannevik.Linq;
 using lannevik.Types;
 using Microsoft.CSharp;
 using System;
@@ -12,6 +11,7 @@ using System.Reflection;
 
 namespace lannevik.Compiler
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Compiles a snippet as the body of a static method returning dynamic, then runs it. Every
     /// lannevik DLL in the working directory is referenced so scripts can use the library types.

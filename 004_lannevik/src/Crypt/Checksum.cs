@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 
 namespace lannevik.Crypt
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Every file and stream reader uses the same 8 KB buffer size.
     /// </summary>
@@ -130,9 +131,9 @@ namespace lannevik.Crypt
             long pos = 0;
             long maxpos;
 
-            // Length is read once, before hashing starts, so the stream must support Length. An
-            // empty stream never enters the loop, so there is no division by zero.
-            maxpos = Stream.Length;
+            // Length is read once, before hashing starts. A decrypting or decompressing stream
+            // has no length, so then no progress is reported.
+            maxpos = Stream.CanSeek ? Stream.Length : 0;
             byte[] buffer = new byte[BUFFER_SIZE];
             MD5Stream md5 = new MD5Stream(Stream, true);
 
@@ -141,7 +142,7 @@ namespace lannevik.Crypt
             while ((numRead = md5.Read(buffer, 0, BUFFER_SIZE)) > 0)
             {
                 pos += numRead;
-                if (ProgressCallback != null)
+                if (ProgressCallback != null && maxpos > 0)
                     ProgressCallback((double)((pos * 100) / maxpos), pos, maxpos);
             }
             // The stream is closed before MD5Hash is read, which places the hash read after the

@@ -1,8 +1,6 @@
 using System;
 using lannevik.Transform;
-using lannevik.SysTools;
 using lannevik.Actuator;
-using lannevik.Tracing;
 
 namespace lannevik.Database
 {

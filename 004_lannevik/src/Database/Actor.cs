@@ -7,6 +7,7 @@ using lannevik.Types;
 
 namespace lannevik.Database
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Wraps one SQLite command, with its adapter and command builder, over a connection. When
     /// built with Transaction set, every write goes into one open transaction until Flush or

@@ -63,7 +63,7 @@ namespace lannevik.Database
 
         public event EventHandler InConclusion;
 
-        public bool Restore(Form Owner, Mongo2x MongoDB, Func<Result> RequestPermission)
+        public bool Restore(Form Owner, Mongo2x MongoDB, Func<Universal.Result> RequestPermission)
         {
             restore_data = new RestoreData();
             restore_data.PathFilename = SpecialPathes.DocumentsLannevikAppNamePath + "Backup\\";

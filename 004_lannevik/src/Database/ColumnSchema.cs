@@ -9,6 +9,7 @@ using lannevik.Types;
 
 namespace lannevik.Database
 {
+    using Text = lannevik.Types.Text;
     public class ColumnData
     {
         public int Index;

@@ -14,7 +14,7 @@ namespace lannevik.Database
       public DataPod(string DatabasePathFilename, string Tablename)
          : base(new SQLiteConnector(DatabasePathFilename), Tablename, true)
       {
-         connector.Open(); 
+         // The Actor built by the base constructor has opened the connector already.
          if (!this.TableExists)
          { this.CreateTable(); this.Flush(); }
       }

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using lannevik.Tracing;
 using lannevik.Threads;
 using lannevik.Framework;
 using lannevik.Transform;
-using lannevik.SysTools;
 using lannevik.IO;
-using lannevik.Droid;
 using lannevik.Generics;
-using lannevik.Math;
 using System.Linq.Expressions;
 using lannevik.Universal;
 using System.ComponentModel;

@@ -6,7 +6,7 @@ using System;
 using lannevik.Types;
 using System.Collections.Generic;
 using lannevik.Actuator;
-using lannevik.PureDoMOS;
+using static lannevik.Database.PureDoMOS;
 
 namespace lannevik.Database
 {
@@ -19,7 +19,7 @@ namespace lannevik.Database
         /***********************************************************************/
         /********** STATIC FUNKTIONEN **********/
         public static Run<CommonStatus> BackupDoMOS(Form Owner
-            , PureDoMOS.PureDoMOS DB
+            , PureDoMOS DB
             , EventHandler<Logging> BackupCompleted
             , Logging Log = null)
         {
@@ -43,9 +43,10 @@ namespace lannevik.Database
                 Log.ShowDialog(Owner);
             }
 
-            var BackupTyp = PureDoMOS.PureDoMOS.BackupType.AllNodes;
-            // Only an explicit true selects DataNodes; false or null keeps AllNodes.
-            if (dBackup.AllocatedOnly == true) { BackupTyp = PureDoMOS.PureDoMOS.BackupType.DataNodes; }
+            // All nodes are written as XML (what Restore reads back); only an explicit true selects
+            // the binary form of the stored data records.
+            var BackupTyp = PureDoMOS.BackupType.XML;
+            if (dBackup.AllocatedOnly == true) { BackupTyp = PureDoMOS.BackupType.Binary; }
 
             // The backup runs through Runner.Func with the choices read from the dialog after it
             // closed.
@@ -58,17 +59,17 @@ namespace lannevik.Database
                 , dBackup.Keycode);
         }
         /// <summary>
-        /// Connects in Fileaccess mode, restores, and always disconnects with Ok, whatever status
-        /// RestoreXML returned.
+        /// Connects replacing any existing file (as PureDoMOS.RestoreDatabase does), restores, and
+        /// always disconnects with Ok, whatever status RestoreXML returned.
         /// </summary>
         public CommonStatus Restore(Logging Log, string DomosPathFilename, string SourcePathFilename
             , bool IsCompressed = false, bool IsEncrypted = false, string Keycode = null)
         {
             if (Log != null) { Log.Log("Initializing"); }
 
-            PureDoMOS.PureDoMOS DB = new PureDoMOS.PureDoMOS(DomosPathFilename);
+            PureDoMOS DB = new PureDoMOS(DomosPathFilename);
             // An exception from Connect or RestoreXML skips the Disconnect below.
-            DB.Connect("Restore", PureDoMOS.PureDoMOS.ConnectModes.Fileaccess);
+            DB.Connect("Restore", PureDoMOS.ConnectModes.OverrideExisting);
             CommonStatus result = DB.RestoreXML(Log, SourcePathFilename, IsCompressed, IsEncrypted, Keycode);
             DB.Disconnect(CommonStatus.Ok);
 

@@ -1,3 +1,5 @@
+using lannevik.Types;
+
 namespace lannevik.Database
 {
 	using SysIO = System.IO;
@@ -512,6 +514,11 @@ namespace lannevik.Database
 			return Remove(Collection, new QueryItem("UID", UID, QueryCompareType.EQUAL));
 		}
 
+		public bool Remove(string Collection, string UID)
+		{
+			return RemoveId(Collection, UID);
+		}
+
 		public bool RemoveId<T>(string Collection, T Data) where T :RecordBase
 		{
 			return Remove<T>(Collection, new QueryItem("UID", Data.UID, QueryCompareType.EQUAL));
@@ -663,6 +670,11 @@ namespace lannevik.Database
 		public bool UpdateId(string Collection, object Item, string UID)
 		{
 			return UpdateDoc(Collection, lannevik.Transform.NetToMongo.Get(Item), UID);
+		}
+
+		public bool Update(string Collection, object Item, string UID)
+		{
+			return UpdateId(Collection, Item, UID);
 		}
 
 
@@ -928,6 +940,15 @@ namespace lannevik.Database
 			return ret;
 		}
 
+		/// <summary>
+		/// Worker of BackupAndRestore.Backup: writes the backup the dialog described and keeps the
+		/// outcome in Data.status.
+		/// </summary>
+		public void Backup(lannevik.Structure.BackupData Data, lannevik.Dialog.Logging Log)
+		{
+			Data.status = BackupMongoRun(Log, Data.Path + Data.Filename, Data.IsCompressed, Data.IsCrypted, Data.Keycode);
+		}
+
 		public long BlobCount()
 		{
 			MongoDB.Driver.MongoCollection<MongoDB.Bson.BsonDocument> coll = this.database.GridFS.Files;
@@ -1111,7 +1132,7 @@ namespace lannevik.Database
 			{
 				this.connection_str = this.connection_str + UserName + ":" + UserPwd + "@";
 			}
-			this.connection_str = this.connection_str + lannevik.Sys.Network.Discover.GetIp4Address(ServerNameOrIP).ToString();
+			this.connection_str = this.connection_str + lannevik.Sys.Network.Discover.GetIp4Address(ServerNameOrIP).ToString() + ":" + port.ToString();
 			this.DatabaseName = DBName;
 
 			Connect();
@@ -1361,6 +1382,11 @@ namespace lannevik.Database
 			MongoDB.Driver.IMongoQuery query;
 			query = MongoDB.Driver.Builders.Query.EQ(Fieldname, MongoDB.Bson.BsonValue.Create(Find));
 			return CountDocuments(Collection, query);
+		}
+
+		public int CountDocuments(string Collection, string Fieldname, object Find)
+		{
+			return CountEqual(Collection, Fieldname, Find);
 		}
 	
 		public int CountDocuments<T>(string Collection, params QueryItem[] WhereClauses)
@@ -1755,6 +1781,15 @@ namespace lannevik.Database
 				Log.ShowDialog(Owner);
 			}
 			return lannevik.Threads.Runner.Func(RestoreRun, Log, file.PathFilename, file.Decompress, file.Decrypt, file.Keycode);
+		}
+
+		/// <summary>
+		/// Worker of BackupAndRestore.Restore: restores the file the dialog chose and keeps the
+		/// outcome in Data.status.
+		/// </summary>
+		public void Restore(lannevik.Structure.RestoreData Data, lannevik.Dialog.Logging Log)
+		{
+			Data.status = RestoreRun(Log, Data.PathFilename, Data.IsCompressed, Data.IsCrypted, Data.Keycode);
 		}
 
 		/// <summary>

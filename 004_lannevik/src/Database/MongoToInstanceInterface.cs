@@ -11,6 +11,7 @@ using lannevik.Types;
 
 namespace lannevik.Database
 {
+    using Enum = System.Enum;
     /// <summary>
     /// mongodb Transformer Methods
     /// </summary>

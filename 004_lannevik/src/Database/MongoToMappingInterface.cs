@@ -9,6 +9,7 @@ using lannevik.Types;
 
 namespace lannevik.Database
 {
+    using Enum = System.Enum;
     /// <summary>
     /// Outgoing Transformer Methods
     /// mongodb

@@ -5,6 +5,7 @@ using lannevik.Types;
 
 namespace lannevik.Database
 {
+	using Text = lannevik.Types.Text;
 	/// <summary>
 	/// Caches generated INSERT and UPDATE statements per table name. Every access to the shared
 	/// dictionary is taken under a lock on that dictionary.
@@ -298,9 +299,8 @@ namespace lannevik.Database
 					_XX.ReplaceAllChar(true, "_X" + _r + "X_", SQLiteConnector.replace_in_query);
 					_XX.Prepend("@_");
 
-					// Columns are compared with "=" here, even for Like items; PrepareWherePart
-					// only adds the "%" suffix to the value.
-					tp_where.Append(" ", ITEM.ColumnName, "=", _XX, "");
+					// Like items compare with LIKE; PrepareWherePart adds the "%" suffix to the value.
+					tp_where.Append(" ", ITEM.ColumnName, ITEM.CompareType == QueryCompareType.Like ? " LIKE " : "=", _XX, "");
 
 					// Unlike the other builders this does not wrap at 'z', so after 25 clauses the
 					// names drift from those made by PrepareWherePart.

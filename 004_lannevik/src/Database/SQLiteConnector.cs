@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using lannevik.Universal;
-using lannevik.Implementation;
-using lannevik.Tracing;
-using lannevik.Droid;
 using lannevik.Transform;
-using lannevik.SysTools;
 using lannevik.Actuator;
 using System.Windows;
 using lannevik.Generics;
@@ -21,6 +17,7 @@ using ColumnsSchema = lannevik.Database.ColumnsSchema;
 
 namespace lannevik.Database
 {
+  using Text = lannevik.Types.Text;
   /// <summary>
   /// Owns one SQLite connection, a per-table schema cache and the backup/restore progress dialog.
   /// </summary>
@@ -36,6 +33,68 @@ namespace lannevik.Database
            connection;
     private bool read_only;
     private bool disposed;
+
+    // Older API (SQLiteData, SQLiteExport, SQLiteCompact): one shared command, adapter and
+    // command builder; OpenActor begins a transaction, FlushActor commits it and begins the next,
+    // CloseActor commits it. The command keeps its text between actors, so an adapter update
+    // after a Fill still finds the select it was filled with.
+    public SQLiteCommand cmd;
+    public SQLiteDataAdapter da;
+    public SQLiteCommandBuilder cb;
+    public SQLiteTransaction trans;
+    /// <summary>
+    /// Name of the row-id column selected by SQLiteData.Load with ForceRowId.
+    /// </summary>
+    public string id_str = "rowid";
+    /// <summary>
+    /// When set, SQLiteData writes each row change through the adapter at once.
+    /// </summary>
+    public bool AutoUpdate;
+
+    public void OpenActor()
+    {
+      if (connection == null) { Open(); }
+      if (cmd == null)
+      {
+        cmd = new SQLiteCommand(connection);
+        da = new SQLiteDataAdapter(cmd);
+        cb = new SQLiteCommandBuilder(da);
+      }
+      cmd.Connection = connection;
+      // Parameters are added by name on every row; clearing them here keeps the list short.
+      cmd.Parameters.Clear();
+      trans = connection.BeginTransaction();
+      cmd.Transaction = trans;
+    }//fun
+
+    public void FlushActor()
+    {
+      trans.Commit();
+      cmd.Parameters.Clear();
+      trans = connection.BeginTransaction();
+      cmd.Transaction = trans;
+    }//fun
+
+    public void CloseActor()
+    {
+      trans.Commit();
+      trans.Dispose();
+      trans = null;
+    }//fun
+
+    /// <summary>
+    /// True when the table exists and has the columns of Data by name (and by type when
+    /// ForcedTypeCompare is set).
+    /// </summary>
+    public bool CompareSchema(string Tablename, DataTable Data, bool ForcedTypeCompare)
+    {
+      ColumnsSchema table_schema = GetTableSchema(Tablename);
+      if (table_schema == null)
+      {
+        return (false);
+      }
+      return (DotNet.CompareTableStructure(table_schema.AsTable, Data, ForcedTypeCompare));
+    }//fun
 
     public CommonStatus CompactDatabase()
     {
@@ -173,6 +232,15 @@ namespace lannevik.Database
     }
 
     /// <summary>
+    /// The file is given afterwards through ConnectionString.
+    /// </summary>
+    public SQLiteConnector(bool ReadOnly)
+    {
+      read_only = ReadOnly;
+      QueryCache.ClearCache();
+    }
+
+    /// <summary>
     /// In read-only mode the file is copied first (see ConnectionString). The shared query cache is
     /// cleared, so prepared statements from an earlier connector are not reused.
     /// </summary>
@@ -203,7 +271,7 @@ namespace lannevik.Database
       }
     }
 
-    private string ConnectionString
+    public string ConnectionString
     {
       set
       {

@@ -76,14 +76,14 @@ namespace lannevik.Database {
         public static string TypeToType(Type Type) { return TypeToType(Type.ToString()); }
 
         /// <summary>
-        /// Types not listed, such as bool or enums, are stored as VARCHAR. System.Single has no
-        /// case, so float becomes VARCHAR as well.
+        /// Types not listed, such as bool or enums, are stored as VARCHAR.
         /// </summary>
         public static string TypeToType(string Type) {
             switch (Type) {
                 case "System.Int64"   : return "INTEGER";
                 case "System.Int32"   : return "INT";
                 case "System.Decimal" : return "DECIMAL";
+                case "System.Single"  :
                 case "System.Float"   : return "FLOAT";
                 case "System.Double"  : return "DOUBLE";
                 case "System.DateTime": return "DATETIME";

@@ -14,6 +14,7 @@ using lannevik.Transform;
  */
 namespace lannevik.Database
 {
+	using Text = lannevik.Types.Text;
 	/// <summary>
 	/// One 32-byte field descriptor of a dBase III header. Field order and sizes must match the
 	/// file layout byte for byte.
@@ -542,23 +543,23 @@ namespace lannevik.Database
 				List<dBaseColumn> tp_db_schema = new List<dBaseColumn>();
 				for (i = 0; i < Data.Columns.Count; i++)
 				{
-					// Every column needs "ColumnType", "Size" and "SubSize" (int) extended
-					// properties. Missing ones throw and end in a false return.
-					Type tp_type = (Type)Data.Columns[i].ExtendedProperties["ColumnType"];
+					// "ColumnType", "Size" and "SubSize" extended properties set the field; without
+					// them the column's data type and the type's default length are used.
+					Type tp_type = (Type)Data.Columns[i].ExtendedProperties["ColumnType"] ?? Data.Columns[i].DataType;
 					column = new dBaseColumn(Data.Columns[i].ColumnName, tp_type);
 					tp_db_schema.Add(column);
 
 					switch (ColumnTypeMapping.TypeOnDBase[tp_type])
 					{
 						case 'C':
-							column.Length = (byte)(int)Data.Columns[i].ExtendedProperties["Size"];
-							column.Decimal = (byte)(int)Data.Columns[i].ExtendedProperties["SubSize"];
+							column.Length = Convert.ToByte(Data.Columns[i].ExtendedProperties["Size"] ?? column.Length);
+							column.Decimal = Convert.ToByte(Data.Columns[i].ExtendedProperties["SubSize"] ?? column.Decimal);
 							db_dataset_length += column.Length;
 							break;
 						case 'N':
 						case 'F':
-							column.Length = (byte)(int)Data.Columns[i].ExtendedProperties["Size"];
-							column.Decimal = (byte)(int)Data.Columns[i].ExtendedProperties["SubSize"];
+							column.Length = Convert.ToByte(Data.Columns[i].ExtendedProperties["Size"] ?? column.Length);
+							column.Decimal = Convert.ToByte(Data.Columns[i].ExtendedProperties["SubSize"] ?? column.Decimal);
 							db_dataset_length += column.Length;
 							break;
 						case 'M':

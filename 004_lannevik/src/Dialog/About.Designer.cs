@@ -44,7 +44,7 @@ namespace lannevik.Dialog {
          // 
          // okCancel
          // 
-         this.okCancel.CloseForm = lannevik.Actuator.OkClickStyles.OkCancel;
+         this.okCancel.CloseFormOn = lannevik.Actuator.OkClickStyles.OkCancel;
          this.okCancel.DetailsEnabled = lannevik.Actuator.OkClickStyles.All;
          this.okCancel.Dock = System.Windows.Forms.DockStyle.Bottom;
          this.okCancel.Location = new System.Drawing.Point(0, 272);

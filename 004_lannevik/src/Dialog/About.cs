@@ -8,7 +8,7 @@ using lannevik.Structure;
 
 namespace lannevik.Dialog
 {
-   public partial class About : Form
+   public partial class About : xForm
    {
       //
       // -------------------------------------------------------------------------------------------

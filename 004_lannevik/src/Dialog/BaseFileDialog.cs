@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using lannevik.Actuator;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.IO.Filesystem;
 
 using lannevik.IO;

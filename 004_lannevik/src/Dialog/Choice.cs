@@ -1,6 +1,7 @@
 using lannevik.Actuator;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.Generics;
+using lannevik.Types;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -22,6 +23,21 @@ namespace lannevik.Dialog
 		{
 			Yes,
 			No,
+		}
+
+		/// <summary>
+		/// Buttons of the message form (no captions): OK alone, or OK and Cancel.
+		/// </summary>
+		public enum MsgBoxButtonModes
+		{
+			OK = OkClickStyles.Ok,
+			OKCancel = OkClickStyles.OkCancel,
+		}
+
+		public enum WarnButtons
+		{
+			OK = MsgBoxButtonModes.OK,
+			OKCancel = MsgBoxButtonModes.OKCancel,
 		}
 
 		#region Fields
@@ -109,6 +125,12 @@ namespace lannevik.Dialog
 		public void Init(string Titel, string Explanation, int DefaultChoice, int Width)
 		{
 			Init(Titel, Explanation, null, DefaultChoice, Width);
+		}
+
+		public void Init(string Titel, string Explanation, MsgBoxButtonModes Buttons, int Width)
+		{
+			Init(Titel, Explanation, null, 0, Width);
+			okCancel.Style = (OkClickStyles)Buttons;
 		}
 
 		public void Init(string Titel, string Explanation, string[] Captions, int DefaultChoice, int Width)
@@ -207,6 +229,17 @@ namespace lannevik.Dialog
 				ret = (choice.ShowDialog());
 			}
 			return ret;
+		}
+
+		/// <summary>
+		/// A message with OK (or OK and Cancel) only.
+		/// </summary>
+		public static DialogResult ShowDialog(Form Parent, string TranslationPrefix, string Titel, string Text, WarnButtons Buttons)
+		{
+			Choice choice = new Choice();
+			choice.Init(TranslationPrefix + "." + Titel, TranslationPrefix + "." + Text, (MsgBoxButtonModes)Buttons, 300);
+
+			return Parent != null ? choice.ShowDialog(Parent) : choice.ShowDialog();
 		}
 
 		public static DialogResult ShowDialog(Form Parent, string TranslationPrefix, string Titel, string Text, string NoTranslation, int Width)

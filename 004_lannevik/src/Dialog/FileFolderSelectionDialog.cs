@@ -14,6 +14,8 @@ using lannevik.Keyboard;
 using lannevik.Types;
 
 namespace lannevik.Dialog {
+	using Text = lannevik.Types.Text;
+
 	/// <summary>
 	/// A fileselection dialog
 	/// </summary>
@@ -43,7 +45,12 @@ namespace lannevik.Dialog {
 			/// <summary>
 			/// Select the start folder and allow a specific file name e.g. for SaveFilename
 			/// </summary>
-			FilesNotAllowedShown
+			FilesNotAllowedShown,
+			/// <summary>
+			/// The programs' spellings: File_Open picks an existing file; Open and Save are the
+			/// folder pickers' (a folder to read from, a target folder).
+			/// </summary>
+			File_Open = FoldersFilesActive, Open = FoldersActiveOnly, Save = FilesInactiveShown
 		}
 		
 		/// <summary>
@@ -177,7 +184,7 @@ namespace lannevik.Dialog {
 		/// See <see cref="Modes"/> for details
 		/// </remarks>
 		
-		[System.ComponentModel.DefaultValue(FileFolderSelectionList.Modes.FoldersActiveOnly)]
+		[System.ComponentModel.DefaultValue(Modes.FoldersActiveOnly)]
 		public Modes Mode {
 			get {
 				if(Setting.Designtime) return Modes.FoldersActiveOnly;
@@ -188,18 +195,18 @@ namespace lannevik.Dialog {
 				mode=value;
 				switch(mode) {
 					case Modes.FoldersFilesActive:
-						fileFolderSelectionList_Local.Mode=FileFolderSelectionList.Modes.FoldersFilesActive;
-						fileFolderSelectionList_Network.Mode=FileFolderSelectionList.Modes.FoldersFilesActive;
-						fileFolderSelectionList_Devices.Mode = FileFolderSelectionList.Modes.FoldersFilesActive;
+						fileFolderSelectionList_Local.Mode=FileFolderSelectionDisplayModes.FoldersFilesActive;
+						fileFolderSelectionList_Network.Mode=FileFolderSelectionDisplayModes.FoldersFilesActive;
+						fileFolderSelectionList_Devices.Mode = FileFolderSelectionDisplayModes.FoldersFilesActive;
                         xSplitContainer.Height=textBox_Filenname.Top+textBox_Filenname.Height;
 						label_Filename.Enabled=false;
 						textBox_Filenname.Enabled=false;
 						Name="FileSelectionDialog";
 						break;
 					case Modes.FilesInactiveShown:
-						fileFolderSelectionList_Local.Mode=FileFolderSelectionList.Modes.FilesInactiveShown;
-						fileFolderSelectionList_Network.Mode=FileFolderSelectionList.Modes.FilesInactiveShown;
-						fileFolderSelectionList_Devices.Mode = FileFolderSelectionList.Modes.FilesInactiveShown;
+						fileFolderSelectionList_Local.Mode=FileFolderSelectionDisplayModes.FilesInactiveShown;
+						fileFolderSelectionList_Network.Mode=FileFolderSelectionDisplayModes.FilesInactiveShown;
+						fileFolderSelectionList_Devices.Mode = FileFolderSelectionDisplayModes.FilesInactiveShown;
 						xSplitContainer.Height=textBox_Filenname.Top+textBox_Filenname.Height;
 						label_Filename.Enabled=false;
 						textBox_Filenname.Enabled=false;
@@ -207,9 +214,9 @@ namespace lannevik.Dialog {
 						Name="FolderSelectionDialog";
 						break;
 					case Modes.FoldersActiveOnly:
-						fileFolderSelectionList_Local.Mode=FileFolderSelectionList.Modes.FoldersActiveOnly;
-						fileFolderSelectionList_Network.Mode=FileFolderSelectionList.Modes.FoldersActiveOnly;
-						fileFolderSelectionList_Devices.Mode = FileFolderSelectionList.Modes.FoldersActiveOnly;
+						fileFolderSelectionList_Local.Mode=FileFolderSelectionDisplayModes.FoldersActiveOnly;
+						fileFolderSelectionList_Network.Mode=FileFolderSelectionDisplayModes.FoldersActiveOnly;
+						fileFolderSelectionList_Devices.Mode = FileFolderSelectionDisplayModes.FoldersActiveOnly;
 						xSplitContainer.Height=textBox_Filenname.Top+textBox_Filenname.Height;
 						label_Filename.Enabled=false;
 						textBox_Filenname.Enabled=false;
@@ -217,9 +224,9 @@ namespace lannevik.Dialog {
 						Name="FolderSelectionDialog";
 						break;
 					case Modes.FilesNotAllowedShown:
-						fileFolderSelectionList_Local.Mode=FileFolderSelectionList.Modes.FilesInactiveShown;
-						fileFolderSelectionList_Network.Mode=FileFolderSelectionList.Modes.FilesInactiveShown;
-						fileFolderSelectionList_Devices.Mode = FileFolderSelectionList.Modes.FilesInactiveShown;
+						fileFolderSelectionList_Local.Mode=FileFolderSelectionDisplayModes.FilesInactiveShown;
+						fileFolderSelectionList_Network.Mode=FileFolderSelectionDisplayModes.FilesInactiveShown;
+						fileFolderSelectionList_Devices.Mode = FileFolderSelectionDisplayModes.FilesInactiveShown;
 						// Only the new-file mode shrinks the split container to uncover the name
 						// row. The other modes stretch it down over that row and disable it.
 						xSplitContainer.Height=textBox_Filenname.Top-xSplitContainer.Top-5;
@@ -359,7 +366,7 @@ namespace lannevik.Dialog {
 					pos= 0;
 				}
 			}
-			valueLabel_Path.Value=textString;
+			valueLabel_Path.Value=(string)textString;
 			// linecount so far counts the inserted breaks, so adding one gives the number of
 			// lines.
 			linecount++;
@@ -403,7 +410,7 @@ namespace lannevik.Dialog {
 			if(!textBox_Filenname.Enabled) return;
 			Text file=GetPathFilename();
 			// Only Cancel is offered while the name is empty or the composed file already exists.
-			if(textBox_Filenname.Value.Length == 0 || lannevik.IO.File.FileExists((string)file)) {
+			if(textBox_Filenname.Text.Length == 0 || lannevik.IO.File.FileExists((string)file)) {
 				okCancel.DetailsEnabled= OkClickStyles.Cancel;
 			} else {
 				okCancel.DetailsEnabled= OkClickStyles.OkCancel;
@@ -423,10 +430,10 @@ namespace lannevik.Dialog {
 				pf.Prepend('.');
 			}
 			Text text=new Text(textBox_Filenname.Value);
-			text.Trim(lannevik.Types.Text.TrimMode.ALL);
+			text.Trim(lannevik.Types.Text.TrimMode.All);
 			// For example, folder "C:\Docs\", name "report" and extension "txt" give
 			// "C:\Docs\report.txt". A name already typed as "report.txt" gets no second extension.
-			text.Prepend(fl.Value);
+			text.Prepend((string)fl.Value);
 			if(!text.EndsWith(pf, false)) text.Append(pf);
 			
 			return text;
@@ -467,7 +474,7 @@ namespace lannevik.Dialog {
 		void comboTextBox_Extension_ValueChanged(object sender, EventArgs e) {
 			// Only the visible list gets the new extension. The other lists keep theirs.
 			FileFolderSelectionList list=GetActiveSelectionList();
-			list.Extension=comboTextBox_Extension.Tag;
+			list.Extension=(ExtensionSet)comboTextBox_Extension.Tag;
 		}
 		protected FileFolderSelectionList fileFolderSelectionList_Devices;
 
@@ -845,5 +852,12 @@ namespace lannevik.Dialog {
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
+	}
+
+	/// <summary>
+	/// What a file or folder picker (FileFolderSelection and its kinds) asks for.
+	/// </summary>
+	public enum FileFolderUsageMode {
+		OpenFile, SaveFile, FolderSelection
 	}
 }

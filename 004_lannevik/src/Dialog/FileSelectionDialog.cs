@@ -12,8 +12,8 @@ namespace lannevik.Dialog
     public FileSelectionDialog()
     {
       Mode = FileFolderSelectionDialog.Modes.FoldersFilesActive;
-      fileFolderSelectionList_Local.Mode = FileFolderSelectionList.Modes.FoldersFilesActive;
-      fileFolderSelectionList_Network.Mode = FileFolderSelectionList.Modes.FoldersFilesActive;
+      fileFolderSelectionList_Local.Mode = FileFolderSelectionDisplayModes.FoldersFilesActive;
+      fileFolderSelectionList_Network.Mode = FileFolderSelectionDisplayModes.FoldersFilesActive;
       // The extension box is disabled, so the filter extension cannot be changed here.
       comboTextBox_Extension.Enabled = false;
     }

@@ -1,13 +1,15 @@
 using lannevik.Actuator;
 using lannevik.Framework;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.IO;
 using lannevik.Types;
 using System;
 using System.Windows.Forms;
+using ApplicationOptions = lannevik.Framework.Persistence.ApplicationOptions;
 
 namespace lannevik.Dialog
 {
+	using Text = lannevik.Types.Text;
 	/// <summary>
 	/// Shows firstrun.html in a browser control. DisplayDialog stores the "show again" choice.
 	/// </summary>

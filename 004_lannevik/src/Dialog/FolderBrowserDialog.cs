@@ -76,7 +76,7 @@ namespace lannevik.Dialog
             }
             set
             {
-                PathFile res = new PathFile(typeof(PathFile), value, DirectoryItemTypes.Undefined);
+                PathFile res = new PathFile(value, DirectoryItemTypes.Undefined);
                 this.initial_path = res.DrivePath;
                 this.initial_filename = res.FullName;
             }

@@ -13,9 +13,9 @@ namespace lannevik.Dialog
     {
       // The dialog mode and each list mode are set separately, so all must be changed together.
       Mode = FileFolderSelectionDialog.Modes.FilesInactiveShown;
-      fileFolderSelectionList_Local.Mode = FileFolderSelectionList.Modes.FilesInactiveShown;
-      fileFolderSelectionList_Network.Mode = FileFolderSelectionList.Modes.FilesInactiveShown;
-      fileFolderSelectionList_Devices.Mode = FileFolderSelectionList.Modes.FilesInactiveShown;
+      fileFolderSelectionList_Local.Mode = FileFolderSelectionDisplayModes.FilesInactiveShown;
+      fileFolderSelectionList_Network.Mode = FileFolderSelectionDisplayModes.FilesInactiveShown;
+      fileFolderSelectionList_Devices.Mode = FileFolderSelectionDisplayModes.FilesInactiveShown;
     }
   }
 }

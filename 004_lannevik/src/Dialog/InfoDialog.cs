@@ -11,6 +11,7 @@ using lannevik.Media.Audio;
 
 namespace lannevik.Dialog
 {
+    using Text = lannevik.Types.Text;
     public partial class InfoDialog : xForm
     {
 

@@ -14,7 +14,7 @@ namespace lannevik.Dialog
     using Language = lannevik.Framework.Language;
     using lannevik.Threads;
     using lannevik.Actuator;
-    using lannevik.Framework.Persistence;
+    using static lannevik.Framework.Persistence;
 
     /// <summary>
     /// LicenseCheckDialog
@@ -34,9 +34,9 @@ namespace lannevik.Dialog
         private void LicenseCheckDialog_Load(Object sender, EventArgs e)
             {
             Language.Paint(this);
-            pictureBox_Warning.BackgroundImage = Resources.warning;
+            pictureBox_Warning.BackgroundImage = Properties.Resources.warning;
             pictureBox_Warning.Visible = false;
-            pictureBox_Ok.BackgroundImage = Resources.big_tick;
+            pictureBox_Ok.BackgroundImage = Properties.Resources.big_tick;
             pictureBox_Ok.Visible = false;
             this.ScalePrefix();
             }

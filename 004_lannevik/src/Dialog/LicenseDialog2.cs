@@ -1,13 +1,9 @@
 using lannevik.Actuator;
 using lannevik.Basic;
-using lannevik.Feedback;
 using lannevik.Framework;
-using lannevik.Framework.Persistence.Registry;
 using lannevik.Sys;
 using lannevik.Types;
-using lannevik.Universal.App;
-using lannevik.Win32;
-using lannevik.Win32.WinApi;
+using static lannevik.Universal.App;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -141,7 +137,8 @@ namespace lannevik.Dialog
         /// <summary>
         /// The OkCancel control is set not to close the form itself, so this handler sets
         /// DialogResult and closes. The form stays disabled with a wait cursor while the check
-        /// runs, and both are restored after the switch on every path, even after Close.
+        /// runs, and both are restored after the switch on every path; the form is enabled again
+        /// before Close, as a disabled form does not close under Mono.
         /// </summary>
         private void okCancel_Choosen(OkCancelResults Result)
         {
@@ -170,12 +167,14 @@ namespace lannevik.Dialog
                     if (lcd.Status == LicenseProperties.J1102)
                     {
                         DialogResult = System.Windows.Forms.DialogResult.OK;
+                        Enabled = true;
                         this.Close();
                     }
                     break;
 
                 case OkCancelResults.Cancel:
                     DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    Enabled = true;
                     this.Close();
                     break;
             }

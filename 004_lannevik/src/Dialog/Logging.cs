@@ -1,11 +1,9 @@
 using lannevik.Actuator;
 using lannevik.Basic;
-using lannevik.Class;
 using lannevik.Dialog.FrameworkDialogs;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.Generics;
 using lannevik.Interface;
-using lannevik.PersistentIndex.Stream;
 using lannevik.Sys.Log;
 using lannevik.Threads;
 using lannevik.Types;
@@ -18,6 +16,7 @@ using System.Windows.Forms;
 
 namespace lannevik.Dialog
 {
+	using Text = lannevik.Types.Text;
 	/// <summary>
 	/// Non-modal log window. Log, Status and Progress only store values in fields or the queue; the
 	/// controls are written only in RefreshShownValues, which runs on each RefreshCallback.
@@ -148,7 +147,7 @@ namespace lannevik.Dialog
 			}
 			text.Append(NotToTranslate);
 
-			ULD = new UserLogData(log_list_counter++, MsgLogLevel.Default, text);
+			ULD = new UserLogData(log_list_counter++, MsgLogLevel.Default, text, null);
 
 			log_list.Push(ULD);
 
@@ -170,7 +169,7 @@ namespace lannevik.Dialog
 
 		public void LogStatus(Text Text)
 		{
-			status_text = Log(Text);
+			status_text = Log(Text, null);
 		}
 
 		public void Progress(double Percent)
@@ -319,11 +318,9 @@ namespace lannevik.Dialog
 
 		public void SetDetailsEnabled(long Value)
 		{
-			// The method name is passed as a string, so it must be kept in step if the method is
-			// renamed.
 			if (InvokeRequired)
 			{
-				this.GenericActionInvoker<long>("SetDetailsEnabled", Value);
+				Invoke(new Action<long>(SetDetailsEnabled), Value);
 			}
 			else
 			{

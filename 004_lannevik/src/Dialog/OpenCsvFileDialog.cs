@@ -1,6 +1,6 @@
 using lannevik.Actuator;
 using lannevik.Framework;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.Generics;
 using lannevik.Generics.Actuator;
 using lannevik.IO;
@@ -36,7 +36,7 @@ namespace lannevik.Dialog
         private bool has_headline;
         private bool has_comment;
 
-        private EncloseMode enclose_mode = EncloseMode.AUTO;
+        private EncloseMode enclose_mode = EncloseMode.Minimal;
 
         public OpenCsvFileDialog()
         {
@@ -61,7 +61,7 @@ namespace lannevik.Dialog
             smartComboBox_CharSplit.Init<SplitChars>(
                 Enumeration<SplitChars>.ToStringArray(),
                 null, 3, 3, 10);
-            smartComboBox_CharSplit.Value = SplitChars.TABULATOR;
+            smartComboBox_CharSplit.Value = SplitChars.Tab;
 
             smartComboBox_CharComment.Init(
                 delegate { UpdateView(); }
@@ -69,7 +69,7 @@ namespace lannevik.Dialog
             smartComboBox_CharComment.Init<CommentChars>(
                 Enumeration<CommentChars>.ToStringArray(),
                 null, 3, 3, 10);
-            smartComboBox_CharComment.Value = CommentChars.NUMBER_SIGN;
+            smartComboBox_CharComment.Value = CommentChars.Raute;
 
             smartComboBox_CharEnclose.Init(
                 delegate { UpdateView(); }
@@ -77,7 +77,7 @@ namespace lannevik.Dialog
             smartComboBox_CharEnclose.Init<EncloseChars>(
                 Enumeration<EncloseChars>.ToStringArray(),
                 null, 3, 3, 10);
-            smartComboBox_CharEnclose.Value = EncloseChars.QUOTATION_MARK;
+            smartComboBox_CharEnclose.Value = EncloseChars.QuotationMark;
         }
 
         private void OpenCsvFileDialog_Load(object sender, EventArgs e)
@@ -240,7 +240,7 @@ namespace lannevik.Dialog
                     }
                     catch (Exception)
                     {
-                        comment_char = (char)CommentChars.NUMBER_SIGN;
+                        comment_char = (char)CommentChars.Raute;
                     }
                     smartComboBox_CharComment.Text = comment_char.ToString().Lefttext(1);
 
@@ -250,7 +250,7 @@ namespace lannevik.Dialog
                     }
                     catch (Exception)
                     {
-                        split_char = (char)SplitChars.COMMA;
+                        split_char = (char)SplitChars.Comma;
                     }
                     smartComboBox_CharSplit.Text = split_char.ToString().Subtext(1, 1);
 
@@ -319,15 +319,15 @@ namespace lannevik.Dialog
 
         private void GetDialogValues()
         {
-            split_char = Enumeration.ToChar(smartComboBox_CharSplit.Value);
-            comment_char = Enumeration.ToChar(smartComboBox_CharComment.Value);
-            enclose_char = Enumeration.ToChar(smartComboBox_CharEnclose.Value);
+            split_char = Enumeration.ToChar((System.Enum)smartComboBox_CharSplit.Value);
+            comment_char = Enumeration.ToChar((System.Enum)smartComboBox_CharComment.Value);
+            enclose_char = Enumeration.ToChar((System.Enum)smartComboBox_CharEnclose.Value);
 
             has_csv_editor_format = tickBox_CaseCsveditor.Checked;
             has_comment = tickBox_CaseComment.Checked;
             has_headline = tickBox_CaseHeadline.Checked;
 
-            // With no selection, enclose_mode keeps its previous value, which starts as AUTO.
+            // With no selection, enclose_mode keeps its previous value, which starts as Minimal.
             if (comboTextBox_EncloseMode.Value != null)
             {
                 enclose_mode = (EncloseMode)comboTextBox_EncloseMode.Value;
@@ -337,9 +337,9 @@ namespace lannevik.Dialog
         private bool CheckCsvEditorFormat()
         {
             bool result = true;
-            char c = Enumeration.ToChar(smartComboBox_CharSplit.Value);
+            char c = Enumeration.ToChar((System.Enum)smartComboBox_CharSplit.Value);
 
-            char comment = (char)CommentChars.NUMBER_SIGN;
+            char comment = (char)CommentChars.Raute;
 
             if (present_lines == null || present_lines.Count == 0)
             {
@@ -363,7 +363,7 @@ namespace lannevik.Dialog
                 comment = s[0];
                 c = s[1];
                 result = c.IsValidSplitChar();
-                result = result && comment == (char)CommentChars.NUMBER_SIGN;
+                result = result && comment == (char)CommentChars.Raute;
 
                 result = result && comment != c;
             }
@@ -375,7 +375,7 @@ namespace lannevik.Dialog
 
                 smartComboBox_CharSplit.Enabled = false;
                 smartComboBox_CharComment.Enabled = false;
-                smartComboBox_CharComment.Value = CommentChars.NUMBER_SIGN;
+                smartComboBox_CharComment.Value = CommentChars.Raute;
 
                 tickBox_CaseHeadline.Enabled = false;
                 tickBox_CaseHeadline.Checked = true;
@@ -409,7 +409,7 @@ namespace lannevik.Dialog
             bool comment_charable = comment_enabled && csv_editor_format == false;
             bool split_charable = csv_editor_format == false;
 
-            bool enclose_mode_multiline = enclose_mode == EncloseMode.MULTILINE;
+            bool enclose_mode_multiline = enclose_mode == EncloseMode.All;
 
             encloseMultilineChecked = false;
             encloseCheckable = csv_editor_format == false;
@@ -422,15 +422,15 @@ namespace lannevik.Dialog
 
             if (enclose_mode_multiline)
             {
-                comboTextBox_EncloseMode.Value = EncloseMode.MULTILINE;
+                comboTextBox_EncloseMode.Value = EncloseMode.All;
             }
             else if (encloseMultilineChecked)
             {
-                comboTextBox_EncloseMode.Value = EncloseMode.SINGLELINE;
+                comboTextBox_EncloseMode.Value = EncloseMode.Compact;
             }
             else
             {
-                comboTextBox_EncloseMode.Value = EncloseMode.AUTO;
+                comboTextBox_EncloseMode.Value = EncloseMode.Minimal;
             }
             enclose_mode_comboable = encloseCheckable;
             comboTextBox_EncloseMode.Enabled = enclose_mode_comboable;
@@ -517,7 +517,7 @@ namespace lannevik.Dialog
             {
                 smartComboBox_CharSplit.Enabled = false;
                 smartComboBox_CharComment.Enabled = false;
-                smartComboBox_CharComment.Value = CommentChars.NUMBER_SIGN;
+                smartComboBox_CharComment.Value = CommentChars.Raute;
 
                 tickBox_CaseHeadline.Enabled = false;
                 tickBox_CaseHeadline.Checked = true;

@@ -9,12 +9,9 @@ using lannevik.Framework;
 using lannevik.Generics;
 using lannevik.IO;
 using lannevik.Keyboard;
-using lannevik.Logging;
 using lannevik.Sys;
-using lannevik.Sys.Net;
 using lannevik.Types;
 using lannevik.Universal;
-using lannevik.Types.StdType;
 using lannevik.Xml;
 
 
@@ -151,7 +148,7 @@ namespace lannevik.Dialog
       if (dd == null) return;
 
       // Nothing is removed unless the user confirms. Cancelling leaves the store untouched.
-      if (DialogResult.OK != OkCancelDialog.ShowDialog(this, "SQLiteOpen", "RemoveTableTitle", "RemoveTableText", dd.Name)) return;
+      if (DialogResult.OK != OkCancelDialog.ShowDialog(this, "SQLiteOpen", "RemoveTableTitle", "RemoveTableText", dd.Name, (ShowAgainProperty)null, OkClickStyles.OkCancel)) return;
       Feedback.WaitCursor(true);
       try
         {

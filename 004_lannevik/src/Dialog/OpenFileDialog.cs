@@ -1,10 +1,8 @@
 using System.Windows.Forms;
-using lannevik.Args;
 using lannevik.IO;
 using lannevik.Framework;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.Interface;
-using lannevik.Interfaces;
 using lannevik.Sys.Log;
 using Ookii.Dialogs;
 

@@ -13,7 +13,7 @@ namespace lannevik.Dialog
 	/// </summary>
 	public class OpenFileForm
 	{
-    private OpenFileDialog dlg = new OpenFileDialog();
+    private System.Windows.Forms.OpenFileDialog dlg = new System.Windows.Forms.OpenFileDialog();
 
 		public OpenFileForm()
 		{

@@ -7,7 +7,7 @@ using lannevik.Actuator;
 using lannevik.Framework;
 using lannevik.Generic.Actuator;
 using lannevik.IO;
-using lannevik.StringExtensions;
+using Csv = lannevik.StringExtensions.Csv;
 using lannevik.Structure;
 using lannevik.Transform;
 using lannevik.Types;
@@ -62,11 +62,11 @@ namespace lannevik.Dialog
 
             smartComboBox_CharComment.Init(UpdateView);
             smartComboBox_CharComment.Init<CommentChars>(Enumeration<CommentChars>.ToStringArray(), null, 3, 3, 10);
-            smartComboBox_CharComment.Value = CommentChars.Number;
+            smartComboBox_CharComment.Value = CommentChars.Raute;
 
             smartComboBox_CharEnclose.Init(UpdateView);
             smartComboBox_CharEnclose.Init<EncloseChars>(Enumeration<EncloseChars>.ToStringArray(), null, 3, 3, 10);
-            smartComboBox_CharEnclose.Value = EncloseChars.Quotation;
+            smartComboBox_CharEnclose.Value = EncloseChars.QuotationMark;
 
             eventing--;
         }
@@ -124,7 +124,7 @@ namespace lannevik.Dialog
             {
                 // Only the first line's bytes are examined. If they identify nothing, UTF-8 is
                 // used.
-                if (present_lines.Count > 0) data.EncodingType = TextEncoding.IdentifyHeader(present_lines[0]);
+                if (present_lines.Count > 0) data.EncodingType = ByteOrderMark.DetectEncodingType(present_lines[0]);
                 if (data.EncodingType == EncodingTypes.Automatic) data.EncodingType = EncodingTypes.UTF8;
                 else RadioButtons.SetChecked(groupBoxEncoding, data.EncodingType);
             }
@@ -301,9 +301,9 @@ namespace lannevik.Dialog
 
         private void GetDialogValues()
         {
-            split_char = Enumeration.ToChar(smartComboBox_CharSplit.Value);
-            comment_char = Enumeration.ToChar(smartComboBox_CharComment.Value);
-            enclose_char = Enumeration.ToChar(smartComboBox_CharEnclose.Value);
+            split_char = Enumeration.ToChar((System.Enum)smartComboBox_CharSplit.Value);
+            comment_char = Enumeration.ToChar((System.Enum)smartComboBox_CharComment.Value);
+            enclose_char = Enumeration.ToChar((System.Enum)smartComboBox_CharEnclose.Value);
             csv_editor_format = checkBox_CaseCsveditor.Checked;
             has_comment = checkBox_CaseComment.Checked;
             has_headline = checkBox_CaseHeadline.Checked;
@@ -322,7 +322,7 @@ namespace lannevik.Dialog
             }
 
             // This local hides the field. Detection uses the combo value, not the last value read.
-            char split_char = Enumeration.ToChar(smartComboBox_CharSplit.Value);
+            char split_char = Enumeration.ToChar((System.Enum)smartComboBox_CharSplit.Value);
 
             // Voraussetzung 1: '#' + Delimiter = vorhandener Kommentar
             csveditor_present = true;
@@ -365,7 +365,7 @@ namespace lannevik.Dialog
             else if (radioButton_Coding_UTF16LE.Checked) enc_source = new UnicodeEncoding(false, false);
             else if (radioButton_Coding_UTF16BE.Checked) enc_source = new UnicodeEncoding(true, false);
             else if (radioButton_Coding_ANSI.Checked) enc_source = Encoding.Default;
-            else enc_source = Encoding.GetEncoding(29001);
+            else enc_source = lannevik.Transform.TransformEncodingType.ExtendedAscii;
             return enc_source.GetString(Arr);
         }
 
@@ -385,11 +385,10 @@ namespace lannevik.Dialog
             bool editable_comm = !csve;
             bool enabled_comm = comm && (!csve || !open);
             bool enabled_sept = !csve || !open;
-            // Enclose mode: TrailingWhiteSpacesAreRemoved when chosen or when saving in CSVeditor
-            // format. BackgroundAreRemoved stays only when saving without CSVeditor. Every other
-            // case falls back to None.
-            bool special = (enclose_mode == EncloseMode.TrailingWhiteSpacesAreRemoved || (csve && !open));
-            bool useful_special = (enclose_mode == EncloseMode.BackgroundAreRemoved && !csve && !open);
+            // Enclose mode: All when chosen or when saving in CSVeditor format. Minimal stays only
+            // when saving without CSVeditor. Every other case falls back to None.
+            bool special = (enclose_mode == EncloseMode.All || (csve && !open));
+            bool useful_special = (enclose_mode == EncloseMode.Minimal && !csve && !open);
             bool special_enabled = !csve && !open;
 
             // These assignments raise change events. The counter raised above makes UpdateView
@@ -399,8 +398,8 @@ namespace lannevik.Dialog
             checkBox_CaseComment.Checked = comm;
             checkBox_CaseComment.Enabled = editable_comm;
 
-            if (special) comboTextBox_EncloseMode.Value = EncloseMode.TrailingWhiteSpacesAreRemoved;
-            else if (useful_special) comboTextBox_EncloseMode.Value = EncloseMode.BackgroundAreRemoved;
+            if (special) comboTextBox_EncloseMode.Value = EncloseMode.All;
+            else if (useful_special) comboTextBox_EncloseMode.Value = EncloseMode.Minimal;
             else comboTextBox_EncloseMode.Value = EncloseMode.None;
             comboTextBox_EncloseMode.Enabled = special_enabled;
             label_EncloseMode.Enabled = special_enabled;

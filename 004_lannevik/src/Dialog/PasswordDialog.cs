@@ -5,7 +5,6 @@ using lannevik.Actuator;
 using lannevik.Database;
 using lannevik.Generics;
 using lannevik.Framework;
-using lannevik.Logging;
 using lannevik.Keyboard;
 using lannevik.Xml;
 

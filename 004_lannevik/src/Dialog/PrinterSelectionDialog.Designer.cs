@@ -3,7 +3,6 @@ namespace lannevik.Dialog
     {
     using System.Drawing;
     using System.Windows.Forms;
-    using Class.Class2007;
     using lannevik.Actuator;
     using lannevik.Actuator.Dialog;
     using lannevik.IO.Filesystem;

@@ -5,11 +5,10 @@ namespace lannevik.Dialog
     using Actuator;
     using Actuator.Dialog;
     using Framework;
-    using Framework.Persistence;
+    using static lannevik.Framework.Persistence;
 
-    using Class.Class2007;
     using Generics.Actuator;
-    using IO.Filesystem;
+    using lannevik.IO.Filesystem;
     using Universal;
 
     /// <summary>
@@ -55,7 +54,7 @@ namespace lannevik.Dialog
         private void PrinterSelectionDialog_Shown(Object sender, EventArgs e)
             {
             // load latest setting
-            setting = ApplicationOptions.Load<PrinterSelectionSetting>("PrinterSelectionSetting", true);
+            setting = Persistence.ApplicationOptions.Load<PrinterSelectionSetting>("PrinterSelectionSetting", true);
 
             UniControls.Push(this, setting);
             }
@@ -68,7 +67,7 @@ namespace lannevik.Dialog
             {
             FormAndControls.FormPosSave(this);
             UniControls.Pop(this, setting);
-            ApplicationOptions.Save<PrinterSelectionSetting>("PrinterSelectionSetting", setting);
+            Persistence.ApplicationOptions.Save<PrinterSelectionSetting>("PrinterSelectionSetting", setting);
             }
         #region Properties
         /// <summary>

@@ -9,6 +9,7 @@ using lannevik.Types;
 
 namespace lannevik.Dialog
 {
+	using Text = lannevik.Types.Text;
 
 
     public partial class ProgressCircleDialog : NonModalForm

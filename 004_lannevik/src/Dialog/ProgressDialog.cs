@@ -4,14 +4,14 @@ using System.Windows.Forms;
 
 using lannevik.Basic;
 using lannevik.Dialog.FrameworkDialogs;
-using lannevik.Enumeration.Extension;
 using lannevik.Framework;
-using lannevik.Framework.Language;
+using static lannevik.Framework.Language;
 using lannevik.Threads;
 using lannevik.Types;
 using lannevik.Universal;
 
 namespace lannevik.Dialog {
+	using Text = lannevik.Types.Text;
 	/// <summary>
 	/// Progress window on its own interface thread. Values set from any thread are only stored here
 	/// and reach the controls on the next refresh tick.
@@ -29,7 +29,7 @@ namespace lannevik.Dialog {
 
 
 		#region Create
-		public static ProgressDialog Create(string FormName) {
+		public static ProgressDialog Create(string FormName = "") {
 			// The prefix keeps these names apart from other dialog kinds in the shared name space.
 			return NonModalForm.Create<ProgressDialog>("ProgressDialog:" + FormName);
 		}
@@ -142,6 +142,70 @@ namespace lannevik.Dialog {
 		public Actuator.OkClickStyles DetailsEnabled { get => okCancel.DetailsEnabled; set { okCancel.DetailsEnabled = value; } }
 
 		public Func<double> ProgressCallback { get => progress_callback; set => progress_callback = value; }
+
+		#region Old API
+		/// <summary>
+		/// The old API starts with new ProgressDialog() and Init. Such an instance runs no thread of
+		/// its own: Init makes a dialog through Create and the old calls are passed on to it.
+		/// </summary>
+		ProgressDialog created;
+		Form owner;
+		Delegates.VoidVoidDelegate cancel_callback;
+
+		ProgressDialog Target => created ?? this;
+
+		public void Init(Form Owner, string Title, Delegates.DoubleVoidDelegate ProgressCallback) {
+			if (created == null && CreatedFormThread == null) {
+				created = Create();
+				owner = Owner;
+			}
+			Reset(Title, ProgressCallback);
+		}
+
+		/// <summary>
+		/// New title and callback, percentage back to 0.
+		/// </summary>
+		public void Reset(string Title, Delegates.DoubleVoidDelegate ProgressCallback) {
+			Target.Title = Title;
+			Target.Percent = 0;
+			Target.ProgressCallback = ProgressCallback == null ? null : new Func<double>(ProgressCallback);
+		}
+
+		public void SetPercent(int Done, int Total) {
+			Target.SetProgress(Done, Total);
+		}
+
+		/// <summary>
+		/// Enables Cancel, which then runs Callback once; null removes the callback.
+		/// </summary>
+		public void SetCancelCallback(Delegates.VoidVoidDelegate Callback) {
+			if (Callback != null && cancel_callback == null) {
+				Target.ClickedCancel += (sender, dialog) => cancel_callback?.Invoke();
+			}
+			cancel_callback = Callback;
+			if (Callback != null) {
+				Target.DetailsEnabled |= Actuator.OkClickStyles.Cancel;
+			}
+		}
+
+		new public void ShowDialog() {
+			if (created == null) {
+				base.ShowDialog();
+			} else if (owner != null) {
+				created.Show(owner);
+			} else {
+				created.Show();
+			}
+		}
+
+		new public void Close() {
+			if (created == null) {
+				base.Close();
+			} else {
+				created.Close();
+			}
+		}
+		#endregion Old API
 
 		protected override void Dispose(bool disposing) {
 			if (disposing && (components != null)) {

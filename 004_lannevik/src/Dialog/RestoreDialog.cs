@@ -25,6 +25,7 @@ namespace lannevik.Dialog
 		////
 		#region Objekte, Variablen
 		private System.Media.SystemSound sound;
+		private lannevik.Database.DatabaseType database_type;
 		#endregion
 
 		////////////////////////////////////////////////////////////////////////////////
@@ -43,6 +44,17 @@ namespace lannevik.Dialog
 			// decompression preselected.
 			FileSelection.Value = SpecialPathes.DocumentsLannevikAppNamePath + "Backup\\";				// Default saving path in documents is common across all Anwendungen
 			checkBox_Compress.Checked = true;
+		}
+
+		/// <summary>
+		/// Fills the dialog from Data: the file (or its folder) and the options.
+		/// </summary>
+		public void Init(lannevik.Structure.RestoreData Data)
+		{
+			database_type = Data.database_type;
+			PathFilename = Data.PathFilename ?? "";
+			Decompress = Data.IsCompressed;
+			Decrypt = Data.IsCrypted;
 		}
 
 		private void Backup_Load(object sender, System.EventArgs e)
@@ -165,6 +177,24 @@ namespace lannevik.Dialog
 		//// Properties, Events, Methodes
 		////
 		#region Properties, Events, Methodes
+
+		/// <summary>
+		/// The chosen file and options.
+		/// </summary>
+		public lannevik.Structure.RestoreData Value
+		{
+			get
+			{
+				return new lannevik.Structure.RestoreData()
+				{
+					database_type = database_type,
+					PathFilename = FileSelection.Value,
+					IsCompressed = Decompress,
+					IsCrypted = Decrypt,
+					Keycode = Decrypt ? Keycode : null
+				};
+			}
+		}
 
 		/// <summary>
 		/// True = Decompress flag enabled

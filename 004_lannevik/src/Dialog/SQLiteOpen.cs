@@ -64,7 +64,7 @@ namespace lannevik.Dialog
         selectionList.Add(sql.ListTables());
         // The list is sorted before the first item is selected, so the alphabetically first table
         // becomes the default.
-        selectionList.SortByColumnTagTyped(0, BasicComparers.StringAscending);
+        selectionList.SortByColumnTagTyped<string>(0, BasicComparers.StringAscending);
         if (selectionList.Items.Count > 0)
         {
           selectionList.Items[0].Selected = true;
@@ -102,6 +102,15 @@ namespace lannevik.Dialog
       string tablename = selectionList.SelectedItem<TableInfo>().Tablename;
       TableExists = SQLiteTableHandling.ExistsClearContent;
 
+      return tablename;
+    }
+
+    /// <summary>The chosen table name; TableExists tells whether it is a table of the file.</summary>
+    public string Result(ref bool TableExists)
+    {
+      SQLiteTableHandling handling = SQLiteTableHandling.CreateFirstTime;
+      string tablename = Result(ref handling);
+      TableExists = handling == SQLiteTableHandling.ExistsClearContent;
       return tablename;
     }
     #endregion

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using lannevik.IO.File;
+using static lannevik.IO.File;
 using lannevik.Framework;
 using lannevik.Structure;
 using lannevik.Types;
-using lannevik.Utilities;
 using lannevik.Generics.Actuator;
-using lannevik.UnmanagedINTERFACE;
 using lannevik.Transform;
 using lannevik.Actuator;
 
@@ -37,18 +35,18 @@ namespace lannevik.Dialog
 
             this.smartComboBox_CharSplit.Init(UpdateView);
             this.smartComboBox_CharSplit.Init<SplitChars>(Enumeration<SplitChars>.ToStringArray(), null, 3, 3, 10);
-            this.smartComboBox_CharSplit.Value = SplitChars.smTabulator;
+            this.smartComboBox_CharSplit.Value = SplitChars.Tab;
 
             this.smartComboBox_CharComment.Init(UpdateView);
             this.smartComboBox_CharComment.Init<CommentChars>(Enumeration<CommentChars>.ToStringArray(), null, 3, 3, 10);
-            this.smartComboBox_CharComment.Value = CommentChars.smHash;
+            this.smartComboBox_CharComment.Value = CommentChars.Raute;
 
             this.smartComboBox_CharEnclose.Init(UpdateView);
             this.smartComboBox_CharEnclose.Init<EncloseChars>(Enumeration<EncloseChars>.ToStringArray(), null, 3, 3, 10);
-            this.smartComboBox_CharEnclose.Value = EncloseChars.smDoubleQuotes;
+            this.smartComboBox_CharEnclose.Value = EncloseChars.QuotationMark;
 
-            // Set after the char combos are filled so the initial mode is quote mode.
-            this.comboTextBox_EncloseMode.Value = EncloseMode.QuoteMode;
+            // Set after the char combos are filled so the initial mode is All (every field enclosed).
+            this.comboTextBox_EncloseMode.Value = EncloseMode.All;
         }
 
         private void OpenCsvFileDialog_Load(object sender, EventArgs e)
@@ -138,12 +136,12 @@ namespace lannevik.Dialog
 
             this.groupBoxEncoding.SetChecked(this.data.EncodingType);
 
-            // CSVeditor format overrides the values loaded above: hash comment char, quote mode,
+            // CSVeditor format overrides the values loaded above: hash comment char, enclose mode All,
             // comment and headline rows on, BOM on, UTF-8.
             if (b == true)
             {
-                this.smartComboBox_CharComment.Value = CommentChars.smHash;
-                this.comboTextBox_EncloseMode.Value = EncloseMode.QuoteMode;
+                this.smartComboBox_CharComment.Value = CommentChars.Raute;
+                this.comboTextBox_EncloseMode.Value = EncloseMode.All;
                 this.tickBox_CaseComment.Checked = true;
                 this.tickBox_CaseHeadline.Checked = true;
                 this.tickBox_WriteBOM.Checked = true;
@@ -159,9 +157,9 @@ namespace lannevik.Dialog
         {
             var b = this.item_list.Count;
             string s;
-            char splitChar = Enumeration<SplitChars>.ToChar(this.smartComboBox_CharSplit.Value);
-            char encloseChar = Enumeration<EncloseChars>.ToChar(this.smartComboBox_CharEnclose.Value);
-            char commentChar = Enumeration<CommentChars>.ToChar(this.smartComboBox_CharComment.Value);
+            char splitChar = Enumeration<SplitChars>.ToChar((SplitChars)this.smartComboBox_CharSplit.Value);
+            char encloseChar = Enumeration<EncloseChars>.ToChar((EncloseChars)this.smartComboBox_CharEnclose.Value);
+            char commentChar = Enumeration<CommentChars>.ToChar((CommentChars)this.smartComboBox_CharComment.Value);
             EncloseMode encloseMode = (EncloseMode)this.comboTextBox_EncloseMode.Value;
             string rv = "";
 
@@ -209,9 +207,9 @@ namespace lannevik.Dialog
         private bool CheckConditions()
         {
             bool Detail = false;
-            char splitChar = Enumeration<SplitChars>.ToChar(this.smartComboBox_CharSplit.Value);
-            char encloseChar = Enumeration<EncloseChars>.ToChar(this.smartComboBox_CharEnclose.Value);
-            char commentChar = Enumeration<CommentChars>.ToChar(this.smartComboBox_CharComment.Value);
+            char splitChar = Enumeration<SplitChars>.ToChar((SplitChars)this.smartComboBox_CharSplit.Value);
+            char encloseChar = Enumeration<EncloseChars>.ToChar((EncloseChars)this.smartComboBox_CharEnclose.Value);
+            char commentChar = Enumeration<CommentChars>.ToChar((CommentChars)this.smartComboBox_CharComment.Value);
             bool CaseCsveditor = this.tickBox_CaseCsveditor.Checked;
             bool CaseHeadline = this.tickBox_CaseHeadline.Checked;
             bool CaseComment = this.tickBox_CaseComment.Checked;
@@ -227,10 +225,10 @@ namespace lannevik.Dialog
             // is off.
             bool commentCharEnabled = CaseCommentX && !CaseCsveditor;
             bool splitCharEnabled = true;
-            // With Detail false, quote mode applies when it is selected or when CSVeditor format
+            // With Detail false, All applies when it is selected or when CSVeditor format
             // is on.
-            bool ECModeQuoteMode = (eMode == EncloseMode.QuoteMode) || (CaseCsveditor && !Detail);
-            bool ECModeSingleChar = (eMode == EncloseMode.SingleChar) && !CaseCsveditor && !Detail;
+            bool ECModeQuoteMode = (eMode == EncloseMode.All) || (CaseCsveditor && !Detail);
+            bool ECModeSingleChar = (eMode == EncloseMode.Minimal) && !CaseCsveditor && !Detail;
             bool ECModeEnabled = !CaseCsveditor && !Detail;
 
             this.tickBox_CaseHeadline.Checked = CaseHeadlineX;
@@ -239,14 +237,14 @@ namespace lannevik.Dialog
             this.tickBox_CaseComment.Enabled = CaseCommentEnabled;
             this.tickBox_CaseCsveditor.Checked = CaseCsveditor;
 
-            // Quote mode wins, then single char; any other selection falls back to None.
+            // All wins, then Minimal; any other selection falls back to None.
             if (ECModeQuoteMode == true)
             {
-                this.comboTextBox_EncloseMode.Value = EncloseMode.QuoteMode;
+                this.comboTextBox_EncloseMode.Value = EncloseMode.All;
             }
             else if (ECModeSingleChar == true)
             {
-                this.comboTextBox_EncloseMode.Value = EncloseMode.SingleChar;
+                this.comboTextBox_EncloseMode.Value = EncloseMode.Minimal;
             }
             else
             {

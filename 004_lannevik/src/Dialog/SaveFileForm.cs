@@ -15,7 +15,7 @@ namespace lannevik.Dialog
   /// </summary>
   public class SaveFileForm
   {
-    private SaveFileDialog dlg = new SaveFileDialog();
+    private System.Windows.Forms.SaveFileDialog dlg = new System.Windows.Forms.SaveFileDialog();
 
     public SaveFileForm()
     {

@@ -39,6 +39,18 @@ namespace lannevik.Dialog
             replace_items = ReplaceItems;
         }
 
+        lannevik.Basic.SmartTextCollection search_values;
+        lannevik.Basic.SmartTextCollection replace_values;
+
+        /// <summary>
+        /// The collections become the combo boxes' histories and are updated in place.
+        /// </summary>
+        public void Init(lannevik.Basic.SmartTextCollection SearchValues, lannevik.Basic.SmartTextCollection ReplaceValues)
+        {
+            search_values = SearchValues;
+            replace_values = ReplaceValues;
+        }
+
         SearchDelegate callback_search;
         ReplaceDelegate callback_replace;
         SearchDelegate callback_replace_all;
@@ -99,6 +111,10 @@ namespace lannevik.Dialog
             {
                 comboBoxReplace.Init(replace_items.List(), null, 3, 5, 20);
             }
+            if (search_values != null)
+                comboBoxSearch.Init(search_values, null, 3, 6, 20);
+            if (replace_values != null)
+                comboBoxReplace.Init(replace_values, null, 3, 5, 20);
 
             // Must follow creating ri, because CheckInput reads ri.WasSuccessfull.
             CheckInput();

@@ -4,16 +4,17 @@ using System.Drawing;
 using System.Windows.Forms;
 using lannevik.Dialog;
 using lannevik.Framework;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.IO;
 using lannevik.Keyboard;
 using lannevik.Properties;
 using lannevik.Sys;
 using lannevik.Sys.Log;
-using lannevik.Text;
 using lannevik.Types;
 using lannevik.Universal;
 using System.Security;
+using ApplicationOptions = lannevik.Framework.Persistence.ApplicationOptions;
+using PersistenceData = lannevik.Framework.Persistence.PersistenceData;
 
 namespace lannevik.Dialog
 {
@@ -94,6 +95,14 @@ namespace lannevik.Dialog
         }
 
         /// <summary>
+        /// Wie oben, ohne Kurzbefehl für "ShowOptions"; die Sprache ist ohne Angabe einstellbar.
+        /// </summary>
+        public static void BuildOptionsMenu(Form Form, MenuStrip MenuStrip, EventHandler ShowOptions, bool ShowLanguage = true)
+        {
+            BuildOptionsMenu(Form, MenuStrip, ShowOptions, xKeys.None, ShowLanguage);
+        }
+
+        /// <summary>
         /// Fügt einen Datensicherungs-Dialog ein 
         /// </summary>
         /// <param name="RootMenuItem">Hauptmenü in dem Etwas eingefügt wird</param>
@@ -131,8 +140,8 @@ namespace lannevik.Dialog
         /// <param name="ShowLicense">Anzeigen der Lizenzinformation</param>
         /// <param name="ShowWebLink">Anzeigen des Weblinkes</param>
         /// <param name="ShowUpdate">Anzeigen der Updateprüfung</param>
-        /// <param name="ShowButtons"></param>
-        public static void BuildHelpMenu(Form Form, dynamic MenuStrip, bool ShowLicense, bool ShowWebLink, bool ShowUpdate, App.DisplayButtons ShowButtons)
+        /// <param name="ShowButtons">Im Lizenzdialog wählbare Lizenzarten (ohne Angabe Test und Registrierung)</param>
+        public static void BuildHelpMenu(Form Form, dynamic MenuStrip, bool ShowLicense, bool ShowWebLink = true, bool ShowUpdate = true, App.DisplayButtons ShowButtons = App.DisplayButtons.Shareware)
         {
             owner = Form;
             var icon = Credits.Icon;
@@ -292,7 +301,7 @@ namespace lannevik.Dialog
                 Text = Language.Translate[MainItem.Name + "." + ItemName];
             }
             var item = new ToolStripMenuItem(Text, Image, Handler, ItemName);
-            item.ShortcutKeys = Key;
+            item.ShortcutKeys = (Keys)Key;
             MainItem.DropDownItems.Insert(Position, item);
             return item;
         }
@@ -550,7 +559,7 @@ namespace lannevik.Dialog
             // Because of the finally, PostCall fires even if the About dialog throws.
             try
             {
-                AboutDialog dlg = new AboutDialog();
+                About dlg = new About();
                 dlg.ShowDialog((Form) Setting.MainForm);
             }
             finally

@@ -9,9 +9,11 @@ using lannevik.Types;
 using lannevik.Basic;
 using lannevik.Sys;
 using lannevik.StringExtensions;
+using Log = lannevik.Sys.Log;
 
 namespace lannevik.Dialog
 {
+    using Text = lannevik.Types.Text;
     public partial class UpdateCheck: xForm
     {
         string temporary_path;
@@ -247,6 +249,7 @@ namespace lannevik.Dialog
         void StartUpdate(object sender, Logging Log)
         {
             File.Execute(temporary_path + filename, "");
+            Callbacks.Updating(this);
 
             try
             {
@@ -277,10 +280,11 @@ namespace lannevik.Dialog
         // * if the user really does the update the application will close at the end.
         //
         // RETURN TRUE: Application needs to be closed
+        // ApplicationOptions (the program's options object) is stored before an update closes it.
 
 
         public static bool PeriodicalCheck(Form Owner
-            , AppOptionsFrame ApplicationOptions, Types.CallbackDelegate CloseCallback)
+            , object ApplicationOptions, Types.CallbackDelegate CloseCallback = null)
         {
             bool update_initiated = false;
 

@@ -9,13 +9,15 @@ using lannevik.Crypt;
 using lannevik.Framework;
 using lannevik.IO;
 using lannevik.IO.Http;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.Sys;
 using lannevik.Sys.Log;
 using lannevik.Types;
+using ApplicationOptions = lannevik.Framework.Persistence.ApplicationOptions;
 
 namespace lannevik.Dialog
 {
+	using Text = lannevik.Types.Text;
 	public partial class UpdateCheckDialog : xForm
 	{
 		private string temporary_path;

@@ -63,7 +63,7 @@ namespace lannevik.Dialog {
             // 
             // okCancel
             // 
-            this.okCancel.CloseForm = lannevik.Actuator.OkClickStyles.None;
+            this.okCancel.CloseFormOn = lannevik.Actuator.OkClickStyles.None;
             this.okCancel.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.okCancel.Location = new System.Drawing.Point(0, 167);
             this.okCancel.Name = "okCancel";

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using lannevik.Basic;
 using lannevik.Dialog.FrameworkDialogs;
-using lannevik.Framework.Language;
+using static lannevik.Framework.Language;
 using lannevik.Threads;
 
 namespace lannevik.Dialog {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using lannevik.Actuator;
 using static lannevik.Framework.Persistence;
 using static lannevik.Framework.Persistence.FormAndControls;
+using FormResizeMode = lannevik.Framework.Persistence.FormAndControls.FormResizeMode;
 using lannevik.Framework;
 using lannevik.Generics;
 using lannevik.IO;
@@ -209,7 +210,7 @@ namespace lannevik.Dialog
 				// the comma identifies the form type. Failures are swallowed so construction never
 				// stops here.
 				string name = ToString();
-				name = StringExtensions.Lefttext(name, name.IndexOf(','));	// Create a string
+				name = Types.StringExtensions.Lefttext(name, name.IndexOf(','));	// Create a string
 				CrashLog.AccessibleObjectStack.Add(name);					// Add for possible crash flag accessible object
 			}
 			catch (System.Exception)
@@ -316,7 +317,7 @@ namespace lannevik.Dialog
 			try                                                 // Invalidation of the object might be in work at the same time. So need to keep it safe
 			{
 				string name = ToString();
-				name = StringExtensions.Lefttext(name, name.IndexOf(','));      // Create a string
+				name = Types.StringExtensions.Lefttext(name, name.IndexOf(','));      // Create a string
 				if (CrashLog.AccessibleObjectStack.Contains(name))              // Exists
 				{
 					CrashLog.AccessibleObjectStack.Remove(name);			    // Remove object accessible due to crash flag
@@ -485,7 +486,11 @@ namespace lannevik.Dialog
 
 			if (m.Msg == 0x47)                                            // WM_WINDOWPOSCAHNGED=0x47 - Zorder
 			{
-				var pos = (WindowPosStructure)Marshal.PtrToStructure(m.LParam, typeof(WindowPosStructure));
+				// Mono sends the message without the WINDOWPOS (LParam 0).
+				if (m.LParam != IntPtr.Zero)
+				{
+					var pos = (WindowPosStructure)Marshal.PtrToStructure(m.LParam, typeof(WindowPosStructure));
+				}
 
 				if (ZorderChanged != null)
 				{

@@ -9,7 +9,6 @@ namespace lannevik.Framework
      public static void Init(Form Main) { MainForm = Main; }
      
      public static Threads.Locking Locking = new Threads.Locking(Credits.Name); 
-     public static Basic.UidGenerator UID = new Basic.UidGenerator(); 
      public static Database.Mongo2x MongoDB = null; 
 
      public static string ServernameOrIP = "127.0.0.1";      

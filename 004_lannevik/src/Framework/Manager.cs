@@ -7,6 +7,7 @@ using lannevik.Types;
 
 namespace lannevik.Framework
 {
+    using Text = lannevik.Types.Text;
     public class Manager
     {
         #region 'initialize'declarations

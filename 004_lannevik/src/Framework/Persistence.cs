@@ -1,5 +1,4 @@
 using lannevik.Basic;
-using lannevik.Basic.Settings;
 using lannevik.Database;
 using lannevik.Framework;
 using lannevik.Interface;
@@ -17,7 +16,8 @@ using File = lannevik.IO.File;
 
 namespace lannevik.Framework
 {
-  public static class Persistence
+  using Text = lannevik.Types.Text;
+  public static partial class Persistence
   {
     static readonly string old_DoMOS_path_filename = SpecialPathes.UserProfileAppDataAppNameConfig;
     static readonly string app_collection_name = "AppOptions";
@@ -27,7 +27,11 @@ namespace lannevik.Framework
 
     public static RecentUsedList RecentUsed;
     public static LanguageInfoRecord LanguageInfo;
-    public static Database.SeOS PersistenceSeOS;
+    /// <summary>
+    /// Made with the class, so that FormAndControls, HotkeySettings and TimedList find the store in
+    /// every program; Initialize makes it anew and compacts it.
+    /// </summary>
+    public static Database.SeOS PersistenceSeOS = new Database.SeOS(SeOSPathFilename, Logger.Logfile);
 
     public class ApplicationOptions
     {
@@ -246,8 +250,8 @@ namespace lannevik.Framework
 
         var dat = DoMOS.GetOne<T>(CID, UID);
 
-        if (dat.DataObject != null)
-          return dat.DataObject;
+        if (dat.DataItem != null)
+          return dat.DataItem;
       }
       catch (Exception)
       {
@@ -352,7 +356,7 @@ namespace lannevik.Framework
         if (rez2.Status != SeOS.Success)
           throw new Exception();
 
-        foreach (TimedList<RecentUsedItem>.TimedItem rec in rez1.DataObjects)
+        foreach (TimedList<RecentUsedItem>.TimedItem rec in rez1.DataItems)
         {
           rez2.Collection.Store<TimedList<RecentUsedItem>.TimedItem>(rec);
         }
@@ -409,7 +413,7 @@ namespace lannevik.Framework
       catch (Exception X)
       {
         result = null;
-        rc = DataError.DeserializeFailed;
+        rc = CommonStatus.DecodeError;
 
         Logger.WriteExeption("Persistence", X);
       }
@@ -668,7 +672,8 @@ namespace lannevik.Framework
         /// EnabledZoomAlllowed includes the Enabled bit (8 | 2 = 10), so a test with &amp; Enabled
         /// also matches it.
         /// </summary>
-        EnabledZoomAlllowed = 8 | 2
+        EnabledZoomAlllowed = 8 | 2,
+        ResizeVirtualSize = EnabledZoomAlllowed
       }
 
       /// <summary>
@@ -1165,12 +1170,12 @@ namespace lannevik.Framework
 
       public LanguageInfoRecord()
       {
-        // Assumes a culture name with a region part, such as "de-AT". A neutral or invariant UI
-        // culture has no parts[1] and throws here.
+        // A culture name such as "de-AT" gives both parts; a neutral or invariant UI culture (as
+        // under Mono without LANG) has no region part and leaves DialectId empty.
         string[] parts = CultureInfo.CurrentUICulture.Name.Split('-');
 
         MainId = parts[0];
-        DialectId = parts[1];
+        DialectId = parts.Length > 1 ? parts[1] : "";
       }
 
       public LanguageInfoRecord(string Main, string Dialect)

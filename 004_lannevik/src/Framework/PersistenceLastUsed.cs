@@ -1,13 +1,11 @@
 using lannevik.Framework;
 using lannevik.IO;
-using lannevik.Reflector;
-using lannevik.StringExtensions;
 using lannevik.Types;
 using System.Diagnostics;
-using static lannevik.Basic.TryCatches;
 
 namespace lannevik.Framework
 {
+    using Text = lannevik.Types.Text;
     //+++++++++++++++++
     //+ PersistenceLastUsed +
     //+++++++++++++++++
@@ -20,6 +18,12 @@ namespace lannevik.Framework
         public bool Compressed;
         public bool Encrypted;
         public PersistenceLastUsed() { }
+        /// <summary>
+        /// A file of a type not yet known; "file|part" is split as below.
+        /// </summary>
+        public PersistenceLastUsed(string PathFilename) : this(PathFilename, IO.File.FileTypes.Unknown)
+        {
+        }
         /// <summary>
         /// "C:\a.ext|Sheet1" gives path "C:\a.ext" and PartName "Sheet1". Without '|', PartName is
         /// empty, and pieces after the second are ignored.
@@ -72,6 +76,10 @@ namespace lannevik.Framework
                     result = result.Subtext(lastSlash + 1);
                 return result;
             }
+        }
+        public string Name
+        {
+            get => new PathFile(PathFilename).Name;
         }
         public string Extension
         {

@@ -9,6 +9,7 @@ using static lannevik.Universal.CommonStatus;
 
 namespace lannevik.Framework
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Mediates new, open, save and save-as for one project of type T through file dialogs, while
     /// the actual reading and writing is done by the assigned delegates. It tracks whether a file
@@ -123,7 +124,7 @@ namespace lannevik.Framework
         /// </summary>
         public (Universal.CommonStatus, T) SaveAs(Form Form)
         {
-            var SFD = new SaveFileDialog();
+            var SFD = new Dialog.SaveFileDialog();
             SFD.Extensions = extensions;
             SFD.InitialDirectory = (string)last_used_path;
             // In database mode the dialog is told to force a new file, so an existing one cannot
@@ -176,7 +177,7 @@ namespace lannevik.Framework
         /// <param name="OpenNearPath">if not undefined, this path will be the base for the open dialog </param>
         public (Universal.CommonStatus, T) Open( Control FormOrControl, string OpenNearPath = null)
         {
-            var OFD = new OpenFileDialog();
+            var OFD = new Dialog.OpenFileDialog();
             OFD.Extensions = extensions;
             // A given OpenNearPath takes precedence over the last used folder as the dialog's
             // starting point.
@@ -280,7 +281,7 @@ namespace lannevik.Framework
         /// </summary>
         public (Universal.CommonStatus, T) New(Control FormOrControl)
         {
-            var SFD = new SaveFileDialog();
+            var SFD = new Dialog.SaveFileDialog();
             SFD.Value = last_used_path;
             // Only the writeable extension sets are offered, because a new project is written to
             // the chosen file.
@@ -318,11 +319,11 @@ namespace lannevik.Framework
 
         public  string        UsedPath => last_used_path;
         public  string        UsedPathFilename => path_filename;
-        public ExtensionSet DefaultExtension
+        public string DefaultExtension
         {
             // Returns an empty set in the designer and ignores writes there, so the designer never
             // touches the extension list.
-            get => Setting.Designtime ? new ExtensionSet() : extensions.DefaultExtension;
+            get => Setting.Designtime ? "" : extensions.DefaultExtension;
             set { if(Setting.Designtime) return; extensions.DefaultExtension = value; }
         }
 

@@ -6,6 +6,7 @@ using lannevik.Dialog;
 using lannevik.IO;
 using lannevik.Sys;
 using lannevik.Threads;
+using lannevik.Types;
 using lannevik.Universal;
 using static lannevik.Basic.Numeric;
 using static lannevik.Universal.CommonStatus;
@@ -35,11 +36,15 @@ namespace lannevik.Framework
         {
             get => font_size;
             // Clamps to the range 8 to 16. For example, 20 is stored as 16 and 5 as 8.
-            set => font_size = MinMax( value, 8, 16 );
+            set => font_size = Basic.Numeric.MinMax( value, 8, 16 );
         }
         public static xForm      MainForm;
         public static Mongo2x    MongoDB = null;
         public static bool       ForceOSBitMode() => true;
+        /// <summary>
+        /// Set by a program that runs as a Windows service (SettingBase keeps the value).
+        /// </summary>
+        public static bool       IsService { get => SettingBase.IsService; set => SettingBase.IsService = value; }
         public static string     ServernameOrIP = "127.0.0.1";
         public static bool       HardExit = false;
         /// <summary>

@@ -9,6 +9,8 @@ using lannevik.Transform;
 
 namespace lannevik.Generics
 {
+    using Text = lannevik.Types.Text;
+
     /// <summary>
     /// Field list of a type, built from its meta info nodes marked with SearchFieldAttrib, keyed by
     /// the lower case display name.
@@ -69,9 +71,8 @@ namespace lannevik.Generics
 
                     ID.Rootname = RootName;
                     ID.Type = Node.Attributes["type"];
-                    // Keeps only the part before the first comma of the type attribute, assuming
-                    // Text assigns a split result that way.
-                    ID.Type = ID.Type.Split(',');
+                    // Keeps only the part before the first comma of the type attribute.
+                    ID.Type = ID.Type.Split(',')[0];
                     
                     ID.Name = Node.Name;
 
@@ -83,7 +84,7 @@ namespace lannevik.Generics
 
                     if (T_Result.Status)
                     {
-                        ID.Displayname = T_Result.Value;
+                        ID.Displayname = (string)T_Result.Value;
                     }
                     else
                     {

@@ -33,5 +33,24 @@ namespace lannevik.IO
         /// Left empty so callers that flush never fail.
         /// </summary>
         public override void Flush() { }
+
+        /// <summary>
+        /// Steps a seekable stream over a UTF-8 (EF BB BF) or UTF-16 (FF FE, FE FF) byte order mark
+        /// at its current position; without one the position stays.
+        /// </summary>
+        public static void SkipByteOrderMark(Stream Stream)
+        {
+            if (!Stream.CanSeek)
+                return;
+            long start = Stream.Position;
+            byte[] head = new byte[3];
+            int count = Stream.Read(head, 0, 3);
+            int skip = 0;
+            if (count == 3 && head[0] == 0xEF && head[1] == 0xBB && head[2] == 0xBF)
+                skip = 3;
+            else if (count >= 2 && ((head[0] == 0xFF && head[1] == 0xFE) || (head[0] == 0xFE && head[1] == 0xFF)))
+                skip = 2;
+            Stream.Position = start + skip;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using lannevik.Database;
 using lannevik.Transform;
+using lannevik.Types;
 using lannevik.Universal;
 using lannevik.x86;
 using Microsoft.Win32.SafeHandles;
@@ -556,15 +557,15 @@ namespace lannevik.IO
             }
 
             // The FileStream now owns the handle, and closing the stream releases it.
-            return new System.IO.FileStream(sfh, System.IO.FileAccess.Read);
+            return Native.OpenStream(sfh, System.IO.FileAccess.Read);
         }
 
         public static System.IO.FileStream OpenReadWrite(this string PathFilename)
         {
-            // Despite the name, this asks only for read rights and returns a read-only stream;
-            // write sharing is allowed.
+            // Opens an existing file for reading and writing; other handles may read and write
+            // as well.
             var sfh = Native.CreateFileNormal(PathFile.Prepand(PathFilename),
-                System.Security.AccessControl.FileSystemRights.Read,
+                System.Security.AccessControl.FileSystemRights.Read | System.Security.AccessControl.FileSystemRights.Write,
                 System.IO.FileShare.ReadWrite, IntPtr.Zero, System.IO.FileMode.Open,
             ExtendedFileAttributes.Normal, IntPtr.Zero);
 
@@ -574,7 +575,7 @@ namespace lannevik.IO
                 throw new Exception("OpenRead failed - Invalid Handle");
             }
 
-            return new System.IO.FileStream(sfh, System.IO.FileAccess.Read);
+            return Native.OpenStream(sfh, System.IO.FileAccess.ReadWrite);
         }
 
 
@@ -606,7 +607,7 @@ namespace lannevik.IO
             }
 
             // Every open here lets other handles write at the same time, but not read.
-            return new System.IO.FileStream(sfh, System.IO.FileAccess.Write);
+            return Native.OpenStream(sfh, System.IO.FileAccess.Write);
         }
 
         /// <summary>
@@ -638,7 +639,64 @@ namespace lannevik.IO
 
             // OpenOrCreate does not truncate, so writing fewer bytes than the file holds leaves
             // the old bytes after them.
-            return new System.IO.FileStream(sfh, System.IO.FileAccess.Write);
+            return Native.OpenStream(sfh, System.IO.FileAccess.Write);
+        }
+
+        /// <summary>
+        /// Creates a new file for reading and writing; throws if it exists. No other handle may
+        /// open it meanwhile.
+        /// </summary>
+        public static System.IO.FileStream CreateNewReadWrite(this string PathFilename)
+        {
+            return OpenForReadWrite(PathFilename, System.IO.FileMode.CreateNew, System.IO.FileShare.None);
+        }
+
+        /// <summary>
+        /// Opens a file for reading and writing, creating it when it is missing. No other handle
+        /// may open it meanwhile, so it serves as a lock file too.
+        /// </summary>
+        public static System.IO.FileStream OpenOrCreateReadWrite(this string PathFilename)
+        {
+            return OpenForReadWrite(PathFilename, System.IO.FileMode.OpenOrCreate, System.IO.FileShare.None);
+        }
+
+        private static System.IO.FileStream OpenForReadWrite(string PathFilename, System.IO.FileMode Mode, System.IO.FileShare Share)
+        {
+            var sfh = Native.CreateFileNormal(PathFile.Prepand(PathFilename),
+                System.Security.AccessControl.FileSystemRights.Read | System.Security.AccessControl.FileSystemRights.Write,
+                Share, IntPtr.Zero, Mode, ExtendedFileAttributes.Normal, IntPtr.Zero);
+
+            if (sfh.IsInvalid)
+            {
+                throw new Exception("OpenReadWrite failed - Invalid Handle");
+            }
+
+            return Native.OpenStream(sfh, System.IO.FileAccess.ReadWrite);
+        }
+
+        /// <summary>
+        /// Opens a file for writing only: emptied or created, or with Append kept and positioned at
+        /// its end. No other handle may open it meanwhile.
+        /// </summary>
+        public static System.IO.FileStream OpenWriteOnly(this string PathFilename, bool WriteThrough, bool Append)
+        {
+            var sfh = Native.CreateFileNormal(PathFile.Prepand(PathFilename),
+                System.Security.AccessControl.FileSystemRights.Write,
+                System.IO.FileShare.None, IntPtr.Zero, Append ? System.IO.FileMode.Append : System.IO.FileMode.Create,
+                WriteThrough ? ExtendedFileAttributes.WriteThrough : ExtendedFileAttributes.Normal, IntPtr.Zero);
+
+            if (sfh.IsInvalid)
+            {
+                throw new Exception("OpenWriteOnly failed - Invalid Handle");
+            }
+
+            var fs = Native.OpenStream(sfh, System.IO.FileAccess.Write);
+            if (Append)
+            {
+                fs.Seek(0, System.IO.SeekOrigin.End);
+            }
+
+            return fs;
         }
 
         /// <summary>
@@ -662,7 +720,7 @@ namespace lannevik.IO
                 throw new Exception("OpenWriteText failed - Invalid Handle");
             }
 
-            var fs = new System.IO.FileStream(sfh, System.IO.FileAccess.Write);
+            var fs = Native.OpenStream(sfh, System.IO.FileAccess.Write);
 
             if (Append)
             {
@@ -924,6 +982,31 @@ namespace lannevik.IO
             }
 
             return fail;
+        }
+
+        /// <summary>
+        /// The name of the backup of a file for the current period (a day when Daily, else an
+        /// hour): "name.ext.[slot].bak", where the slot runs round through Slots names, so at most
+        /// Slots backups exist. A backup left in the slot from an earlier period is deleted, so
+        /// the caller finds the name free and makes a fresh copy.
+        /// </summary>
+        public static string TimedBackupFile(this string PathFilename, int Slots, bool Daily)
+        {
+            DateTime now = DateTime.Now;
+            long period = Daily ? now.Ticks / TimeSpan.TicksPerDay : now.Ticks / TimeSpan.TicksPerHour;
+            string backup = PathFilename + ".[" + (period % Slots).ToString("000") + "].bak";
+
+            if (File.FileExists(backup))
+            {
+                DateTime written = System.IO.File.GetLastWriteTime(Native.ToSystemPath(PathFile.Prepand(backup)));
+                long written_period = Daily ? written.Ticks / TimeSpan.TicksPerDay : written.Ticks / TimeSpan.TicksPerHour;
+                if (written_period != period)
+                {
+                    File.Delete(backup);
+                }
+            }
+
+            return backup;
         }
 
         public static bool NumberThisFile(string PathFilename)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using lannevik.Database;
-using lannevik.PureDomos;
 using lannevik.Transform;
 using lannevik.Types;
 

@@ -1,3 +1,4 @@
+using lannevik.Types;
 using lannevik.x86;
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using lannevik.Framework;
 
 namespace lannevik.IO
 {
+    using Text = lannevik.Types.Text;
     public static class SpecialPathes2
     {
         /// <summary>

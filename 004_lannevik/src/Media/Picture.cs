@@ -341,7 +341,7 @@ namespace lannevik.Media
                         Target = TransformImage.ToPng(Image, 100); break;
                 }
 
-                BinaryWriter Writ = new BinaryWriter(lannevik.IO.File.OpenWriteOnly(PathFilename, true, false));
+                System.IO.BinaryWriter Writ = new System.IO.BinaryWriter(lannevik.IO.File.OpenWriteOnly(PathFilename, true, false));
                 Writ.Write(Target, 0, Target.Length);
                 Writ.Close();
                 return CommonStatus.SUCCESS;

@@ -5,6 +5,7 @@ using lannevik.Text;
 
 namespace lannevik.Structure
 {
+  using Enum = System.Enum;
   public class Result
   {
 
@@ -33,7 +34,7 @@ namespace lannevik.Structure
      return Transform.TransformInt.IntToEnum<T>(state_id); 
     }
 
-    public Enum State  { set { state_id = Transform.Enumeration.ToInt(value); }}
+    public Enum State  { set { state_id = Transform.Enumeration.ToInt32(value); }}
     public bool Ok     { get { return state_id==0; }}
     public bool Failed { get { return state_id!=0; }}
     public int  ErrorState { get{ return state_id; } set { state_id = value; }}

@@ -6,9 +6,9 @@ namespace lannevik.Structure
 public class TextFileCoding : System.IComparable
 {
     public EncodingTypes EncodingType = EncodingTypes.unknown;
-    public SplitChars CharSplit = SplitChars.semicolon;
-    public CommentChars CharComment = CommentChars.hash;
-    public EncloseChars CharEnclose = EncloseChars.doublequotes;
+    public SplitChars CharSplit = SplitChars.Semicolon;
+    public CommentChars CharComment = CommentChars.Raute;
+    public EncloseChars CharEnclose = EncloseChars.QuotationMark;
     public bool CaseHeadline = true;
     public bool CaseCsveditor = false;
     public bool CaseComment = false;

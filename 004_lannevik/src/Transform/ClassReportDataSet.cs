@@ -1,4 +1,3 @@
-using lannevik.Interfaces;
 using System.Collections.Generic;
 using System;
 using lannevik.Generics;
@@ -6,6 +5,7 @@ using lannevik.Framework;
 using lannevik.Types;
 
 namespace lannevik.Transform {
+	using Text = lannevik.Types.Text;
 
 	public class ClassReportDataSet {
 		public string Name;

@@ -9,6 +9,7 @@ using System.Collections;
 
 namespace lannevik.Transform
 {
+    using Enum = System.Enum;
     public class XmlToNet
     {
         /// <summary>Retorna a representação similar a representação .Net de um Array codificado em uma estrutura Xml.</summary>
@@ -145,7 +146,7 @@ namespace lannevik.Transform
 
             type_name = type.ToString();
 
-            type_name_node = node.Get("type");
+            type_name_node = node.GetAttribute("type");
 
             if (type_name_node == "null")
                 return lannevik.Text.Convert.ToTypeof((string)null, type_name);
@@ -400,7 +401,7 @@ namespace lannevik.Transform
 
         private XmlNode GetByteArray(Type Type, object Value)
         {
-            XmlNode result = new XmlNode("", TransformArray.ArrayToHex((byte[])Value));
+            XmlNode result = new XmlNode("", TransformArray.ArrayToHexString((byte[])Value));
             result.AddAttribute("type", Type.ToString());
             return result;
         }
@@ -450,7 +451,7 @@ namespace lannevik.Transform
                     {
                         TypeConverter converter = TypeDescriptor.GetConverter(type);
                         v = (object)converter.ConvertToInvariantString(v);
-                        Result.Value = TransformText.TextToXmlText((string)v);
+                        Result.Value = TransformXmlText.TextToXmlText((string)v);
                     }
                     else
                     {

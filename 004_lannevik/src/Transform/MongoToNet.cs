@@ -1,6 +1,6 @@
 using System;
 using MongoDB.Bson;
-using lannevik.Class;
+using lannevik.Dispatcher;
 using lannevik.Database;
 
 namespace lannevik.Transform

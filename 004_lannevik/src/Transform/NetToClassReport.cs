@@ -8,6 +8,7 @@ using System.Reflection;
 
 namespace lannevik.Transform
 {
+    using Enum = System.Enum;
     /// <summary>
     /// Trnasforma uma Estrutura .Net em um ClassRepoorte
     /// </summary>

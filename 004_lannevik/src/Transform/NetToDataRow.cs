@@ -7,6 +7,7 @@ using System.Reflection;
 
 namespace lannevik.Transform
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Transforma um objeto .Net em um DataRow
     /// Fornecido para bancos de dados

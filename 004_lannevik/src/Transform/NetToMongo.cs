@@ -1,4 +1,5 @@
 using lannevik.Database;
+using lannevik.Dispatcher;
 using MongoDB.Bson;
 
 namespace lannevik.Transform

@@ -1,4 +1,3 @@
-using lannevik.Interfaces;
 using lannevik.Types;
 using lannevik.Database;
 using System;
@@ -10,6 +9,8 @@ using System.Reflection;
 using MongoDB.Bson;
 
 namespace lannevik.Transform {
+	using Text = lannevik.Types.Text;
+	using Enum = System.Enum;
 	public class NetToRow {
 
 		// -----------------------------------------------------

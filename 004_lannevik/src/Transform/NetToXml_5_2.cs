@@ -20,6 +20,7 @@ using lannevik.Xml;
 
 namespace lannevik.Transform
 {
+	using Text = lannevik.Types.Text;
 	public class NetToXml_5_2
 	{
 		public NetToXml_5_2(Types.MinimalProgressDelegate Progress,NetToXmlMode XmlMode=NetToXmlMode.Standard)
@@ -255,6 +256,8 @@ namespace lannevik.Transform
 		
 		Types.MinimalProgressDelegate progress_callback;
 		
+		NetToXmlMode xml_mode;
+		
 		public XmlNode GetValue(Object Obj,Type FieldType)
 		{try{
 			if(Obj==null)
@@ -296,7 +299,7 @@ namespace lannevik.Transform
 				return node;
 			}
 			
-			switch(Universal.AttributeHandling.GetCompactClassAttribute(type))
+			switch(type.GetCompactClassAttribute())
 			{
 				case Universal.CompactClassTypes.COMPACT_STRUCTURE:
 				{
@@ -439,7 +442,7 @@ namespace lannevik.Transform
 			return node;
 		}
 		
-		public static XmlNode Get(Object Obj,Types.MinimalProgressDelegate Progress,NetToXmlMode XmlMode=NetToXmlMode.Standard)
+		public static XmlNode Get(Object Obj,Types.MinimalProgressDelegate Progress=null,NetToXmlMode XmlMode=NetToXmlMode.Standard)
 		{
 			return new NetToXml_5_2(Progress,XmlMode).As(Obj);
 		}

@@ -8,6 +8,9 @@ using System.Reflection;
 
 namespace lannevik.Transform
 {
+    using Text = lannevik.Types.Text;
+    using Enum = System.Enum;
+    using StringExtensions = lannevik.Types.StringExtensions;
     public static class RowToNet
     {
         /******************************************************************/

@@ -1,4 +1,3 @@
-using lannevik.Interfaces;
 using lannevik.Types;
 using lannevik.Database;
 using System;
@@ -12,6 +11,8 @@ using System.Reflection;
 using System.Data.SQLite;
 
 namespace lannevik.Transform {
+	using Text = lannevik.Types.Text;
+	using Enum = System.Enum;
 	public static class SQLiteToNet {
 
 		private static object GetValue(Type Type, object Obj) {

@@ -8,10 +8,10 @@ using lannevik.Xml;
 using lannevik.Types;
 
 using lannevik.Generic;
-using lannevik.StringExtensions;
 
 namespace lannevik.Transform
 {
+    using Enum = System.Enum;
     public class XmlToNet_5_1
     {
         bool compatibility_mode = true;
@@ -213,7 +213,7 @@ namespace lannevik.Transform
         {
             //Helper function
 
-            if( AttributeHandling.HandleAsStructure( Type ) )
+            if( Type.HandleAsStructure() )
             {
                 return GetStructure( Type, node );
             }

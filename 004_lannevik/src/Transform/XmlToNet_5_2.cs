@@ -6,6 +6,7 @@ using lannevik.StringExtensions;
 
 namespace lannevik.Transform
 {
+	using Enum = System.Enum;
 	public class XmlToNet_5_2
 	{
 		public XmlToNet_5_2(Types.MinimalProgressDelegate ProgressCallback=null, XmlToNetMode CompatibiltyMode=XmlToNetMode.Standard)
@@ -53,7 +54,7 @@ namespace lannevik.Transform
 					if(generic_type==null) {
 						item_type=Type.GetType(SubNode.Attributes["type"]);
 						if(item_type!=null) {
-							item_type=Type.GetType(item_type.FullName+","+item_type.Module.Name.SplitOnceLeft(".",AllowMissing:false,AutoTrim:false));
+							item_type=Type.GetType(item_type.FullName+","+item_type.Module.Name.SplitOnceLeft(".",false,false));
 						}
 					}
 					item_value=GetValue(item_type,SubNode);
@@ -196,7 +197,7 @@ namespace lannevik.Transform
 						return GetStructure(ValueType,node);
 					}
 				}
-				switch(Universal.AttributeHandling.GetCompactClassAttribute(ValueType))
+				switch(Universal.CompactClassAttribExtensions.GetCompactClassAttribute(ValueType))
 				{
 					case Universal.CompactClassTypes.COMPACT_STRUCTURE://get the value of the class / structure
 					{

@@ -5,13 +5,16 @@ using lannevik.Basic;
 using lannevik.Crypt;
 using lannevik.Dialog;
 using lannevik.Framework;
-using lannevik.Framework.Persistence;
+using static lannevik.Framework.Persistence;
 using lannevik.Generics;
 using lannevik.IO;
 using lannevik.Sys;
 using lannevik.Transform;
 using lannevik.Types;
 using Application = System.Windows.Forms.Application;
+using ApplicationOptions = lannevik.Framework.Persistence.ApplicationOptions;
+using PersistenceData = lannevik.Framework.Persistence.PersistenceData;
+using Log = lannevik.Sys.Log;
 
 namespace lannevik.Universal
 {
@@ -82,7 +85,7 @@ namespace lannevik.Universal
             // The code is swapped temporarily for the lookup and restored before saving, so the
             // stored code itself stays unchanged.
             pd.Code.Code = "traversingos";
-            LicInfo = LicenseCode.GetLicense(CreditsBase.Weli, pd.Code.Code);
+            LicInfo = LicenseCode.GetLicense(CreditsBase.Weli, pd.Code.Code, null);
             if( result )
             {
                 try
@@ -129,6 +132,16 @@ namespace lannevik.Universal
             return AppOptionsState.Unknown;
         }
         /// <summary>
+        /// The check as the programs call it at their start: trial and register tabs, the dialog
+        /// only when the stored licence is not valid. True: the program has to end. Options is the
+        /// program's options object, which the caller stores itself.
+        /// </summary>
+        public static bool VerifyOptions(Form ParentForm, object Options)
+        {
+            return VerifyOptions(ParentForm, DisplayButtons.Shareware, false);
+        }
+
+        /// <summary>
         /// Returns true when the caller should continue into the dialog flow. It returns false
         /// early for a valid licence when no dialog is forced. doStore decides in finally whether
         /// pd is saved.
@@ -145,7 +158,7 @@ namespace lannevik.Universal
             var pd = PersistenceData.Load();
             try
             {
-                // Freeware, Testing or Registered is derived from the code alone. Unknown is never
+                // Freeware, Testing or Registered is derived from the code alone. Undefined is never
                 // set here, so the freeware branch below never runs.
                 if (pd.Code.Code == "FreewareLicense")
                 {
@@ -161,7 +174,7 @@ namespace lannevik.Universal
                 }
                 Logger.Write(Log.MsgLogLevel.Info, "License", "Detected type: " + pd.Code.State.ToString());
 
-                if (pd.Code.State == LicenseCode.LicencesCodeState.Unknown && ShowButtons.HasFlag(DisplayButtons.Freeware))
+                if (pd.Code.State == LicenseCode.LicencesCodeState.Undefined && ShowButtons.HasFlag(DisplayButtons.Freeware))
                 {
                     Logger.Write(Log.MsgLogLevel.Info, nameof(VerifyOptions), "None code found: prepare freeware licence");
                     pd.Code.Code = "FreewareLicense";

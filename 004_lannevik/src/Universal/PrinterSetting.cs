@@ -1,6 +1,5 @@
 using lannevik.Dialog;
 using lannevik.Types;
-using lannevik.Unmanaged;
 
 namespace lannevik.Universal
 {

@@ -10,6 +10,7 @@ using lannevik.Actuator;
 using lannevik.Framework;
 
 namespace lannevik.Universal {
+    using Text = lannevik.Types.Text;
     public class ToolTipData {
 
         private string prefix;

@@ -40,6 +40,64 @@ namespace lannevik.Sys {
             branch.Close();
             return Output;
         }
+        /// <summary>
+        /// The value as text, or Default when the key or the value is missing.
+        /// </summary>
+        public static string GetValue(RegistryBranches Branch, string Key, string ValueName, string Default) {
+            using (RegistryKey key = GetBranch(Branch).OpenSubKey(Key)) {
+                object value = key == null ? null : key.GetValue(ValueName == "@" ? "" : ValueName);
+                return value == null ? Default : value.ToString();
+            }
+        }
+        public static bool Exists(RegistryBranches Branch, string Key, string ValueName) {
+            using (RegistryKey key = GetBranch(Branch).OpenSubKey(Key)) {
+                return key != null && key.GetValue(ValueName == "@" ? "" : ValueName) != null;
+            }
+        }
+        /// <summary>
+        /// Deletes the value ValueName ("@" the key's default value) of the key; true when it is gone.
+        /// </summary>
+        public static bool DeleteKey(RegistryBranches Branch, string Key, string ValueName) {
+            try {
+                using (RegistryKey key = GetBranch(Branch).OpenSubKey(Key, true)) {
+                    if (key != null)
+                        key.DeleteValue(ValueName == "@" ? "" : ValueName, false);
+                }
+                return true;
+            } catch (Exception) {
+                return false;
+            }
+        }
+        /// <summary>
+        /// Names of the key's sub keys; empty when the key is missing.
+        /// </summary>
+        public static List<String> GetSubKeyNames(RegistryBranches Branch, string Key) {
+            using (RegistryKey key = GetBranch(Branch).OpenSubKey(Key)) {
+                return key == null ? new List<String>() : key.GetSubKeyNames().ToList();
+            }
+        }
+        /// <summary>
+        /// Copies a key with its values and all sub keys to another place.
+        /// </summary>
+        public static bool CopyKey(RegistryBranches SourceBranch, string SourceKey, RegistryBranches TargetBranch, string TargetKey) {
+            try {
+                using (RegistryKey source = GetBranch(SourceBranch).OpenSubKey(SourceKey))
+                using (RegistryKey target = GetBranch(TargetBranch).CreateSubKey(TargetKey)) {
+                    CopyKey(source, target);
+                }
+                return true;
+            } catch (Exception) {
+                return false;
+            }
+        }
+        private static void CopyKey(RegistryKey Source, RegistryKey Target) {
+            foreach (string name in Source.GetValueNames())
+                Target.SetValue(name, Source.GetValue(name, null, RegistryValueOptions.DoNotExpandEnvironmentNames), Source.GetValueKind(name));
+            foreach (string name in Source.GetSubKeyNames())
+                using (RegistryKey source = Source.OpenSubKey(name))
+                using (RegistryKey target = Target.CreateSubKey(name))
+                    CopyKey(source, target);
+        }
         public static List<String> GetValueNames(RegistryBranches Branch, string Key) {
             List<String> ValueList = new List<String>();
             RegistryKey branch = GetBranch(Branch);

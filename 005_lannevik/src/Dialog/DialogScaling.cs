@@ -161,6 +161,60 @@ namespace lannevik.Dialog
         }
 
         /// <summary>
+        /// Scales to the application's font size (Setting.FontSize).
+        /// </summary>
+        public static DialogScaling Scale(System.Windows.Forms.Control FormOrControl)
+        {
+            return Scale(FormOrControl, lannevik.Framework.Setting.FontSize);
+        }
+
+        /// <summary>
+        /// The older scaling of a whole form: its font becomes the adapted font of FontSize
+        /// (Handles.FontSize without one), and so do the fonts of its menu and tool strip.
+        /// </summary>
+        public static void ScaleDialog(System.Windows.Forms.Form Form)
+        {
+            ScaleDialog(Form, lannevik.Framework.Handles.FontSize);
+        }
+
+        public static void ScaleDialog(System.Windows.Forms.Form Form, decimal FontSize)
+        {
+            ScaleDialog(Form, (float)FontSize);
+        }
+
+        public static void ScaleDialog(System.Windows.Forms.Form Form, double FontSize)
+        {
+            ScaleDialog(Form, (float)FontSize);
+        }
+
+        public static void ScaleDialog(System.Windows.Forms.Form Form, float FontSize)
+        {
+            // In the designer the form is left as designed.
+            if (System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime)
+                return;
+
+            // Must run before Form.Font changes, so the dimensions from before the new font are the
+            // ones recorded.
+            FontScaling.SetBaseValues(Form);
+
+            // http://stackoverflow.com/questions/2159068/why-does-form-font-have-no-effect
+            Form.Font = FontScaling.AdaptedFont(Form, FontSize);
+
+            // Only direct children whose exact type is MenuStrip or ToolStrip get their own font.
+            // Subclasses fall to default because their type name differs.
+            foreach (System.Windows.Forms.Control control in Form.Controls)
+            {
+                switch (control.GetType().ToString())
+                {
+                    case "System.Windows.Forms.MenuStrip":
+                    case "System.Windows.Forms.ToolStrip":
+                        control.Font = FontScaling.AdaptedFont(control.Font, FontSize);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
         /// Only the size of NewFont enters the ratio.
         /// </summary>
         public static DialogScaling Scale(System.Windows.Forms.Control FormOrControl, System.Drawing.Font NewFont)

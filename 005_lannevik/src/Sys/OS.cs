@@ -42,6 +42,28 @@ namespace lannevik.Sys
 			return sku ?? "";
 		}
 
+		/// <summary>
+		/// Identity of this operating system installation: its serial number (see GetSerialNo), ""
+		/// when none can be read.
+		/// </summary>
+		public static string UID
+		{
+			get
+			{
+				try { return GetSerialNo(); }
+				catch (PlatformNotSupportedException) { return ""; }
+			}
+		}
+
+		/// <summary>
+		/// Name and version of the operating system, for example "Unix 6.1.0.0" or
+		/// "Microsoft Windows NT 10.0.19045.0".
+		/// </summary>
+		public static string OSname
+		{
+			get { return Environment.OSVersion.VersionString; }
+		}
+
 		private static bool IsWindows
 		{
 			get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }

@@ -61,7 +61,7 @@ namespace lannevik.Text
 					return System.Text.Encoding.ASCII;
 				case EncodingTypes.ExtendedASCII:
 					// The same code page is used for ExtendedASCII and for any value not listed.
-					return System.Text.Encoding.GetEncoding(29001);
+					return lannevik.Transform.TransformEncodingType.ExtendedAscii;
 				case EncodingTypes.UTF16BE:
 					// The second argument false means no byte-order mark is written.
 					return new System.Text.UnicodeEncoding(true, false);
@@ -70,7 +70,7 @@ namespace lannevik.Text
 				case EncodingTypes.UTF8:
 					return System.Text.Encoding.UTF8;
 				default:
-					return System.Text.Encoding.GetEncoding(29001);
+					return lannevik.Transform.TransformEncodingType.ExtendedAscii;
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace lannevik.Text
 		/// </summary>
 		public static string FromCString(byte[] Data, Int32 Offset, Int32 Length)
 		{
-			var txt = lannevik.Transform.TransformArray.ArrayToText(Data, Offset, Length, System.Text.Encoding.GetEncoding(29001));
+			var txt = lannevik.Transform.TransformArray.ArrayToText(Data, Offset, Length, lannevik.Transform.TransformEncodingType.ExtendedAscii);
 			var idx = txt.IndexOfChar('\0');
 			if (idx == -1)
 				return txt;

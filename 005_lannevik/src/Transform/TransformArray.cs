@@ -11,7 +11,7 @@ namespace lannevik.Transform
 		{
 			// Uses code page 29001 when no encoding is given; the same default applies to the
 			// offset/length overload below.
-			return TransformArray.ArrayToString(Data, System.Text.Encoding.GetEncoding(29001));
+			return TransformArray.ArrayToString(Data, lannevik.Transform.TransformEncodingType.ExtendedAscii);
 		}
 
 		public static string ArrayToString(this byte[] Data, System.Text.Encoding Encoding)
@@ -26,7 +26,7 @@ namespace lannevik.Transform
 
 		public static string ArrayToString(this byte[] Data, int Offset, int Length)
 		{
-			return TransformArray.ArrayToString(Data, Offset, Length, System.Text.Encoding.GetEncoding(29001));
+			return TransformArray.ArrayToString(Data, Offset, Length, lannevik.Transform.TransformEncodingType.ExtendedAscii);
 		}
 
 		public static string ArrayToString(this byte[] Data, int Offset, int Length, EncodingTypes EncodingType)

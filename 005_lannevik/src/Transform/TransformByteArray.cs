@@ -26,10 +26,10 @@ namespace lannevik.Transform
 			return FileHeader;
 		}
 
-		public static string ArrayToString(byte[] Data) { return Data.ArrayToString(Encoding.GetEncoding(29001)); }
+		public static string ArrayToString(byte[] Data) { return Data.ArrayToString(lannevik.Transform.TransformEncodingType.ExtendedAscii); }
 		public static string ArrayToString(byte[] Data, Encoding Encoding) { return Encoding.GetString(Data); }
 		public static string ArrayToString(byte[] Data, int Offset, int Length, Encoding Encoding) { return Encoding.GetString(Data, Offset, Length); }
-		public static string ArrayToString(byte[] Data, int Offset, int Length) { return Data.ArrayToString(Offset, Length, Encoding.GetEncoding(29001)); }
+		public static string ArrayToString(byte[] Data, int Offset, int Length) { return Data.ArrayToString(Offset, Length, lannevik.Transform.TransformEncodingType.ExtendedAscii); }
 		public static string ArrayToString(byte[] Data, int Offset, int Length, EncodingTypes EncodingType) { return Data.ArrayToString(Offset, Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
 		public static string ArrayToString(byte[] Data, EncodingTypes EncodingType) { return Data.ArrayToString(0, Data.Length, ByteOrderMark.GetEncoding(EncodingType, false)); }
 

@@ -17,7 +17,7 @@ namespace lannevik.Transform
     // Take C String from byte array without asuming that a trailing '0' is free
     public static string CStringToString(this byte[] Data, int Offset, int Length)
     {
-      var tmp = TransformByteArray.ArrayToString(Data, Offset, Length, Encoding.GetEncoding(29001));
+      var tmp = TransformByteArray.ArrayToString(Data, Offset, Length, lannevik.Transform.TransformEncodingType.ExtendedAscii);
       // The text is cut at the first NUL. With four bytes whose third is zero, only the first two
       // are decoded.
       var index = tmp.IndexOf('\0');

@@ -152,7 +152,7 @@ namespace lannevik.Transform {
 			return Sb.ToString();
 		}
 		public static byte[] StringToArray(this string Text) {
-			return Text.StringToArray(Encoding.GetEncoding(29001));
+			return Text.StringToArray(lannevik.Transform.TransformEncodingType.ExtendedAscii);
 		}
 		public static byte[] StringToArray(this string Text, Encoding Encoding) {
 			return Encoding.GetBytes(Text);

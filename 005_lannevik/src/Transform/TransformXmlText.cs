@@ -29,5 +29,25 @@ namespace lannevik.Transform
             C.Replace("&amp;", "&");
             return C.ToString();
         }
+
+        /// <summary>
+        /// The reverse of XmlTextToText.
+        /// </summary>
+        public static string TextToXmlText(this string Str)
+        {
+            if (Str == null)
+                return null;
+            Types.Text C = new Types.Text(Str);
+            C.Replace("&", "&amp;");
+            C.Replace("<", "&lt;");
+            C.Replace(">", "&gt;");
+            C.Replace("\"", "&quot;");
+            C.Replace("'", "&apos;");
+            C.Replace("\r", "&ret;");
+            C.Replace("\n", "&lf;");
+            C.Replace("\t", "&tab;");
+            C.Replace("^", "&circ;");
+            return C.ToString();
+        }
     }
 }

@@ -56,6 +56,7 @@ namespace lannevik.Universal                                                    
         INVALID = InvalidData, NULLVALUE = InvalidData,
         NOT_FOUND = NotFound, ItemNotFound = NotFound, FileNotFound = NotFound, NODATA = NotFound,
         FileExists = AlreadyExists,
+        ST_OK = Ok, ST_BREAK = Cancel, ST_NODATA = NotFound,
         NetworkError = 0x1040, NotConnected = NetworkError, NOT_CONNECTED = NetworkError, NotAvailable = NetworkError,
         OperatingSystemError = 0x1041,
         DeviceError = 0x1042, DeviceCorrupted = DeviceError,

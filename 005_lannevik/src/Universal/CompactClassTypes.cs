@@ -7,6 +7,8 @@ namespace lannevik.Universal
     {
 		IsNotAStructuredClass,
 		IsStructuredClassButNotCompact,
-		IsCompactClass
+		IsCompactClass,
+		COMPACT_STRUCTURE = IsStructuredClassButNotCompact,
+		COMPACT_VALUE = IsCompactClass
     }
 }

@@ -7,6 +7,13 @@ namespace lannevik.Universal
     {
         Printer,
         PreviewPrinter,
-        Pdf
+        Pdf,
+        /// <summary>A printer chosen beforehand (PrinterSelectionSetting.PreselectedPrinter).</summary>
+        PreselectedPrinter,
+        /// <summary>The printing dialog asks each time.</summary>
+        PrintingDialog,
+        // The names PrinterSelectionDialog's selector buttons carry.
+        Preview = PreviewPrinter,
+        DefaultPrinter = Printer
     }
 }

@@ -26,5 +26,7 @@ namespace lannevik.Xml
 		Natural = Default,
 		OnlyCostumConverters = Default,
 		Content = Default,
+		FullXml = Default,
+		Saver = Default,
 	}
 }

@@ -5,6 +5,7 @@ using lannevik.Actuator;
 using lannevik.Framework;
 using static lannevik.Framework.Persistence;
 using static lannevik.Framework.Persistence.FormAndControls;
+using FormResizeMode = lannevik.Framework.Persistence.FormAndControls.FormResizeMode;
 using lannevik.FileComparing.Structure;
 using lannevik.FileComparing.Properties;
 

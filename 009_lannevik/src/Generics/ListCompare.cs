@@ -53,6 +53,14 @@ namespace lannevik.Generics
             }
             return copy;
         }
+
+        /// <summary>
+        /// A new list holding the same items.
+        /// </summary>
+        public static System.Collections.Generic.List<T> Clone<T>(System.Collections.Generic.List<T> Source)
+        {
+            return Source == null ? null : new System.Collections.Generic.List<T>(Source);
+        }
     }
 
     public static class DictionaryClone

@@ -3,7 +3,7 @@ namespace lannevik.Transform
 	/// <summary>
 	/// Copies ranges between arrays.
 	/// </summary>
-	public static class Copy
+	public static partial class Copy
 	{
 		/// <summary>
 		/// Copies Count bytes from Source at SourceOffset to Target at TargetOffset. Overlapping

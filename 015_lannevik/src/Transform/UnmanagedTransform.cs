@@ -7,7 +7,7 @@ namespace lannevik.Transform
 	/// chars in front of the content (where the Text type expects its content to start) and is
 	/// sized in whole blocks of Granulation chars with at least one free block behind the content.
 	/// </summary>
-	public static class UnmanagedTransform
+	public static partial class UnmanagedTransform
 	{
 		/// <summary>
 		/// XML-escapes Length chars of Source from Offset: &amp; &lt; &gt; &quot; &apos;. With

@@ -74,7 +74,7 @@ namespace lannevik.Types
         case EncodingTypes.Unknown:
           return Encoding.ASCII;
         case EncodingTypes.ExtendedASCII:
-          return Encoding.GetEncoding(29001);
+          return lannevik.Transform.TransformEncodingType.ExtendedAscii;
         case EncodingTypes.ANSI:
           // The code page comes from the current culture, so the result differs between machines.
           return Encoding.GetEncoding(System.Globalization.CultureInfo.CurrentCulture.TextInfo.ANSICodePage);

@@ -24,6 +24,9 @@ namespace lannevik.Types
 			GermanFull = 3,
 			GermanShort = 13,
 			dBase = 101,
+			// Other names used by the dBase reader and writer.
+			dBaseDatestring = dBase,
+			isoDate = EuropeFull,
 		}
 
 		#endregion

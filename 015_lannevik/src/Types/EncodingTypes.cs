@@ -32,6 +32,7 @@ namespace lannevik.Types
 
         // Other names callers use for the values above.
         Utf8 = UTF8,
+        Utf8NoBOM = UTF8,
         unicode_ansi = UTF8,
         _8bit = UTF8,
         Ansi = ANSI,

@@ -58,6 +58,10 @@ namespace lannevik.Types
       /// <summary>Invariante Kulturformatierung nach ISO 8601</summary>
       /// <remarks><c>1962-04-17;12:30:10</c></remarks>
       Neutral = -1,
+      /// <summary>Lange Formatierung, wie EuropeFull</summary>
+      Long = EuropeFull,
+      /// <summary>Datum und Uhrzeit, wie EuropeFull</summary>
+      DateTime = EuropeFull,
     }
 
     /// <summary>Neuen Zeitstempel mit den aktuellen Werten erstellen</summary>

@@ -7,7 +7,7 @@ namespace lannevik.x86
 	/// Managed stand-ins for the few Windows API calls the library used. Nothing here calls into
 	/// native code, so it runs the same under Mono on Linux.
 	/// </summary>
-	public static class Native
+	public static partial class Native
 	{
 		/// <summary>
 		/// Fills Time with the current local date and time, to the second.

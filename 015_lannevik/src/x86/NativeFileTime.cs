@@ -30,6 +30,24 @@ namespace lannevik.x86
 		}
 
 		/// <summary>
+		/// Takes a count of 100 ns intervals since 1601-01-01 as it is.
+		/// </summary>
+		internal NativeFileTime(long FileTime)
+		{
+			value = FileTime;
+		}
+
+		/// <summary>
+		/// False for the empty value 0 (1601-01-01 00:00:00), which no real file time has.
+		/// </summary>
+		public bool IsValid => value > 0;
+
+		/// <summary>
+		/// The raw value, as SetFileTime takes it.
+		/// </summary>
+		public long SaveHandle => value;
+
+		/// <summary>
 		/// Converts back to calendar fields, to the second.
 		/// </summary>
 		public NativeSystemTime ToSystemTime()

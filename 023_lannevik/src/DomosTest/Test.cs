@@ -14,7 +14,7 @@ namespace DomosTest
 	public class Test{
 		public Test()
 		{
-			// Deletes every *.domos* file in the temp folder, so each run starts from an empty
+			// Deletes every *.domos* file in the temporary folder, so each run starts from an empty
 			// store.
 			Clear();			
 		}
@@ -23,7 +23,7 @@ namespace DomosTest
 		{
 			File.DeleteFiles
 			(
-				"y:\\temp\\",
+				SpecialPathes.TmpPath,
 				"*.domos*"
 			);
 		}
@@ -39,7 +39,7 @@ namespace DomosTest
 
 			D	=	new PureDoMOS
 				(
-					"y:\\temp\\store.domos",
+					SpecialPathes.TmpPath + "store.domos",
 					false
 				);
 			D.Connect("StoreDocuments",PureDoMOS.ConnectModes.CreateNewIfNotExists);
@@ -77,7 +77,7 @@ namespace DomosTest
 			// rather than what is still in memory.
 			D	=	new PureDoMOS
 				(
-					"y:\\temp\\store.domos",
+					SpecialPathes.TmpPath + "store.domos",
 					false
 				);
 

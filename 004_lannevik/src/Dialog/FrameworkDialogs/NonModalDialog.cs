@@ -86,7 +86,7 @@ namespace lannevik.Dialog.FrameworkDialogs {
 
         private void NonModalDialog_Shown(object sender, EventArgs e) {
             if (Designtime) return;
-            Interaction.ForceForground(this);
+            Interaction.ForceForeground(this);
             // Working keeps TickerRefresh looping until CloseDialog switches the state.
             DialogState = NonModalDialogStates.Working;
             if (owner != null) {
@@ -109,7 +109,7 @@ namespace lannevik.Dialog.FrameworkDialogs {
             // Closing is set before the join so the refresh loop ends; otherwise the join would
             // never return.
             DialogState = NonModalDialogStates.Closing;
-            if (continuing_refresh_thread != null) Threads.Locking.Join(continuing_refresh_thread);
+            if (continuing_refresh_thread != null) Threads.Locking.JoinThread(continuing_refresh_thread);
             wait_for_completion = new Semaphore(0, 1);
             if (this.InvokeRequired) {
                 Delegates.VoidVoidDelegate callback = base.Close;

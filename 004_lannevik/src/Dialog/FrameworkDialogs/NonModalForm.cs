@@ -6,13 +6,10 @@ using System.Threading;
 using System.Windows.Forms;
 
 using lannevik.Basic;
-using lannevik.Experimental;
-using lannevik.Framework.Language;
+using static lannevik.Framework.Language;
 using lannevik.Threads;
 using lannevik.Types;
 
-using static lannevik.Framework.Language.Translate;
-using static lannevik.Framework.LogToFile;
 using static lannevik.Framework.Setting;
 
 using xDictionary = lannevik.Types.xDictionary<System.Windows.Forms.Form, lannevik.Dialog.FrameworkDialogs.NonModalForm>;
@@ -91,7 +88,8 @@ namespace lannevik.Dialog.FrameworkDialogs {
 			if (state == NonModalDialogStates.Created) {
 
 				state = NonModalDialogStates.Disposing;
-				first_shown.Release();
+				// Null for a form made with new instead of Create: it has no thread to release.
+				first_shown?.Release();
 			}
 
 			try {
@@ -152,9 +150,8 @@ namespace lannevik.Dialog.FrameworkDialogs {
 			CreatedForm.AsyncShow();
 
 			try {
-				// The message loop for this thread. It ends when FormClosing calls
-				// Application.ExitThread.
-				Application.Run();
+				// The message loop for this thread. It ends when the form, its main form, closes.
+				Application.Run(new ApplicationContext(CreatedForm));
 			} catch (Exception ex) {
 
 			}
@@ -334,6 +331,10 @@ namespace lannevik.Dialog.FrameworkDialogs {
 
 			base.Show();
 
+			// Unblocks the Show call that is waiting on the other thread. Released before the
+			// parent is brought behind the dialog, which runs on the parent's thread.
+			shown.Release();
+
 			try {
 
 				if (parent_handle != 0) {
@@ -348,9 +349,6 @@ namespace lannevik.Dialog.FrameworkDialogs {
 				}
 			} catch (Exception ex) {
 			}
-
-			// Unblocks the Show call that is waiting on the other thread.
-			shown.Release();
 		}
 
 		public Point Location {
@@ -373,9 +371,9 @@ namespace lannevik.Dialog.FrameworkDialogs {
 			force_foreground = Interaction.IsForeground(non_modal_handle);
 			if (force_foreground && parent_handle != 0) Interaction.ForceForeground(parent_handle);
 
-			// Ends the message loop that CreateAsyncDialog started, which lets the form thread
-			// finish.
-			Application.ExitThread();
+			// The message loop that CreateAsyncDialog started ends with its main form, this one,
+			// which lets the form thread finish. (Application.ExitThread would, under Mono, also
+			// end the loop of the program's first thread.)
 		}
 
 		private void CloseAsync() {
@@ -410,7 +408,7 @@ namespace lannevik.Dialog.FrameworkDialogs {
 			Runner.Action(new Action(CloseAsync));
 
 			if (WaitClosed) {
-				Locking.JoinThread(CreatedFormThread);
+				Threads.Locking.JoinThread(CreatedFormThread);
 			}
 		}
 		#endregion FormShowing
@@ -423,7 +421,8 @@ namespace lannevik.Dialog.FrameworkDialogs {
 
 		public override string Text {
 			get {
-				if (InvokeRequired) return (string)GenericInvoker.GetInvoke(this, nameof(this.Text));
+				// Read directly: Mono reads Text (through CreateParams) on other threads while it
+				// handles window events, where an Invoke to the form's thread cannot be served.
 				return base.Text;
 			}
 			set {
@@ -461,7 +460,7 @@ namespace lannevik.Dialog.FrameworkDialogs {
 		public void DoEvents() {
 
 			// Blocks until the pending window reordering has finished.
-			if (do_events) { Locking.Join(ref do_events, false); }
+			if (do_events) { Threads.Locking.Join(ref do_events, false); }
 		}
 
 		#region Components

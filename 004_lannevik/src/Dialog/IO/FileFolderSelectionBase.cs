@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using lannevik.Framework.Language;
+using static lannevik.Framework.Language;
 using lannevik.Types;
 
 using Message = System.Windows.Forms.Message;

@@ -74,7 +74,7 @@ namespace lannevik.Generic.Actuator
         /// Copies field values into controls. Fields that are missing or null leave the control as
         /// it was. Errors on one control are swallowed so the rest are still filled.
         /// </summary>
-        public static void Push(object DataObj, Control Root)
+        public static void Push(this object DataObj, Control Root)
         {
             object Value;
             string Name, Text;
@@ -180,7 +180,7 @@ namespace lannevik.Generic.Actuator
         /// Public fields are reset to defaults first, so fields with no matching control do not
         /// keep earlier values.
         /// </summary>
-        public static void Pop(object DataObj, Control RootForm)
+        public static void Pop(this object DataObj, Control RootForm)
         {
             Fields.SetPublicDefaults(DataObj);
             object Value;

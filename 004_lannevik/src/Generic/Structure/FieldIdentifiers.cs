@@ -1,11 +1,13 @@
 using System.Windows.Forms;
-using lannevik.Framework.Language;
+using static lannevik.Framework.Language;
 using lannevik.Types;
 using lannevik.Universal;
 using lannevik.Xml;
 
 namespace lannevik.Generic.Structure
 {
+    using Text = lannevik.Types.Text;
+
     /* Fields as seen in the user interface */
     public class FieldIdentifiers
     {
@@ -59,7 +61,7 @@ namespace lannevik.Generic.Structure
               // If no translation exists the raw field name is shown and used as key.
               result = Translate.Get(LangKey);
                 if (result.Status)
-                    ID.Displayname = result.Value;
+                    ID.Displayname = (string)result.Value;
                 else
                     ID.Displayname = ID.Name;
                 ID.Key = ID.Displayname.Clone().ToLower();

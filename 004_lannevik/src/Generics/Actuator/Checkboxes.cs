@@ -5,6 +5,8 @@ using lannevik.Framework;
 
 namespace lannevik.Generics.Actuator
 {
+    using Enum = System.Enum;
+
     /// <summary>
     /// Maps checkboxes named after enum members to flag values; only direct children of RootForm
     /// are searched.

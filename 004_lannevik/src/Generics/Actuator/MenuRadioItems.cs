@@ -8,6 +8,8 @@ using lannevik.Types;
 
 namespace lannevik.Generics.Actuator
 {
+    using Enum = System.Enum;
+
     //
     //  Checked Radio Menu items
     //

@@ -7,6 +7,8 @@ using lannevik.Dispatcher;
 
 namespace lannevik.Generics.Actuator
 {
+    using Enum = System.Enum;
+
     // 
     // Enumerates and sets the checked state of a set of radio buttons 
     //

@@ -8,17 +8,11 @@ using lannevik.Types;
 
 using lannevik.Actuator;
 using lannevik.Interface;
-using lannevik.Types.Types;
-using lannevik.Factory;
-using lannevik.Types.Types;
 
 using lannevik.Actuator.Dialog;
-using lannevik.Myth;
 using lannevik.Dispatcher;
 using lannevik.Framework;
 using System.Text.RegularExpressions;
-using lannevik.Appliance;
-using lannevik.Types.Exceptions;
 
 namespace lannevik.Generics.Actuator
 {

@@ -6,7 +6,6 @@ using System.Threading;
 
 using lannevik.x86;
 using lannevik.Threads;
-using lannevik.IO.Block.Devices;
 using lannevik.IO.Ftp.Sys;
 using lannevik.IO.Ftp;
 using System.IO.Compression;
@@ -17,10 +16,8 @@ using lannevik.Crypt;
 using System.Collections.Concurrent;
 using System.Drawing.Text;
 using lannevik.Types;
-using lannevik.Version;
 using lannevik.Universal;
 using System.Security;
-using lannevik.WinApi;
 using System.Security.Policy;
 
 namespace lannevik.IO.Block
@@ -50,7 +47,7 @@ namespace lannevik.IO.Block
 
 		private char line_split_char;
 		private char line_second_char;
-		public char CsvEncloseChar;
+		public char EncloseChar;
 		public char CsvSplitChar;
 		public bool AsCSV;
 		private bool not_in_text;
@@ -64,6 +61,7 @@ namespace lannevik.IO.Block
 
 		private MemoryStream zcms;
 		private GZipStream zip_compress;
+		private bool zip_first;
 		private MemoryStream zdms;
 		private GZipStream zip_decompress;
 
@@ -321,7 +319,7 @@ namespace lannevik.IO.Block
 						{
 							buffer[buffer_pos] = (byte)c;
 							buffer_pos++;
-							if (c == CsvEncloseChar && AsCSV)
+							if (c == EncloseChar && AsCSV)
                             {
 								not_in_text = !not_in_text;
 							}
@@ -556,6 +554,7 @@ namespace lannevik.IO.Block
 					zcms = new MemoryStream();
 					zip_compress = new GZipStream(zcms, CompressionMode.Compress, true);
 					meta_data[0] = new TransferMetaData();
+					zip_first = true;
 				}
 				TransferQueueObject _otqo = new TransferQueueObject();
 				zcms.SetLength(0);
@@ -565,9 +564,12 @@ namespace lannevik.IO.Block
 				}
 				_otqo.count = (int)zcms.Position;
 				_otqo.buffer = zcms.ToArray();
+				// A block that gives no output yet passes nothing on, so the first output carries
+				// is_first, which the stages after this one start on.
 				if (_otqo.count != 0) 
                 {
-					_otqo.is_first = tqo.is_first;
+					_otqo.is_first = zip_first;
+					zip_first = false;
 					_otqo.is_last = tqo.is_last;
 					NextMember.Add(_otqo);
 				}
@@ -1030,7 +1032,7 @@ namespace lannevik.IO.Block
 			MD5Hash = md5.Hash;
 		}
 
-		public Transfer(Coding UseCodingPipelines, ContinueProgressDelegate Progress, string Identifier)
+		public Transfer(Coding UseCodingPipelines, ContinueProgressDelegate Progress, string Identifier = "Transfer")
 		{
 			transfer_status = true;
 			pending = 0;

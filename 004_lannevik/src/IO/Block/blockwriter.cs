@@ -11,6 +11,7 @@ using lannevik.Database;
 
 namespace lannevik.IO.Block
 {
+  using Text = lannevik.Types.Text;
   public class BlockWriter : BlockDevice
   {
     private Stream stream;

@@ -1,5 +1,4 @@
 using lannevik.Generic;
-using lannevik.Generic.Lists;
 using lannevik.Transform;
 using lannevik.Types;
 using System.Collections.Generic;
@@ -7,6 +6,7 @@ using System.Linq;
 
 namespace lannevik.IO.Filesystem
 {
+    using Text = lannevik.Types.Text;
     public class ExtensionSet
     {
         public bool IsDefault = false;
@@ -24,7 +24,7 @@ namespace lannevik.IO.Filesystem
         //+++++++++++++++++++
         //+ ExtensionSet()  +
         //+++++++++++++++++++
-        public ExtensionSet(string Filtertext, string ExtensionNoJoker, bool IsDefault, bool IsReadable, bool IsWriteable)
+        public ExtensionSet(string Filtertext, string ExtensionNoJoker, bool IsDefault = false, bool IsReadable = true, bool IsWriteable = true)
         {
             this.Filtertext = Filtertext;
             // This constructor takes only one extension; further ones must be added to the list.
@@ -32,6 +32,23 @@ namespace lannevik.IO.Filesystem
             this.IsDefault = IsDefault;
             this.IsReadable = IsReadable;
             this.IsWriteable = IsWriteable;
+        }
+        /// <summary>
+        /// A set of several extensions, readable and writeable.
+        /// </summary>
+        public ExtensionSet(string Filtertext, string[] ExtensionsNoJoker)
+        {
+            this.Filtertext = Filtertext;
+            this.ExtensionNoJoker.AddRange(ExtensionsNoJoker);
+        }
+        /// <summary>
+        /// A set combining the extensions of Sets, for example "All" of the formats offered.
+        /// </summary>
+        public ExtensionSet(string Filtertext, ExtensionSet[] Sets)
+        {
+            this.Filtertext = Filtertext;
+            foreach (var set in Sets)
+                this.ExtensionNoJoker.AddRange(set.ExtensionNoJoker);
         }
         //++++++++++++++++
         //+ CompatibleFilter +
@@ -82,6 +99,9 @@ namespace lannevik.IO.Filesystem
         {
             this.CompatibleFilter = Filter;
         }
+        public ExtensionSets(params ExtensionSet[] Sets) : base(Sets)
+        {
+        }
         public string DefaultExtension
         {
             get
@@ -108,6 +128,19 @@ namespace lannevik.IO.Filesystem
                 }
             }
         }
+        /// <summary>
+        /// The filter string of a file dialog, another name of CompatibleFilter.
+        /// </summary>
+        public string AsFilter
+        {
+            get => CompatibleFilter;
+            set => CompatibleFilter = value;
+        }
+        /// <summary>
+        /// The default extension without "*.", as a file dialog's DefaultExt wants it: "txt", or ""
+        /// when there is no default.
+        /// </summary>
+        public string AsDefaultExtension => DefaultExtension.TrimStart('*', '.');
         public ExtensionSets GetReadable(bool Combined = true)
         {
             var result = new ExtensionSets();
@@ -116,12 +149,12 @@ namespace lannevik.IO.Filesystem
                 // The default set goes first even if it is not readable. The rest keep their
                 // order. Clones keep the flag reset below from touching this list.
                 if (extensionSet.IsDefault)
-                    result.Add(Creator.Clone(extensionSet));
+                    result.Add((ExtensionSet)Creator.Clone(extensionSet));
             }
             foreach (ExtensionSet extensionSet in this)
             {
                 if (extensionSet.IsReadable && !extensionSet.IsDefault)
-                    result.Add(Creator.Clone(extensionSet));
+                    result.Add((ExtensionSet)Creator.Clone(extensionSet));
             }
             if (Combined)
             {
@@ -147,12 +180,12 @@ namespace lannevik.IO.Filesystem
             {
                 // The default set is taken even if it is not writeable.
                 if (extensionSet.IsDefault)
-                    result.Add(Creator.Clone(extensionSet));
+                    result.Add((ExtensionSet)Creator.Clone(extensionSet));
             }
             foreach (ExtensionSet extensionSet in this)
             {
                 if (extensionSet.IsWriteable && !extensionSet.IsDefault)
-                    result.Add(Creator.Clone(extensionSet));
+                    result.Add((ExtensionSet)Creator.Clone(extensionSet));
             }
             foreach (ExtensionSet extensionSet in result)
                 extensionSet.IsDefault = false;

@@ -5,6 +5,7 @@ using lannevik.Types;
 
 namespace lannevik.IO.Filesystem
 {
+    using Text = lannevik.Types.Text;
     public class ExtensionsSet : List<ExtensionSet>
     {
         public ExtensionsSet()
@@ -45,13 +46,13 @@ namespace lannevik.IO.Filesystem
             foreach (var ExtensionSet in this)
             {
                 if (ExtensionSet.IsDefault)
-                    Extensions.Add(Creator.Clone(ExtensionSet));
+                    Extensions.Add((Filesystem.ExtensionSet)Creator.Clone(ExtensionSet));
             }
 
             foreach (var ExtensionSet in this)
             {
                 if (ExtensionSet.IsReadable && !ExtensionSet.IsDefault)
-                    Extensions.Add(Creator.Clone(ExtensionSet));
+                    Extensions.Add((Filesystem.ExtensionSet)Creator.Clone(ExtensionSet));
             }
 
             if (Combined)
@@ -85,13 +86,13 @@ namespace lannevik.IO.Filesystem
             foreach (var ExtensionSet in this)
             {
                 if (ExtensionSet.IsDefault)
-                    Extensions.Add(Creator.Clone(ExtensionSet));
+                    Extensions.Add((Filesystem.ExtensionSet)Creator.Clone(ExtensionSet));
             }
 
             foreach (var ExtensionSet in this)
             {
                 if (ExtensionSet.IsWriteable && !ExtensionSet.IsDefault)
-                    Extensions.Add(Creator.Clone(ExtensionSet));
+                    Extensions.Add((Filesystem.ExtensionSet)Creator.Clone(ExtensionSet));
             }
 
             foreach (var Extensi in Extensions)

@@ -9,6 +9,7 @@ using lannevik.Types;
 using lannevik.Web;
 
 namespace lannevik.IO.Ftp {
+  using Text = lannevik.Types.Text;
   /// <summary>
   /// Wraps Sys.Client for listings, folder and file actions, and streamed transfers, and turns the
   /// many server listing formats into DirectoryItem lists.

@@ -1,5 +1,6 @@
 using lannevik.Dialog;
 using lannevik.Framework;
+using lannevik.Generics;
 using lannevik.Threads;
 using lannevik.Types;
 using lannevik.Universal;
@@ -12,6 +13,7 @@ using System.Text;
 
 namespace lannevik.IO.Http
 {
+	using Text = lannevik.Types.Text;
 	public class FileAccess
 	{
 		private static Result result;

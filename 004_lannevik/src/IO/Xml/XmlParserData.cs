@@ -1,7 +1,4 @@
-using lannevik.IO.File;
-using lannevik.Generic.Lists;
-using lannevik.Advanced;
-using static lannevik.Basic.TryCatches;
+using static lannevik.IO.File;
 using System.Collections.Generic;
 using lannevik.IO;
 using lannevik.Types;

@@ -5,6 +5,7 @@ using System.IO;
 
 namespace lannevik.IO.Xml
 {
+    using Text = lannevik.Types.Text;
     public class XmlReader
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace lannevik.Media.Audio
     /// </summary>
     public class MediaPlayer
     {
-        WindowsMediaPlayer wmp = new WindowsMediaPlayer();
+        WMPLib.WindowsMediaPlayer wmp = new WMPLib.WindowsMediaPlayer();
         public PlayingStates PlayingState = PlayingStates.Stopped;
 
         public void Load(string PathFilename)

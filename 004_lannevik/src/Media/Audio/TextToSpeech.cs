@@ -8,6 +8,7 @@ using System.Speech.Synthesis;
 
 namespace lannevik.Media.Audio
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Uses text to speech framework to speak a text
     /// </summary>

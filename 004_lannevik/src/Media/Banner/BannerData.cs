@@ -66,7 +66,7 @@ namespace lannevik.Media.Banner
                 {
                     // An unreadable or missing file, or a null Hash, is caught below and makes the
                     // banner count as invalid. No exception reaches the caller.
-                    Test = lannevik.Crypt.Checksum.MD5ArrayFromFile(TFilename);
+                    Test = lannevik.Crypt.Checksum.MD5ArrayFromFile(TFilename, null);
                     return Hash.Compare(Test);
                 }
                 catch (Exception)

@@ -1,7 +1,5 @@
 using lannevik.Basic;
 using lannevik.IO;
-using lannevik.Objects.Structure;
-using lannevik.Structure.Structure;
 using lannevik.Types;
 using lannevik.Universal;
 

@@ -124,8 +124,8 @@ namespace lannevik.Sys.Log
     {
       UserLogMapping<T> mapping;
 
-      // Create DataTie
-      using (DataTie<T> sqlite_data = new DataTie<T>(sqlite, LogName))
+      // Create DataTie; it stays open for the writes through the mapping
+      DataTie<T> sqlite_data = new DataTie<T>(sqlite, LogName);
       {
         // Assure that table does exist
         sqlite_data.CreateTable();

@@ -3,7 +3,7 @@ using lannevik.IO;
 using lannevik.Types;
 using lannevik.Framework;
 using lannevik.Sys.Log;
-using lannevik.Sys.Registry;
+using static lannevik.Sys.Registry;
 
 namespace lannevik.Sys.Manage
 {
@@ -31,9 +31,9 @@ namespace lannevik.Sys.Manage
 
     try
     {
-      Registry.Registry.CreateKey(Branch,RegBranchKey+Ext);
-      Registry.Registry.CreateKey(Branch,RegBranchKey+Ext + @"\OpenWithProgIDs");
-      Registry.Registry.SetValue(Branch,RegBranchKey+Ext+ @"\OpenWithProgIDs",Reference,"");
+      Registry.CreateKey(Branch,RegBranchKey+Ext);
+      Registry.CreateKey(Branch,RegBranchKey+Ext + @"\OpenWithProgIDs");
+      Registry.SetValue(Branch,RegBranchKey+Ext+ @"\OpenWithProgIDs",Reference,"");
 						Logger.Write(MsgLogLevel.Normal,"RegisterAs","CreateExtensionsEntry: "+Ext+" on "+Reference);
       return;
     }
@@ -55,24 +55,24 @@ namespace lannevik.Sys.Manage
 
     try
     {
-      Registry.Registry.CreateKey(Branch, RegBranchKey);
-      Registry.Registry.CreateKey(Branch, RegBranchKey + @"DefaultIcon");
-      Registry.Registry.SetValue(Branch, RegBranchKey+@"\DefaultIcon","@", IconPathFilename+","+IconIndex.ToString());
+      Registry.CreateKey(Branch, RegBranchKey);
+      Registry.CreateKey(Branch, RegBranchKey + @"DefaultIcon");
+      Registry.SetValue(Branch, RegBranchKey+@"\DefaultIcon","@", IconPathFilename+","+IconIndex.ToString());
 						// Example: exe C:\App\a.exe with CmdOpen "-o" gives "C:\App\a.exe" -o
 						// "%1". The quotes keep paths with spaces intact, and %1 receives the
 						// opened file.
 						CmdLine.Concat("", "\"", ExePathFileName, "\" ", CmdOpen, " \"%1\"");
-      Registry.Registry.CreateKey(Branch, RegBranchKey + @"shell\open\command");
-      Registry.Registry.DeleteKey(Branch, RegBranchKey+@"shell\open\command","@");
-						Registry.Registry.SetValue(Branch, RegBranchKey + @"shell\open\command","@", CmdLine.ToString());
+      Registry.CreateKey(Branch, RegBranchKey + @"shell\open\command");
+      Registry.DeleteKey(Branch, RegBranchKey+@"shell\open\command","@");
+						Registry.SetValue(Branch, RegBranchKey + @"shell\open\command","@", CmdLine.ToString());
 
 						if (CmdPrint.IsNotEmpty())
 						{
             // Without this the print command would be appended to the open command line.
             CmdLine.Clear();
             CmdLine.Concat("", "\"", ExePathFileName, "\" ", CmdPrint, " \"%1\"");
-            Registry.Registry.CreateKey(Branch, RegBranchKey + @"shell\open\print");
-            Registry.Registry.SetValue(Branch, RegBranchKey + @"shell\open\print", "@", CmdLine.ToString());
+            Registry.CreateKey(Branch, RegBranchKey + @"shell\open\print");
+            Registry.SetValue(Branch, RegBranchKey + @"shell\open\print", "@", CmdLine.ToString());
 						}
       Logger.Write(MsgLogLevel.Normal,"RegisterAs","CreateApplicationsEntry: "+Reference+" on "+ExePathFileName );
     }

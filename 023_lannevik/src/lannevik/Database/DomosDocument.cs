@@ -1,7 +1,6 @@
 using lannevik.IO;
 using lannevik.Transform;
-using lannevik.Unmanaged;
-using PureDoMOS;
+using static lannevik.Database.PureDoMOS;
 using System;
 using System.Collections.Generic;
 using System.Linq;

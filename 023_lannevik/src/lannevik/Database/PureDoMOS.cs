@@ -6,7 +6,6 @@ using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using lannevik.Interface;
-using lannevik.Unmanaged;
 using lannevik.Transform;
 using lannevik.Universal;
 using lannevik.Generics;
@@ -20,6 +19,8 @@ using lannevik.Dispatcher;
 
 namespace lannevik.Database
 {
+    using Text = lannevik.Types.Text;
+    using Enum = System.Enum;
     /// <summary><c>PureDoMOS</c>
     /// 
     /// Dispatcher Implementation für die Serialisierung eine Klasse nach <c>DoMOS</c> 
@@ -29,6 +30,10 @@ namespace lannevik.Database
     /// </summary>
     public class PureDoMOS : System.IDisposable
     {
+        /// <summary>
+        /// The status calls return when they succeeded.
+        /// </summary>
+        public const CommonStatus Success = CommonStatus.Success;
 
         #region Firming
         public static class Firming
@@ -2238,7 +2243,7 @@ namespace lannevik.Database
 
         internal List<long> TrimIdList(List<long> Ids)
         {
-            Sort.QuickSort.SortTyped<long>(Ids, BasicComparers.LongAscending);
+            Generics.Sort.QuickSort.SortTyped<long>(Ids, BasicComparers.LongAscending, false);
 
             int p2;
             int p1 = 1;
@@ -3171,14 +3176,16 @@ namespace lannevik.Database
             lannevik.IO.File.Delete(TargetPathFilename);
             Stream strm = lannevik.IO.File.OpenWriteOnly(TargetPathFilename, true, false);
             strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
-            if (Compressed)
-            {
-                strm = new lannevik.IO.CompressStream(strm);
-                strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
-            }
+            // Encryption is the outer layer of the file, as the restore reads it (decrypt, then
+            // decompress).
             if (Encrypted)
             {
                 strm = new lannevik.IO.EncryptStream(strm, Keycode);
+                strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
+            }
+            if (Compressed)
+            {
+                strm = new lannevik.IO.CompressStream(strm);
                 strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
             }
 
@@ -3286,14 +3293,16 @@ namespace lannevik.Database
 
             Stream strm = lannevik.IO.File.OpenWriteOnly(TargetPathFilename, true, false);
             strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
-            if (Compressed)
-            {
-                strm = new lannevik.IO.CompressStream(strm);
-                strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
-            }
+            // Encryption is the outer layer of the file, as the restore reads it (decrypt, then
+            // decompress).
             if (Encrypted)
             {
                 strm = new lannevik.IO.EncryptStream(strm, Keycode);
+                strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
+            }
+            if (Compressed)
+            {
+                strm = new lannevik.IO.CompressStream(strm);
                 strm = new lannevik.IO.AsyncWriteStream(strm, 128, false);
             }
 

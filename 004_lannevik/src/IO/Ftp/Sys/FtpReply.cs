@@ -1,5 +1,6 @@
 using lannevik.Types;
 using System;
+using FluentFTP;
 
 
 namespace lannevik.IO.Ftp.Sys

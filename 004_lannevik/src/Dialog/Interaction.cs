@@ -1,0 +1,157 @@
+using System;
+using System.Windows.Forms;
+
+namespace lannevik.Dialog
+{
+	/// <summary>
+	/// Window handling the dialogs share: bringing a form to the front, hiding and showing it,
+	/// finding the form a control sits on and the focused control. Handles are the window handles
+	/// of this program's own forms; each form is moved on its own thread.
+	/// </summary>
+	public static class Interaction
+	{
+		public static void ForceForeground(Form Form)
+		{
+			if (Form == null || Form.IsDisposed)
+				return;
+
+			On(Form, () =>
+			{
+				if (Form.WindowState == FormWindowState.Minimized)
+					Form.WindowState = FormWindowState.Normal;
+
+				Form.BringToFront();
+				Form.Activate();
+			});
+		}
+
+		public static void ForceForeground(int Handle)
+		{
+			ForceForeground(FormOf(Handle));
+		}
+
+		/// <summary>
+		/// True when the window of Handle is the active one.
+		/// </summary>
+		public static bool IsForeground(int Handle)
+		{
+			Form active = Form.ActiveForm;
+
+			return Handle != 0 && active != null && active.IsHandleCreated && active.Handle.ToInt32() == Handle;
+		}
+
+		/// <summary>
+		/// Puts the parent window right behind the dialog, both above the other windows.
+		/// </summary>
+		public static void ShowBehindTo(int Parent, int Dialog)
+		{
+			Form parent = FormOf(Parent), dialog = FormOf(Dialog);
+
+			if (parent != null)
+				On(parent, parent.BringToFront);
+
+			if (dialog != null)
+				On(dialog, dialog.BringToFront);
+		}
+
+		/// <summary>
+		/// Shows a hidden form again and brings it to the front.
+		/// </summary>
+		public static void ShowDialog(Form Form)
+		{
+			On(Form, () => ((Control)Form).Show());
+			ForceForeground(Form);
+		}
+
+		public static void HideDialog(Form Form)
+		{
+			On(Form, () => ((Control)Form).Hide());
+		}
+
+		public static int GetFormHandle(Form Form)
+		{
+			int handle = 0;
+
+			On(Form, () => handle = Form.Handle.ToInt32());
+
+			return handle;
+		}
+
+		public static Form GetParentForm(Control Control)
+		{
+			return Control?.FindForm();
+		}
+
+		/// <summary>
+		/// The form a menu item belongs to, through the items it drops down from.
+		/// </summary>
+		public static Form GetParentForm(ToolStripItem Item)
+		{
+			while (Item != null && Item.Owner is ToolStripDropDown)
+				Item = Item.OwnerItem;
+
+			return Item?.Owner?.FindForm();
+		}
+
+		public static xForm GetParentXForm(Control Control)
+		{
+			for (Control c = Control; c != null; c = c.Parent)
+			{
+				if (c is xForm)
+					return (xForm)c;
+			}
+
+			return null;
+		}
+
+		public static Form GetFocusedForm()
+		{
+			return Form.ActiveForm;
+		}
+
+		/// <summary>
+		/// The innermost focused control of the active form, or null.
+		/// </summary>
+		public static Control GetFocusedControl()
+		{
+			Control control = Form.ActiveForm;
+
+			while (control is ContainerControl && ((ContainerControl)control).ActiveControl != null)
+				control = ((ContainerControl)control).ActiveControl;
+
+			return control;
+		}
+
+		public static void SetFocusedControl(Control Control)
+		{
+			On(Control, () => Control.Focus());
+		}
+
+		/// <summary>
+		/// Holds back layout and painting of the control until ResumeDrawing.
+		/// </summary>
+		public static void SuspendDrawing(Control Control)
+		{
+			Control.SuspendLayout();
+		}
+
+		public static void ResumeDrawing(Control Control)
+		{
+			Control.ResumeLayout(true);
+			Control.Refresh();
+		}
+
+		static Form FormOf(int Handle)
+		{
+			return Handle == 0 ? null : Control.FromHandle(new IntPtr(Handle)) as Form;
+		}
+
+		static void On(Control Control, Action Work)
+		{
+			if (Control.InvokeRequired)
+				Control.Invoke(Work);
+			else
+				Work();
+		}
+	}
+}
