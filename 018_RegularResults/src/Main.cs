@@ -162,7 +162,7 @@ namespace RegularResults
             // only the event_handling guard stops that recursion.
             sources [list].Text = sources [list].Text;
             sources [list].SelectAll();
-            sources [list].SelectionBackColor = lannevik.Basic.Colors.Const.RegularBackColor;
+            sources [list].SetSelectionBackColor(lannevik.Basic.Colors.Const.RegularBackColor);
             if (RegularResults.Structure.globals.options.MatchMode == RegularResults.Structure.MatchMode.Groups)
             {
                 //-------------------------
@@ -191,7 +191,7 @@ namespace RegularResults
                         if (lannevik.Text.Edit.IsNotEmpty(value))
                         {
                             sources[list].Select(Matches.Groups[index].Index, Matches.Groups[index].Length);
-                            sources[list].SelectionBackColor = RegularResults.Structure.globals.Colors[color_index];
+                            sources[list].SetSelectionBackColor(RegularResults.Structure.globals.Colors[color_index]);
                             color_index++;
                             // Colours cycle through the palette. With 5 colours, the sixth
                             // non-empty group reuses colour 0.
@@ -230,7 +230,7 @@ namespace RegularResults
                           // told apart by colour.
                           color_index = 1;
                           sources [list].Select(Matches [index].Index, Matches [index].Length);
-                          sources [list].SelectionBackColor = RegularResults.Structure.globals.Colors[color_index];
+                          sources [list].SetSelectionBackColor(RegularResults.Structure.globals.Colors[color_index]);
                       }
                   }
 

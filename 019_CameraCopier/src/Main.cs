@@ -76,6 +76,7 @@ namespace CameraCopier
         private void Main_FormClosing(object sender, FormClosingEventArgs e)
         {
             Vars.application_options.SourcePath = folderSelection_SourcePath.Value;
+            Vars.application_options.TargetPath = folderSelection_TargetPath.Value;
             lannevik.Framework.Persistence.Store(Vars.application_options, Firm.Scramble);
         }
 

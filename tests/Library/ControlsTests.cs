@@ -12,15 +12,9 @@ using Xunit;
 namespace Tests.Library
 {
 	// L19: progress and log dialogs, search and replace, OkCancel, TickBox.
+	[Collection("Windows Forms")]
 	public class ControlsTests
 	{
-		// As in a program, a message loop runs beside the dialogs' own: under Mono the end of the
-		// last loop ends the application and disposes every form.
-		static ControlsTests()
-		{
-			new Thread(() => Application.Run()) { IsBackground = true }.Start();
-		}
-
 		static T Find<T>(Control Parent, string Name) where T : Control
 		{
 			return (T)Parent.Controls.Find(Name, true).First();
@@ -90,6 +84,7 @@ namespace Tests.Library
 			dialog.Close();
 			for (int i = 0; i < 50 && !shown.IsDisposed; i++) Thread.Sleep(50);
 			Assert.True(shown.IsDisposed);
+			Thread.Sleep(300);
 		}
 
 		[Fact]

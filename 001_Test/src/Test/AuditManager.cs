@@ -8,6 +8,7 @@ using lannevik.Framework;
 using lannevik.Types;
 using lannevik.IO;
 using lannevik.Dialog;
+using AuditManager.Structure;
 
 namespace Test {
 	public partial class AuditManager : Form {
@@ -21,7 +22,7 @@ namespace Test {
 				return;
 			}
 
-			Text BaseName = new Text (SpecialPathes.ExePath);
+			Text BaseName = new Text (SpecialPathes.ExeNameAI);
 			var Parts = BaseName.Split ('\\');
 			// The language base name is the executable's file name alone.
 			BaseName = Parts [Parts.Count - 1];
@@ -29,6 +30,8 @@ namespace Test {
 			Language.Init ((Text) "en", Language.LanguageUsage.Current, BaseName);
 			Language.Paint (this);
 			this.Text = Credits.Copyright;
+			Persistence.Load (Vars.appOptions, Vars.Scramble);
+			auditManagerPanel.Init ();
 		}
 
 		private void Main_Shown (object sender, EventArgs e) {

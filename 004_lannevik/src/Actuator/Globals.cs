@@ -38,7 +38,10 @@ namespace lannevik.Actuator
         None = 0, Ok = 1, Cancel = 2, Help = 4, Save = 8, Ignore = 16, Abort = 32, Yes = 64, No = 128,
         OkCancel = Ok | Cancel, OkCancelHelp = OkCancel | Help, YesNo = Yes | No,
         SaveAbortIgnore = Save | Abort | Ignore, All = 255,
-        OK = Ok, CANCEL = Cancel, ALL = All, Any = All, AlwaysHide = Ok, Close = Ok, ClickHide = None
+        OK = Ok, CANCEL = Cancel, ALL = All, Any = All, AlwaysHide = Ok, Close = Ok, ClickHide = None,
+        // Further flags of the form designer (AuditManagerForm.Designer.cs), beyond the button bits.
+        Dodgy = 256, StayOnTop = 512, DefaultStyle = 1024, Details = 2048, Failed = 4096, Html = 8192,
+        Advancing = 16384, Retrying = 32768, Downloading = 65536, Export = 131072
         }
 
     public delegate void OkCancelChoosen(OkCancelResults Result);

@@ -30,7 +30,7 @@ namespace lannevik.Crypt
         /// Only decryption is applied here, with no decompression step, so compressed content is
         /// hashed as stored.
         /// </summary>
-        public static byte[] SHAxArrayFromFile(SHAxType SHAxType, string PathFilename, ref CommonStatus CommonStatus, ContinueProgressDelegate ProgressCallback, IO.Coding Coding, string KeyCode)
+        public static byte[] SHAxArrayFromFile(SHAxType SHAxType, string PathFilename, ref CommonStatus CommonStatus, ContinueProgressDelegate ProgressCallback, IO.Coding Coding, string KeyCode = null)
         {
             // Open stream
             Stream stream = lannevik.IO.File.OpenRead(PathFilename);
@@ -108,7 +108,7 @@ namespace lannevik.Crypt
         /// Decryption is applied before decompression, so a file is expected to have been
         /// compressed first and encrypted second.
         /// </summary>
-        public static byte[] MD5ArrayFromFile(string PathFilename, ref CommonStatus CommonStatus, ContinueProgressDelegate ProgressCallback, IO.Coding Coding, string KeyCode)
+        public static byte[] MD5ArrayFromFile(string PathFilename, ref CommonStatus CommonStatus, ContinueProgressDelegate ProgressCallback, IO.Coding Coding, string KeyCode = null)
         {
             // Open stream
             Stream stream = lannevik.IO.File.OpenRead(PathFilename);

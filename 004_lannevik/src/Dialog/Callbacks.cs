@@ -18,7 +18,7 @@ namespace lannevik.Dialog
         /// <summary>
         /// The update installer has been started: the program should close now.
         /// </summary>
-        public static event System.EventHandler OnUpdate;
+        public static event lannevik.Types.CallbackDelegate OnUpdate;
 
         internal static void Updating(object Sender)
             {

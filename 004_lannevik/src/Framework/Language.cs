@@ -17,7 +17,9 @@ namespace lannevik.Framework
     {
         public enum LanguageUsage
         {
-            Default = 0
+            Default = 0,
+            /// <summary>The current UI language where offered (what Init does without a LanguageId).</summary>
+            Current = Default
         }
 
         /// <summary>
@@ -62,6 +64,14 @@ namespace lannevik.Framework
         public static void Init(string Languages)
         {
             Init(Languages, null, LanguageUsage.Default, null);
+        }
+
+        /// <summary>
+        /// BaseName names the program's language table (the exe's name).
+        /// </summary>
+        public static void Init(Text Languages, LanguageUsage Usage, Text BaseName)
+        {
+            Init(Languages, null, Usage, BaseName);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -38,10 +39,12 @@ namespace lannevik.Threads
 
         static object Call(Control Obj, Type Type, object Target, string MethodName, params object[] Args)
         {
-            // The first method of that name whose parameter count fits; its parameter types decide.
+            // The first method of that name whose parameters take the arguments (SetValue(long, long)
+            // beside SetValue(int, int)).
             for (Type t = Type; t != null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(Any | BindingFlags.DeclaredOnly))
-                    if (m.Name == MethodName && m.GetParameters().Length == Args.Length)
+                    if (m.Name == MethodName && m.GetParameters().Length == Args.Length
+                        && m.GetParameters().Select((p, i) => Args[i] == null || p.ParameterType.IsInstanceOfType(Args[i])).All(ok => ok))
                         return OnThread(Obj, () => m.Invoke(Target, Args));
             throw new MissingMethodException(Type.Name, MethodName);
         }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using lannevik;
 using lannevik.Actuator.Dialog;
-using lannevik.Class;
 using lannevik.FileComparing;
 using lannevik.Framework;
 using lannevik.IO;
@@ -12,6 +11,7 @@ using lannevik.Types;
 using lannevik.Universal;
 
 namespace lannevik.Actuator {
+  using Text = lannevik.Types.Text;
   public class FileComparerActuator : UserControl {
     internal FileComparer FileComparer;
 

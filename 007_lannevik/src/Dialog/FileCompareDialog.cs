@@ -8,6 +8,7 @@ using static lannevik.Framework.Persistence.FormAndControls;
 using FormResizeMode = lannevik.Framework.Persistence.FormAndControls.FormResizeMode;
 using lannevik.FileComparing.Structure;
 using lannevik.FileComparing.Properties;
+using ApplicationOptions = lannevik.Framework.Persistence.ApplicationOptions;
 
 namespace lannevik.Dialog {
   public class FileCompareDialog : xForm	{
@@ -36,6 +37,8 @@ namespace lannevik.Dialog {
 
     private void CompareDialog_Load(object sender, EventArgs e) {
       Strip.BuildOptionsMenu( this, menuStrip, null);
+      // The language items the menu built get this dialog's handler, which also stores the choice.
+      Language.AddMenuOptLanguage( (ToolStripMenuItem)((ToolStripMenuItem)menuStrip.Items["MenuOptions"]).DropDownItems["MenuOptionsLanguage"], MenuOptLanguage_Click);
       Strip.BuildHelpMenu( this, menuStrip, true, true, true);
       Language.Paint( this);
       ScalePrefix();

@@ -9,7 +9,6 @@ using lannevik.Types;
 using lannevik.Universal;
 using lannevik.Sys;
 using lannevik.Framework;
-using lannevik.Sys.Script;
 using lannevik.Actuator;
 using lannevik.Threads;
 using lannevik.IO;
@@ -20,6 +19,7 @@ using lannevik.Sys.Log;
 
 namespace lannevik.FileComparing
 {
+    using Text = lannevik.Types.Text;
     /// <summary>
     /// Compares a source tree with a compare tree on a worker thread. It reports missing
     /// directories and files, case-only name differences, size mismatches, unreadable files and MD5
@@ -223,6 +223,8 @@ namespace lannevik.FileComparing
             if (ProgressBar != null)
                 GenericInvoker.GenericActionInvoker<long, long>(ProgressBar, nameof(ProgressBar.SetValue), 100, 100);
 
+            // A close requested during the run (CloseForm) is kept for DoneCallback.
+            CommonStatus requested = CommonStatus;
             // Any error outranks warnings. Missing items are logged as warnings but also increment
             // the error counter, so on their own they already produce WorkCompletedWithError.
             if (counter_done_with_errors == 0)
@@ -250,6 +252,8 @@ namespace lannevik.FileComparing
             uld = new UserLogData(LogCounter, MsgLogLevel.Information, Language.Translate["FileComparing.MsgDone"], "System");
             new_line_needed.Value =  !ListErrorsOnly;
             LogNewLine(uld);
+            if (requested == CommonStatus.CloseForm)
+                CommonStatus = requested;
             if (DoneCallback != null)
                 DoneCallback();
         }
@@ -451,8 +455,8 @@ namespace lannevik.FileComparing
             int i = 0;
             int j = 0;
 
-            QuickSort.SortTyped<EnhancedDirectoryItem>(SourceList, DirectoryItem.NameComparer);
-            QuickSort.SortTyped<EnhancedDirectoryItem>(CompareList, DirectoryItem.NameComparer);
+            QuickSort.SortTyped<EnhancedDirectoryItem>(SourceList, DirectoryItem.NameComparerCaseInsensitive);
+            QuickSort.SortTyped<EnhancedDirectoryItem>(CompareList, DirectoryItem.NameComparerCaseInsensitive);
             while ((CommonStatus == CommonStatus.WorkRunning || CommonStatus == CommonStatus.WorkPausing) && (i < SourceList.Count || j < CompareList.Count))
             {
                 while (CommonStatus == CommonStatus.WorkPausing)
@@ -484,8 +488,9 @@ namespace lannevik.FileComparing
 
                 EnhancedDirectoryItem s_item = SourceList[i];
                 EnhancedDirectoryItem c_item = CompareList[j];
-                string source_name = s_item.Name.ToLower();
-                string compare_name = c_item.Name.ToLower();
+                // Text.ToLower works in place, so the names are lowered as string copies.
+                string source_name = ((string)s_item.Name).ToLower();
+                string compare_name = ((string)c_item.Name).ToLower();
                 int compare = Text.Compare(source_name, compare_name);
                 if (compare == 0)
                 {
@@ -563,6 +568,9 @@ namespace lannevik.FileComparing
             {
             }
             is_comparing.Value = false;
+            // A pause during the hashing waits here, so the pair is still reported.
+            while (CommonStatus == CommonStatus.WorkPausing)
+                Thread.Sleep(200);
 
             // After a cancel the pair is neither counted nor reported, and its bytes are left out
             // of bytes_done.
@@ -632,8 +640,18 @@ namespace lannevik.FileComparing
         private void CompareFileThread(EnhancedDirectoryItem enhancedDirectoryItem, ContinueProgressDelegate ProgressCallback)
         {
             sema_mutithreading.WaitOne();
-            enhancedDirectoryItem.MD5Checksum = Checksum.MD5ArrayFromFile(enhancedDirectoryItem.PathFilename, ref CommonStatus, ProgressCallback, IO.Coding.UTF8);
-            sema_mutithreading.Release();
+            try
+            {
+                enhancedDirectoryItem.MD5Checksum = Checksum.MD5ArrayFromFile(enhancedDirectoryItem.PathFilename, ref CommonStatus, ProgressCallback, IO.Coding.UTF8);
+            }
+            catch (Exception)
+            {
+                enhancedDirectoryItem.MD5Checksum = null;
+            }
+            finally
+            {
+                sema_mutithreading.Release();
+            }
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using lannevik.Interface;
 using lannevik.IO;
 using lannevik.Generics;
 using lannevik.Generics.Sort;
-using lannevik.Interfaces;
 using lannevik.Sys;
 using lannevik.Sys.Log;
 using lannevik.Threads;
@@ -17,6 +16,7 @@ using lannevik.Universal;
 
 namespace lannevik.FileComparing
 {
+    using Text = lannevik.Types.Text;
     public class FileComparerLog : UserLog
     {
         /// <summary>
@@ -110,7 +110,7 @@ namespace lannevik.FileComparing
                 // Joins with a backslash, so Path is expected without a trailing separator; the
                 // start item's Name is empty, so the first pass reads Path plus a backslash.
                 this.CurrentReadedPath = _delveInto[_index].Path + @"\" + _delveInto[_index].Name;
-                foreach (DirectoryItem _directory_item in lannevik.IO.Directory.ListDirectoryItems(CurrentReadedPath, @"*", DirectoryItemTypes.HasSubfolders | DirectoryItemTypes.HasFiles).Item2)
+                foreach (DirectoryItem _directory_item in lannevik.IO.Directory.ListDirectoryItems(CurrentReadedPath, @"*", DirectoryItemTypes.HasSubfolders | DirectoryItemTypes.HasFiles))
                 {
                     if (_directory_item.ItemType == DirectoryItemTypes.HasFiles)
                     {                        
@@ -189,17 +189,17 @@ namespace lannevik.FileComparing
                 {
                     SubItems.Add(_root);
                 }
-                // Status is read after each folder, so a stop request ends the walk with the
-                // folders read so far kept.
-                if(Status != CommonStatus.Running)
-                {
-                    break;
-                }
                 // While the status is StartInactive the walk waits here in 200 ms steps instead of
                 // ending.
                 while(Status == CommonStatus.StartInactive)
                 {
                     Thread.Sleep(200);
+                }
+                // Status is read after each folder, so a stop request ends the walk with the
+                // folders read so far kept.
+                if(Status != CommonStatus.Running)
+                {
+                    break;
                 }
             }
             Generics.Sort.QuickSort.SortTyped
@@ -210,7 +210,7 @@ namespace lannevik.FileComparing
         /// Files give their name split on the dot; folders give their full path with the RootPath
         /// prefix removed, so both trees yield comparable relative names.
         /// </summary>
-        public override Text PureName => ItemType==DirectoryItemTypes.HasFiles?Name.Split('.',false):base.PathFilename.Subtext(RootPath.Length);
+        public Text PureName => ItemType==DirectoryItemTypes.HasFiles?Name.Split('.',false):base.PathFilename.Subtext(RootPath.Length);
         
         /// <summary>
         /// Counts every item below this one recursively; the node itself is not counted.

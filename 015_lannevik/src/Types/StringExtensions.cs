@@ -622,14 +622,14 @@ namespace lannevik.Types {
 
 
         /// Formats an integer number and pads it to the left to the length of the format
-        public static string PadLeftInteger(this Int32 Value, string format) {
+        public static string PadLeftInteger(this Int32 Value, string format = "#,##0") {
             // Pads to the length of the format string itself. For example, 5 with "000" gives
             // "005", and 12345 with "0" stays "12345", longer than the format.
             return Value.ToString(format).PadLeft(format.Length);
         }
 
         /// Formats an integer number and pads it to the left to the length of the format
-        public static string PadLeftInteger(this Int64 Value, string format) {
+        public static string PadLeftInteger(this Int64 Value, string format = "#,##0") {
             return Value.ToString(format).PadLeft(format.Length);
         }
         public static string PadLeftInteger(this UInt64 Value, string format) {

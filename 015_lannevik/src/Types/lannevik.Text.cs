@@ -2265,6 +2265,14 @@ namespace lannevik.Types
         }
 
         /// <summary>
+        /// Gives the part before the last SplitChar ("a.b.txt" gives "a.b"), the whole text without one.
+        /// </summary>
+        public Text Split(char SplitChar, bool SkipEmptyEntries)
+        {
+            return Split(SplitChar, SkipEmptyEntries, false, Order.Backward, Order.Forward);
+        }
+
+        /// <summary>
         /// Splits a text chain per identifier
         /// </summary>
         /// <param name="SplitChar">Identifier of the struts divided</param>

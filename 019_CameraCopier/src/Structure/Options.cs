@@ -1,4 +1,3 @@
-using lannevik.Extensions;
 using lannevik.Framework;
 using lannevik.IO;
 using lannevik.Sys.Log;

@@ -359,6 +359,11 @@ namespace lannevik.Sys.Log
     public UserLogData()
     { }
 
+    // A message for a log list; Index -1 as in the unnumbered form below.
+    public UserLogData(object LogMsg, MsgLogLevel type = MsgLogLevel.Information)
+      : this(-1, type, LogMsg, null)
+    { }
+
     public UserLogData(int Index, MsgLogLevel MsgLogLevel, object MsgText, string ModuleID)
     {
       TimeStamp now = TimeStamp.Now;

@@ -284,7 +284,7 @@ namespace lannevik.Generics.Sort
                 ListToSort.AddLast(item);
         }
 
-        public static void SortTyped<K>(this List<K> ListToSort, Comparison<K> Comparer, bool Invert, IMinimalProgress Progress = null)
+        public static void SortTyped<K>(this List<K> ListToSort, Comparison<K> Comparer, bool Invert = false, IMinimalProgress Progress = null)
         {
             if (ListToSort == null) return;
 

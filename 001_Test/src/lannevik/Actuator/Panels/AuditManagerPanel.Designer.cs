@@ -1,19 +1,18 @@
 namespace lannevik.Actuator.Panels
 {
+    using Text = lannevik.Types.Text;
     using System;
     using System.Windows.Forms;
-    using Dialog;
+    using lannevik.Dialog;
     using lannevik.IO;
     using lannevik.IO.Http;
     using lannevik.Generics.Sort;
     using lannevik.Threads;
-    using lannevik.Controls;
     using lannevik.Types;
     using AuditManager.Dialog;
     using AuditManager.Structure;
 	using lannevik.Interface;
 	using lannevik.Properties;
-    using lannevik.IO.Http.DataStructure;
 
     public partial class AuditManagerPanel
     {
@@ -52,9 +51,9 @@ namespace lannevik.Actuator.Panels
             this.label_Application = new System.Windows.Forms.Label();
             this.label_LogFile = new System.Windows.Forms.Label();
             this.button_Upload = new System.Windows.Forms.Button();
-            this.iconButton_Refresh = new lannevik.Controls.IconButton();
-            this.selectionList_Logfile = new lannevik.Controls.SelectionList();
-            this.selectionList_Application = new lannevik.Controls.SelectionList();
+            this.iconButton_Refresh = new lannevik.Actuator.IconButton();
+            this.selectionList_Logfile = new lannevik.Actuator.SelectionList();
+            this.selectionList_Application = new lannevik.Actuator.SelectionList();
             this.SuspendLayout();
             // 
             // label_Application

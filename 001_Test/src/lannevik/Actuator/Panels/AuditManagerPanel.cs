@@ -1,21 +1,20 @@
 namespace lannevik.Actuator.Panels
 {
+    using Text = lannevik.Types.Text;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Forms;
-    using Dialog;
+    using lannevik.Dialog;
     using lannevik.IO;
     using lannevik.IO.Http;
     using lannevik.Generics.Sort;
     using lannevik.Threads;
-    using lannevik.Controls;
     using lannevik.Types;
     using AuditManager.Dialog;
     using AuditManager.Structure;
 	using lannevik.Interface;
 	using lannevik.Properties;
-    using lannevik.IO.Http.DataStructure;
     using lannevik.Generics;
 
     public partial class AuditManagerPanel : UserControl
@@ -32,9 +31,12 @@ namespace lannevik.Actuator.Panels
         {
         }
 
+        /// <summary>
+        /// Lists the apps on the calling thread, so a Select right after it finds them.
+        /// </summary>
         public void Init()
         {
-            Runner.Action(ListApps);
+            ListApps();
         }
 
         private void iconButton_Refresh_Click(object sender, EventArgs e)
@@ -63,7 +65,8 @@ namespace lannevik.Actuator.Panels
                     dic.Add(diItem.Name, appItem);
                 }
                 text.Clear();
-                text.Append(diItem.PathFilename, "Logs\\");
+                // A folder's PathFilename ends without a separator.
+                text.Append(diItem.PathFilename, "\\Logs\\");
                 // Folders without a Logs subfolder still appear, but they list no files.
                 if (IO.Directory.PathExists(text))
                 {
@@ -72,12 +75,19 @@ namespace lannevik.Actuator.Panels
             }
             List<AppItem> ai = new List<AppItem>();
             ai.AddRange(dic.Values);
-
-            selectionList_Application.Clear();
             QuickSort.SortTyped(ai, AppItem.Comparer, false);
-            selectionList_Application.Add(ai);
 
-            ListLogfiles();
+            // The refresh runs on a worker thread; the lists are filled on the panel's own thread.
+            Action fill = () =>
+            {
+                selectionList_Application.Clear();
+                selectionList_Application.Add(ai);
+                ListLogfiles();
+            };
+            if (InvokeRequired)
+                Invoke(fill);
+            else
+                fill();
         }
         /// <summary>
         /// The field name app_name must match the list column name and the key used by Select.
@@ -182,6 +192,7 @@ namespace lannevik.Actuator.Panels
                 {
                     contactInfo = dialog.ContactInfo;
                     Vars.appOptions.ContactInfo = contactInfo;
+                    lannevik.Framework.Persistence.Store(Vars.appOptions, Vars.Scramble);
                 }
                 additionalInfo = dialog.AdditionalInfo;
             }

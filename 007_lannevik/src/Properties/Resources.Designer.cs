@@ -1,0 +1,72 @@
+namespace lannevik.FileComparing.Properties
+{
+  [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+  [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+  internal class Resources
+  {
+    private static global::System.Resources.ResourceManager resourceMan;
+    private static global::System.Globalization.CultureInfo resourceCulture;
+
+    internal Resources()
+    {
+    }
+
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal static global::System.Resources.ResourceManager ResourceManager
+    {
+      get
+      {
+        if (resourceMan == null)
+        {
+          resourceMan = new global::System.Resources.ResourceManager("lannevik.FileComparing.Properties.Resources", typeof(Resources).Assembly);
+        }
+        return resourceMan;
+      }
+    }
+
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal static global::System.Globalization.CultureInfo Culture
+    {
+      get
+      {
+        return resourceCulture;
+      }
+      set
+      {
+        resourceCulture = value;
+      }
+    }
+
+    internal static global::System.Drawing.Bitmap control_play
+    {
+      get
+      {
+        return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("control_play", resourceCulture)));
+      }
+    }
+
+    internal static global::System.Drawing.Bitmap control_pause
+    {
+      get
+      {
+        return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("control_pause", resourceCulture)));
+      }
+    }
+
+    internal static global::System.Drawing.Bitmap control_stop
+    {
+      get
+      {
+        return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("control_stop", resourceCulture)));
+      }
+    }
+
+    internal static global::System.Drawing.Bitmap on_off
+    {
+      get
+      {
+        return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("on_off", resourceCulture)));
+      }
+    }
+  }
+}
