@@ -13,6 +13,8 @@ namespace CSVEditor
 	using lannevik.Sys.Win;
 	using lannevik.Text;
 	using lannevik.Structure.CSV;
+	using Const = lannevik.Basic.Colors.Const;
+	using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 
 	public partial class Main : Form
 	{
@@ -694,7 +696,7 @@ namespace CSVEditor
 
 		int IndexComparer(ComparerRowItem Left,ComparerRowItem Right)
 		{
-			return lannevik.Basic.Numeric.Compare<int>(Left.index,Right.index);
+			return lannevik.Types.GenericComparers.Compare<int>(Left.index,Right.index);
 		}
 
 		/// <summary>
@@ -834,7 +836,7 @@ namespace CSVEditor
 		{
 			RegisterFiletype rft = new RegisterFiletype("csv");
 			rft.SetReference("lannevik.CSVeditor2x");
-			rft.CreateReference("lannevik.CSVeditor2x",lannevik.IO.SpecialPathes.ExePathFilename2(),0,lannevik.IO.SpecialPathes.ExePathFilename2(),"","");
+			rft.CreateReference("lannevik.CSVeditor2x",lannevik.IO.SpecialPathes.ExePathFilenameAI,0,lannevik.IO.SpecialPathes.ExePathFilenameAI,"","");
 		}
 
 		void DbaseOpenFailed()

@@ -25,11 +25,12 @@ using lannevik.Sys;
 using lannevik.Sys.Log;
 using lannevik.Text;
 using lannevik.Transform;
-using lannevik.Win.File;
 using lannevik.Xml;
-using lannevik.Xml.Map;
 using CSVEditor.Dialog;
 using CSVEditor.Enumerations;
+using ListConverter = lannevik.Generic.Adapter.ListConverter;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
+using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;
 
 namespace CSVEditor
 {
@@ -95,6 +96,8 @@ namespace CSVEditor
 //
             Language.LanguageImport();
             lannevik.Dialog.Strip.BuildOptionsMenu(this, MenuStrip, null, true);
+            // The language entries change the language through MenuOptLanguage_Click (stored and repainted).
+            Language.AddMenuOptLanguage((ToolStripMenuItem)((ToolStripMenuItem)MenuStrip.Items["MenuOptions"]).DropDownItems["MenuOptionsLanguage"], MenuOptLanguage_Click);
             Language.SetLanguage(Persistence.Data.Language);
             Language.Paint(this);
             Text = Credits.Copyright;
@@ -224,10 +227,10 @@ namespace CSVEditor
             globals.Data.SetFont(globals.font);
 
 //Chech the standard Lannevik dll`s
-            foreach (var file_info in lannevik.IO.Directory.ListDirectoryItems(SpecialPathes.ExePath(), "lannevik*.dll", DirectoryItemTypes.Anyway))
+            foreach (var file_info in lannevik.IO.Directory.ListDirectoryItems(SpecialPathes.ExePath, "lannevik*.dll", DirectoryItemTypes.Anyway))
             {
-                NewMd5 = file_info.PathFilename.MD5FromFile();
-                if (NewMd5 != Language.Translate[file_info.PureName])
+                NewMd5 = Checksum.MD5FromFile(file_info.PathFilename);
+                if (NewMd5 != Language.Translate[file_info.PathFilename.GetFilenamePure()])
                 {
                     globals.log.Write(LogLevel.Fatal, "Load",
                         "Checksum error in: " + file_info.PathFilename + "[" +
@@ -257,11 +260,11 @@ namespace CSVEditor
             }
 
 // We check the executable itself
-            if (SpecialPathes.ExeFilename3()
-                != SpecialPathes.ExePathFilename2())
+            if (SpecialPathes.ExeFilenameCurrentProcess
+                != SpecialPathes.ExePathFilenameAI)
             {
                 globals.log.Write(LogLevel.Fatal, "Load",
-                    "Filname mismatch in: " + SpecialPathes.ExeFilename3());
+                    "Filname mismatch in: " + SpecialPathes.ExeFilenameCurrentProcess);
                 Application.Exit();
                 return;
             }
@@ -271,11 +274,11 @@ namespace CSVEditor
             if (globals.Options.ZoomEditor) globals.zoom_edit.Show(this);
 
             // The executable's own MD5 is compared with the language-table entry named after it.
-            if (SpecialPathes.ExePathFilename2().MD5FromFile() !=
-                Language.Translate[SpecialPathes.ExeName()])
+            if (Checksum.MD5FromFile(SpecialPathes.ExePathFilenameAI) !=
+                Language.Translate[SpecialPathes.ExeNameAI])
             {
                 globals.log.Write(LogLevel.Fatal,
-                    "Load", "Checksum error in: " + SpecialPathes.ExePathFilename2());
+                    "Load", "Checksum error in: " + SpecialPathes.ExePathFilenameAI);
                 Application.Exit();
                 return;
             }
@@ -500,7 +503,7 @@ namespace CSVEditor
                 var data = globals.Lines.ToList(RowsToHandle);
 
                 //Generate the report
-                var rep = Report.Load(PathFilename);
+                var rep = Report.Load(PathFilename, "", "");
                 var static_data = new ReportsStaticData();
 
                 var mapping = new Mapping();
@@ -519,7 +522,7 @@ namespace CSVEditor
                 rg.AddReportData(report_data);
 
                 // print or preview it
-                rg.Print(this, rep, true);
+                rg.Print(this, rep, true, null);
             }
             catch (Exception)
             {
@@ -586,7 +589,6 @@ namespace CSVEditor
                 prefix += "    ";
             }
 
-            // The default comes from MarkTwins. The result is still read as MarkContent below.
             var DefVal = MarkTwins.ExceptOne;
             var choice = new Choice();
             choice.Init("Choice.MarkTitle", "Choice.MarkExplanation",
@@ -645,7 +647,7 @@ namespace CSVEditor
                 prefix += "    ";
             }
 
-            var DefVal = MarkTwins.ExceptOne;
+            var DefVal = MarkContent.ExceptOne;
             var choice = new Choice();
             choice.Init("Choice.MarkTitle", "Choice.MarkExplanation",
                 cols, DefVal);
@@ -725,9 +727,9 @@ namespace CSVEditor
                 fbd.SelectedPath = globals.current_using_data.PathFilename.GetPath();
             if (fbd.ShowDialog() != DialogResult.OK) return;
 
-            // A trailing backslash is added because ExportVcard receives a folder to which file
+            // A trailing separator is added because ExportVcard receives a folder to which file
             // names are appended.
-            ExportVcard(fbd.SelectedPath + "\\", cm.Result(), relevant_rows);
+            ExportVcard(fbd.SelectedPath + System.IO.Path.DirectorySeparatorChar, cm.Result(), relevant_rows);
         }
 
         private void MenuFileExportCSV_Click(object sender, EventArgs e)
@@ -815,7 +817,7 @@ namespace CSVEditor
 
             // The layout file name is a hash of the last-used entry, so each opened file or part
             // keeps its own column layout in the local config folder.
-            var file = SpecialPathes.LocalConfigPath() + Hashes.GetHashString(Data.ToString()) +
+            var file = SpecialPathes.UserProfileAppDataAppNamePath + Hashes.GetHashString(Data.ToString()) +
                        ".xml";
             lannevik.Xml.XmlWriter xmlw;
             xmlw = new lannevik.Xml.XmlWriter(file);
@@ -832,7 +834,7 @@ namespace CSVEditor
 
         public PersistenceFileInfos LoadPersitenceFileInfo(PersistenceLastUsed Data)
         {
-            var file = SpecialPathes.LocalConfigPath() + Hashes.GetHashString(Data.ToString()) +
+            var file = SpecialPathes.UserProfileAppDataAppNamePath + Hashes.GetHashString(Data.ToString()) +
                        ".xml";
             // No stored layout means null, as does an unreadable file (see the catch below).
             if (!(lannevik.IO.File.FileExists(file))) return null;

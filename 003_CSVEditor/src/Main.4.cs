@@ -6,27 +6,18 @@ using System.Windows.Forms;
 using Microsoft.VisualBasic.Devices;
 using Microsoft.VisualBasic.FileIO;
 using lannevik.Actuator;
-using lannevik.BaseConvert;
-using lannevik.ComputerCommunication.Internet;
 using lannevik.Dialog;
-using lannevik.Dialog.ProgressBar;
 using lannevik.Framework;
 using lannevik.Generic.Structure;
-using lannevik.IniFile;
 using lannevik.IO;
 using lannevik.IO.Block;
-using lannevik.IO.FileSystem;
-using lannevik.IO.Export.Portal;
 using lannevik.IO.Export;
-using lannevik.IO.Import;
-using lannevik.Point;
-using lannevik.OperatingSystem;
 using lannevik.Structure;
 using lannevik.Structure.CSV;
 using lannevik.Text;
 using lannevik.Transform;
-using lannevik.LinearAlgebra.Matrix;
-using lannevik.Window;
+using Csv = lannevik.Types.StringExtensions;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 #endregion namespaces
 
 namespace CSVEditor{
@@ -97,7 +88,7 @@ namespace CSVEditor{
 				bool UseLine=RowsToHandle==GridView.RowsToHandle.All;
 				// The same row filter is used for saving the file.
 				UseLine|=((RowTag)Row.Tag).is_marked && RowsToHandle==GridView.RowsToHandle.Marked;
-				UseLine|=RowsToHandle==GridView.RowsToHandle.SelectedArea && globals.Lines.RowHasSelectedCells(Row);
+				UseLine|=RowsToHandle==GridView.RowsToHandle.Selected && globals.Lines.RowHasSelectedCells(Row);
 				if(UseLine){
 					foreach(var IdentPair in IdentInfoPairList){
 						var Name=IdentPair.LeftInfo.Name;
@@ -231,7 +222,7 @@ namespace CSVEditor{
 			// A ".lng" file whose path contains "\Resources\" is always saved compressed and
 			// encrypted, whatever the stored settings say.
 			if( lannevik.IO.File.GetExtension(LUD.PathFilename)=="lng"
-				&& lannevik.Text.Matches.MatchesString( LUD.PathFilename, "\\Resources\\", lannevik.Enum.MatchOrder.End, true )
+				&& lannevik.Text.Matches.MatchesString( LUD.PathFilename.Replace('/','\\'), "\\Resources\\", lannevik.Enum.MatchOrder.IsIncluded, true )
 			){
 				LUD.Compressed=true;
 				LUD.Encrypted=true;
@@ -245,7 +236,7 @@ namespace CSVEditor{
 				// later is written with a different key than its new name would give.
 				Writer.Keycode=lannevik.IO.File.GetFilename(LUD.PathFilename);
 			}
-			var Transfer=new Transfer(Coding,null);
+			var Transfer=new Transfer(Coding|Coding.Writer,null);
 			Flag=Transfer.OpenWriter(Writer);
 			if(!Flag){
 				Transfer.CloseWriter();
@@ -261,9 +252,9 @@ namespace CSVEditor{
 			var EnclosingMode=globals.CodingData.EncloseMode;
 			RowColle=dataGridLines.Rows;
 			ColumnColle=dataGridLines.Columns;
-			char SplitChar=Enumeration<SplitChars>.ToChar(globals.CodingData.CharSplit);
-			char EncloseChar=Enumeration<EncloseChars>.ToChar(globals.CodingData.CharEnclose);
-			var CommentChar=Enumeration<CommentChars>.ToChar(globals.CodingData.CharComment);
+			char SplitChar=Enumeration<lannevik.Types.SplitChars>.ToChar(globals.CodingData.CharSplit);
+			char EncloseChar=Enumeration<lannevik.Types.EncloseChars>.ToChar(globals.CodingData.CharEnclose);
+			var CommentChar=Enumeration<lannevik.Types.CommentChars>.ToChar(globals.CodingData.CharComment);
 			// A CSVeditor headline starts with the comment character followed by the separator, so
 			// other readers see it as a comment line. With '#' and ';' the headline begins "#;".
 			var CsvEditorPrefix=CommentChar.ToString() + SplitChar.ToString();
@@ -306,7 +297,7 @@ namespace CSVEditor{
 					// requested.
 					Flag=RowsToHandle==GridView.RowsToHandle.All;
 					Flag|=((RowTag)Row.Tag).is_marked && RowsToHandle==GridView.RowsToHandle.Marked;
-					Flag|=RowsToHandle==GridView.RowsToHandle.SelectedArea && globals.Lines.RowHasSelectedCells(Row);
+					Flag|=RowsToHandle==GridView.RowsToHandle.Selected && globals.Lines.RowHasSelectedCells(Row);
 					if(Flag){
 						if( globals.CodingData.CaseComment && ((RowTag)Row.Tag).is_comment ){
 							// The comment character goes in front of the whole built line, before

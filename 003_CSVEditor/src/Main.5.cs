@@ -5,21 +5,13 @@ using System.IO;
 using System.Windows.Forms;
 //-----------------------------
 using lannevik.Actuator;
-using lannevik.Actuator.Csv;
 using lannevik.Basic;
-using lannevik.Basic.Extensions;
-using lannevik.Basic.Status;
-using lannevik.Device.Keyboard;
 using lannevik.Dialog;
 using lannevik.Framework;
-using lannevik.Framework.CommandLine;
-using lannevik.Media.Image;
 using lannevik.Structure;
-using lannevik.Structure.Delimiter;
-using lannevik.Structure.Document;
-using lannevik.Style;
 using lannevik.Text;
 using File = lannevik.IO.File;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 
 
 namespace CSVEditor {
@@ -48,7 +40,7 @@ namespace CSVEditor {
                 }
 
                 //for insertion
-                index = lannevik.Basic.Numeric.Major(globals.Lines.GetCurrentRowIndex(), 0);
+                index = lannevik.Generics.GenericMajorMinor.Major(globals.Lines.GetCurrentRowIndex(), 0);
 
                 // The rows are created first so that the paste below lands in empty rows rather
                 // than overwriting the rows that follow.
@@ -371,13 +363,13 @@ namespace CSVEditor {
             // A file type with no case here is not saved.
             switch(globals.current_using_data.FileType) {
                 case File.FileTypes.CSV:
-                    FileSave(globals.prompt, Enumerations.SaveModes.Save, GridView.RowsToHandle.None, BuildDefaultInfoPairList());
+                    FileSave(globals.prompt, Enumerations.SaveModes.Save, GridView.RowsToHandle.All, BuildDefaultInfoPairList());
                     break;
                 case File.FileTypes.SQLite3:
                     SQLiteSave(globals.prompt);
                     break;
                 case File.FileTypes.DBase3:
-                    dBaseSave(globals.prompt, Enumerations.SaveModes.Save, GridView.RowsToHandle.None, BuildDefaultInfoPairList());
+                    dBaseSave(globals.prompt, Enumerations.SaveModes.Save, GridView.RowsToHandle.All, BuildDefaultInfoPairList());
                     break;
             }
         }
@@ -409,13 +401,13 @@ namespace CSVEditor {
                     break;
                 case 0:
                     // Save As always asks for a target, whatever the value of globals.prompt.
-                    FileSave(true, Enumerations.SaveModes.Save, GridView.RowsToHandle.None, BuildDefaultInfoPairList());
+                    FileSave(true, Enumerations.SaveModes.Save, GridView.RowsToHandle.All, BuildDefaultInfoPairList());
                     break;
                 case 1:
                     SQLiteSave(true);
                     break;
                 case 2:
-                    dBaseSave(true, Enumerations.SaveModes.Save, GridView.RowsToHandle.None, BuildDefaultInfoPairList());
+                    dBaseSave(true, Enumerations.SaveModes.Save, GridView.RowsToHandle.All, BuildDefaultInfoPairList());
                     break;
             }
         }

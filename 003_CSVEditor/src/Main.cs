@@ -90,7 +90,7 @@ namespace CSVEditor
 			// its file name serves as the key. The folder test keeps TAB-separated files that
 			// share the extension from being treated this way.
 			if (lannevik.IO.File.GetExtension (LUD.PathFilename) == "lng"
-				&& lannevik.Text.Matches.MatchesString (LUD.PathFilename, "\\Resources\\", lannevik.Enum.MatchOrder.IsIncluded, true)) {
+				&& lannevik.Text.Matches.MatchesString (LUD.PathFilename.Replace ('/', '\\'), "\\Resources\\", lannevik.Enum.MatchOrder.IsIncluded, true)) {
 				LUD.Compressed = true;
 				LUD.Encrypted = true;
 			}
@@ -147,9 +147,9 @@ namespace CSVEditor
 			globals.Data.DGV.Enabled = false;
 			
 			lannevik.IO.Block.BlockReader br;
-			char char_split = Enumeration<lannevik.Text.SplitChars>.ToChar (globals.CodingData.CharSplit);
-			char char_enclose = Enumeration<lannevik.Text.EncloseChars>.ToChar (globals.CodingData.CharEnclose);
-			char char_comment = Enumeration<lannevik.Text.CommentChars>.ToChar (globals.CodingData.CharComment);
+			char char_split = Enumeration<lannevik.Types.SplitChars>.ToChar (globals.CodingData.CharSplit);
+			char char_enclose = Enumeration<lannevik.Types.EncloseChars>.ToChar (globals.CodingData.CharEnclose);
+			char char_comment = Enumeration<lannevik.Types.CommentChars>.ToChar (globals.CodingData.CharComment);
 			
 			lannevik.Dialog.ProgressDialog pd = new lannevik.Dialog.ProgressDialog ();
 			pd.Init (this, "CSVeditor", null);
@@ -878,7 +878,7 @@ namespace CSVEditor
 			OpenFileDialog ofd = new OpenFileDialog ();
 			ofd.CheckFileExists = true;
 			ofd.CheckPathExists = true;
-			ofd.DefaultExt = Constants.BulFiletypeFiles;
+			ofd.Filter = Constants.BulFiletypeFiles;
 			// The last report used sets the folder and the file name. Without one, the folder of
 			// the most recent file is used, or else My Documents.
 			if (lannevik.Text.Edit.IsNotEmpty (globals.Options.LastReportUsed)) {

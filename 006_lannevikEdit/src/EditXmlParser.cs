@@ -22,7 +22,7 @@ namespace lannevik.Edit
     /// </summary>
     public class EditXmlParser
     {
-        public List<ContentNode> ParseRichText(string RichText, ContentNode ParentNode, ContentType contentType)
+        public List<ContentNode> ParseRichText(string RichText, ContentNode ParentNode, ContentType contentType = ContentType.Paragraph)
         {
             rich_text_box.Clear();
             rich_text_box.Value = RichText;

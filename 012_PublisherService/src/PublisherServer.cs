@@ -33,7 +33,7 @@ namespace PublisherService
             // failure the result is ConnectionFailed and the lock state is null.
             if (!Connect(LockingAppId))
             {
-                Unlock(DatabaseName, RecordUID, CollectionName,  LockingAppId);
+                Unlock(DatabaseName, CollectionName, RecordUID, LockingAppId);
 
                 return (LockResults.ConnectionFailed, new RecordLock(id, lock_state));
             }
@@ -122,7 +122,7 @@ namespace PublisherService
             // lock stays in place.
             if (state != LockResults.Ok)
             {
-                Unlock(DatabaseName, RecordUID, CollectionName,  LockingAppId);
+                Unlock(DatabaseName, CollectionName, RecordUID, LockingAppId);
             }
 
             return (state, new RecordLock(id, lock_state));

@@ -3,7 +3,6 @@ using lannevik.Structure;
 using lannevik.Database;
 using lannevik.Transform;
 using lannevik.Types;
-using lannevik.StringExtensions;
 using System;
 using System.Linq;
 using System.IO;
@@ -92,7 +91,7 @@ namespace Documenter
         public static String GetUsedFontname(String Fontname, Double Size, FontStyle FontStyle)
         {
             Text r = new Text(Fontname.ToUnderscore());
-            r = r.RemoveAllChar("_");
+            r = r.RemoveAllChar("_", false);
             r.Prepend(new object[] { "Fnt" });
             r.Append(new object[] { "S" });
             Text t;
@@ -133,7 +132,7 @@ namespace Documenter
 
         public static String GetFontFilename(String Fontname, FontStyle FontStyle)
         {
-            return lannevik.IO.FontHandler.GetFilename(Fontname, FontStyle);
+            return lannevik.IO.IoFontHandler.GetFilename(Fontname, FontStyle);
         }
 
         public String RealFontName
@@ -142,7 +141,7 @@ namespace Documenter
             {
                 if (real_name.IsEmpty())
                 {
-                    real_name = lannevik.IO.FontHandler.GetFontName(FamilyName, this.Style);
+                    real_name = lannevik.IO.IoFontHandler.GetFontName(FamilyName, this.Style);
                 }
                 return real_name;
             }
@@ -205,7 +204,7 @@ namespace Documenter
                 {
                     // A font whose file cannot be resolved throws, and is then skipped instead of
                     // ending the whole copy.
-                    o = new PathFile(lannevik.IO.FontHandler.GetFilename(i.Value.FamilyName, i.Value.Style), DirectoryItemTypes.File);
+                    o = new PathFile(lannevik.IO.IoFontHandler.GetFilename(i.Value.FamilyName, i.Value.Style), DirectoryItemTypes.File);
                     if (o.Name.IsNotEmpty())
                     {
                         r = true;

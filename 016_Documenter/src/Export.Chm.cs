@@ -7,7 +7,6 @@ using Ionic.Zip;
 using System.Windows.Forms;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
 using lannevik.Types;
 using Formats = lannevik.Types.Formats;
 
@@ -18,7 +17,6 @@ using lannevik.StringExtensions;
 using lannevik.Sys;
 using lannevik.Dialog;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {
@@ -215,7 +213,8 @@ namespace Documenter
 				using( System.Diagnostics.Process Process = new System.Diagnostics.Process() )
 				{
 					Process.StartInfo.FileName = Vars.options.ExePathes.HHW;
-					Process.StartInfo.WorkingDirectory = OutProtoFile.DrivePath;
+					// The separator follows the system, so the compiler also starts under Mono.
+					Process.StartInfo.WorkingDirectory = OutProtoFile.DrivePath.Replace( '\\', System.IO.Path.DirectorySeparatorChar );
 					Process.StartInfo.Arguments = "mainfile.hhp";
 					Process.StartInfo.CreateNoWindow = true;
 					Process.StartInfo.UseShellExecute = false;
@@ -330,7 +329,7 @@ namespace Documenter
 		{
 			foreach( DirectoryEntry DItem in directory_items )
 			{
-				if ( DItem.topicid.IsNotEmpty() )
+				if ( lannevik.StringExtensions.Edit.IsNotEmpty( DItem.topicid ) )
 				{
 					Writer.Write( DItem.topicid + "=" + DItem.filename + "\n" );
 				}
@@ -347,7 +346,7 @@ namespace Documenter
 
 			foreach( DirectoryEntry DItem in directory_items )
 			{
-				if ( DItem.topicid.IsNotEmpty() )
+				if ( lannevik.StringExtensions.Edit.IsNotEmpty( DItem.topicid ) )
 				{
 					HelpId = Interaction.HelpTopicId( DItem.topicid );
 					Writer.Write( "#define " + DItem.topicid + " " + HelpId + "\n" );

@@ -5,7 +5,6 @@ using Ionic.Zip;
 using System.Windows.Forms;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
 using lannevik.Types;
 using Formats = lannevik.Types.Formats;
 
@@ -15,7 +14,6 @@ using lannevik.Edit;
 using lannevik.Sys;
 using lannevik.Dialog;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {

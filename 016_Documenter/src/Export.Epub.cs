@@ -7,9 +7,8 @@ using Ionic.Zip;
 using System.Windows.Forms;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
 using lannevik.Types;
-using lannevik.Types.Date;
+using static lannevik.Types.Date;
 using Formats = lannevik.Types.Formats;
 
 using lannevik.IO;
@@ -18,7 +17,6 @@ using lannevik.Edit;
 using lannevik.Sys;
 using lannevik.Dialog;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {
@@ -181,7 +179,7 @@ namespace Documenter
 			fontface.Replace( "%AUTHOR%", Vars.settings.AuthorDocument.AuthorName );
 			fontface.Replace( "%TITLE%", Vars.settings.AuthorDocument.DocumentTitle );
 			fontface.Replace( "%DATE%", Vars.settings.AuthorDocument.ReleaseDate.ToString
-																														( lannevik.Types.Date.Formats.ddmmyyyy )  );
+																														( lannevik.Types.Date.Formats.GermanFull )  );
 			}catch( Exception ) {}
 
 			Writer.Write( fontface.ToString() );
@@ -325,7 +323,7 @@ namespace Documenter
 				text.Replace( "%ID%", "L" + NavPoint.topicid.ToUpper() );
 
 				foreach( Text line in text.Split( "\r\n", true,
-																	Text.TrimMode.AtEndOfLine, 0 ) )
+																	Text.TrimMode.All, 0 ) )
 				{
 						// Every line of the open sequence gets the base indent plus the depth
 						// prefix.

@@ -5,8 +5,6 @@ using Ionic.Zip;
 using System.Windows.Forms;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
-using Documenter.Structure.V4.Scripting;
 
 using lannevik.Types;
 using Formats = lannevik.Types.Formats;
@@ -16,7 +14,6 @@ using lannevik.Edit;
 using lannevik.Dialog;
 using lannevik.Sys;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {

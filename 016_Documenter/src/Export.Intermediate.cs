@@ -7,13 +7,11 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
 using lannevik.Types;
 
 using lannevik.IO;
 using lannevik.Sys;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {

@@ -5,13 +5,11 @@ using Ionic.Zip;
 using System.Windows.Forms;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
 using lannevik.Types;
 
 using lannevik.IO;
 using lannevik.Sys;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
 using lannevik.Types;
 using Formats = lannevik.Types.Formats;
 
@@ -15,7 +14,6 @@ using lannevik.IO.Block;
 using lannevik.Edit;
 using lannevik.Dialog;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {
@@ -112,7 +110,7 @@ namespace Documenter
 
 			// The compiler runs only when TeX output is selected; the pdf copy below runs either
 			// way.
-			if ( ( Vars.settings.Output.OutputTypes & Settings.OutputType.TeX ) != 0 )
+			if ( ( Vars.settings.Output.OutputTypes & (long) OutputTypes.TEX ) != 0 )
 			{
 				int count = 0;
 				do
@@ -121,14 +119,14 @@ namespace Documenter
 						Log.Log( "StartExportTex2nd" );
 
 					string cmdargs = " -interaction=nonstopmode ";
-					// The opening quote has no closing quote; the argument still ends the line.
-					cmdargs += "\"" + "mainfile.tex";
+					cmdargs += "\"" + "mainfile.tex" + "\"";
 					try
 					{
 						using( System.Diagnostics.Process Process = new System.Diagnostics.Process() )
 						{
 							Process.StartInfo.FileName = Vars.options.ExePathes.TEX;
-							Process.StartInfo.WorkingDirectory = OutProtoFile.DrivePath;
+							// The separator follows the system, so the compiler also starts under Mono.
+							Process.StartInfo.WorkingDirectory = OutProtoFile.DrivePath.Replace( '\\', System.IO.Path.DirectorySeparatorChar );
 							Process.StartInfo.Arguments = cmdargs;
 							Process.StartInfo.CreateNoWindow = true;
 							Process.StartInfo.UseShellExecute = false;

@@ -5,7 +5,6 @@ using Ionic.Zip;
 using System.Windows.Forms;
 
 using Documenter.Structure;
-using Documenter.Structure.V4;
 using lannevik.Types;
 using Formats = lannevik.Types.Formats;
 
@@ -14,7 +13,6 @@ using lannevik.IO.Block;
 using lannevik.Edit;
 using lannevik.Sys;
 
-using lannevik.Gui.Text;
 
 namespace Documenter
 {

@@ -287,7 +287,7 @@ namespace Documenter
                     }
                 }
 
-                TextToSpeech.SayAsync("Documenter bereit: Mach hin!");
+                TextToSpeech.SayIt("Documenter bereit: Mach hin!");
             }
             finally
             {
@@ -907,6 +907,7 @@ namespace Documenter
             ToolEditSearch.ImageTransparentColor = Color.Magenta;
             ToolEditSearch.Name = "ToolEditSearch";
             ToolEditSearch.Size = new Size(23, 22);
+            ToolEditSearch.Click += MenuEditSearch_Click;
             // 
             // ToolEditSearchContinue
             // 
@@ -915,6 +916,7 @@ namespace Documenter
             ToolEditSearchContinue.ImageTransparentColor = Color.Magenta;
             ToolEditSearchContinue.Name = "ToolEditSearchContinue";
             ToolEditSearchContinue.Size = new Size(23, 22);
+            ToolEditSearchContinue.Click += MenuEditSearchContinue_Click;
             // 
             // splitContainer
             // 

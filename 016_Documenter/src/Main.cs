@@ -17,7 +17,6 @@ namespace Documenter
     using lannevik.IO;
     using lannevik.IO.Xml;
     using lannevik.Media.Audio;
-    using lannevik.StringExtensions;
     using lannevik.Structure.SerachAndReplace;
     using lannevik.Threads;
     using lannevik.Transform;
@@ -26,6 +25,10 @@ namespace Documenter
     using lannevik.Xml;
     using Structure;
     using Structure.V3;
+    using Document = Structure.V3.Document;
+    using lannevikStream = System.IO.Stream;
+    using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+    using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 
     #endregion
 
@@ -48,6 +51,11 @@ namespace Documenter
         private void MenuEditSearch_Click(object sender, EventArgs e)
         {
             active_edit = GetActiveEdit();
+            // Tables and figures have no editor to search.
+            if (active_edit == null)
+            {
+                return;
+            }
 
             try
             {
@@ -66,10 +74,16 @@ namespace Documenter
 
             Vars.search_replace = new lannevik.Dialog.SearchAndReplaceDialog();
             Vars.search_replace.Init(Vars.options.CommonOptions.SearchPattern, Vars.options.CommonOptions.ReplacePattern);
-            Vars.search_replace.Init(false, false, lannevik.Structure.SerachAndReplace.StartPoints.CursorPosition, false);
+            Vars.search_replace.Init(false, false, lannevik.Structure.SearchAndReplace.StartPointTypes.CurrentPosition, false);
 
-            Vars.search_replace.Init(Search, null, null, null);
+            // The dialog reports its settings as SearchAndReplaceInfos; the search works on Infos.
+            Vars.search_replace.Init((infos, visible_rows_only) => Search(AsInfos(infos), visible_rows_only), null, null, null);
             Vars.search_replace.Show(this);
+        }
+
+        private static Infos AsInfos(lannevik.Structure.SearchAndReplace.SearchAndReplaceInfos Infos)
+        {
+            return new Infos { search_for = Infos.Find, replace_with = Infos.Replacement, start_at = (StartPoints)Infos.StartPointType, case_sensitive = Infos.CaseSensitive, regular_expression = Infos.IsRegularExpression, first_call = Infos.IsFirstCall };
         }
 
         /// <summary>
@@ -177,13 +191,15 @@ namespace Documenter
                 case TextNodeTypes.Code:
                     if (search_position.ctrl.GetType() == typeof(EnhancedRichTextBox))
                     {
+                        // The code editor is searched in its own box, not in the article's.
+                        var editor = active_edit == CodeEditPanel ? CodeEditPanel.Editor : ArticleEditPanel.Editor;
                         if (ReplaceInfo.case_sensitive)
                         {
-                            at = ArticleEditPanel.Editor.Box.Find(ReplaceInfo.search_for, search_position.index, StringComparison.Ordinal);
+                            at = editor.Box.Find(ReplaceInfo.search_for, search_position.index, StringComparison.Ordinal);
                         }
                         else
                         {
-                            at = ArticleEditPanel.Editor.Box.Find(ReplaceInfo.search_for, search_position.index, StringComparison.OrdinalIgnoreCase);
+                            at = editor.Box.Find(ReplaceInfo.search_for, search_position.index, StringComparison.OrdinalIgnoreCase);
                         }
 
                         if (at >= 0)
@@ -210,7 +226,7 @@ namespace Documenter
                     // index.
                     if (search_position.ctrl.GetType() == typeof(EditBox))
                     {
-                        text = ((ValueInterface)search_position.ctrl).Value;
+                        text = (string)((ValueInterface)search_position.ctrl).Value;
                         if (!ReplaceInfo.case_sensitive)
                         {
                             text = text.ToLowerInvariant();
@@ -709,7 +725,7 @@ namespace Documenter
                 ProgressDialog.ProgressCallback = XmlWriter.PercentDone;
 
                 Document.Root = new TextTreeItem(TextNodeTypes.Article, "Main");
-                Document.Root.SubItems = Tree.AsTree<TextTreeItem>(null);
+                Document.Root.SubItems = Tree.AsTree<TextTreeItem>();
 
                 XmlWriter.Open();
                 XmlNode = Node;
@@ -852,8 +868,9 @@ namespace Documenter
                 var process = new Process();
                 var start_info = process.StartInfo;
                 start_info.FileName = Vars.options.ExePathes.PdfViewer;
-                start_info.WorkingDirectory = "\"" + path.DrivePath + "\"";
-                start_info.Arguments = "\"" + path.PathFilename + "\"";
+                // The separator follows the system, so the viewer also starts under Mono.
+                start_info.WorkingDirectory = path.DrivePath.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+                start_info.Arguments = "\"" + path.PathFilename.Replace('\\', System.IO.Path.DirectorySeparatorChar) + "\"";
                 start_info.WindowStyle = ProcessWindowStyle.Normal;
                 process.Start();
             }
@@ -982,7 +999,7 @@ namespace Documenter
             }
             if (parent == null)
             {
-                index = Tree.Add(new_node, prev);
+                index = Tree.Add(new_node, prev).Item2;
                 Tree.Focus(index);
             }
             else
@@ -1122,7 +1139,7 @@ namespace Documenter
             exp.Log("GenerateMetaFormat");
             doc = new Document();
             doc.Root = new TextTreeItem(TextNodeTypes.Article);
-            doc.Root.SubItems = Tree.AsTree<TextTreeItem>(null);
+            doc.Root.SubItems = Tree.AsTree<TextTreeItem>();
             export = new Export(doc);
 
             cnt = 0;
@@ -1147,7 +1164,7 @@ namespace Documenter
 
             // Output types are bit flags. All set formats run in the order HTML, dynamic, TeX,
             // CHM, EPUB.
-            if ((Vars.settings.Output.OutputTypes & OutputTypes.Html) != 0)
+            if ((Vars.settings.Output.OutputTypes & (long)OutputTypes.HTML) != 0)
             {
                 switch (Vars.settings.HtmlSettings.HtmlVariation)
                 {
@@ -1164,26 +1181,26 @@ namespace Documenter
                 }
                 System.GC.Collect(); System.GC.WaitForPendingFinalizers();
             }
-            if ((Vars.settings.Output.OutputTypes & OutputTypes.Dynamic) != 0)
+            if ((Vars.settings.Output.OutputTypes & (long)OutputTypes.DYNAMIC) != 0)
             {
                 export.AsDynamic(sub_array, Vars.dynamic_document_info, exp);
                 System.GC.Collect(); System.GC.WaitForPendingFinalizers();
             }
-            if ((Vars.settings.Output.OutputTypes & OutputTypes.Tex) != 0)
+            if ((Vars.settings.Output.OutputTypes & (long)OutputTypes.TEX) != 0)
             {
                 export.AsTex(sub_array, Vars.tex_document_info, exp, Vars.settings.TexSettings.TexTwice);
                 System.GC.Collect(); System.GC.WaitForPendingFinalizers();
             }
-            if ((Vars.settings.Output.OutputTypes & OutputTypes.Chm) != 0)
+            if ((Vars.settings.Output.OutputTypes & (long)OutputTypes.CHM) != 0)
             {
                 export.AsChm(sub_array, Vars.chm_document_info, exp);
                 System.GC.Collect(); System.GC.WaitForPendingFinalizers();
             }
-            if ((Vars.settings.Output.OutputTypes & OutputTypes.Pdf) != 0)
+            if ((Vars.settings.Output.OutputTypes & (long)OutputTypes.TEX2PDF) != 0)
             {
                 System.GC.Collect(); System.GC.WaitForPendingFinalizers();
             }
-            if ((Vars.settings.Output.OutputTypes & OutputTypes.Epub) != 0)
+            if ((Vars.settings.Output.OutputTypes & (long)OutputTypes.EPUB) != 0)
             {
                 export.AsEpub(sub_array, Vars.chm_document_info, exp);
                 System.GC.Collect(); System.GC.WaitForPendingFinalizers();
@@ -1196,7 +1213,7 @@ namespace Documenter
                 Enabled = true;
             }
 
-            TextToSpeech.SayAsync("Documenter : Export beendet.");
+            TextToSpeech.SayIt("Documenter : Export beendet.");
 
             Feedback.WaitCursor();
         }

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace lannevik.Sys
 {
-    // Listeners of PowerModeDetection: suspend and resume, and a change of the power line.
+    // Listeners of PowerDetection: suspend and resume, and a change of the power line.
     public delegate void SuspendmodeChangedDelegate(PowerModes Mode);
     public delegate void PowerlineChangedDelegate(PowerLineStatus Status);
 }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace lannevik.Sys
 {
-    public static class PowerModeDetection
+    public static class PowerDetection
     {
 
         //--SUSPEND MODE CHANGE
@@ -31,16 +31,16 @@ namespace lannevik.Sys
         private static PowerModeChangedEventHandler power_mode_changed_event_handler;
 
         /// <summary>
-        /// Each call adds a subscription; RemovePowerModeHandler detaches only the latest one.
+        /// Each call adds a subscription; RemoveHandler detaches only the latest one.
         /// </summary>
-        public static void InstallPowerModeHandler()
+        public static void InstallHandler()
         {
             power_mode_changed_event_handler = new PowerModeChangedEventHandler
                                                          (SystemEvents_PowerModeChanged);
             SystemEvents.PowerModeChanged += power_mode_changed_event_handler;
         }
 
-        public static void RemovePowerModeHandler()
+        public static void RemoveHandler()
         {
             SystemEvents.PowerModeChanged -= power_mode_changed_event_handler;
         }

@@ -26,7 +26,7 @@ namespace CSVEditor.Dialog
         {
             // Edits go to a copy, so Cancel leaves the caller's column untouched.
             column_info = new ColumnInfo();
-            Structure.Fields.CopyPublicValues(CI, column_info);
+            lannevik.Generic.Structure.Fields.CopyPublicValues(CI, column_info);
             comboTextBox_ColumnType.Value = column_info.TypeIndex;
             textBox_ColumnName.Text = column_info.Name;
         }

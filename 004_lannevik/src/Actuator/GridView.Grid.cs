@@ -3,11 +3,12 @@ using System.Windows.Forms;
 namespace lannevik.Actuator
     {
     /// <summary>
-    /// Table grid of the CSV dialogs and the editor. The edits' trailing StoreUndo and
-    /// IsUndoAction are for the editor's undo list, which comes with the editor's members; the
-    /// dialogs store no undo.
+    /// Table grid of the CSV dialogs and the editor. Every member works on DGV: the grid it wraps
+    /// (editor), or the control itself (dialogs, EditList). The edits' trailing StoreUndo puts the
+    /// change on the undo list; IsUndoAction stops any recording (set while Undo replays, and by
+    /// the dialogs, which store no undo).
     /// </summary>
-    public class GridView : DataGridView
+    public partial class GridView : DataGridView
         {
         public bool IsUndoAction { get; set; }
 
@@ -16,8 +17,14 @@ namespace lannevik.Actuator
         /// </summary>
         public void Clear(bool StoreUndo)
             {
-            Rows.Clear();
-            Columns.Clear();
+            if (StoreUndo && !IsUndoAction)
+                {
+                RemoveRows(0, DGV.Rows.Count, true);
+                RemoveColumns(0, DGV.Columns.Count, true);
+                return;
+                }
+            DGV.Rows.Clear();
+            DGV.Columns.Clear();
             }
 
         /// <summary>
@@ -25,33 +32,40 @@ namespace lannevik.Actuator
         /// </summary>
         public void AddColumns(int Count, bool StoreUndo)
             {
+            int first = DGV.Columns.Count;
             for (int i = 0; i < Count; i++)
                 {
-                int number = Columns.Count + 1;
-                Columns.Add("Column" + number, number.ToString());
-                Columns[Columns.Count - 1].SortMode = DataGridViewColumnSortMode.NotSortable;
+                int number = DGV.Columns.Count + 1;
+                DGV.Columns.Add("Column" + number, number.ToString());
+                DGV.Columns[DGV.Columns.Count - 1].SortMode = DataGridViewColumnSortMode.NotSortable;
                 }
+            if (StoreUndo && Count > 0) Record(new GridViewUndoItem(GridViewUndoTypes.NewColumn, first, Count), step_open);
             }
 
         public void AddRows(int Count, bool StoreUndo)
             {
-            if (Count > 0 && Columns.Count > 0)
-                Rows.Add(Count);
+            if (Count > 0 && DGV.Columns.Count > 0)
+                {
+                int first = DGV.Rows.Count;
+                DGV.Rows.Add(Count);
+                if (StoreUndo) Record(new GridViewUndoItem(GridViewUndoTypes.NewRow, first, Count), step_open);
+                }
             }
 
         public string GetColumnHeader(int Column)
             {
-            return Columns[Column].HeaderText;
+            return DGV.Columns[Column].HeaderText;
             }
 
         public void SetColumnHeader(int Column, string Text)
             {
-            Columns[Column].HeaderText = Text;
+            DGV.Columns[Column].HeaderText = Text;
             }
 
         public void SetCell(int Row, int Column, string Value, bool StoreUndo)
             {
-            Rows[Row].Cells[Column].Value = Value;
+            if (StoreUndo) StoreAreaData(Row, Column, 1, 1, step_open);
+            DGV.Rows[Row].Cells[Column].Value = Value;
             }
         }
     }

@@ -68,6 +68,10 @@ namespace lannevik.Basic {
 			MachineId = CreateHardwareHashInet();
 		}
 
+		/// <summary>  A new code of the program Weli; Compare checks it against Weli. </summary>
+		public LicenseCode(int Weli, string MainPart) : this(MainPart) {
+		}
+
 		/// <summary>  Creates the hash of the current environment - reduced to more stable values... </summary>
 		/// <returns>The hash_of_the_environment.</returns>
 		public static string CreateHardwareHashInet() {

@@ -20,6 +20,14 @@ namespace lannevik.Basic {
 		}
 
 		// -----------------------------------------------------
+		// Property Items: the entries as a linked list (a copy); setting it replaces them
+		// -----------------------------------------------------
+		public System.Collections.Generic.LinkedList<SmartTextItem> Items {
+			get { return new System.Collections.Generic.LinkedList<SmartTextItem>(this); }
+			set { Clear(); if (value != null) AddRange(value); }
+		}
+
+		// -----------------------------------------------------
 		// Ctor
 		// -----------------------------------------------------
 		public SmartTextCollection() {

@@ -122,6 +122,38 @@ namespace lannevik.Dialog
 			return control;
 		}
 
+		/// <summary>
+		/// Copy, cut and paste act on the focused text control (TextBoxBase); other controls are left alone.
+		/// </summary>
+		public static void Copy()
+		{
+			(GetFocusedControl() as TextBoxBase)?.Copy();
+		}
+
+		public static void Cut()
+		{
+			(GetFocusedControl() as TextBoxBase)?.Cut();
+		}
+
+		public static void Paste()
+		{
+			(GetFocusedControl() as TextBoxBase)?.Paste();
+		}
+
+		/// <summary>
+		/// The numeric help context id of a topic id (for the help map): the same topic always gets
+		/// the same number (FNV-1a of its characters, kept positive).
+		/// </summary>
+		public static string HelpTopicId(string TopicId)
+		{
+			uint hash = 2166136261;
+
+			foreach (char c in TopicId ?? "")
+				hash = (hash ^ c) * 16777619;
+
+			return (hash & 0x7FFFFFFF).ToString();
+		}
+
 		public static void SetFocusedControl(Control Control)
 		{
 			On(Control, () => Control.Focus());

@@ -21,6 +21,11 @@ namespace lannevik.Framework
         /// </summary>
         public static int OutdatedDaysLeft { get; set; } = 30;
 
+        /// <summary>
+        /// normal leaves out the lines above Info; detailed (the default) writes every line.
+        /// </summary>
+        public static UserLogLevel UserLogLevel { get; set; } = UserLogLevel.detailed;
+
         public static string LogPath => SpecialPathes.DocumentsLannevikAppNamePath + "Logs\\";
 
         public static string LogPathFilename => LogPath + SpecialPathes.ExeNameAI + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log";
@@ -40,6 +45,8 @@ namespace lannevik.Framework
 
         public static void Write(MsgLogLevel Level, string Module, string Text)
         {
+            if (UserLogLevel == UserLogLevel.normal && Level > MsgLogLevel.Info)
+                return;
             int level = (int)Level - (int)MsgLogLevel.Fatal;
             string name = level >= 0 && level < level_names.Length ? level_names[level] : ((int)Level).ToString();
             string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\t" + name + "\t" + Module + "\t" + Text;

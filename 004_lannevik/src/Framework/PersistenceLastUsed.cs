@@ -68,10 +68,10 @@ namespace lannevik.Framework
         {
             get
             {
-                // Only the text after the last backslash is kept, so the part name stays attached.
-                // With no backslash the whole string is returned.
+                // Only the text after the last (back)slash is kept, so the part name stays attached.
+                // With no separator the whole string is returned.
                 var result = ToString();
-                int lastSlash = result.LastIndexOf('\\');
+                int lastSlash = result.LastIndexOfAny(new[] { '\\', '/' });
                 if (lastSlash >= 0)
                     result = result.Subtext(lastSlash + 1);
                 return result;

@@ -76,6 +76,31 @@ namespace lannevik.IO
     }
 
     /// <summary>
+    /// Reads through to a file stream and reports the bytes read so far against the file's length.
+    /// </summary>
+    public class FileReadProgressStream : WrappingStream
+    {
+        private readonly lannevik.Types.MinimalProgressDelegate progress;
+        private readonly long total;
+        private long done;
+
+        public FileReadProgressStream(Stream Stream, lannevik.Types.MinimalProgressDelegate Progress)
+        {
+            inner = Stream;
+            progress = Progress;
+            total = Stream.CanSeek ? Stream.Length : 0;
+        }
+
+        public override int Read(byte[] ba, int Offset, int Length)
+        {
+            int read = inner.Read(ba, Offset, Length);
+            done += read;
+            progress?.Invoke(done, total);
+            return read;
+        }
+    }
+
+    /// <summary>
     /// Decompresses what is read from the base stream (written by <see cref="CompressStream"/>).
     /// </summary>
     public class DecompressStream : WrappingStream

@@ -27,11 +27,11 @@ namespace lannevik.IO
             /// no specified file type.
             /// </summary>
             Unknown,
-            TXT,
+            TXT, CSV = TXT,
             /// <summary>
             /// SQLite version 3.x.
             /// </summary>
-            SQLite3,
+            SQLite3, Sqlite = SQLite3,
             FogMirror,
             /// <summary>
             /// Adobe PDF version 1.4.
@@ -42,7 +42,7 @@ namespace lannevik.IO
             /// <summary>
             /// dBase database file.
             /// </summary>
-            dBase3,
+            dBase3, DBase3 = dBase3, dBase = dBase3, dbf = dBase3,
             /// <summary>
             /// A .Box-file (format unknown).
             /// </summary>
@@ -59,7 +59,27 @@ namespace lannevik.IO
             /// <summary>
             /// Special document (BA1A Scanner).						
             /// </summary>		
-            TranscriptLogbook
+            TranscriptLogbook,
+            /// <summary>
+            /// Any binary file, and data internal to a program (no file of its own).
+            /// </summary>
+            BIN,
+            Internal,
+            /// <summary>
+            /// An entry of a program's last-used list, whatever its format.
+            /// </summary>
+            LastUsedList
+        }
+
+        /// <summary>
+        /// The file type detection as an object (<see cref="File.GetFileType"/>).
+        /// </summary>
+        public class FileType
+        {
+            public FileTypes GetFileType(string PathFilename)
+            {
+                return File.GetFileType(PathFilename);
+            }
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace lannevik.Structure
 
         public IdentInfo() { }
 
-        public IdentInfo(int Id, string Name, string DefaultMapping, string HelpText, int Size)
+        public IdentInfo(int Id, string Name, string DefaultMapping, string HelpText, int Size = 1)
         {
             this.Id = Id;
             this.Name = Name;

@@ -9,6 +9,6 @@ namespace lannevik.Enum
         Full=1,
         Left=2,
         Right=3,
-        Part=4
+        Part=4, IsIncluded=Part
     }
 }

@@ -28,5 +28,9 @@ namespace lannevik.Xml
 		Content = Default,
 		FullXml = Default,
 		Saver = Default,
+		/// <summary>
+		/// A leading declaration or doctype (&lt;?...?&gt;, &lt;!...&gt;) is skipped.
+		/// </summary>
+		IgnoreDocty = 0x10,
 	}
 }

@@ -55,6 +55,15 @@ namespace lannevik.Xml {
 			return sr.ReadToEnd();
 		}
 
+		/// <summary>
+		/// Writes Node into Stream (UTF-8); the stream stays open.
+		/// </summary>
+		public void ComposeStream(XmlNode Node, Stream Stream, MinimalProgressDelegate Progress = null) {
+			tw = new StreamWriter(Stream, Encoding.UTF8, 8192, true);
+			auto_flush = true;
+			ComposeNode(Node, Progress);
+		}
+
 		private MinimalProgressDelegate progress_callback;
 		private int total_nodes;
 		private int done_nodes;

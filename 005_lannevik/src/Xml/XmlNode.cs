@@ -72,6 +72,14 @@ namespace lannevik.Xml
             return new ClassToInstanceDispatcher<XmlNode, XmlNode, XmlNode>(this).TypeDispatcher<T>(this);
         }
 
+        /// <summary>
+        /// The object NetToXml made this node from.
+        /// </summary>
+        public T Get<T>()
+        {
+            return XmlToNet.Get<T>(this);
+        }
+
         public object ToInstance(Type InstanceType)
         {
             return new ClassToInstanceDispatcher<XmlNode, XmlNode, XmlNode>(this).TypeDispatcher(this, InstanceType);

@@ -74,6 +74,14 @@ namespace lannevik.Xml {
 			return node;
 		}
 
+		/// <summary>
+		/// Parses the first node read from Stream; the stream stays open.
+		/// </summary>
+		public XmlNode ParseStream(Stream Stream) {
+			text_reader = new StreamReader(Stream, Encoding.UTF8, true, 8192, true);
+			return Parse(ParseState.NodeNotOpened);
+		}
+
 		public XmlNode ParseNode() {
 			return Parse(ParseState.NodeNotOpened);
 		}
@@ -117,6 +125,12 @@ namespace lannevik.Xml {
 						}
 						break;
 					case ParseState.ReadNodeName:
+						// IgnoreDocty skips a leading <?xml ...?> or <!DOCTYPE ...>.
+						if(temp.Length == 0 && node == null && (c == '?' || c == '!') && (XmlMode & XmlParserMode.IgnoreDocty) != 0) {
+							while(c != '>' && c != 0) c = ReadChar();
+							state = ParseState.NodeNotOpened;
+							break;
+						}
 						if(Char.IsWhiteSpace(c) || c == '>') {
 							node = new XmlNode(temp.ToString());
 							if(c == '>') {

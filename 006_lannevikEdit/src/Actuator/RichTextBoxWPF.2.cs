@@ -8,7 +8,6 @@ using System.Windows;
 using System.Drawing;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Paragraph = System.Windows.Documents.Paragraph;
 using lannevik.Edit.Actuator;
 using lannevik.Framework;
 using lannevik.Keyboard;
@@ -16,6 +15,7 @@ using lannevik.Types;
 
 namespace lannevik.Edit.Actuator
 {
+	using Paragraph = System.Windows.Documents.Paragraph;
     // RichTextBoxWPF
     //_______________________________________________________________________________________
 

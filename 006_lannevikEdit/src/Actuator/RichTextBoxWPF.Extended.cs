@@ -21,6 +21,7 @@ using lannevik.Types;
 
 namespace lannevik.Edit.Actuator
 {
+	using Paragraph = System.Windows.Documents.Paragraph;
     public partial class RichTextBoxWPF
     {
 	    #region Public Properties
@@ -369,7 +370,7 @@ namespace lannevik.Edit.Actuator
 			return pos;
 		}
 
-		public void Insert(List<lannevik.Edit.Document.Paragraph> Paragraphs)
+		public void Insert(List<lannevik.Edit.Paragraph> Paragraphs)
 		{
 			// Only the first snippet uses the caret; later snippets follow on from the previous
 			// one, and paragraph boundaries are not turned into breaks.

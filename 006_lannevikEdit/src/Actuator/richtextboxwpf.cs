@@ -17,6 +17,7 @@ using ListView = System.Windows.Controls.ListView;
 
 namespace lannevik.Edit.Actuator
 {
+	using Paragraph = System.Windows.Documents.Paragraph;
 	// RichTextBoxWPF
 	public partial class RichTextBoxWPF : System.Windows.Controls.UserControl
 	{

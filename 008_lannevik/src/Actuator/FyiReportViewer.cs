@@ -176,7 +176,7 @@ namespace lannevik.Actuator
         public void Print(Form Owner, string PrinterName)
         {
             // The wait cursor is reset both when the dialog is cancelled and after printing.
-            Dialog.Feedback.WaitCursor(true);
+            lannevik.Dialog.Feedback.WaitCursor(true);
 
             System.Drawing.Printing.PrintDocument doc = new System.Drawing.Printing.PrintDocument();
             // StandardPrintController prints without the progress dialog of the default
@@ -189,7 +189,7 @@ namespace lannevik.Actuator
                 PrintDialog dlg = new PrintDialog() { Document = doc };
                 if (dlg.ShowDialog(Owner) != DialogResult.OK)
                 {
-                    Dialog.Feedback.WaitCursor(false);
+                    lannevik.Dialog.Feedback.WaitCursor(false);
                     return;
                 }
             }
@@ -200,7 +200,7 @@ namespace lannevik.Actuator
 
             this.viewer.Print(doc);
 
-            Dialog.Feedback.WaitCursor(false);
+            lannevik.Dialog.Feedback.WaitCursor(false);
         }
 
         /// <summary $transf_mode="A" $transf_map_tags="yes" id="M:lannevik.Actuator.FyiReportViewer.ZoomIn">

@@ -404,7 +404,7 @@ namespace lannevik.Dialog
             this.Name = "FyiReportForm";
             this.FormClosing += new FormClosingEventHandler(this.FyiReportForm_FormClosing);
             this.Shown += new EventHandler(this.FyiReportForm_Shown);
-            this.KeyDown += new xKeyEventHandler(this.FyiReportForm_KeyDown);
+            ((Control)this).KeyDown += new KeyEventHandler(this.FyiReportForm_KeyDown);
             this.MainMenu.ResumeLayout(false);
             this.MainMenu.PerformLayout();
             this.Tool.ResumeLayout(false);

@@ -82,7 +82,7 @@ namespace lannevik.Dialog
             // 
             // MenuFilePrint
             // 
-            this.MenuFilePrint.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.printer;
+            this.MenuFilePrint.Image = global::lannevik.Export.Report.Properties.Resources.printer;
             this.MenuFilePrint.Name = "MenuFilePrint";
             this.MenuFilePrint.ShortcutKeys = ((Keys)((Keys.Control | Keys.P)));
             this.MenuFilePrint.Size = new System.Drawing.Size(167, 22);
@@ -96,7 +96,7 @@ namespace lannevik.Dialog
             // 
             // MenuFileExit
             // 
-            this.MenuFileExit.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.onoff;
+            this.MenuFileExit.Image = global::lannevik.Export.Report.Properties.Resources.onoff;
             this.MenuFileExit.Name = "MenuFileExit";
             this.MenuFileExit.ShortcutKeyDisplayString = "Alt+F4";
             this.MenuFileExit.Size = new System.Drawing.Size(167, 22);
@@ -117,7 +117,7 @@ namespace lannevik.Dialog
             // 
             // MenuEditZoomIn
             // 
-            this.MenuEditZoomIn.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.zoom_in;
+            this.MenuEditZoomIn.Image = global::lannevik.Export.Report.Properties.Resources.zoom_in;
             this.MenuEditZoomIn.Name = "MenuEditZoomIn";
             this.MenuEditZoomIn.ShortcutKeyDisplayString = "+";
             this.MenuEditZoomIn.Size = new System.Drawing.Size(147, 22);
@@ -126,7 +126,7 @@ namespace lannevik.Dialog
             // 
             // MenuEditZoomOut
             // 
-            this.MenuEditZoomOut.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.zoom_out;
+            this.MenuEditZoomOut.Image = global::lannevik.Export.Report.Properties.Resources.zoom_out;
             this.MenuEditZoomOut.Name = "MenuEditZoomOut";
             this.MenuEditZoomOut.ShortcutKeyDisplayString = "-";
             this.MenuEditZoomOut.Size = new System.Drawing.Size(147, 22);
@@ -140,7 +140,7 @@ namespace lannevik.Dialog
             // 
             // MenuEditPreviousPage
             // 
-            this.MenuEditPreviousPage.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.page_red;
+            this.MenuEditPreviousPage.Image = global::lannevik.Export.Report.Properties.Resources.page_red;
             this.MenuEditPreviousPage.Name = "MenuEditPreviousPage";
             this.MenuEditPreviousPage.Size = new System.Drawing.Size(147, 22);
             this.MenuEditPreviousPage.Text = "Seite &zurück";
@@ -148,7 +148,7 @@ namespace lannevik.Dialog
             // 
             // MenuEditNextPage
             // 
-            this.MenuEditNextPage.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.page_green;
+            this.MenuEditNextPage.Image = global::lannevik.Export.Report.Properties.Resources.page_green;
             this.MenuEditNextPage.Name = "MenuEditNextPage";
             this.MenuEditNextPage.Size = new System.Drawing.Size(147, 22);
             this.MenuEditNextPage.Text = "Seite &vorwärts";
@@ -181,7 +181,7 @@ namespace lannevik.Dialog
             // 
             // ToolFileExit
             // 
-            this.ToolFileExit.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.onoff;
+            this.ToolFileExit.Image = global::lannevik.Export.Report.Properties.Resources.onoff;
             this.ToolFileExit.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.ToolFileExit.Name = "ToolFileExit";
             this.ToolFileExit.Size = new System.Drawing.Size(100, 22);
@@ -195,7 +195,7 @@ namespace lannevik.Dialog
             // 
             // ToolFilePrint
             // 
-            this.ToolFilePrint.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.printer;
+            this.ToolFilePrint.Image = global::lannevik.Export.Report.Properties.Resources.printer;
             this.ToolFilePrint.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.ToolFilePrint.Name = "ToolFilePrint";
             this.ToolFilePrint.Size = new System.Drawing.Size(88, 22);
@@ -209,7 +209,7 @@ namespace lannevik.Dialog
             // 
             // ToolEditZoomIn
             // 
-            this.ToolEditZoomIn.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.zoom_in;
+            this.ToolEditZoomIn.Image = global::lannevik.Export.Report.Properties.Resources.zoom_in;
             this.ToolEditZoomIn.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.ToolEditZoomIn.Name = "ToolEditZoomIn";
             this.ToolEditZoomIn.Size = new System.Drawing.Size(79, 22);
@@ -218,7 +218,7 @@ namespace lannevik.Dialog
             // 
             // ToolEditZoomOut
             // 
-            this.ToolEditZoomOut.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.zoom_out;
+            this.ToolEditZoomOut.Image = global::lannevik.Export.Report.Properties.Resources.zoom_out;
             this.ToolEditZoomOut.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.ToolEditZoomOut.Name = "ToolEditZoomOut";
             this.ToolEditZoomOut.Size = new System.Drawing.Size(76, 22);
@@ -232,7 +232,7 @@ namespace lannevik.Dialog
             // 
             // ToolEditPreviousPage
             // 
-            this.ToolEditPreviousPage.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.page_red;
+            this.ToolEditPreviousPage.Image = global::lannevik.Export.Report.Properties.Resources.page_red;
             this.ToolEditPreviousPage.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.ToolEditPreviousPage.Name = "ToolEditPreviousPage";
             this.ToolEditPreviousPage.Size = new System.Drawing.Size(145, 22);
@@ -241,7 +241,7 @@ namespace lannevik.Dialog
             // 
             // ToolEditNextPage
             // 
-            this.ToolEditNextPage.Image = global::lannevik.Reports.ReportAndList.Properties.Resources.page_green;
+            this.ToolEditNextPage.Image = global::lannevik.Export.Report.Properties.Resources.page_green;
             this.ToolEditNextPage.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.ToolEditNextPage.Name = "ToolEditNextPage";
             this.ToolEditNextPage.Size = new System.Drawing.Size(160, 22);

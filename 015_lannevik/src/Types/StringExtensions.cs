@@ -714,7 +714,7 @@ namespace lannevik.Types {
         /// Keys are applied one after another in dictionary order, so a later key can match text
         /// produced by an earlier replacement.
         /// </summary>
-        public static string ReplaceAllString(string Text, Dictionary<string, string> Dict, bool CaseSensitive) {
+        public static string ReplaceAllString(this string Text, Dictionary<string, string> Dict, bool CaseSensitive) {
             string Result = Text;
             foreach (string key in Dict.Keys) {
                 Result = ReplaceAllString(Result, key, Dict[key], CaseSensitive);

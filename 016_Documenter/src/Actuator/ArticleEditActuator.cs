@@ -3,10 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 //
 using lannevik.Dialog;
-using lannevik.Word;
 using Documenter.Structure.V1;
 using lannevik.Generic.Structure;
-using lannevik.Ver.V0.Extensions;
 using Documenter.Structure;
 using System.Text;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using lannevik.Class;
 using lannevik.Interface;
 using lannevik.Actuator;
 using lannevik.Dialog;

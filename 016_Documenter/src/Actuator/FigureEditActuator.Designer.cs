@@ -31,9 +31,6 @@ namespace Documenter.Actuator
             this.label_Figure = new System.Windows.Forms.Label();
             this.imageResize = new lannevik.Actuator.Dialog.ResizeablePicture();
             this.iconButton = new lannevik.Actuator.IconButton();
-            this.textBox_TopicId = new lannevik.Actuator.EditBox();
-            this.textBox_Title = new lannevik.Actuator.EditBox();
-            this.checkBox_Export = new lannevik.Actuator.TickBox();
             this.SuspendLayout();
             // 
             // label_Figure

@@ -4,8 +4,7 @@ using System.Windows.Forms;
 using lannevik.Actuator;
 using lannevik.Framework;
 using lannevik.Generic;
-using lannevik.IO.File;
-using lannevik.IO.Folder;
+using static lannevik.IO.File;
 using lannevik.Keyboard;
 using lannevik.Media;
 using lannevik.Structure;
@@ -116,7 +115,7 @@ namespace Documenter.Actuator
         {
             var selectionDialog = new lannevik.Dialog.FileSelectionDialog();
 
-            var lastUsed = Persistence.GetLastUsed(true, default(FileTypes));
+            var lastUsed = Persistence.GetLastUsed(true, default(lannevik.IO.File.FileTypes));
 
             // The dialog starts at the last used path only when one is recorded.
             if (lastUsed.PathFilename.Length > 0)

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using lannevik.Class.RTL;
 using lannevik.Dialog;
 using lannevik.Universal;
 

@@ -50,7 +50,7 @@ namespace Documenter.Actuator
                         // Each cell keeps its formatting inside its own RTF value. Because of
                         // that, CharacterAttributes is always reset to Regular here rather than
                         // read back from the grid.
-                        CellData cell = new CellData((Data[r, c] as lannevik.Interface.ValueInterface).Value);
+                        CellData cell = new CellData((string)(Data[r, c] as lannevik.Interface.ValueInterface).Value);
                         cell.CharacterAttributes = System.Drawing.FontStyle.Regular;
                         col.Add(cell);
                     }
@@ -58,7 +58,7 @@ namespace Documenter.Actuator
                 }
                 for (int i = 0; i < Data.ColumnCount; i++)
                 {
-                    table.Headers.Add(new CellData((Data.GetHeader(i) as lannevik.Interface.ValueInterface).Value));
+                    table.Headers.Add(new CellData((string)(Data.GetHeader(i) as lannevik.Interface.ValueInterface).Value));
                     table.ColumnWidth.Add(Data.ColumnItems[i].Width);
                 }
                 table.FrameStyle = frame_style;

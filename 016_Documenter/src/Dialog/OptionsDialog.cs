@@ -8,7 +8,6 @@ using lannevik.Actuator;
 using lannevik.Framework;
 using lannevik.Generic.Actuator;
 using lannevik.Generic.Structure;
-using lannevik.Scale;
 //
 using Documenter.Structure.V1;
 

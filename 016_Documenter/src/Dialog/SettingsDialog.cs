@@ -7,7 +7,6 @@ using Documenter.Structure;
 using lannevik.Framework;
 using lannevik.Generic.Structure;
 using lannevik.Actuator;
-using lannevik.Ver.V0.Extensions;
 
 namespace Documenter.Dialog
 	{

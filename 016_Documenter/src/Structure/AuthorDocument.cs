@@ -2,7 +2,6 @@ using lannevik.Universal;
 using lannevik.Types;
 using Images = Documenter.Properties.Resources;
 using lannevik.Structure;
-using Documenter.Content.Plugins.HTML;
 
 namespace Documenter.Structure
 {

@@ -1,7 +1,5 @@
-using Documenter.Content.Plugins.HTML;
 using lannevik.Universal;
 using Images = Documenter.Properties.Resources;
-using Documenter.Lib;
 using lannevik.Generic.Structure;
 using System;
 using System.ComponentModel;

@@ -7,7 +7,6 @@ using lannevik.Structure;
 using lannevik.Transform;
 using lannevik.Generic.Structure;
 using lannevik.Actuator;
-using lannevik.StringExtensions;
 
 namespace Documenter.Structure
 {

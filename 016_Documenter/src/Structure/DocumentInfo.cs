@@ -1,4 +1,3 @@
-using Documenter.Content.Plugins.HTML;
 using lannevik;
 using lannevik.Database;
 using lannevik.IO;

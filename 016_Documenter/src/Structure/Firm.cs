@@ -1,4 +1,3 @@
-using Documenter.Content.Plugins.HTML;
 using lannevik.IO;
 using System.Windows.Forms;
 using Images = Documenter.Properties.Resources;
@@ -6,7 +5,6 @@ using lannevik.Dialog;
 using lannevik.Framework;
 using lannevik.Universal;
 using lannevik.Structure;
-using lannevik.Generic.BaseTypes;
 using lannevik.Edit.Structure;
 using lannevik.Edit;
 using lannevik;

@@ -1,4 +1,3 @@
-using Documenter.Content.Plugins.HTML;
 using lannevik.Structure;
 
 namespace Documenter.Structure

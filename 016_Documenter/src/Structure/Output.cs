@@ -1,4 +1,3 @@
-using Documenter.Content.Plugins.HTML;
 using Images = Documenter.Properties.Resources;
 using System.Drawing;
 

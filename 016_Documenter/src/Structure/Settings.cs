@@ -1,4 +1,3 @@
-using Documenter.Content.Plugins.HTML;
 using lannevik.Dialog;
 using lannevik.Edit.Structure;
 using lannevik.Universal;

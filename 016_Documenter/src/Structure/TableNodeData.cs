@@ -151,7 +151,7 @@ namespace Documenter.Structure
 					{
 						// Eine nicht linksbündige Ausrichtung eines Absatzes gilt für die ganze
 						// Zelle; der letzte solche Absatz gewinnt.
-						if (subnode.HorizontalAlignment != HorizontalAlignment.Left)
+						if (subnode.HorizontalAlignment != System.Windows.HorizontalAlignment.Left)
 							tmp_node.HorizontalAlignment = subnode.HorizontalAlignment;
 						tmp_node.SubContentNodes.Add(subnode);
 					}

@@ -16,6 +16,11 @@ namespace Documenter.Structure
 		public static Main main_form;
 
 		/// <summary>
+		/// Version des Dateiformats, die beim Speichern geschrieben wird.
+		/// </summary>
+		public static int version = 3;
+
+		/// <summary>
 		/// Andere Formulare.
 		/// </summary>
 		internal static SearchAndReplaceDialog search_replace;

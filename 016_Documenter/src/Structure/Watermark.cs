@@ -1,5 +1,4 @@
 using lannevik.Actuator;
-using lannevik.Base64Converters;
 using lannevik.Edit;
 using lannevik.Structure;
 using lannevik.Transform;

@@ -1,6 +1,5 @@
 using lannevik.Framework;
 using lannevik.Sys;
-using lannevik.Sys.Xmls;
 
 
 namespace PublisherService

@@ -5,8 +5,6 @@ using lannevik.Basic;
 using lannevik.Sys;
 using lannevik.Sys.Log;
 using lannevik.Sys.Network;
-using lannevik.Sys.Files;
-using lannevik.Sys.Xmls;
 using Microsoft.Win32;
 using PublisherService.Structure;
 

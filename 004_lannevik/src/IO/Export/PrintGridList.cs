@@ -150,9 +150,8 @@ namespace lannevik.IO.Export {
 
         od.header_margin.top = page_padding.top + od.line_height;
         od.lines_margin.top = od.header_margin.top + header_font.Height * od.scale * 1.2f;
-        // Counts 2 * line_height per line, so only about half the usable height is filled. Zero
-        // lines per page makes the next division throw.
-        od.lines_per_page = (int)((od.page_height - od.lines_margin.top - page_padding.bottom) / (2 * od.line_height));
+        // The footer line is kept free. Zero lines per page makes the next division throw.
+        od.lines_per_page = (int)((od.page_height - od.lines_margin.top - page_padding.bottom - od.line_height) / od.line_height);
         // Rounds up, e.g. 45 lines at 20 per page gives 3 pages. An empty list gives 0 pages, but
         // one page is still printed.
         od.pages_total = (od.lines_total + od.lines_per_page - 1) / od.lines_per_page;

@@ -6,7 +6,7 @@ using System.IO;
 namespace lannevik.IO.Xml
 {
     using Text = lannevik.Types.Text;
-    public class XmlReader
+    public partial class XmlReader
     {
         /// <summary>
         /// Opens the file and always adds SkipByteOrderMask. Any exception, including one from

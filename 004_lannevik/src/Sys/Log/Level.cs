@@ -7,8 +7,9 @@ namespace lannevik.Sys.Log
         {
         /// <summary>
         /// Each level reuses its LogLevelCode number, so casting between the two enums keeps
-        /// meaning. Exception and System exist only in LogLevelCode.
+        /// meaning. Fatal is LogLevelCode.Exception; System exists only in LogLevelCode.
         /// </summary>
+        Fatal = LogLevelCode.Exception,
         Error = LogLevelCode.Error,
         Warning = LogLevelCode.Warning,
         Info = LogLevelCode.Info,

@@ -8,6 +8,7 @@ using lannevik.Basic;
 
 namespace lannevik.Sys.Services
 {
+    using StringExtensions = lannevik.Types.StringExtensions;
     public class IpAddress
     {
         public List<string> PublishIpAdress(int Weli, string Serial, string Mainpart, int Port, string Pwd, string ExeName)

@@ -1,4 +1,5 @@
 using lannevik.Crypt;
+using lannevik.Types;
 using System;
 using System.Text;
 

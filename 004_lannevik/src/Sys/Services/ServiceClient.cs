@@ -1,11 +1,8 @@
-using lannevik.Exceptions;
 using lannevik.Framework;
 using lannevik.Generics;
-using lannevik.Interfaces;
 using lannevik.IO;
 using lannevik.IO.Xml;
 using lannevik.Sys.Log;
-using lannevik.Sys.Messages;
 using lannevik.Sys.Network;
 using lannevik.Threads;
 using lannevik.Transform;
@@ -25,6 +22,7 @@ using System.Threading;
 
 namespace lannevik.Sys.Services
 {
+	using Text = lannevik.Types.Text;
 	/// <summary>
 	/// Class acting as client to a typed singleton server implementation.
 	/// </summary>
@@ -566,7 +564,7 @@ namespace lannevik.Sys.Services
 				{
 				}
 			}
-			string[] nameList = Discover.ListIpMachines();
+			List<string> nameList = Discover.ListIpMachines();
 			foreach (string Name in nameList)
 			{
 				if (Name == "fritz.box") { continue; }

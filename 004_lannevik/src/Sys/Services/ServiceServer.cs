@@ -17,6 +17,7 @@ using lannevik.Threads;
 
 namespace lannevik.Sys.Services
 {
+    using Text = lannevik.Types.Text;
     public class ServiceServer<DerivedClass> : MarshalByRefObject where DerivedClass : ServiceServer<DerivedClass>, ServiceVersionInterface
     {
         protected string connection_name;
@@ -473,7 +474,7 @@ namespace lannevik.Sys.Services
         {
             try
             {
-                var version = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileVersionInfo;
+                var version = System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof(DerivedClass).Assembly.Location);
                 return new Version(version.ProductMajorPart, version.ProductMinorPart, version.ProductBuildPart, version.ProductPrivatePart);
             }
             catch (Exception)

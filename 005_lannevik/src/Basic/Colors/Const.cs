@@ -37,13 +37,14 @@ namespace lannevik.Basic.Colors
 
   public static Color FocusedFrameColor = DataGridTableStyle.DefaultTableStyle.SelectionBackColor;
 
-  public static Color GridViewDefaultHeaderBackground = DataGridTableStyle.DefaultTableStyle.HeaderBackColor;
+  // From a new style: Mono builds DataGridTableStyle.DefaultTableStyle before its default colours (all Empty).
+  public static Color GridViewDefaultHeaderBackground = new DataGridTableStyle().HeaderBackColor;
   /// <summary>
   /// Derived colours use a lighting factor of .8 on the grid defaults.
   /// </summary>
   public static Color GridViewMarkedHeaderBackground = ColorAction.Lighting(GridViewDefaultHeaderBackground, .8f);
-  public static Color GridViewDefaultBackColor = DataGridTableStyle.DefaultTableStyle.BackColor;
-  public static Color GridViewDefaultSelectionBackColor = DataGridTableStyle.DefaultTableStyle.SelectionBackColor;
+  public static Color GridViewDefaultBackColor = new DataGridTableStyle().BackColor;
+  public static Color GridViewDefaultSelectionBackColor = new DataGridTableStyle().SelectionBackColor;
 
   public static Color GridViewDefaultCommentBackColor = ColorAction.Lighting(GridViewDefaultBackColor, .8f);
   public static Color GridViewDefaultCommentSelectionBackColor = ColorAction.Lighting(GridViewDefaultSelectionBackColor, .8f);

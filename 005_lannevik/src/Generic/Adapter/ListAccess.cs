@@ -14,5 +14,23 @@ namespace lannevik.Generic.Adapter
 					return i;
 			return -1;
 		}
+
+		/// <summary>
+		/// Index of the first item whose member Fieldname equals Value, or -1.
+		/// </summary>
+		public static int Find<T> (IList<T> List, string Fieldname, object Value)
+		{
+			return lannevik.Generics.ListAccess.Find (List, Fieldname, Value);
+		}
+
+		/// <summary>
+		/// A new list with the items of First followed by those of Second.
+		/// </summary>
+		public static List<T> Merge<T> (List<T> First, List<T> Second)
+		{
+			List<T> merged = new List<T> (First);
+			merged.AddRange (Second);
+			return merged;
+		}
 	}
 }

@@ -31,7 +31,7 @@ public class Calculator
             return 0;
 
         if (Matches.MatchesNone(FunctionText, "=!+-*/"))
-            return FunctionText.TextToFloat();
+            return FunctionText.StringToFloat();
         float tmp_return;
         // Placeholders must be replaced before parsing, otherwise the parser would see %PageNo%
         // and similar markers.

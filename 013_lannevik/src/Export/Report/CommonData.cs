@@ -16,8 +16,8 @@ internal class CommonData
     {
         PageNo = 1;
         PageLast = 1;
-        Date = lannevik.Basic.Date.Now.ToString();
-        Time = lannevik.Basic.Time.Now.ToString();
+        Date = lannevik.Types.Date.Now.ToString();
+        Time = lannevik.Types.Time.Now.ToString();
     }
 	/// <summary>
 	/// Fills in page number, date and time. %PageLast% is left alone here because the total page

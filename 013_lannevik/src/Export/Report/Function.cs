@@ -44,7 +44,7 @@ public class Function
 				return 0;
 
 			if (Matches.MatchesNone(FunctionText, "=!+-*/"))
-				return FunctionText.TextToFloat();
+				return FunctionText.StringToFloat();
 			float tmp_return;
 			String formula = FunctionText;
             formula = ParseCommonData(formula);

@@ -1,10 +1,7 @@
-using lannevik.Babel;
 using lannevik.Framework;
 using lannevik.Generic.Structure;
 using lannevik.Interface;
 //
-using lannevik.Node;
-using lannevik.Ver.V0.List;
 
 namespace Documenter.Structure.V1
 	{

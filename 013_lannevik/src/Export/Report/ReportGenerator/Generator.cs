@@ -8,7 +8,6 @@ using System.Drawing;
 using lannevik.Text;
 using lannevik.Transform;
 using lannevik.Generic.Adapter;
-using lannevik.Generic.Calculator;
 using lannevik.Generic.Structure;
 using lannevik.Dialog;
 using lannevik.Dialog.FrameworkDialogs;
@@ -1212,7 +1211,7 @@ namespace lannevik.Export.Report.ReportGenerator
 
         void EndPrint(Object Obj, PrintEventArgs e)
         {
-            ((NonModalDialog)progress).Close();
+            progress.Close();
         }
 
 		// Diese Callback gibt Service auf dem Handling der Meldung auf dem Druckobjekt. In diesem Fall soll die

@@ -147,12 +147,12 @@ public class OperatingData
             if (f.Tabs.IsNotEmpty())
             {
                 // Empty entries are dropped, so "10,,20" gives two stops. Parts that are not
-                // numbers are still passed to TextToFloat.
+                // numbers are still passed to StringToFloat.
                 String[] tabl = f.Tabs.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 tabs = new float[tabl.Count()];
                 for (int i = 0; i < tabl.Count(); i++)
                 {
-                    tabs[i] = (tabl[i]).TextToFloat();
+                    tabs[i] = (tabl[i]).StringToFloat();
                 }
 
                 sf.SetTabStops(0, tabs);

@@ -186,7 +186,7 @@ namespace lannevik.Types.Formats
 
             //add chapter 0 content
             foreach(var x in Paragraphs)
-            if (x.ContentType != ContentType.Paragraph)
+            if (x.ContentType != ContentType.Chapter)
             {
                 x.Parent = Document_Node;
                 Document_Node.SubContentNodes.Add(x);
@@ -195,9 +195,9 @@ namespace lannevik.Types.Formats
                 
             //add document children
             foreach (var x in Paragraphs)
-            if (x.ContentType == ContentType.Paragraph)
+            if (x.ContentType == ContentType.Chapter)
             {
-                // Assumes every paragraph holds at least one snippet; an empty one throws here.
+                // Every chapter holds its title as the first snippet.
                 Log.Log("Chapter", ((Paragraph)x).Snippets[0].Value);
                 CollectLinkTargets(DocumentInfo, x);
             }

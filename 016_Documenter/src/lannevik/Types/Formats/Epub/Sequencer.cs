@@ -91,6 +91,167 @@ namespace lannevik.Types.Formats.Epub
         }
 
         /// <summary>
+        /// Renders one node and its children, the same way as the HTML sequencer: chapters and
+        /// sections add a directory entry (the root document as the preamble, level -1), whose
+        /// heading id is the hash of the title that the tree and the directory link to.
+        /// </summary>
+        private Text Composite(ContentNode Paragraph, Documenter.Structure.ChapterInfo ChapterInfo, List<DirectoryEntry> DirectoryItems)
+        {
+            Text tsb = new Text();
+            switch (Paragraph.ContentType)
+            {
+                case ContentType.RootDocument:
+                case ContentType.Chapter:
+                case ContentType.section:
+                    bool is_section = Paragraph.ContentType == ContentType.section;
+                    int level = Paragraph.ContentType == ContentType.RootDocument ? -1 : ChapterInfo.ChapterLevel;
+                    DirectoryEntry entry = new DirectoryEntry(Paragraph.Title, ChapterInfo.Filename, "", level, ChapterInfo.ChapterNumber, Paragraph.TopicId);
+                    DirectoryItems.Add(entry);
+                    string header = document_info.Sequences["Header"].Replace("%Level%", (ChapterInfo.ChapterLevel + 1).ToString());
+                    header = header.Replace("%Title%", TextFormat(Paragraph.Title ?? ""));
+                    tsb.Append(header.Replace("%Id%", Hashes.GetHashString(Paragraph.Title ?? "")));
+                    if (is_section)
+                    {
+                        break;
+                    }
+                    Documenter.Structure.ChapterInfo sub_info = ChapterInfo.NextLevel;
+                    foreach (ContentNode sub in Paragraph.SubContentNodes)
+                    {
+                        if (sub.ContentType == ContentType.Chapter || sub.ContentType == ContentType.section)
+                        {
+                            if (RecursiveChapters || sub.ContentType == ContentType.section)
+                            {
+                                tsb.Append(Composite(sub, sub_info, entry.SubDirectoryItems));
+                            }
+                            sub_info = sub_info.NextSubChapter;
+                        }
+                        else
+                        {
+                            tsb.Append(Composite(sub, ChapterInfo, entry.SubDirectoryItems));
+                        }
+                    }
+                    break;
+
+                case ContentType.paragraph:
+                case ContentType.listitem:
+                    string open_key = Paragraph.ContentType == ContentType.listitem ? "IndentItemOpen" : "ParagraphOpen";
+                    tsb.Append(ParagraphOpenFormat(Paragraph.HorizontalAlignment));
+                    tsb.Append(document_info.Sequences[open_key]);
+                    bool first_text_snippet = true;
+                    last_snippet = default_snippet;
+                    foreach (Snippet snippet in Paragraph.Snippets)
+                    {
+                        switch (snippet.SnippetType)
+                        {
+                            case SnippetTypes.Text:
+                                // Nothing is open before the first text snippet, so it only opens.
+                                if (!first_text_snippet)
+                                {
+                                    tsb.Append(CharacterCloseFormat(last_snippet, snippet));
+                                }
+                                first_text_snippet = false;
+                                tsb.Append(CharacterOpenFormat(last_snippet, snippet));
+                                tsb.Append(Prepare.PrepareLinksInText(TextFormat(snippet.Value), document_info, ExportTypes.ePub));
+                                last_snippet = snippet;
+                                break;
+                            case SnippetTypes.Break:
+                                tsb.Append(document_info.Sequences["Break"]);
+                                break;
+                            case SnippetTypes.EmbeddedImage:
+                                tsb.Append(ImageFormat(snippet, ChapterInfo));
+                                break;
+                            case SnippetTypes.EmbeddedControl:
+                                tsb.Append(snippet.Value);
+                                break;
+                        }
+                    }
+                    if (!first_text_snippet)
+                    {
+                        tsb.Append(CharacterCloseFormat(last_snippet, default_snippet));
+                    }
+                    last_snippet = default_snippet;
+                    tsb.Append(document_info.Sequences[open_key.Replace("Open", "Close")]);
+                    tsb.Append(ParagraphCloseFormat(Paragraph.HorizontalAlignment));
+                    foreach (ContentNode sub in Paragraph.SubContentNodes)
+                    {
+                        tsb.Append(Composite(sub, ChapterInfo, DirectoryItems));
+                    }
+                    break;
+
+                case ContentType.task:
+                case ContentType.note:
+                    tsb.Append(document_info.Sequences["IndentOpen"]);
+                    foreach (ContentNode sub in Paragraph.SubContentNodes)
+                    {
+                        tsb.Append(Composite(sub, ChapterInfo, DirectoryItems));
+                    }
+                    tsb.Append(document_info.Sequences["IndentClose"]);
+                    break;
+
+                case ContentType.UnsortedList:
+                    // The list items carry their own item markup.
+                    foreach (ContentNode sub in Paragraph.SubContentNodes)
+                    {
+                        tsb.Append(Composite(sub, ChapterInfo, DirectoryItems));
+                    }
+                    break;
+
+                case ContentType.preformatted:
+                    // Code keeps its text as is, without fonts; a Code snippet ends each source line.
+                    tsb.Append(document_info.Sequences["PreformattedOpen"]);
+                    foreach (Snippet snippet in Paragraph.Snippets)
+                    {
+                        if (snippet.SnippetType == SnippetTypes.Text)
+                        {
+                            tsb.Append(TextFormat(snippet.Value));
+                        }
+                        else if (snippet.SnippetType == SnippetTypes.Break || snippet.SnippetType == SnippetTypes.Code)
+                        {
+                            tsb.Append(document_info.Sequences["PreformattedBreak"]);
+                        }
+                    }
+                    tsb.Append(document_info.Sequences["PreformattedClose"]);
+                    break;
+
+                case ContentType.tablelabel:
+                    string label = Prepare.PrepareId(document_info.Sequences["Paragraph"], Paragraph, ChapterInfo.Filename, document_info, LinkTypes.paragraph);
+                    tsb.Append(label.Replace("%Title%", TextFormat(Paragraph.Title ?? "")));
+                    break;
+
+                case ContentType.table:
+                    ChapterInfo.TableCounter++;
+                    string table = Prepare.PrepareId(document_info.Sequences["TableOpen"], Paragraph, ChapterInfo.Filename, document_info, LinkTypes.table);
+                    tsb.Append(table.Replace("%FRAMESTYLE%", Paragraph.FrameStyle.ToString().Replace(",", "")));
+                    foreach (int width in Paragraph.Width)
+                    {
+                        tsb.Append(document_info.Sequences["TableColumn"].Replace("%WIDTH%", width.ToString()));
+                    }
+                    foreach (ContentNode sub in Paragraph.SubContentNodes)
+                    {
+                        tsb.Append(Composite(sub, ChapterInfo, DirectoryItems));
+                    }
+                    tsb.Append(document_info.Sequences["TableClose"].Replace("%CAPTION%", "Tabelle " + ChapterInfo.TableNumber + ": " + TextFormat(Paragraph.Title ?? "")));
+                    break;
+
+                case ContentType.tablerow:
+                case ContentType.tablecell:
+                    string key = Paragraph.ContentType == ContentType.tablerow ? "TableRow" : "TableCell";
+                    tsb.Append(document_info.Sequences[key + "Open"]);
+                    foreach (ContentNode sub in Paragraph.SubContentNodes)
+                    {
+                        tsb.Append(Composite(sub, ChapterInfo, DirectoryItems));
+                    }
+                    tsb.Append(document_info.Sequences[key + "Close"]);
+                    break;
+
+                case ContentType.figure:
+                    tsb.Append(FigureFormat(Paragraph, ChapterInfo));
+                    break;
+            }
+            return tsb;
+        }
+
+        /// <summary>
         /// Emits one IndentClose per level between CurrentLevel and TargetLevel, for example 3 to 1
         /// gives two. It gives nothing when TargetLevel is equal or higher.
         /// </summary>

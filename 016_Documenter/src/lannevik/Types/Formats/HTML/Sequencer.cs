@@ -14,7 +14,6 @@ using TransformHex = lannevik.Transform.TransformHex;
 using TransformImage = lannevik.Transform.TransformImage;
 using TransformString = lannevik.Transform.TransformString;
 using TextEncoding = lannevik.IO.TextEncoding;
-using Documenter = lannevik.Documenter;
 using FontStyle = System.Drawing.FontStyle;
 
 namespace lannevik.Types.Formats.HTML
@@ -72,7 +71,6 @@ namespace lannevik.Types.Formats.HTML
 						break; 
 
 					case Documenter.Structure.HtmlVariation.OnePerChapter: 
-					case Documenter.Structure.HtmlVariation.Ordinary: 
 					default: 
 						output_string.Append(CompositeHeader());
 						// PathPrefix backslashes become forward slashes, since the result is used
@@ -104,6 +102,190 @@ namespace lannevik.Types.Formats.HTML
 				break; 
 		}
 		return output_string;
+	}
+	
+	/// <summary>
+	/// Renders one node and its children. Chapters and sections record a directory entry (the
+	/// root document as the preamble, level -1); sub-chapters are rendered here only with
+	/// RecursiveChapters, otherwise the export writes them into files of their own.
+	/// </summary>
+	private Text Composite(ContentNode Paragraph, Documenter.Structure.ChapterInfo ChapterInfo, List<DirectoryEntry> DirectoryEntrys) 
+	{
+		Text output_sb = new Text();
+		switch (Paragraph.ContentType) 
+		{
+			case ContentType.RootDocument: 
+			case ContentType.Chapter: 
+			case ContentType.section: 
+				bool is_root = Paragraph.ContentType == ContentType.RootDocument;
+				bool is_chapter = Paragraph.ContentType == ContentType.Chapter;
+				int level = is_root ? -1 : ChapterInfo.ChapterLevel;
+				DirectoryEntry entry = new DirectoryEntry(Paragraph.Title, ChapterInfo.Filename, "", level, ChapterInfo.ChapterNumber, Paragraph.TopicId);
+				DirectoryEntrys.Add(entry);
+				output_sb.Append(this.document_info.Sequences["Anchor"].Replace("%Id%", "L" + Crypt.Hashes.GetHashString(Paragraph.TopicId)));
+				string header = this.document_info.Sequences["Header"].Replace("%Level%", (ChapterInfo.ChapterLevel + 1).ToString());
+				header = header.Replace("%Title%", TextFormat(Paragraph.Title ?? ""));
+				output_sb.Append(header.Replace("%Id%", Prepare.GetLinkId(Paragraph)));
+				if (!is_root && !is_chapter) 
+				{
+					break;
+				}
+				Documenter.Structure.ChapterInfo sub_info = ChapterInfo.NextLevel;
+				foreach (ContentNode sub_paragraph in Paragraph.SubContentNodes) 
+				{
+					if (sub_paragraph.ContentType == ContentType.Chapter && !is_root) 
+					{
+						if (this.RecursiveChapters) 
+						{
+							output_sb.Append(Composite(sub_paragraph, sub_info, entry.SubDirectoryItems));
+						}
+						sub_info = sub_info.NextSubChapter;
+					}
+					else if (sub_paragraph.ContentType == ContentType.section) 
+					{
+						output_sb.Append(Composite(sub_paragraph, sub_info, entry.SubDirectoryItems));
+						sub_info = sub_info.NextSubChapter;
+					}
+					else 
+					{
+						output_sb.Append(Composite(sub_paragraph, ChapterInfo, entry.SubDirectoryItems));
+					}
+				}
+				break;
+
+			case ContentType.paragraph: 
+			case ContentType.listitem: 
+				string open_key = Paragraph.ContentType == ContentType.listitem ? "IndentItemOpen" : "ParagraphOpen";
+				output_sb.Append(ParagraphOpenFormat(Paragraph.HorizontalAlignment));
+				output_sb.Append(this.document_info.Sequences[open_key]);
+				output_sb.Append(CompositeSnippets(Paragraph, ChapterInfo));
+				output_sb.Append(this.document_info.Sequences[open_key.Replace("Open", "Close")]);
+				output_sb.Append(ParagraphCloseFormat(Paragraph.HorizontalAlignment));
+				foreach (ContentNode sub_paragraph in Paragraph.SubContentNodes) 
+				{
+					output_sb.Append(Composite(sub_paragraph, ChapterInfo, DirectoryEntrys));
+				}
+				break;
+
+			case ContentType.task: 
+			case ContentType.note: 
+				output_sb.Append(this.document_info.Sequences["IndentOpen"]);
+				foreach (ContentNode sub_paragraph in Paragraph.SubContentNodes) 
+				{
+					output_sb.Append(Composite(sub_paragraph, ChapterInfo, DirectoryEntrys));
+				}
+				output_sb.Append(this.document_info.Sequences["IndentClose"]);
+				break;
+
+			case ContentType.UnsortedList: 
+				// The list items carry their own item markup.
+				foreach (ContentNode sub_paragraph in Paragraph.SubContentNodes) 
+				{
+					output_sb.Append(Composite(sub_paragraph, ChapterInfo, DirectoryEntrys));
+				}
+				break;
+
+			case ContentType.preformatted: 
+				// Code keeps its text as is, without fonts; a Code snippet ends each source line.
+				output_sb.Append(this.document_info.Sequences["PreformattedOpen"]);
+				foreach (Snippet snippet in Paragraph.Snippets) 
+				{
+					if (snippet.SnippetType == SnippetTypes.Text) 
+					{
+						output_sb.Append(TextFormat(snippet.Value));
+					}
+					else if (snippet.SnippetType == SnippetTypes.Break || snippet.SnippetType == SnippetTypes.Code) 
+					{
+						output_sb.Append(this.document_info.Sequences["PreformattedBreak"]);
+					}
+				}
+				output_sb.Append(this.document_info.Sequences["PreformattedClose"]);
+				break;
+
+			case ContentType.tablelabel: 
+				string label = Prepare.PrepareId(this.document_info.Sequences["Paragraph"], Paragraph, ChapterInfo.Filename, this.document_info, Documenter.Structure.LinkTypes.paragraph);
+				output_sb.Append(label.Replace("%Title%", TextFormat(Paragraph.Title ?? "")));
+				break;
+
+			case ContentType.table: 
+				output_sb.Append(CharacterCloseFormat(this.last_snippet, this.default_snippet));
+				this.last_snippet = this.default_snippet;
+				ChapterInfo.TableCounter++;
+				string table = Prepare.PrepareId(this.document_info.Sequences["TableOpen"], Paragraph, ChapterInfo.Filename, this.document_info, Documenter.Structure.LinkTypes.table);
+				output_sb.Append(table.Replace("%FRAMESTYLE%", Paragraph.FrameStyle.ToString().Replace(",", "")));
+				foreach (int width in Paragraph.Width) 
+				{
+					output_sb.Append(this.document_info.Sequences["TableColumn"].Replace("%WIDTH%", width.ToString()));
+				}
+				foreach (ContentNode sub_paragraph in Paragraph.SubContentNodes) 
+				{
+					output_sb.Append(Composite(sub_paragraph, ChapterInfo, DirectoryEntrys));
+				}
+				output_sb.Append(this.document_info.Sequences["TableClose"].Replace("%CAPTION%", "Tabelle " + ChapterInfo.TableNumber + ": " + TextFormat(Paragraph.Title ?? "")));
+				break;
+
+			case ContentType.tablerow: 
+			case ContentType.tablecell: 
+				string key = Paragraph.ContentType == ContentType.tablerow ? "TableRow" : "TableCell";
+				output_sb.Append(this.document_info.Sequences[key + "Open"]);
+				foreach (ContentNode sub_paragraph in Paragraph.SubContentNodes) 
+				{
+					output_sb.Append(Composite(sub_paragraph, ChapterInfo, DirectoryEntrys));
+				}
+				output_sb.Append(this.document_info.Sequences[key + "Close"]);
+				break;
+
+			case ContentType.figure: 
+				output_sb.Append(FigureFormat(Paragraph, ChapterInfo));
+				break;
+		}
+		return output_sb;
+	}
+
+	/// <summary>
+	/// Text, breaks and images of one paragraph. Formats are opened against the last snippet and
+	/// all closed again at its end, so every paragraph starts from the default snippet.
+	/// </summary>
+	private Text CompositeSnippets(ContentNode Paragraph, Documenter.Structure.ChapterInfo ChapterInfo) 
+	{
+		Text output_sb = new Text();
+		bool first_text_snippet = true;
+		this.last_snippet = this.default_snippet;
+		foreach (Snippet snippet in Paragraph.Snippets) 
+		{
+			switch (snippet.SnippetType) 
+			{
+				case SnippetTypes.Text: 
+					// Nothing is open before the first text snippet, so it only opens.
+					if (!first_text_snippet) 
+					{
+						output_sb.Append(CharacterCloseFormat(this.last_snippet, snippet));
+					}
+					first_text_snippet = false;
+					output_sb.Append(CharacterOpenFormat(this.last_snippet, snippet));
+					output_sb.Append(Prepare.PrepareLinksInText(TextFormat(snippet.Value), this.document_info, this.ExportType));
+					this.last_snippet = snippet;
+					break;
+
+				case SnippetTypes.Break: 
+					output_sb.Append(this.document_info.Sequences["Break"]);
+					break;
+
+				case SnippetTypes.EmbeddedImage: 
+					output_sb.Append(ImageFormat(snippet, ChapterInfo));
+					break;
+
+				case SnippetTypes.EmbeddedControl: 
+					output_sb.Append(snippet.Value);
+					break;
+			}
+		}
+		if (!first_text_snippet) 
+		{
+			output_sb.Append(CharacterCloseFormat(this.last_snippet, this.default_snippet));
+		}
+		this.last_snippet = this.default_snippet;
+		return output_sb;
 	}
 	
 	internal Text CompositeHeader() 
@@ -601,7 +783,7 @@ namespace lannevik.Types.Formats.HTML
 		string temp_image;
 		Text output_sb = new Text();
 		temp_image = this.document_info.Sequences["Title"];
-		temp_image = temp_image.Replace("%TITLE%", lannevik.Documenter.Structure.Vars.settings.AuthorDocument.DocumentTitle);
+		temp_image = temp_image.Replace("%TITLE%", Documenter.Structure.Vars.settings.AuthorDocument.DocumentTitle);
 		output_sb.Append(temp_image);
 		return output_sb;
 	}
@@ -614,9 +796,9 @@ namespace lannevik.Types.Formats.HTML
 		// instead of throwing.
 		try 
 		{
-			output_sb.Replace("%TITLE%", lannevik.Documenter.Structure.Vars.settings.AuthorDocument.DocumentTitle);
-			output_sb.Replace("%AUTHOR%", lannevik.Documenter.Structure.Vars.settings.AuthorDocument.AuthorName);
-			output_sb.Replace("%DATE%", lannevik.Documenter.Structure.Vars.settings.AuthorDocument.ReleaseDate.ToString());
+			output_sb.Replace("%TITLE%", Documenter.Structure.Vars.settings.AuthorDocument.DocumentTitle);
+			output_sb.Replace("%AUTHOR%", Documenter.Structure.Vars.settings.AuthorDocument.AuthorName);
+			output_sb.Replace("%DATE%", Documenter.Structure.Vars.settings.AuthorDocument.ReleaseDate.ToString());
 		} 
 		catch (Exception) 
 		{

@@ -6,7 +6,6 @@ using System.Windows;
 
 using lannevik.Edit;
 using lannevik.Text;
-using lannevik.Parser;
 using lannevik.Transform;
 using lannevik.StringExtensions;
 
@@ -57,12 +56,12 @@ namespace lannevik.Types.Formats.Rtf
 					subsubnode = subnode.Next.Next;
 					if (subsubnode != null)
 					{
-						font_type = subsubnode.Value.Value.SplitOnceRight(" ").SplitOnceLeft(";");
+						font_type = subsubnode.Value.Value.SplitOnceRight(" ", true, false).SplitOnceLeft(";");
 					}
 					else
 					{
 						subsubnode = subnode.Next;
-						font_type = subsubnode.Value.Value.SplitOnceRight(" ").SplitOnceLeft(";");
+						font_type = subsubnode.Value.Value.SplitOnceRight(" ", true, false).SplitOnceLeft(";");
 					}
 					// The dialog placeholder font name is mapped to a real installed font.
 					if (font_type.Contains("MS Shell Dlg"))

@@ -143,7 +143,7 @@ namespace lannevik.Types.Formats.TeX
 			//
 			// Logo
 			//
-			if ( Vars.settings.Logo.Image.Image != null )
+			if ( Vars.settings.Logo.Image?.Image != null )
 				{
 				byte[] tmpbytes;
 				string format;
@@ -169,7 +169,7 @@ namespace lannevik.Types.Formats.TeX
 			//
 			// Watermark
 			//
-			if ( Vars.settings.Watermark.Image.Image != null )
+			if ( Vars.settings.Watermark.Image?.Image != null )
 				{
 				byte[] tmpbytes;
 				string format;

@@ -1,0 +1,341 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Documenter.Structure;
+using lannevik.Actuator;
+using lannevik.Framework;
+using lannevik.Structure.SerachAndReplace;
+using lannevik.Transform;
+using Xunit;
+
+namespace Tests.Programs
+{
+	// D1-D16: Documenter's main form, created and driven through its own handlers behind the start checks
+	// (update, integrity and licence run in DocumenterForm_Shown, which is never called here).
+	// The article and code editors host the WPF box, which Mono lacks: their rich text stays in the editor's field.
+	public class DocumenterTests
+	{
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+		const string Rtf = "{\\rtf1\\ansi\\deff0{\\fonttbl{\\f0 Arial;}}\\f0 Hallo Welt\\par}";
+		readonly string dir = Path.Combine(Path.GetTempPath(), "D-" + Guid.NewGuid().ToString("N")) + "/";
+
+		public DocumenterTests()
+		{
+			Directory.CreateDirectory(dir);
+		}
+
+		static object Field(object Target, string Name)
+		{
+			return Target.GetType().GetField(Name, Any).GetValue(Target);
+		}
+
+		static object Invoke(object Target, string Name, params object[] Args)
+		{
+			return Target.GetType().GetMethod(Name, Any, null, Args.Select(a => a.GetType()).ToArray(), null).Invoke(Target, Args);
+		}
+
+		static void Click(object Target, string Name, object Sender = null)
+		{
+			Target.GetType().GetMethod(Name, Any).Invoke(Target, new[] { Sender, EventArgs.Empty });
+		}
+
+		static Documenter.Main Start()
+		{
+			var form = new Documenter.Main();
+			Assert.NotEqual(IntPtr.Zero, form.Handle);
+			Click(form, "DocumenterForm_Load");
+			return form;
+		}
+
+		static TreeViewer Tree(Form Form)
+		{
+			return (TreeViewer)Field(Form, "Tree");
+		}
+
+		static TreeNodeCollection Roots(Form Form)
+		{
+			return ((TreeView)Field(Tree(Form), "treeView")).Nodes;
+		}
+
+		static TextTreeItem Selected(Form Form)
+		{
+			return Tree(Form).SelectedItem<TextTreeItem>();
+		}
+
+		static EditBox Title(Form Form, string Editor)
+		{
+			return (EditBox)Field(Field(Form, Editor), "textBox_Title");
+		}
+
+		static string AsXml(Form Form)
+		{
+			return NetToXml_5_2.Get((object)Tree(Form).AsTree<TextTreeItem>()).AsString("\t");
+		}
+
+		// Chapter "Intro" with an article, a table (one cell), a figure and a code item inside.
+		static void MakeProject(Form Form)
+		{
+			Click(Form, "MenueNodeAddChapter_Click");
+			Title(Form, "ChapterEdit").Text = "Intro";
+			Click(Form, "MenueNodeAddArticle_Click");
+			Title(Form, "ArticleEditPanel").Text = "Artikel";
+			((lannevik.Edit.Actuator.RichTextEditor)Field(Field(Form, "ArticleEditPanel"), "Editor")).Rtf = Rtf;
+			Click(Form, "MenueNodeAddTable_Click");
+			Title(Form, "TableEdit").Text = "Tabelle";
+			Click(Field(Form, "TableEdit"), "TableColumnInsert_Click");
+			Click(Form, "MenueNodeAddFigure_Click");
+			Title(Form, "FigureEdit").Text = "Bild";
+			Field(Form, "FigureEdit").GetType().GetField("imageResize", Any).FieldType.GetProperty("Image").SetValue(Field(Field(Form, "FigureEdit"), "imageResize"), new Bitmap(4, 3));
+			Click(Form, "MenuNodeAddCode_Click");
+			Title(Form, "CodeEditPanel").Text = "Code";
+			Invoke(Form, "PopControl");
+		}
+
+		[Fact]
+		public void D1_EditorZoomIsKeptAcrossStarts()
+		{
+			using (var form = Start())
+			{
+				((lannevik.Edit.Actuator.RichTextEditor)Field(Field(form, "ArticleEditPanel"), "Editor")).Zoom = 150;
+				form.GetType().GetMethod("DocumenterForm_FormClosing", Any).Invoke(form, new object[] { null, new FormClosingEventArgs(CloseReason.UserClosing, false) });
+			}
+			using (var form = Start())
+			{
+				Assert.Equal(150, ((lannevik.Edit.Actuator.RichTextEditor)Field(Field(form, "CodeEditPanel"), "Editor")).Zoom);
+			}
+		}
+
+		[Fact]
+		public void D2_OpensPlainAndCompressedProjectsAndListsThemAsRecent()
+		{
+			string xml;
+			using (var form = Start())
+			{
+				MakeProject(form);
+				xml = AsXml(form);
+				Assert.True((bool)Invoke(form, "SaveFile", new PersistenceLastUsed(dir + "p.xml")));
+				Assert.True((bool)Invoke(form, "SaveFile", new PersistenceLastUsed(dir + "p.dcm")));
+			}
+			Assert.Equal('<', File.ReadAllText(dir + "p.xml").TrimStart()[0]);
+			Assert.Equal(new byte[] { 0x1f, 0x8b }, File.ReadAllBytes(dir + "p.dcm").Take(2));
+			using (var form = Start())
+			{
+				var lud = new PersistenceLastUsed(dir + "p.dcm");
+				Assert.True((bool)Invoke(form, "OpenFile", lud));
+				Assert.Equal(xml, AsXml(form));
+				Invoke(form, "UpdateLastUsed", lud);
+				Tree(form).Clear();
+				var recent = ((ToolStripMenuItem)Field(form, "MenuFileLastUsed")).DropDownItems.Cast<ToolStripItem>().First(i => i.Tag == lud);
+				Click(form, "MenuFileUsedSelected_Click", recent);
+				Assert.Equal(xml, AsXml(form));
+				Assert.True((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "p.xml")));
+				Assert.Equal(xml, AsXml(form));
+				Assert.False((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "missing.xml")));
+			}
+		}
+
+		[Fact]
+		public void D3_SaveKeepsTheOldFileAsNumberedBackup()
+		{
+			using (var form = Start())
+			{
+				MakeProject(form);
+				Assert.True((bool)Invoke(form, "SaveFile", new PersistenceLastUsed(dir + "p.dcm")));
+				Click(form, "MenueNodeAddChapter_Click");
+				Assert.True((bool)Invoke(form, "SaveFile", new PersistenceLastUsed(dir + "p.dcm")));
+			}
+			Assert.True(File.Exists(dir + "p.[001].bak"));
+			using (var form = Start())
+			{
+				Assert.True((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "p.dcm")));
+				Assert.Equal(2, Roots(form).Count);
+				Assert.Equal(6, Tree(form).Count);
+			}
+		}
+
+		[Fact]
+		public void D4_TreePlacesMovesAndDeletesItems()
+		{
+			using (var form = Start())
+			{
+				MakeProject(form);
+				var tree = Tree(form);
+				// Items go into the selected chapter; a new chapter goes next to the chapter holding the selection.
+				Assert.Equal(1, Roots(form).Count);
+				Assert.Equal(4, tree.Selected.Parent.Nodes.Count);
+				Click(form, "MenueNodeAddChapter_Click");
+				Assert.Equal(2, Roots(form).Count);
+				Assert.Equal(TextNodeTypes.Chapter, Selected(form).ItemData.TextNodeType);
+				Click(form, "MenueNodeMoveUp_Click");
+				Assert.Equal(0, tree.Selected.Index);
+				Click(form, "MenueNodeMoveDown_Click");
+				Assert.Equal(1, tree.Selected.Index);
+				tree.Focus(0);
+				Click(form, "MenueNodeExpand_Click");
+				Assert.True(tree.Selected.IsExpanded);
+				Click(form, "MenueNodeCollapse_Click");
+				Assert.False(tree.Selected.IsExpanded);
+				tree.Focus(Roots(form)[0].Nodes, 3);
+				Click(form, "MenueNodeMoveLeft_Click");
+				Assert.Equal(3, Roots(form).Count);
+				Assert.Equal(TextNodeTypes.Code, Selected(form).ItemData.TextNodeType);
+				Click(form, "MenueNodeMoveRight_Click");
+				Assert.Equal(2, Roots(form).Count);
+				tree.Focus(1);
+				Click(form, "MenueNodeDelete_Click");
+				Assert.Equal(1, Roots(form).Count);
+				Assert.Equal(5, tree.Count);
+			}
+		}
+
+		[Fact]
+		public void D5_TreeItemCopiesAndPastesWithItsChildren()
+		{
+			using (var form = Start())
+			{
+				MakeProject(form);
+				form.Show();
+				var tree = Tree(form);
+				tree.Focus(0);
+				tree.Focus();
+				Application.DoEvents();
+				Assert.True(tree.Focused);
+				Click(form, "MenuEditCopy_Click");
+				Click(form, "MenuEditPaste_Click");
+				Assert.Equal(12, tree.CountNodes());
+			}
+		}
+
+		[Fact]
+		public void D6_SearchFindsTextInTheEditorAndSkipsTables()
+		{
+			using (var form = Start())
+			{
+				MakeProject(form);
+				form.Show();
+				Tree(form).Focus(0);
+				Title(form, "ChapterEdit").Text = "Intro und Ende und";
+				Title(form, "ChapterEdit").Focus();
+				Application.DoEvents();
+				Click(form, "MenuEditSearch_Click");
+				var search = new Infos { search_for = "und", start_at = StartPoints.StartOfText, case_sensitive = true };
+				form.GetType().GetMethod("Search", Any, null, new[] { typeof(Infos), typeof(bool) }, null).Invoke(form, new object[] { search, true });
+				Assert.Equal(6, Title(form, "ChapterEdit").SelectionStart);
+				Click(form, "MenuEditSearchContinue_Click");
+				Assert.Equal(15, Title(form, "ChapterEdit").SelectionStart);
+
+				Tree(form).Focus(Roots(form)[0].Nodes, 1);
+				Assert.Equal(TextNodeTypes.Table, Selected(form).ItemData.TextNodeType);
+				Click(form, "MenuEditSearch_Click");
+			}
+		}
+
+		[Fact]
+		public void D7_EditorsWriteTitleTableAndFigureBack()
+		{
+			using (var form = Start())
+			{
+				MakeProject(form);
+				var tree = Tree(form);
+				Assert.Equal("Intro", ((lannevikTreeViewHook<TextTreeItem>)Roots(form)[0].Tag).HookTag.ItemData.Title);
+				Assert.Equal("Code", Selected(form).ItemData.Title);
+				tree.Focus(tree.Selected.Parent.Nodes, 1);
+				var table = (TableNodeData)Selected(form).ItemData;
+				tree.Focus(tree.Selected.Parent.Nodes, 2);
+				var figure = (FigureNodeData)Selected(form).ItemData;
+				Assert.Equal("Bild", figure.Title);
+				Assert.NotNull(figure.ScaledImage.Image);
+				Assert.Equal(1, table.ColumnCount);
+			}
+		}
+
+		[Fact]
+		public void D13_PdfViewerOpensTheTexOutput()
+		{
+			File.WriteAllText(dir + "viewer", "#!/bin/sh\necho \"$PWD $1\" > " + dir + "shown\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + dir + "viewer").WaitForExit();
+			var vars = typeof(Settings).Assembly.GetType("Documenter.Structure.Vars");
+			var settings = (Settings)vars.GetField("settings", Any).GetValue(null);
+			var options = (Options)vars.GetField("options", Any).GetValue(null);
+			using (var form = Start())
+			{
+				settings.AuthorDocument.DocumentTitle = "Hand buch";
+				settings.TexSettings.OutputPath = dir;
+				options.ExePathes.PdfViewer = dir + "viewer";
+				Click(form, "MenueExtraPdfViewer_Click");
+				for (int i = 0; i < 100 && !File.Exists(dir + "shown"); i++)
+					System.Threading.Thread.Sleep(50);
+				Assert.Equal(dir.TrimEnd('/') + " " + dir + "Handbuch.pdf", File.ReadAllText(dir + "shown").Trim());
+			}
+		}
+
+		[Fact]
+		public void D14_ProjectSettingsPanelsKeepTheirValues()
+		{
+			var settings = new Settings();
+			settings.Output.OutputTypes = (long)(OutputTypes.HTML | OutputTypes.TEX2PDF | OutputTypes.EPUB);
+			settings.AuthorDocument.AuthorName = "Ada";
+			settings.AuthorDocument.DocumentTitle = "Handbuch";
+			settings.HtmlSettings.HtmlVariation = HtmlVariation.SinglePage;
+			settings.HtmlSettings.OutputPath = dir + "html";
+			settings.DynamicSettings.LinkPrefix = "/doc/";
+			settings.ChmSettings.CompilePath = dir + "chm";
+			settings.TexSettings.TexTwice = false;
+			settings.EpubSettings.OutputPath = dir + "epub";
+			settings.Logo.Angle = 15;
+			settings.Watermark.Angle = 45;
+			using (var dialog = new Documenter.Dialog.SettingsDialog())
+			{
+				dialog.Value = settings;
+				var value = dialog.Value;
+				Assert.Equal(settings.Output.OutputTypes, value.Output.OutputTypes);
+				Assert.Equal("Ada", value.AuthorDocument.AuthorName);
+				Assert.Equal("Handbuch", value.AuthorDocument.DocumentTitle);
+				Assert.Equal(HtmlVariation.SinglePage, value.HtmlSettings.HtmlVariation);
+				Assert.Equal(dir + "html", value.HtmlSettings.OutputPath);
+				Assert.Equal("/doc/", value.DynamicSettings.LinkPrefix);
+				Assert.Equal(dir + "chm", value.ChmSettings.CompilePath);
+				Assert.False(value.TexSettings.TexTwice);
+				Assert.Equal(dir + "epub", value.EpubSettings.OutputPath);
+				Assert.Equal(15, value.Logo.Angle);
+				Assert.Equal(45, value.Watermark.Angle);
+			}
+		}
+
+		[Fact]
+		public void D15_CommonSettingsKeepPathesAndOptions()
+		{
+			var options = new Options();
+			options.ExePathes.TEX = "/usr/bin/xelatex";
+			options.ExePathes.HHW = dir + "hhc";
+			options.ExePathes.PdfViewer = "/usr/bin/xdg-open";
+			options.ExePathes.RTF = dir + "soffice";
+			options.CommonOptions.CloseCompileLogOnSuccess = TickStates.True;
+			using (var dialog = new Documenter.Dialog.OptionsDialog())
+			{
+				dialog.Value = options;
+				var value = dialog.Value;
+				Assert.Equal("/usr/bin/xelatex", value.ExePathes.TEX);
+				Assert.Equal(dir + "hhc", value.ExePathes.HHW);
+				Assert.Equal("/usr/bin/xdg-open", value.ExePathes.PdfViewer);
+				Assert.Equal(dir + "soffice", value.ExePathes.RTF);
+				Assert.Equal(TickStates.True, value.CommonOptions.CloseCompileLogOnSuccess);
+			}
+		}
+
+		[Fact]
+		public void D16_HelpAndLanguageMenusAreBuilt()
+		{
+			using (var form = Start())
+			{
+				var menu = (MenuStrip)Field(form, "Menue");
+				Assert.Contains(menu.Items.Cast<ToolStripItem>(), item => item is ToolStripMenuItem help && help.DropDownItems.Count > 0 && item.Name == "MenuHelp");
+				var languages = (ToolStripMenuItem)Field(form, "MenuOptLanguage");
+				Assert.NotEmpty(languages.DropDownItems);
+			}
+		}
+	}
+}
