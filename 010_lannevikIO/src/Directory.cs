@@ -52,7 +52,13 @@ public static class Directory {
 				if (result.PathExists()) {
 					return result;
 				}
+				int length = Path.Length;
 				Path.Truncate("\\", Text.Order.Rightmost);
+				// A path with '/' only (Linux) is cut there; a name without separator ends the search.
+				if (Path.Length == length)
+					Path.Truncate("/", Text.Order.Rightmost);
+				if (Path.Length == length)
+					return "";
 			} while (Path.Length > 0);
 			return Path;
 		}

@@ -47,10 +47,11 @@ namespace lannevik.IO
 
 		/// <summary>
 		/// Splits PathFilename at its last separator: "C:\a\b.txt" gives Path "C:\a" and Name "b.txt".
+		/// A doubled separator (a listing of "C:\a\") is not kept in Path.
 		/// </summary>
 		public DirectoryItem(string PathFilename, DirectoryItemTypes ItemType) {
 			int i = Math.Max(PathFilename.LastIndexOf('\\'), PathFilename.LastIndexOf('/'));
-			Path = new Text(i < 0 ? "" : PathFilename.Substring(0, i));
+			Path = new Text(i < 0 ? "" : PathFilename.Substring(0, i).TrimEnd('\\', '/'));
 			Name = new Text(PathFilename.Substring(i + 1));
 			this.ItemType = ItemType;
 		}

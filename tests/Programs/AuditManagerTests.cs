@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -19,11 +20,6 @@ namespace Tests.Programs
 	// (stubs/WebHosts/start must run; it stores uploads under $WEBHOSTS_DIR/uploads).
 	public class AuditManagerTests : IDisposable
 	{
-		static AuditManagerTests()
-		{
-			new Thread(() => Application.Run()) { IsBackground = true }.Start();
-		}
-
 		readonly string app = "MAudit" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		readonly string logs;
 		readonly Form form = new Test.AuditManager();
@@ -40,6 +36,8 @@ namespace Tests.Programs
 
 		public void Dispose()
 		{
+			foreach (var dialog in Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().ToList())
+				dialog.Close(true);
 			form.Dispose();
 			Directory.Delete(Path.GetDirectoryName(logs), true);
 			Directory.Delete(Path.Combine(SpecialPathes.DocumentsLannevikPath.Replace('\\', '/'), app + "NoLogs"), true);
@@ -50,13 +48,14 @@ namespace Tests.Programs
 			return (SelectionList)panel.Controls.Find(Name, true).First();
 		}
 
-		// The form's Load, as its start runs it (Shown is left out: it reads the test host's command line).
+		// The window shown as its start shows it; its Shown handler, which reads this process's
+		// command line (the test host's), is left out: A4 starts the program with its own.
 		void Start()
 		{
-			form.GetType().GetMethod("Main_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
-			panel = (AuditManagerPanel)form.Controls.OfType<AuditManagerPanel>().First();
-			IntPtr handle = List("selectionList_Application").Handle;
-			handle = List("selectionList_Logfile").Handle;
+			form.Shown -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), form, "Main_Shown");
+			form.Show();
+			Application.DoEvents();
+			panel = form.Controls.OfType<AuditManagerPanel>().First();
 		}
 
 		static string Uploads
@@ -70,8 +69,8 @@ namespace Tests.Programs
 			var timer = new System.Windows.Forms.Timer { Interval = 100 };
 			timer.Tick += (s, e) =>
 			{
-				var dialog = Application.OpenForms.OfType<ContactInfoDialog>().FirstOrDefault();
-				if (dialog == null || !dialog.Visible)
+				var dialog = Application.OpenForms.OfType<ContactInfoDialog>().FirstOrDefault(d => d.Visible);
+				if (dialog == null)
 					return;
 				timer.Stop();
 				dialog.ContactInfo = Contact;
@@ -81,17 +80,48 @@ namespace Tests.Programs
 			timer.Start();
 		}
 
-		string LogOf(string Name)
+		// The row of a listed log file, found by its name (Name is a Text, so it is read as a string).
+		int RowOf(string Name)
 		{
 			var files = List("selectionList_Logfile");
-			for (int i = 0; ; i++)
+			for (int i = 0; i < 50; i++)
 			{
-				var item = files.Find<DirectoryItem>("Name", Name);
-				if (item >= 0 || i > 50)
-					return item < 0 ? null : ((DirectoryItem)files.Items[item].Tag).PathFilename;
+				var rows = files.Items.Cast<ListViewItem>().ToList();
+				int row = rows.FindIndex(r => (string)((DirectoryItem)r.Tag).Name == Name);
+				if (row >= 0)
+					return row;
 				Application.DoEvents();
 				Thread.Sleep(100);
 			}
+			return -1;
+		}
+
+		string LogOf(string Name)
+		{
+			int row = RowOf(Name);
+			return row < 0 ? null : ((DirectoryItem)List("selectionList_Logfile").Items[row].Tag).PathFilename;
+		}
+
+		// The uploads the stand-in stored since this test began.
+		readonly string[] earlier = Directory.Exists(Uploads) ? Directory.GetFiles(Uploads) : new string[0];
+		string[] Uploaded(string Prefix)
+		{
+			return Directory.Exists(Uploads) ? Directory.GetFiles(Uploads, Prefix + "*").Except(earlier).ToArray() : new string[0];
+		}
+
+		// The upload ends with the progress dialog (on a thread of its own) waiting for OK, which
+		// enables the window again and closes the dialog.
+		void ConfirmProgress()
+		{
+			var progress = Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Single();
+			progress.GetType().GetMethod("okCancel_Choosen", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(progress, new object[] { OkCancelResults.Ok });
+			for (int i = 0; i < 100 && Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Any(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
+			Assert.Empty(Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>());
+			Assert.True(form.Enabled);
 		}
 
 		[Fact]
@@ -121,5 +151,70 @@ namespace Tests.Programs
 			Assert.NotNull(LogOf("later.log"));
 		}
 
+		[Fact]
+		public void A3_UploadCarriesTheContactInfoAndZipsLargeFiles()
+		{
+			File.WriteAllText(Path.Combine(logs, "big.log"), new string('x', 20000));
+			Start();
+			var apps = List("selectionList_Application");
+			apps.Selected = apps.Find<AuditManagerPanel.AppItem>("app_name", app);
+			var files = List("selectionList_Logfile");
+			var upload = panel.GetType().GetMethod("button_Upload_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+
+			files.Selected = RowOf("crash.log");
+			AnswerContactDialog("Ann Example, ann@example.org", "after the update");
+			upload.Invoke(panel, new object[] { null, EventArgs.Empty });
+			var sent = Uploaded("crash@").Single();
+			string text = File.ReadAllText(sent);
+			Assert.Contains("Crash in Main", text);
+			Assert.Contains("ContactInfo\tAnn Example, ann@example.org", text);
+			Assert.Contains("AdditionalInfo\tafter the update", text);
+			Assert.Equal("Ann Example, ann@example.org", Vars.appOptions.ContactInfo);
+			ConfirmProgress();
+
+			files.Selected = RowOf("big.log");
+			AnswerContactDialog("Ann Example, ann@example.org", "");
+			upload.Invoke(panel, new object[] { null, EventArgs.Empty });
+			var zip = Uploaded("big@").Single();
+			Assert.EndsWith(".zip", zip);
+			using (var archive = ZipFile.OpenRead(zip))
+			using (var reader = new StreamReader(archive.Entries.Single().Open()))
+				Assert.StartsWith(new string('x', 20000), reader.ReadToEnd());
+			ConfirmProgress();
+			File.Delete(sent);
+			File.Delete(zip);
+		}
+
+		[Fact]
+		public void A4_CommandLineSelectsAndUploadsTheHandedFile()
+		{
+			// As the crash handler hands a log over: the path as the program's logger writes it.
+			string handed = SpecialPathes.DocumentsLannevikPath + app + "\\Logs\\crash.log";
+			File.WriteAllText(Path.Combine(logs, "a.log"), "another log");
+			Start();
+			panel.Select(app, handed);
+			Assert.Equal(RowOf("crash.log"), List("selectionList_Logfile").Selected);
+
+			// The whole start with that command line, in a process of its own (a log database, which
+			// is sent without asking for contact info).
+			File.WriteAllText(Path.Combine(logs, "events.sqlite"), "SQLite format 3");
+			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditManager.exe") + "\" " + app + " \"" + SpecialPathes.DocumentsLannevikPath + app + "\\Logs\\events.sqlite\"") { UseShellExecute = false };
+			using (var process = Process.Start(start))
+			{
+				try
+				{
+					for (int i = 0; i < 300 && Uploaded("events@").Length == 0; i++)
+						Thread.Sleep(100);
+					var sent = Uploaded("events@").Single();
+					Assert.Equal("SQLite format 3", File.ReadAllText(sent));
+					File.Delete(sent);
+				}
+				finally
+				{
+					if (!process.HasExited)
+						process.Kill();
+				}
+			}
+		}
 	}
 }

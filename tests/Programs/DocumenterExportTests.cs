@@ -73,7 +73,7 @@ namespace Tests.Programs
 			log.Dispose();
 			foreach (string file in data)
 				File.Delete(Path.Combine(appdata, file));
-			if (Directory.Exists(root))
+			if (Directory.Exists(root) && Environment.GetEnvironmentVariable("DX_KEEP") == null)
 				Directory.Delete(root, true);
 		}
 

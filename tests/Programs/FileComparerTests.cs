@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using lannevik.Actuator;
@@ -15,14 +16,24 @@ using Engine = lannevik.FileComparing.FileComparer;
 namespace Tests.Programs
 {
 	// F1-F6: FileComparer.exe's window (lannevik.Dialog.FileCompareDialog, 007) and its compare engine.
-	public class FileComparerTests
+	public class FileComparerTests : IDisposable
 	{
 		static FileComparerTests()
 		{
-			new Thread(() => Application.Run()) { IsBackground = true }.Start();
 			Persistence.Initialize();
 			Language.Init("de,en", "de", default(Language.LanguageUsage), (lannevik.Types.Text)null);
 		}
+
+		public void Dispose()
+		{
+			foreach (var dialog in Application.OpenForms.OfType<FileCompareDialog>().ToList())
+				dialog.Dispose();
+			// The dialog makes itself the program's main form; later tests own other forms.
+			Setting.MainForm = null;
+		}
+
+		[DllImport("libc", SetLastError = true)]
+		static extern int mknod(string Path, uint Mode, ulong Dev);
 
 		static object Field(object Obj, string Name)
 		{
@@ -63,8 +74,14 @@ namespace Tests.Programs
 			File.WriteAllText(Path.Combine(Root, Name), Content);
 		}
 
+		// A file that is listed but cannot be opened, even by root: a socket node.
+		static void Unreadable(string Root, string Name)
+		{
+			Assert.Equal(0, mknod(Path.Combine(Root, Name), 0xC000u | 0x1A4u, 0));
+		}
+
 		// Source and compare tree: a missing file, a size and a same-size content difference, a
-		// case difference, equal files, and a sub-folder on both sides.
+		// case difference, two unreadable pairs, equal files, and a sub-folder on both sides.
 		static (string, string) Trees(int Extra = 0)
 		{
 			string s = Folder(), c = Folder();
@@ -98,35 +115,76 @@ namespace Tests.Programs
 		static int Count(string[] Lines, string Key, string Name) => Lines.Count(l => l.StartsWith("FileComparing." + Key) && l.EndsWith(Name));
 
 		[Fact]
-		public void F1_F5StartsWithTheLastPairAndExitStoresIt()
+		public void F1_F5_StartShowsTheLastPairAndExitStoresIt()
 		{
 			var (s, c) = Trees();
 			Persistence.ApplicationOptions.Save(new CompareProject { SourcePath = s, ComparePath = c });
-			var project = Persistence.ApplicationOptions.Load<CompareProject>();
-			var dialog = Open(project.SourcePath, project.ComparePath);
-			Assert.Equal(s, Actuator(dialog).SourcePath);
-			Actuator(dialog).ComparePath = s;
-			dialog.Close();
-			Assert.Equal(s, dialog.ComparePath);
+			string shown = null;
+			// Ticks once the window has settled (it scales itself half a second after it is shown).
+			var timer = new System.Windows.Forms.Timer { Interval = 1500 };
+			var end = DateTime.Now.AddSeconds(20);
+			timer.Tick += (o, e) =>
+			{
+				var dialog = Application.OpenForms.OfType<FileCompareDialog>().FirstOrDefault();
+				if (dialog == null || (Actuator(dialog).ComparePath != c && DateTime.Now < end))
+					return;
+				timer.Stop();
+				shown = Actuator(dialog).SourcePath + "|" + Actuator(dialog).ComparePath;
+				// The user picks another compare folder and ends the program.
+				Actuator(dialog).ComparePath = s;
+				Click(dialog, "MenuFileExit_Click");
+			};
+			timer.Start();
+			Assembly.Load("FileComparer").GetType("FileComparer.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			timer.Dispose();
+
+			Assert.Equal(s + "|" + c, shown);
+			var stored = Persistence.ApplicationOptions.Load<CompareProject>();
+			Assert.Equal(s, stored.SourcePath);
+			Assert.Equal(s, stored.ComparePath);
 		}
 
 		[Fact]
-		public void F2ListsMissingCaseSizeAndMd5Differences()
+		public void F2_ListsEachDifferenceOnce()
 		{
 			var (s, c) = Trees();
+			Unreadable(s, "locked1"); Unreadable(c, "locked1");
+			Unreadable(s, "locked2"); Unreadable(c, "locked2");
 			var dialog = Open(s, c);
 			var lines = Run(dialog);
 			Assert.Equal(1, Count(lines, "MsgMissingCompareFile", "missing.txt"));
 			Assert.Equal(1, Count(lines, "MsgErrSizeMismatch", "size.txt"));
 			Assert.Equal(1, Count(lines, "MsgErrCompareFailed", "md5.txt"));
 			Assert.Equal(1, Count(lines, "MsgCassensitiveMismatch", "Case.txt"));
+			Assert.Equal(1, Count(lines, "MsgErrAccessDenied", "locked1"));
+			Assert.Equal(1, Count(lines, "MsgErrAccessDenied", "locked2"));
 			Assert.Equal(1, Count(lines, "MsgCompare", "equal.txt Ok"));
 			Assert.Equal(0, lines.Count(l => l.Contains("MsgMissingSource")));
 			dialog.Close();
 		}
 
 		[Fact]
-		public void F4CancelEndsTheRunEarly()
+		public void F3_PauseHoldsTheTreeReadAndResumeFinishesTheRun()
+		{
+			var (s, c) = Trees(40);
+			var dialog = Open(s, c);
+			Click(dialog, "MenuFileStart_Click");
+			Click(dialog, "MenuFilePause_Click");
+			Assert.Equal(CommonStatus.Paused, Comparer(dialog).CommonStatus);
+			Pump(() => false, 1000);
+			Assert.Equal(0, Lines(dialog).Count(l => l.EndsWith(" Ok")));
+
+			Click(dialog, "MenuFilePause_Click");
+			Assert.True(Pump(() => Idle(dialog)));
+			var lines = Lines(dialog);
+			Assert.Equal(42, lines.Count(l => l.EndsWith(" Ok")));
+			Assert.Equal(0, lines.Count(l => l.Contains("MsgMissingSource")));
+			Assert.Equal(1, lines.Count(l => l.Contains("MsgMissingCompare")));
+			dialog.Close();
+		}
+
+		[Fact]
+		public void F4_CancelEndsTheRunEarly()
 		{
 			var (s, c) = Trees(40);
 			var dialog = Open(s, c);
@@ -134,11 +192,25 @@ namespace Tests.Programs
 			Click(dialog, "MenuFileCancel_Click");
 			Assert.True(Pump(() => Idle(dialog)));
 			Assert.True(Lines(dialog).Count(l => l.EndsWith(" Ok")) < 41);
+			Assert.True(((ToolStripMenuItem)Field(dialog, "MenuFileStart")).Enabled);
 			dialog.Close();
 		}
 
 		[Fact]
-		public void F6LanguageMenuSetsTheLanguage()
+		public void F4_F5_ClosingDuringARunClosesTheWindowOnceTheRunStops()
+		{
+			var (s, c) = Trees(40);
+			var dialog = Open(s, c);
+			Click(dialog, "MenuFileStart_Click");
+			dialog.Close();
+			Assert.False(dialog.IsDisposed);
+			bool ok = Pump(() => dialog.IsDisposed);
+			if (!ok) throw new Exception("status " + Comparer(dialog).CommonStatus + " enabled " + dialog.Enabled + " lines: " + string.Join(" | ", Lines(dialog).Take(3)) + " ... " + string.Join(" | ", Enumerable.Reverse(Lines(dialog)).Take(3)));
+			Assert.Equal(c, dialog.ComparePath);
+		}
+
+		[Fact]
+		public void F6_LanguageMenuSetsAndStoresTheLanguage()
 		{
 			var (s, c) = Trees();
 			var dialog = Open(s, c);
@@ -147,8 +219,10 @@ namespace Tests.Programs
 			var language = (ToolStripMenuItem)options.DropDownItems["MenuOptionsLanguage"];
 			language.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en").PerformClick();
 			Assert.Equal("en", Language.LanguageId);
-			Assert.NotNull(menu.Items.Cast<ToolStripItem>().Last());
+			Assert.Equal("en", Persistence.ApplicationOptions.Load<Persistence.LanguageInfoRecord>().MainId);
+			Assert.NotNull(menu.Items["MenuHelp"]);
 			dialog.Close();
+			Language.SetLanguage("de");
 		}
 	}
 }

@@ -12,7 +12,8 @@ namespace lannevik.Actuator
         /// Values are bit flags apart from None, and DirectUpDown is 8, so modifier modes can be
         /// combined.
         /// </summary>
-        None = 0, DirectUpDown = 8, AltUpDown = 1, ShiftUpDown = 2, CtrlUpDown = 4
+        None = 0, DirectUpDown = 8, AltUpDown = 1, ShiftUpDown = 2, CtrlUpDown = 4,
+        Always = DirectUpDown | AltUpDown | ShiftUpDown | CtrlUpDown
         }
 
     public delegate void SelectedItemEventHandler(object sender, SelectedItemEventArgs e);
@@ -41,7 +42,10 @@ namespace lannevik.Actuator
         OK = Ok, CANCEL = Cancel, ALL = All, Any = All, AlwaysHide = Ok, Close = Ok, ClickHide = None,
         // Further flags of the form designer (AuditManagerForm.Designer.cs), beyond the button bits.
         Dodgy = 256, StayOnTop = 512, DefaultStyle = 1024, Details = 2048, Failed = 4096, Html = 8192,
-        Advancing = 16384, Retrying = 32768, Downloading = 65536, Export = 131072
+        Advancing = 16384, Retrying = 32768, Downloading = 65536, Export = 131072,
+        // Flags of the report dialogs' designers (ReportsChoice, ReportManagementEdit).
+        Retry = 262144, OK1 = 524288, OK2 = 1048576, OK3 = 2097152, OK4 = 4194304, OK5 = 8388608,
+        OK6 = 16777216, OK7 = 33554432, OK8 = 67108864
         }
 
     public delegate void OkCancelChoosen(OkCancelResults Result);

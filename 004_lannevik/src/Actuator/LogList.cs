@@ -30,7 +30,14 @@ namespace lannevik.Actuator
 			Entry.ListViewIndex = index;
 			if (base.Enabled)
 			{
-				ScrollIntoView(index);
+				try
+				{
+					ScrollIntoView(index);
+				}
+				catch (ArgumentOutOfRangeException)
+				{
+					// Mono's EnsureVisible throws while the list is lower than one row.
+				}
 			}
 			return index;
 		}

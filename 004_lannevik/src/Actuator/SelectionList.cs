@@ -1162,6 +1162,12 @@ namespace lannevik.Actuator
 		[DefaultValue(true)]
 		public bool UpdateOnEnabled {get;set;} = true;
 
+		/// <summary>
+		/// The list's scroll bars (ListView.Scrollable), under the name older designers set.
+		/// </summary>
+		[Browsable(false)]
+		public bool AutoScroll { get { return Scrollable; } set { Scrollable = value; } }
+
 		protected override void OnEnabledChanged(EventArgs e)
 		{
 			base.OnEnabledChanged(e);

@@ -104,6 +104,10 @@ namespace lannevik.Dialog {
 			return ShowDialog(Parent, lannevik.Framework.Language.Translate[TranslationPrefix + "." + Titel], lannevik.Framework.Language.Translate[TranslationPrefix + "." + Text] + NoTranslation, ShowAgainProperty, Style);
 		}
 
+		public static System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form Parent, string TranslationPrefix, string Titel, string Text, string NoTranslation) {
+			return ShowDialog(Parent, TranslationPrefix, Titel, Text, NoTranslation, null, lannevik.Actuator.OkClickStyles.OkCancel);
+		}
+
 		protected override void Dispose(bool disposing) {
 			if(disposing && (components != null)) {
 				components.Dispose();

@@ -10,6 +10,7 @@ namespace lannevik.Framework
      
      public static Threads.Locking Locking = new Threads.Locking(Credits.Name); 
      public static Database.Mongo2x MongoDB = null; 
+     public static Database.Mongo2x DB { get { return MongoDB; } }
 
      public static string ServernameOrIP = "127.0.0.1";      
      public static float     FontSize = 8.25f; 

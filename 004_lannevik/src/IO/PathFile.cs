@@ -110,7 +110,8 @@ namespace lannevik.IO
                 }
                 else
                 {
-                    this.CrudePath = value;
+                    // Separators as Dissect stores them ("/tmp/" from the system becomes "\tmp\").
+                    this.CrudePath = value.Replace('/', '\\');
                 }
             }
         }

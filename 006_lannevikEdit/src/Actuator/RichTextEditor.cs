@@ -46,9 +46,26 @@ namespace lannevik.Edit.Actuator
 		}
 
 		/// <summary>
-		/// The WPF box; null where the runtime has no WPF.
+		/// The box the callers clear and search: the editor itself, which forwards to the WPF box.
 		/// </summary>
-		public RichTextBoxWPF Box { get { return (RichTextBoxWPF)box; } }
+		public RichTextEditor Box { get { return this; } }
+
+		/// <summary>
+		/// Clears the text.
+		/// </summary>
+		public void Clear()
+		{
+			rtf = "";
+			if (box != null) Wpf.Clear(box);
+		}
+
+		/// <summary>
+		/// Index of SearchFor in the text from StartIndex on; -1 when it is not there (or there is no box).
+		/// </summary>
+		public int Find(string SearchFor, int StartIndex, StringComparison StringComparison)
+		{
+			return box == null ? -1 : Wpf.Find(box, SearchFor, StartIndex, StringComparison);
+		}
 
 		/// <summary>
 		/// The text as rtf.
@@ -135,6 +152,8 @@ namespace lannevik.Edit.Actuator
 			public static void SetZoom(object Box, int Zoom) { ((RichTextBoxWPF)Box).Zoom = Zoom; }
 			public static void SetSpellchecker(object Box, bool On) { ((RichTextBoxWPF)Box).RTFwpf.SpellCheck.IsEnabled = On; }
 			public static void Paste(object Box) { ((RichTextBoxWPF)Box).RTFwpf.Paste(); }
+			public static void Clear(object Box) { ((RichTextBoxWPF)Box).Clear(); }
+			public static int Find(object Box, string SearchFor, int StartIndex, StringComparison StringComparison) { return ((RichTextBoxWPF)Box).Find(SearchFor, StartIndex, StringComparison); }
 
 			public static void SetDefaultFont(object Box, Font Font, bool ApplyToText)
 			{

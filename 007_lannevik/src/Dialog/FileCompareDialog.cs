@@ -128,8 +128,10 @@ namespace lannevik.Dialog {
         return;
         }
 
-      // A close was requested while a run was active, so the deferred close is carried out now.
+      // A close was requested while a run was active, so the deferred close is carried out now
+      // (enabled again first: Mono does not close a disabled form).
       if ((Universal.CommonStatus)4353 == fileComparerActuator.FileComparer.CommonStatus) {
+        Enabled = true;
         Close();
         return;
         }

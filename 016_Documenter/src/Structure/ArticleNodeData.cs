@@ -29,9 +29,10 @@ namespace Documenter.Structure
 		/// </summary>
 		private string cache;
 		/// <summary>
-		/// Der Parser ist statisch und wird von allen Artikeln geteilt.
+		/// Der Parser ist statisch und wird von allen Artikeln geteilt. Er hält die WPF-Box und wird
+		/// daher erst beim ersten Gebrauch erzeugt.
 		/// </summary>
-		private static EditXmlParser parser = new EditXmlParser();
+		private static EditXmlParser parser;
 
 		/// <summary>
 		/// Ein leeres RTF-Dokument dient als Ersatz, wenn weder Data noch ein Wert vorhanden ist.
@@ -118,7 +119,7 @@ namespace Documenter.Structure
 				dest.Add(node);
 			}
 			// Die Absätze hängen am Elternknoten und nicht an der Unterüberschrift.
-			dest.AddRange(parser.ParseRichText(RichText, ParentNode));
+			dest.AddRange((parser = parser ?? new EditXmlParser()).ParseRichText(RichText, ParentNode));
 			return dest;
 
 		}

@@ -20,7 +20,7 @@ namespace Documenter.Structure
         private string cache;
         private String empty_rtf = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\nouicompat\\deflang1031{\\fonttbl{\\f0\\fnil\\fcharset0 Calibri;}}\r\n{\\*\\generator Riched20 10.0.17763}\\viewkind4\\uc1 \r\n\\pard\\sa200\\sl276\\slmult1\\f0\\fs22\\lang7\\par\r\n}\r\n";
 
-        static private EditXmlParser parser=new EditXmlParser ();
+        static private EditXmlParser parser; // beim ersten Gebrauch erzeugt: er hält die WPF-Box
 
         public CodeNodeData()
         {
@@ -99,7 +99,7 @@ namespace Documenter.Structure
             }
 
             P = new ContentNode(ParentNode,ContentType.Code);
-            QQ.AddRange(parser.ParseRichText(this.RichText, P, ContentType.Code));
+            QQ.AddRange((parser = parser ?? new EditXmlParser()).ParseRichText(this.RichText, P, ContentType.Code));
             // All parsed paragraphs are merged into the single code node P. Each one is followed
             // by a code snippet with null text and size 11.
             foreach (Paragraph p2 in QQ)

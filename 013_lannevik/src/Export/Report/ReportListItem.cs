@@ -3,6 +3,8 @@ using lannevik.Database;
 
 namespace lannevik.Export.Report
 {
+using Enum = System.Enum;
+
 public class ReportListItem : RecordBase
 {
     public bool     IsInstalledReport ;

@@ -13,7 +13,7 @@ namespace lannevik.Export.Report
 			{
 			InitializeComponent();
 			Language.Paint(this);
-			Scaling.ScaleDialog(this);
+			DialogScaling.ScaleDialog(this);
 			}
 
 		/// <summary>

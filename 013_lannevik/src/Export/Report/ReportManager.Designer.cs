@@ -158,7 +158,7 @@ namespace lannevik.Export.Report
             // comboTextBox_Range
             // 
             this.comboTextBox_Range.AcceptReturn = lannevik.Actuator.AcceptReturnModes.None;
-            this.comboTextBox_Range.AcceptUpDownArrows = lannevik.Actuator.AcceptUpDownModes.Always;
+            this.comboTextBox_Range.AcceptUpDownMode = lannevik.Actuator.AcceptUpDownModes.Always;
             this.comboTextBox_Range.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.comboTextBox_Range.EmptyAllowed = false;

@@ -14,6 +14,8 @@ using lannevik.IO;
 
 namespace lannevik.Export.Report
 	{
+	using Enum = System.Enum;
+
 	public partial class ReportManager : UserControl
 		{
 		/// <summary>

@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using lannevik.Database;
 using lannevik.IO;
-using lannevik.Framework.Handles;
+using static lannevik.Framework.Handles;
 
 namespace lannevik.Export.Report
 {
+using Enum = System.Enum;
+
 public class ReportSelection
 {
     /// <summary>
@@ -50,7 +52,7 @@ public class ReportSelection
         {
             // Database layouts are first downloaded as a blob into a temporary file, named after
             // UsedName with the extension "bul".
-            PathFile tmp_file = new PathFile(SpecialPathes.TmpPath(), DirectoryItemTypes.Storage);
+            PathFile tmp_file = new PathFile(SpecialPathes.TmpPath, DirectoryItemTypes.Storage);
             tmp_file.Name = result.UsedName;
             tmp_file.Ext  = "bul";
             DB.BlobDownload(result.UsedName, tmp_file.PathFilename);

@@ -834,8 +834,9 @@ namespace lannevik.Types.Formats.Epub
                     }
 
                     // The name is taken before the extension is forced to ttf, so FontFileList
-                    // holds the name as the font handler gave it.
-                    if (!FontFileList.Contains(fontfile.Name)) FontFileList.Add(fontfile.Name);
+                    // holds the name as the font handler gave it; the "times" fallback is not
+                    // copied (CopyFonts copies by family), so it stays out of the manifest.
+                    if (pair.Value.FontFilename.IsNotEmpty() && !FontFileList.Contains(fontfile.Name)) FontFileList.Add(fontfile.Name);
 
                     fontfile = new PathFile(fontname.Replace('\\', '/'), DirectoryItemTypes.file);
                     fontfile.Ext = "ttf";

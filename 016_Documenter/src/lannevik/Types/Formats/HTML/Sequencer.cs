@@ -133,7 +133,7 @@ namespace lannevik.Types.Formats.HTML
 				Documenter.Structure.ChapterInfo sub_info = ChapterInfo.NextLevel;
 				foreach (ContentNode sub_paragraph in Paragraph.SubContentNodes) 
 				{
-					if (sub_paragraph.ContentType == ContentType.Chapter && !is_root) 
+					if (sub_paragraph.ContentType == ContentType.Chapter) 
 					{
 						if (this.RecursiveChapters) 
 						{

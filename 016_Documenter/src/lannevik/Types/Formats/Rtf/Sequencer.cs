@@ -18,7 +18,7 @@ namespace lannevik.Types.Formats.Rtf
 		private string richtext;
 		private LinkedList<RichtextBlock> all_blocks;
 		private System.Drawing.FontStyle char_attribs = System.Drawing.FontStyle.Regular;
-		private int font_size;
+		private double font_size;
 		private Text no_text = new Text("0123456789");
 
 		public Sequencer()
@@ -93,7 +93,7 @@ namespace lannevik.Types.Formats.Rtf
 			}
 		}
 
-		private void ParseOnFontSize(string Value, ref int FontSize)
+		private void ParseOnFontSize(string Value, ref double FontSize)
 		{
 			string fontsize_buffer;
 			int font_size;
@@ -106,7 +106,7 @@ namespace lannevik.Types.Formats.Rtf
 			fontsize_buffer = Value.Subtext(3);
 			if (int.TryParse(fontsize_buffer, out font_size))
 			{
-				FontSize = font_size;
+				FontSize = font_size / 2.0; // \fs counts half-points
 			}
 		}
 

@@ -222,9 +222,9 @@ namespace lannevik.Types.Formats.TeX
 			Text Result = new Text();
 			switch ( Paragraph.ContentType )
 				{
-				case ContentType.chapter:
-					// Chapters get level -1 and number "0" in the directory, and sections below
-					// them are collected under this entry.
+				case ContentType.RootDocument:
+					// The root document (the preamble) gets level -1 and number "0" in the
+					// directory, and sections below it are collected under this entry.
 					DirectoryEntry chapter_directory_entry	= new DirectoryEntry( Paragraph.Title, this.filename, "", -1, "0", Paragraph.TopicId );
 					DirectoryItems.Add( chapter_directory_entry );
 					foreach ( ContentNode SubParagraph in Paragraph.SubContentNodes )
@@ -248,10 +248,9 @@ namespace lannevik.Types.Formats.TeX
 							}
 						}
 					break;
+				case ContentType.Chapter:
 				case ContentType.section:
-					// The section title is taken from the first snippet, so a section paragraph
-					// needs at least one snippet.
-					DirectoryEntry section_directory_entry	= new DirectoryEntry( ((lannevik.Edit.Paragraph)Paragraph).Snippets[ 0 ].Value, this.filename, "", ChapterInfo.ChapterLevel, ChapterInfo.ChapterNumber, Paragraph.TopicId );
+					DirectoryEntry section_directory_entry	= new DirectoryEntry( Paragraph.Title, this.filename, "", ChapterInfo.ChapterLevel, ChapterInfo.ChapterNumber, Paragraph.TopicId );
 					DirectoryItems.Add( section_directory_entry );
 					//
 					// Header
@@ -261,7 +260,7 @@ namespace lannevik.Types.Formats.TeX
 					level.ToString();
 					string header_text	= Prepare.PrepareId( document_info.Sequences[ "Header" ], Paragraph, ChapterInfo.Filename, document_info, LinkTypes.label );
 					header_text			= header_text.Replace( "%Level%",	CHAPTER_LEVELS[ ChapterInfo.ChapterLevel ] );
-					header_text			= header_text.Replace( "%Title%",	( (lannevik.Edit.Paragraph)Paragraph ).Snippets[ 0 ].Value );
+					header_text			= header_text.Replace( "%Title%",	Paragraph.Title );
 					Result.Append( header_text );
 					//
 					// Go on..
@@ -269,7 +268,7 @@ namespace lannevik.Types.Formats.TeX
 					Result.Append( document_info.Sequences[ "ParagraphClose" ] );
 					foreach ( ContentNode SubParagraph in Paragraph.SubContentNodes )
 						{
-						if ( SubParagraph.ContentType == ContentType.section )
+						if ( SubParagraph.ContentType == ContentType.section || SubParagraph.ContentType == ContentType.Chapter )
 							{
 							ChapterInfo tmpChapterInfo				= ChapterInfo.NextLevel;
 							if ( this.RecursiveChapters )
@@ -426,6 +425,7 @@ namespace lannevik.Types.Formats.TeX
 									}
 								this.last_snippet	= snippet;
 								break;
+							case SnippetTypes.Code:
 							case SnippetTypes.Break:
 								Result.Append( document_info.Sequences[ "PreformattedBreak" ] );
 								break;
