@@ -108,9 +108,9 @@ namespace Documenter
 			File.Copy( SpecialPathes.AutoPath( "uMakro.tex" ), 
 																	OutProtoFile.DrivePath + "uMakro.tex" );
 
-			// The compiler runs only when TeX output is selected; the pdf copy below runs either
-			// way.
-			if ( ( Vars.settings.Output.OutputTypes & (long) OutputTypes.TEX ) != 0 )
+			// The compiler runs only when "PDF via XeTeX" is selected; the pdf copy below runs
+			// either way.
+			if ( ( Vars.settings.Output.OutputTypes & (long) OutputTypes.TEX2PDF ) != 0 )
 			{
 				int count = 0;
 				do

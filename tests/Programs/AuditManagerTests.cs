@@ -58,6 +58,14 @@ namespace Tests.Programs
 			panel = form.Controls.OfType<AuditManagerPanel>().First();
 		}
 
+		// Mono's WindowsFormsSynchronizationContext posts to the thread that first made it, which in
+		// a test host may be an earlier test's thread: the upload's completion is left to the pool.
+		static void Upload(AuditManagerPanel Panel)
+		{
+			SynchronizationContext.SetSynchronizationContext(null);
+			Panel.GetType().GetMethod("button_Upload_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Panel, new object[] { null, EventArgs.Empty });
+		}
+
 		static string Uploads
 		{
 			get { return Path.Combine(Environment.GetEnvironmentVariable("WEBHOSTS_DIR") ?? "/tmp/webhosts", "uploads"); }
@@ -159,11 +167,10 @@ namespace Tests.Programs
 			var apps = List("selectionList_Application");
 			apps.Selected = apps.Find<AuditManagerPanel.AppItem>("app_name", app);
 			var files = List("selectionList_Logfile");
-			var upload = panel.GetType().GetMethod("button_Upload_Click", BindingFlags.NonPublic | BindingFlags.Instance);
 
 			files.Selected = RowOf("crash.log");
 			AnswerContactDialog("Ann Example, ann@example.org", "after the update");
-			upload.Invoke(panel, new object[] { null, EventArgs.Empty });
+			Upload(panel);
 			var sent = Uploaded("crash@").Single();
 			string text = File.ReadAllText(sent);
 			Assert.Contains("Crash in Main", text);
@@ -174,7 +181,7 @@ namespace Tests.Programs
 
 			files.Selected = RowOf("big.log");
 			AnswerContactDialog("Ann Example, ann@example.org", "");
-			upload.Invoke(panel, new object[] { null, EventArgs.Empty });
+			Upload(panel);
 			var zip = Uploaded("big@").Single();
 			Assert.EndsWith(".zip", zip);
 			using (var archive = ZipFile.OpenRead(zip))

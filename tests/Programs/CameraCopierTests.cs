@@ -12,8 +12,16 @@ using Xunit;
 namespace Tests.Programs
 {
 	// K1-K5: the camera copier's form, driven through its own handlers, with a folder-backed device.
-	public class CameraCopierTests
+	public class CameraCopierTests : IDisposable
 	{
+		// The programs set the shared credential keys; the other tests expect the library's own.
+		readonly (string, string, int) keys = (lannevik.Framework.CreditsBase.MasterKey, lannevik.Framework.CreditsBase.Scramble, lannevik.Framework.CreditsBase.Weli);
+
+		public void Dispose()
+		{
+			(lannevik.Framework.CreditsBase.MasterKey, lannevik.Framework.CreditsBase.Scramble, lannevik.Framework.CreditsBase.Weli) = keys;
+		}
+
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 		static readonly Type vars = typeof(Options).Assembly.GetType("CameraCopier.Structure.Vars");
 		readonly string devices, target;

@@ -73,7 +73,7 @@ namespace Tests.Programs
 			log.Dispose();
 			foreach (string file in data)
 				File.Delete(Path.Combine(appdata, file));
-			if (Directory.Exists(root) && Environment.GetEnvironmentVariable("DX_KEEP") == null)
+			if (Directory.Exists(root))
 				Directory.Delete(root, true);
 		}
 
@@ -112,7 +112,7 @@ namespace Tests.Programs
 			settings.HtmlSettings.HtmlVariation = Variation;
 			Export(Method);
 			string html = string.Join("\n", Directory.GetFiles(root + "html", "*.html").Select(File.ReadAllText));
-			foreach (string text in new[] { ">Einleitung</h1>", ">Details</h2>", ">Anhang</h1>", "Alpha Beta</span></p>", "data:image/png;base64,", "Abbildung 1.1: Bild", "Tabelle 1.1: Werte" })
+			foreach (string text in new[] { ">Einleitung</h1>", ">Details</h2>", ">Anhang</h1>", "Alpha Beta</span></p>", "data:image/png;base64,", "Abbildung 1.1: Bild", "Tabelle 1.1: Werte", "font-size:11pt" })
 				Assert.Contains(text, html);
 		}
 
@@ -148,12 +148,32 @@ namespace Tests.Programs
 		public void D10_TexCompilesToPdfWithoutLogoOrWatermark()
 		{
 			settings.Output.OutputTypes = (long)OutputTypes.TEX;
+			// Code before the first chapter (the preamble), its lines ended as CodeNodeData ends them,
+			// and an article title in the first chapter.
+			var code = new ContentNode(null, ContentType.Code);
+			foreach (string line in new[] { "int a;", "int b;" })
+			{
+				code.Snippets.Add(new Snippet(SnippetTypes.Text, FontStyle.Regular, "Courier New", 10) { Value = line });
+				code.Snippets.Add(new Snippet(SnippetTypes.Code, FontStyle.Regular, null, 11));
+			}
+			project.Insert(0, code);
+			project[1].SubContentNodes.Add(new ContentNode(project[1], ContentType.SubHeader) { Title = "Abschnitt" });
+			// XeTeX alone writes the tex files; XeTeX runs only with "PDF via XeTeX", which ticks both.
+			Export("AsTex");
+			Assert.Empty(Directory.GetFiles(root + "out", "*.pdf"));
+			settings.Output.OutputTypes = (long)(OutputTypes.TEX | OutputTypes.TEX2PDF);
 			Export("AsTex");
 			string compile = root + "compile/";
 			string main = File.ReadAllText(compile + "mainfile.tex");
 			Assert.Contains("\\documentclass", main);
 			Assert.Contains("\\input{1_einleitung}", main);
-			Assert.Contains("\\begin{tabular}{p{40mm}p{30mm}}", File.ReadAllText(compile + "1_einleitung.tex"));
+			string chapter = File.ReadAllText(compile + "1_einleitung.tex");
+			Assert.Contains("\\begin{tabular}{p{40mm}p{30mm}}", chapter);
+			foreach (string header in new[] { "\\chapter{Einleitung}", "\\section{Details}", "\\section{Abschnitt}" })
+				Assert.Contains(header, chapter);
+			string preamble = Directory.GetFiles(compile, "*.tex").Single(file => File.ReadAllText(file).Contains("int a;"));
+			Assert.Contains("\\input{" + Path.GetFileNameWithoutExtension(preamble) + "}", main);
+			Assert.Contains("\\begin{verbatim}\r\nint a;\r\nint b;\r\n", File.ReadAllText(preamble));
 			Assert.True(File.Exists(compile + "uMakro.tex") && File.Exists(compile + "generic.tex"));
 			byte[] pdf = File.ReadAllBytes(Directory.GetFiles(root + "out", "*.pdf").Single());
 			Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
@@ -188,6 +208,9 @@ namespace Tests.Programs
 				XNamespace opf = "http://www.idpf.org/2007/opf";
 				var items = XDocument.Parse(Read("OEBPS/content.opf")).Descendants(opf + "item").Select(i => (string)i.Attribute("href")).ToList();
 				Assert.Contains("content/" + intro.ItemData.TopicId.ToLower() + ".html", items);
+				// Every file the manifest lists is packed (fonts without a file of their own are not).
+				foreach (string item in items)
+					Assert.True(epub.ContainsEntry("OEBPS/" + item), item);
 				Assert.Contains("Anhang", Read("OEBPS/toc.ncx"));
 				var page = XDocument.Parse(Read("OEBPS/content/" + intro.ItemData.TopicId.ToLower() + ".html"));
 				Assert.Contains("Alpha", page.Root.Value);

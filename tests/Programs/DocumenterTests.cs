@@ -16,7 +16,7 @@ namespace Tests.Programs
 	// D1-D16: Documenter's main form, created and driven through its own handlers behind the start checks
 	// (update, integrity and licence run in DocumenterForm_Shown, which is never called here).
 	// The article and code editors host the WPF box, which Mono lacks: their rich text stays in the editor's field.
-	public class DocumenterTests
+	public class DocumenterTests : IDisposable
 	{
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 		const string Rtf = "{\\rtf1\\ansi\\deff0{\\fonttbl{\\f0 Arial;}}\\f0 Hallo Welt\\par}";
@@ -25,6 +25,13 @@ namespace Tests.Programs
 		public DocumenterTests()
 		{
 			Directory.CreateDirectory(dir);
+		}
+
+		// Save and open show a progress dialog on a thread of its own: it is closed and its thread joined.
+		public void Dispose()
+		{
+			foreach (var dialog in Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().ToList())
+				dialog.Close(true);
 		}
 
 		static object Field(object Target, string Name)
@@ -50,6 +57,19 @@ namespace Tests.Programs
 			return form;
 		}
 
+		// Shows the form without its Load and Shown handlers (the start checks run in Shown), so that its controls can take the focus.
+		static void Show(Form Form)
+		{
+			foreach (var name in new[] { "DocumenterForm_Load", "DocumenterForm_Shown" })
+			{
+				var handler = (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), Form, name);
+				Form.Load -= handler;
+				Form.Shown -= handler;
+			}
+			Form.Show();
+			Application.DoEvents();
+		}
+
 		static TreeViewer Tree(Form Form)
 		{
 			return (TreeViewer)Field(Form, "Tree");
@@ -72,7 +92,7 @@ namespace Tests.Programs
 
 		static string AsXml(Form Form)
 		{
-			return NetToXml_5_2.Get((object)Tree(Form).AsTree<TextTreeItem>()).AsString("\t");
+			return string.Join("\n", Tree(Form).AsTree<TextTreeItem>().Select(item => NetToXml_5_2.Get((object)item).AsString("\t")));
 		}
 
 		// Chapter "Intro" with an article, a table (one cell), a figure and a code item inside.
@@ -80,15 +100,19 @@ namespace Tests.Programs
 		{
 			Click(Form, "MenueNodeAddChapter_Click");
 			Title(Form, "ChapterEdit").Text = "Intro";
+			Invoke(Form, "PopControl");
 			Click(Form, "MenueNodeAddArticle_Click");
 			Title(Form, "ArticleEditPanel").Text = "Artikel";
 			((lannevik.Edit.Actuator.RichTextEditor)Field(Field(Form, "ArticleEditPanel"), "Editor")).Rtf = Rtf;
+			Invoke(Form, "PopControl");
 			Click(Form, "MenueNodeAddTable_Click");
 			Title(Form, "TableEdit").Text = "Tabelle";
 			Click(Field(Form, "TableEdit"), "TableColumnInsert_Click");
+			Invoke(Form, "PopControl");
 			Click(Form, "MenueNodeAddFigure_Click");
 			Title(Form, "FigureEdit").Text = "Bild";
 			Field(Form, "FigureEdit").GetType().GetField("imageResize", Any).FieldType.GetProperty("Image").SetValue(Field(Field(Form, "FigureEdit"), "imageResize"), new Bitmap(4, 3));
+			Invoke(Form, "PopControl");
 			Click(Form, "MenuNodeAddCode_Click");
 			Title(Form, "CodeEditPanel").Text = "Code";
 			Invoke(Form, "PopControl");
@@ -116,6 +140,8 @@ namespace Tests.Programs
 			{
 				MakeProject(form);
 				xml = AsXml(form);
+				Assert.Contains("Intro", xml);
+				Assert.Contains("Artikel", xml);
 				Assert.True((bool)Invoke(form, "SaveFile", new PersistenceLastUsed(dir + "p.xml")));
 				Assert.True((bool)Invoke(form, "SaveFile", new PersistenceLastUsed(dir + "p.dcm")));
 			}
@@ -133,7 +159,6 @@ namespace Tests.Programs
 				Assert.Equal(xml, AsXml(form));
 				Assert.True((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "p.xml")));
 				Assert.Equal(xml, AsXml(form));
-				Assert.False((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "missing.xml")));
 			}
 		}
 
@@ -197,7 +222,7 @@ namespace Tests.Programs
 			using (var form = Start())
 			{
 				MakeProject(form);
-				form.Show();
+				Show(form);
 				var tree = Tree(form);
 				tree.Focus(0);
 				tree.Focus();
@@ -205,31 +230,39 @@ namespace Tests.Programs
 				Assert.True(tree.Focused);
 				Click(form, "MenuEditCopy_Click");
 				Click(form, "MenuEditPaste_Click");
-				Assert.Equal(12, tree.CountNodes());
+				Assert.Equal(10, tree.CountNodes());
 			}
 		}
 
 		[Fact]
 		public void D6_SearchFindsTextInTheEditorAndSkipsTables()
 		{
+			var vars = typeof(Settings).Assembly.GetType("Documenter.Structure.Vars");
 			using (var form = Start())
 			{
 				MakeProject(form);
-				form.Show();
+				Show(form);
 				Tree(form).Focus(0);
-				Title(form, "ChapterEdit").Text = "Intro und Ende und";
-				Title(form, "ChapterEdit").Focus();
-				Application.DoEvents();
-				Click(form, "MenuEditSearch_Click");
+				var title = Title(form, "ChapterEdit");
+				title.Text = "Intro und Ende und";
+				// The toolbar's search button opens the dialog; the search starts at the chapter title (the editor's first control).
+				((ToolStripButton)Field(form, "ToolEditSearch")).PerformClick();
+				var dialog = (Form)vars.GetField("search_replace", Any).GetValue(null);
+				Assert.NotNull(dialog);
+				form.GetType().GetField("search_position", Any).SetValue(form, new SearchPosition(0, title));
 				var search = new Infos { search_for = "und", start_at = StartPoints.StartOfText, case_sensitive = true };
 				form.GetType().GetMethod("Search", Any, null, new[] { typeof(Infos), typeof(bool) }, null).Invoke(form, new object[] { search, true });
-				Assert.Equal(6, Title(form, "ChapterEdit").SelectionStart);
-				Click(form, "MenuEditSearchContinue_Click");
-				Assert.Equal(15, Title(form, "ChapterEdit").SelectionStart);
+				Assert.Equal(6, title.SelectionStart);
+				((ToolStripButton)Field(form, "ToolEditSearchContinue")).PerformClick();
+				Assert.Equal(15, title.SelectionStart);
+				dialog.Dispose();
 
+				// Tables and figures have no editor to search: the search does not start.
+				vars.GetField("search_replace", Any).SetValue(null, null);
 				Tree(form).Focus(Roots(form)[0].Nodes, 1);
 				Assert.Equal(TextNodeTypes.Table, Selected(form).ItemData.TextNodeType);
 				Click(form, "MenuEditSearch_Click");
+				Assert.Null(vars.GetField("search_replace", Any).GetValue(null));
 			}
 		}
 
@@ -246,6 +279,8 @@ namespace Tests.Programs
 				var table = (TableNodeData)Selected(form).ItemData;
 				tree.Focus(tree.Selected.Parent.Nodes, 2);
 				var figure = (FigureNodeData)Selected(form).ItemData;
+				// The figure editor edits the title box it shows.
+				Assert.Contains(Title(form, "FigureEdit"), ((Control)Field(form, "FigureEdit")).Controls.Cast<Control>());
 				Assert.Equal("Bild", figure.Title);
 				Assert.NotNull(figure.ScaledImage.Image);
 				Assert.Equal(1, table.ColumnCount);

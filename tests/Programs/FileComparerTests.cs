@@ -24,8 +24,12 @@ namespace Tests.Programs
 			Language.Init("de,en", "de", default(Language.LanguageUsage), (lannevik.Types.Text)null);
 		}
 
+		// The programs set the shared credential keys; the other tests expect the library's own.
+		readonly (string, string, int) keys = (lannevik.Framework.CreditsBase.MasterKey, lannevik.Framework.CreditsBase.Scramble, lannevik.Framework.CreditsBase.Weli);
+
 		public void Dispose()
 		{
+			(lannevik.Framework.CreditsBase.MasterKey, lannevik.Framework.CreditsBase.Scramble, lannevik.Framework.CreditsBase.Weli) = keys;
 			foreach (var dialog in Application.OpenForms.OfType<FileCompareDialog>().ToList())
 				dialog.Dispose();
 			// The dialog makes itself the program's main form; later tests own other forms.
@@ -222,6 +226,8 @@ namespace Tests.Programs
 			Assert.Equal("en", Persistence.ApplicationOptions.Load<Persistence.LanguageInfoRecord>().MainId);
 			Assert.NotNull(menu.Items["MenuHelp"]);
 			dialog.Close();
+			// The other tests expect the program's own language.
+			Persistence.ApplicationOptions.Save(new Persistence.LanguageInfoRecord("de", ""));
 			Language.SetLanguage("de");
 		}
 	}

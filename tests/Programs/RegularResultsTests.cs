@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -7,8 +8,16 @@ using Xunit;
 namespace Tests.Programs
 {
 	// R1-R4: the regular-expression tester's form, driven through its own handlers.
-	public class RegularResultsTests
+	public class RegularResultsTests : IDisposable
 	{
+		// The programs set the shared credential keys; the other tests expect the library's own.
+		readonly (string, string, int) keys = (lannevik.Framework.CreditsBase.MasterKey, lannevik.Framework.CreditsBase.Scramble, lannevik.Framework.CreditsBase.Weli);
+
+		public void Dispose()
+		{
+			(lannevik.Framework.CreditsBase.MasterKey, lannevik.Framework.CreditsBase.Scramble, lannevik.Framework.CreditsBase.Weli) = keys;
+		}
+
 		static object Field(object Target, string Name)
 		{
 			return Target.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Target);

@@ -13,7 +13,9 @@ namespace lannevik.Transform
 		Normal=Standard,
 		/// <summary>a node's "type" attribute decides the class that is made</summary>
 		UseStoredType=1,
-		IgnoreFormat=2,
-		V402=4
+		/// <summary>Documenter reads its projects (and V4.02 files) in these modes: items of a base-typed
+		/// field (TextTreeItem.ItemData) come back as their stored classes.</summary>
+		IgnoreFormat=2|UseStoredType,
+		V402=4|UseStoredType
 	}
 }
