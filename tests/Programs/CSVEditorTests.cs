@@ -11,8 +11,8 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// C2-C4, C9, C17, C21: the table editor's main form, driven through its own handlers behind the
-	// licence check (the form is shown without its Shown handler, so OnShownEvent does not run).
+	// C2-C6, C9-C21: the table editor's main form, driven through its own handlers behind the
+	// licence check (the form is created and loaded, never shown, so OnShownEvent does not run).
 	// Modal dialogs are answered from a timer, as a user would answer them.
 	public class CSVEditorTests
 	{
@@ -61,8 +61,15 @@ namespace Tests.Programs
 						else Ok(form);
 					}
 					catch (ObjectDisposedException) { }
+					catch (Exception ex)
+					{
+						// A failed answer closes its dialog, so no dialog outlives the test.
+						error = error ?? ex;
+						if (!form.IsDisposed) form.DialogResult = DialogResult.Abort;
+					}
 				}
 			}
+			Exception error;
 
 			public object Field(string Name, object Target = null)
 			{
@@ -85,8 +92,9 @@ namespace Tests.Programs
 			public void Menu(string Handler, params Action<Form>[] Answers)
 			{
 				foreach (var answer in Answers) this.Answers.Enqueue(answer);
-				Call(Handler);
-				this.Answers.Clear();
+				try { Call(Handler); }
+				finally { this.Answers.Clear(); }
+				if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
 			}
 
 			public string Write(string Name, string Text)
@@ -115,8 +123,19 @@ namespace Tests.Programs
 				Application.DoEvents();
 				Lines.SetCurrentCell(Row, Col);
 				Lines.SetSelectedArea(Row, Col, Rows, Cols);
+				Focus(Lines.DGV);
 				Application.DoEvents();
 			}
+
+			// Without a window manager under Xvfb no window is activated, so Focus() is ignored; the
+			// focus is given to the grid as a user's click gives it.
+			public static void Focus(Control Control)
+			{
+				typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI")
+					.GetMethod("SetFocus", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, new object[] { Control.Handle });
+			}
+
+			public bool Marked(int Row) => ((RowTag)Lines.GetRow(Row).Tag).is_marked;
 
 			public void Dispose()
 			{
@@ -134,7 +153,6 @@ namespace Tests.Programs
 			Body();
 		}
 
-
 		// Answers of the dialogs
 		// Clicks the dialog's own OK (an OkCancel control's item or a button), else closes it with OK.
 		static Action<Form> Ok => f => Click(f, "Ok", DialogResult.OK);
@@ -147,6 +165,7 @@ namespace Tests.Programs
 			else if (button != null) button.PerformClick();
 			if (!f.IsDisposed && f.Visible) f.DialogResult = Else;
 		}
+		static Action<Form> Cancel => f => Click(f, "Cancel", DialogResult.Cancel);
 
 		static IEnumerable<Control> All(Control Parent)
 		{
@@ -197,7 +216,6 @@ namespace Tests.Programs
 				}
 			});
 		}
-
 		// A dBase III file with character fields.
 		static void WriteDbf(string PathFilename, string[] Names, int[] Widths, string[][] Rows)
 		{
@@ -223,6 +241,19 @@ namespace Tests.Programs
 			}
 		}
 
+		static void WriteSqlite(string PathFilename)
+		{
+			using (var cn = new System.Data.SQLite.SQLiteConnection("Data Source=" + PathFilename))
+			{
+				cn.Open();
+				using (var cmd = cn.CreateCommand())
+				{
+					cmd.CommandText = "CREATE TABLE people (Name TEXT, City TEXT); INSERT INTO people VALUES ('Anna', 'Oslo'), ('Carl', 'Tromsø, north');";
+					cmd.ExecuteNonQuery();
+				}
+			}
+		}
+
 		[Fact]
 		public void C2_NewDocumentIsOneEmptyCell()
 		{
@@ -235,6 +266,31 @@ namespace Tests.Programs
 					Assert.Equal(1, ed.Lines.ColumnCount);
 					Assert.Equal("", ed.Lines.GetCell(0, 0) ?? "");
 					Assert.Equal("", ((PersistenceLastUsed)ed.Globals("current_using_data")).PathFilename);
+				}
+			});
+		}
+
+		[Fact]
+		public void C3_OpenSqliteTableAndDbaseFile()
+		{
+			Sta(() =>
+			{
+				using (var ed = new Editor())
+				{
+					var db = ed.Dir + "people.sqlite";
+					WriteSqlite(db);
+					ed.Menu("MenuFileOpen_Click", FileName(db), Ok);
+					Assert.Equal(new[] { "Name", "City" }, ed.Headers());
+					Assert.Equal(new[] { "Carl", "Tromsø, north" }, ed.Table()[1]);
+					Assert.Equal(lannevik.IO.File.FileTypes.SQLite3, ((PersistenceLastUsed)ed.Globals("current_using_data")).FileType);
+
+					var dbf = ed.Dir + "people.dbf";
+					WriteDbf(dbf, new[] { "NAME", "CITY" }, new[] { 10, 20 }, new[] { new[] { "Anna", "Oslo" }, new[] { "Bert", "Bergen" } });
+					ed.Menu("MenuFileOpen_Click", FileName(dbf), Ok);
+					Assert.Equal(new[] { "NAME", "CITY" }, ed.Headers());
+					Assert.Equal(new[] { "Bert", "Bergen" }, ed.Table()[1].Select(c => c.Trim()).ToArray());
+					Assert.Equal(lannevik.IO.File.FileTypes.DBase3, ((PersistenceLastUsed)ed.Globals("current_using_data")).FileType);
+					Assert.DoesNotContain(ed.Seen, d => d.StartsWith("InfoDialog"));
 				}
 			});
 		}
@@ -256,6 +312,50 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void C5_ReopenAndHistory()
+		{
+			Sta(() =>
+			{
+				using (var ed = OpenCsv())
+				{
+					var file = ed.Dir + "people.csv";
+					ed.Menu("MenuFileNew_Click");
+					ed.Menu("MenuFileReopen_Click", Ok);
+					Assert.Equal("Anna", ed.Lines.GetCell(0, 0));
+					Assert.Equal(file, Persistence.Data.LastUsedList[0].PathFilename);
+
+					ed.Menu("MenuFileNew_Click");
+					var item = new ToolStripMenuItem { Tag = Persistence.Data.LastUsedList[0] };
+					ed.Answers.Enqueue(Ok);
+					ed.Call("MenuFileUsedSelected_Click", item, EventArgs.Empty);
+					Assert.Equal(3, ed.Lines.RowCount);
+					Assert.Equal("Carl", ed.Lines.GetCell(2, 0));
+				}
+			});
+		}
+
+		[Fact]
+		public void C6_SaveCsvReadsBackTheSame()
+		{
+			Sta(() =>
+			{
+				using (var ed = OpenCsv())
+				{
+					var file = ed.Dir + "people.csv";
+					ed.Lines.SetCell(0, 1, "Oslo; centre", false);
+					ed.Menu("MenuFileSave_Click", Ok);
+					Assert.Contains("Oslo; centre", File.ReadAllText(file));
+					Assert.Contains("#\"Bert\";", File.ReadAllText(file));
+					var saved = ed.Table();
+					ed.Menu("MenuFileNew_Click");
+					ed.Menu("MenuFileReopen_Click", Ok);
+					Assert.Equal(saved, ed.Table());
+					Assert.True(((RowTag)ed.Lines.GetRow(1).Tag).is_comment);
+				}
+			});
+		}
+
+		[Fact]
 		public void C9_ExportVcardOneFilePerRow()
 		{
 			Sta(() =>
@@ -266,6 +366,38 @@ namespace Tests.Programs
 					var cards = Directory.GetFiles(ed.Dir, "*.vcf");
 					Assert.Equal(2, cards.Length);
 					Assert.Contains(cards, c => File.ReadAllText(c).Contains("Dahl"));
+				}
+			});
+		}
+
+		[Fact]
+		public void C15_CommentRowSavedWithCommentChar()
+		{
+			Sta(() =>
+			{
+				using (var ed = OpenCsv())
+				{
+					ed.Select(0, 0);
+					ed.Menu("MenuEditCommentOnOff_Click");
+					Assert.True(((RowTag)ed.Lines.GetRow(0).Tag).is_comment);
+					ed.Menu("MenuFileSave_Click", Ok);
+					Assert.StartsWith("#", File.ReadLines(ed.Dir + "people.csv").ElementAt(1));
+				}
+			});
+		}
+
+		[Fact]
+		public void C16_DeleteKeyClearsSelectedCells()
+		{
+			Sta(() =>
+			{
+				using (var ed = OpenCsv())
+				{
+					ed.Select(0, 0, 2, 2);
+					ed.Menu("MenuEditCellDelete_Click");
+					Assert.Equal(new[] { "", "", "says \"hi\", then" }, ed.Table()[0]);
+					Assert.Equal("", ed.Lines.GetCell(1, 1) ?? "");
+					Assert.Equal("Carl", ed.Lines.GetCell(2, 0));
 				}
 			});
 		}
@@ -285,6 +417,20 @@ namespace Tests.Programs
 					ed.Menu("MenuSearchNext_Click");
 					Assert.Equal(1, ed.Lines.GetCurrentRowIndex());
 					Assert.Equal(0, ed.Lines.GetCurrentColumnIndex());
+				}
+			});
+		}
+
+		[Fact]
+		public void C18_SortDescending()
+		{
+			Sta(() =>
+			{
+				using (var ed = OpenCsv())
+				{
+					ed.Select(0, 0);
+					ed.Menu("MenueActionSort_Click", Pick(0), Pick(1));
+					Assert.Equal(new[] { "Carl", "Bert", "Anna" }, ed.Column(0));
 				}
 			});
 		}

@@ -32,6 +32,8 @@ namespace Tests.Programs
 		{
 			foreach (var dialog in Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().ToList())
 				dialog.Close(true);
+			// The main window makes itself the program's main form; later tests own other forms.
+			Setting.MainForm = null;
 		}
 
 		static object Field(object Target, string Name)
