@@ -25,7 +25,7 @@ namespace Tests.Library
 			// The first-run pages go where an installed program finds them; the test host's own
 			// folder is the SDK's.
 			foreach (string name in new[] { "firstrun.html", "firstrun.rtf" })
-				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), Path.Combine(lannevik.IO.SpecialPathes.CommonAppDataLannevikAppNamePath, name), true);
+				File.Copy(Path.Combine(Path.GetDirectoryName(typeof(FrameTests).Assembly.Location), name), Path.Combine(lannevik.IO.SpecialPathes.CommonAppDataLannevikAppNamePath, name), true);
 		}
 
 		/// <summary>

@@ -205,7 +205,7 @@ namespace Tests.Programs
 			// The whole start with that command line, in a process of its own (a log database, which
 			// is sent without asking for contact info).
 			File.WriteAllText(Path.Combine(logs, "events.sqlite"), "SQLite format 3");
-			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditManager.exe") + "\" " + app + " \"" + SpecialPathes.DocumentsLannevikPath + app + "\\Logs\\events.sqlite\"") { UseShellExecute = false };
+			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Path.GetDirectoryName(typeof(AuditManagerTests).Assembly.Location), "AuditManager.exe") + "\" " + app + " \"" + SpecialPathes.DocumentsLannevikPath + app + "\\Logs\\events.sqlite\"") { UseShellExecute = false };
 			using (var process = Process.Start(start))
 			{
 				try

@@ -14,7 +14,7 @@ namespace Tests.Programs
 	// C2-C6, C9-C21: the table editor's main form, driven through its own handlers behind the
 	// licence check (the form is created and loaded, never shown, so OnShownEvent does not run).
 	// Modal dialogs are answered from a timer, as a user would answer them.
-	public class CSVEditorTests
+	public partial class CSVEditorTests
 	{
 		public const string Csv = "#;Name[90];City[80];Note[100]\r\n"
 			+ "Anna;Oslo;\"says \"\"hi\"\", then\"\r\n"

@@ -19,7 +19,7 @@ namespace Tests.Programs
 	{
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 		static readonly Assembly app = typeof(Settings).Assembly;
-		static readonly string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../stubs")) + "/";
+		static readonly string stubs = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(DocumenterExportTests).Assembly.Location), "../../../stubs")) + "/";
 		static readonly string appdata = lannevik.IO.SpecialPathes.CommonAppDataLannevikAppNamePath.Replace('\\', '/');
 		static readonly string[] data = { "phrases.sqlite", "layout.css", "html.css", "documenter.css", "chm.css", "dynamic.css", "epub.css", "document.tex", "uMakro.tex" };
 		readonly string root = Path.Combine(Path.GetTempPath(), "DX-" + Guid.NewGuid().ToString("N")) + "/";
@@ -47,7 +47,7 @@ namespace Tests.Programs
 			options.ExePathes.HHW = stubs + "HtmlHelpWorkshop/hhc";
 			Directory.CreateDirectory(root + "out");
 			// The installed program's data folder, where SpecialPathes.AutoPath looks first.
-			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => data.Contains(Path.GetFileName(f))))
+			foreach (string file in Directory.GetFiles(Path.GetDirectoryName(typeof(DocumenterExportTests).Assembly.Location)).Where(f => data.Contains(Path.GetFileName(f))))
 				File.Copy(file, Path.Combine(appdata, Path.GetFileName(file)), true);
 
 			intro = Item(TextNodeTypes.Chapter, "Einleitung");

@@ -82,7 +82,7 @@ namespace Tests.Programs
 		public void P1_MonoServiceStartsOnFirstFreePortAndStopsOnSignal()
 		{
 			int expected = Discover.GetFreePortNumber(Firm.PUBLISHER_PORTS);
-			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PublisherService.exe");
+			string exe = Path.Combine(Path.GetDirectoryName(typeof(PublisherServiceTests).Assembly.Location), "PublisherService.exe");
 			string lockFile = Path.Combine(Path.GetTempPath(), "PublisherService" + Guid.NewGuid().ToString("N") + ".lock");
 			var service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " -d:" + Path.GetDirectoryName(exe) + " " + exe) { UseShellExecute = false });
 			try
