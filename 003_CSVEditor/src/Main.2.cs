@@ -613,7 +613,7 @@ namespace CSVEditor
             // columns only. With ExceptOne the first match in grid order is skipped.
             var IsFirst = true;
             var SelectedRow = globals.Lines.GetRow(row);
-            for (var i = 0; i < globals.Lines.RowCount - 1; i++)
+            for (var i = 0; i < globals.Lines.RowCount; i++)
             {
                 DataGridViewRow Row = globals.Lines.GetRow(i);
                 if (RowValuesComparerAscending(Row, SelectedRow) == 0)

@@ -184,16 +184,15 @@ namespace CSVEditor{
 
 #region build demo data
 			names=new List<string>();
-			// Mapping is indexed by grid column position here, so it needs at least as many
-			// entries as the grid has columns.
-			for(x=0; x<globals.Lines.DGV.ColumnCount; x++){
+			// One preview column per mapping entry, as the file is written.
+			for(x=0; x<Mapping.Count; x++){
 				names.Add( globals.Lines.GetColumnHeader( Mapping[x].LeftInfo.Id ) );
 			}
 			// The encoding dialog previews at most the first 20 rows. A comment row shows with "#"
 			// before its first cell, whatever comment character is chosen.
 			for(y=0;y<20 && y<RowColle.Count; y++){
 				text=new List<string>();
-				for(x=0; x<ColumnColle.Count; x++){
+				for(x=0; x<Mapping.Count; x++){
 					text.Add( globals.Lines.GetCell(y,Mapping[x].LeftInfo.Id) );
 				}
 				if( ((RowTag)globals.Lines.DGV.Rows[y].Tag).is_comment ){

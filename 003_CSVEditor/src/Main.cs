@@ -439,9 +439,8 @@ namespace CSVEditor
 			List<string[]> list = globals.Lines.ToList (RowsToHandle);
 			foreach (string[] row_values in list)
 			{
-				// The array is sized to the source row, so the mapping must not have more entries
-				// than the row has values.
-				string[]data = new string[row_values.Length];
+				// One value per target column of the mapping.
+				string[]data = new string[Mapping.Count];
 				for (i = 0; i < Mapping.Count; i++) {
 					// The left side of the mapping gives the index of the source column.
 					data[i] = row_values [Mapping[i].LeftInfo.Id];

@@ -227,6 +227,7 @@ namespace Tests.Library
 				var grid = Grid(form, 3, 2);
 				grid.SetCell(0, 1, "a-b", false);
 				grid.SetCell(2, 1, "A-A", false);
+				grid.ClearUndoList();
 				var sr = grid.SearchAndReplace;
 				var info = new Infos { search_for = "a", replace_with = "x", start_at = StartPoints.Top, first_call = true };
 
@@ -261,6 +262,7 @@ namespace Tests.Library
 			{
 				var grid = Grid(form, 3, 2);
 				grid.SetCell(1, 1, "find me", false);
+				grid.ClearUndoList();
 				// MenuSearchReplace_Click
 				grid.SearchAndReplace.Display(Persistence.Data, new SmartTextCollection(), new SmartTextCollection());
 				var dialog = Application.OpenForms.OfType<lannevik.Dialog.SearchAndReplace>().Single();

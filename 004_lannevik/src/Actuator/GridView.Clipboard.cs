@@ -54,7 +54,8 @@ namespace lannevik.Actuator
 
         /// <summary>
         /// Writes the clipboard block into the grid from the current cell on, as far as the grid
-        /// reaches (one undo step). Inserted tells that the callers made the room for it just before.
+        /// reaches. Inserted: the callers made the room for it just before, and the paste joins
+        /// that insertion's undo step (one Undo takes back both).
         /// </summary>
         public void PasteCells(string ClipText, bool Inserted)
             {
@@ -67,7 +68,7 @@ namespace lannevik.Actuator
             columns = System.Math.Min(columns, DGV.Columns.Count - column);
             if (rows < 1 || columns < 1)
                 return;
-            StoreAreaData(row, column, rows, columns, false);
+            StoreAreaData(row, column, rows, columns, Inserted);
             List<string[]> block = SplitBlock(ClipText);
             for (int r = 0; r < rows; r++)
                 for (int c = 0; c < columns && c < block[r].Length; c++)

@@ -4,9 +4,10 @@ namespace lannevik.Actuator
     {
     /// <summary>
     /// Table grid of the CSV dialogs and the editor. Every member works on DGV: the grid it wraps
-    /// (editor), or the control itself (dialogs, EditList). The edits' trailing StoreUndo puts the
-    /// change on the undo list; IsUndoAction stops any recording (set while Undo replays, and by
-    /// the dialogs, which store no undo).
+    /// (editor), or the control itself (dialogs, EditList). Every edit is put on the undo list; its
+    /// trailing Chained joins it to the step stored just before (false begins a step of its own).
+    /// IsUndoAction stops any recording (set while Undo replays, and by the dialogs, which store no
+    /// undo).
     /// </summary>
     public partial class GridView : DataGridView
         {
@@ -19,7 +20,7 @@ namespace lannevik.Actuator
             {
             if (StoreUndo && !IsUndoAction)
                 {
-                RemoveRows(0, DGV.Rows.Count, true);
+                RemoveRows(0, DGV.Rows.Count, false);
                 RemoveColumns(0, DGV.Columns.Count, true);
                 return;
                 }
@@ -30,7 +31,7 @@ namespace lannevik.Actuator
         /// <summary>
         /// Appends Count text columns, headed with their numbers from 1.
         /// </summary>
-        public void AddColumns(int Count, bool StoreUndo)
+        public void AddColumns(int Count, bool Chained)
             {
             int first = DGV.Columns.Count;
             for (int i = 0; i < Count; i++)
@@ -39,16 +40,16 @@ namespace lannevik.Actuator
                 DGV.Columns.Add("Column" + number, number.ToString());
                 DGV.Columns[DGV.Columns.Count - 1].SortMode = DataGridViewColumnSortMode.NotSortable;
                 }
-            if (StoreUndo && Count > 0) Record(new GridViewUndoItem(GridViewUndoTypes.NewColumn, first, Count), step_open);
+            if (Count > 0) Record(new GridViewUndoItem(GridViewUndoTypes.NewColumn, first, Count), Chained);
             }
 
-        public void AddRows(int Count, bool StoreUndo)
+        public void AddRows(int Count, bool Chained)
             {
             if (Count > 0 && DGV.Columns.Count > 0)
                 {
                 int first = DGV.Rows.Count;
                 DGV.Rows.Add(Count);
-                if (StoreUndo) Record(new GridViewUndoItem(GridViewUndoTypes.NewRow, first, Count), step_open);
+                Record(new GridViewUndoItem(GridViewUndoTypes.NewRow, first, Count), Chained);
                 }
             }
 
@@ -62,9 +63,9 @@ namespace lannevik.Actuator
             DGV.Columns[Column].HeaderText = Text;
             }
 
-        public void SetCell(int Row, int Column, string Value, bool StoreUndo)
+        public void SetCell(int Row, int Column, string Value, bool Chained)
             {
-            if (StoreUndo) StoreAreaData(Row, Column, 1, 1, step_open);
+            StoreAreaData(Row, Column, 1, 1, Chained);
             DGV.Rows[Row].Cells[Column].Value = Value;
             }
         }

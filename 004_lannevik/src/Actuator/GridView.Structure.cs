@@ -103,7 +103,7 @@ namespace lannevik.Actuator
         /// <summary>
         /// Inserts Count empty columns before column At (At = ColumnCount appends).
         /// </summary>
-        public void InsertColumns(int At, int Count, bool StoreUndo)
+        public void InsertColumns(int At, int Count, bool Chained)
             {
             for (int i = 0; i < Count; i++)
                 {
@@ -112,13 +112,13 @@ namespace lannevik.Actuator
                 column.SortMode = DataGridViewColumnSortMode.NotSortable;
                 DGV.Columns.Insert(At + i, column);
                 }
-            if (StoreUndo && Count > 0) Record(new GridViewUndoItem(GridViewUndoTypes.NewColumn, At, Count), step_open);
+            if (Count > 0) Record(new GridViewUndoItem(GridViewUndoTypes.NewColumn, At, Count), Chained);
             }
 
         /// <summary>
         /// Inserts Count empty rows before row At (At = RowCount appends).
         /// </summary>
-        public void InsertRows(int At, int Count, bool StoreUndo)
+        public void InsertRows(int At, int Count, bool Chained)
             {
             if (Count < 1 || DGV.Columns.Count == 0)
                 return;
@@ -126,15 +126,15 @@ namespace lannevik.Actuator
                 DGV.Rows.Add(Count);
             else
                 DGV.Rows.Insert(At, Count);
-            if (StoreUndo) Record(new GridViewUndoItem(GridViewUndoTypes.NewRow, At, Count), step_open);
+            Record(new GridViewUndoItem(GridViewUndoTypes.NewRow, At, Count), Chained);
             }
 
-        public void RemoveColumns(int At, int Count, bool StoreUndo)
+        public void RemoveColumns(int At, int Count, bool Chained)
             {
             if (Count < 1)
                 return;
             GridViewUndoItem item = new GridViewUndoItem(GridViewUndoTypes.RemoveColumns, At, Count);
-            if (StoreUndo)
+            if (!IsUndoAction)
                 {
                 item.Values = new object[DGV.Rows.Count, Count];
                 item.ColumnList = new List<DataGridViewColumn>();
@@ -145,30 +145,30 @@ namespace lannevik.Actuator
                     }
                 }
             for (int c = 0; c < Count; c++) DGV.Columns.RemoveAt(At);
-            if (StoreUndo) Record(item, step_open);
+            Record(item, Chained);
             }
 
-        public void RemoveRows(int At, int Count, bool StoreUndo)
+        public void RemoveRows(int At, int Count, bool Chained)
             {
             if (Count < 1)
                 return;
             GridViewUndoItem item = new GridViewUndoItem(GridViewUndoTypes.RemoveRows, At, Count);
-            if (StoreUndo)
+            if (!IsUndoAction)
                 {
                 item.RowList = new List<DataGridViewRow>();
                 for (int r = 0; r < Count; r++) item.RowList.Add(CloneRow(DGV.Rows[At + r]));
                 }
             for (int r = 0; r < Count; r++) DGV.Rows.RemoveAt(At);
-            if (StoreUndo) Record(item, step_open);
+            Record(item, Chained);
             }
 
         /// <summary>
         /// As RemoveRows; with KeepCursor the cursor goes to the row that took the place of the
         /// first removed one (or the last row).
         /// </summary>
-        public void RemoveRows(int At, int Count, bool StoreUndo, bool KeepCursor)
+        public void RemoveRows(int At, int Count, bool Chained, bool KeepCursor)
             {
-            RemoveRows(At, Count, StoreUndo);
+            RemoveRows(At, Count, Chained);
             if (KeepCursor && DGV.Rows.Count > 0)
                 SetCurrentRow(System.Math.Min(At, DGV.Rows.Count - 1));
             }
@@ -177,7 +177,7 @@ namespace lannevik.Actuator
         /// Swaps the contents (values, tags, styles) of two rows. With MoveCursor a cursor on one of
         /// them follows its row.
         /// </summary>
-        public void SwapRows(int RowA, int RowB, bool MoveCursor, bool StoreUndo)
+        public void SwapRows(int RowA, int RowB, bool MoveCursor, bool Chained)
             {
             SwapRowsDoit(RowA, RowB, 0, DGV.Columns.Count - 1, true);
             if (MoveCursor)
@@ -186,13 +186,13 @@ namespace lannevik.Actuator
                 if (current == RowA) SetCurrentRow(RowB);
                 else if (current == RowB) SetCurrentRow(RowA);
                 }
-            if (StoreUndo) Record(new GridViewUndoItem(GridViewUndoTypes.SwapRows, RowA, RowB, 0, DGV.Columns.Count - 1), step_open);
+            Record(new GridViewUndoItem(GridViewUndoTypes.SwapRows, RowA, RowB, 0, DGV.Columns.Count - 1), Chained);
             }
 
         /// <summary>
         /// Swaps two columns with their headers, widths, tags and cell values.
         /// </summary>
-        public void SwapColumns(int ColumnA, int ColumnB, bool StoreUndo)
+        public void SwapColumns(int ColumnA, int ColumnB, bool Chained)
             {
             DataGridViewColumn a = DGV.Columns[ColumnA];
             DataGridViewColumn b = DGV.Columns[ColumnB];
@@ -201,7 +201,7 @@ namespace lannevik.Actuator
             object tag = a.Tag; a.Tag = b.Tag; b.Tag = tag;
             int width = a.Width; a.Width = b.Width; b.Width = width;
             SwapColumnsDoit(0, DGV.Rows.Count - 1, ColumnA, ColumnB);
-            if (StoreUndo) Record(new GridViewUndoItem(GridViewUndoTypes.SwapColumns, 0, DGV.Rows.Count - 1, ColumnA, ColumnB), step_open);
+            Record(new GridViewUndoItem(GridViewUndoTypes.SwapColumns, 0, DGV.Rows.Count - 1, ColumnA, ColumnB), Chained);
             }
 
         /// <summary>

@@ -65,10 +65,6 @@ namespace lannevik.Actuator
         {
         GridViewUndSet undo_set = new GridViewUndSet();
         GridViewUndoItem pending_edit;
-        /// <summary>
-        /// Set by StoreSelectedAreaData: the edits with StoreUndo that follow join its step.
-        /// </summary>
-        bool step_open;
 
         /// <summary>
         /// Undo steps stored since the last ClearUndoList, less those taken back.
@@ -91,7 +87,6 @@ namespace lannevik.Actuator
             if (!Item.Chained)
                 {
                 UndoCounter++;
-                step_open = false;
                 }
             Item.CursorRow = GetCurrentRowIndex();
             Item.CursorColumn = GetCurrentColumnIndex();
@@ -113,8 +108,8 @@ namespace lannevik.Actuator
             }
 
         /// <summary>
-        /// Stores the selected area (values and extent) and opens an undo step that the following
-        /// edits with StoreUndo join. NotFirst joins the step already open.
+        /// Stores the selected area (values and extent) as an undo step that the following edits
+        /// with Chained join. NotFirst joins the step stored before.
         /// </summary>
         public void StoreSelectedAreaData(bool NotFirst)
             {
@@ -122,7 +117,6 @@ namespace lannevik.Actuator
             GetSelectedArea(out row, out column, out rows, out columns);
             GridViewUndoItem item = StoreAreaData(row, column, rows, columns, NotFirst);
             item.Select = true;
-            step_open = !IsUndoAction;
             }
 
         /// <summary>
@@ -187,7 +181,6 @@ namespace lannevik.Actuator
             finally
                 {
                 IsUndoAction = undo_action;
-                step_open = false;
                 }
             if (item == null)
                 return;
@@ -257,7 +250,6 @@ namespace lannevik.Actuator
             UndoList.Clear();
             UndoCounter = 0;
             pending_edit = null;
-            step_open = false;
             }
         }
     }

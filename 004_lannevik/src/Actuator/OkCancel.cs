@@ -105,7 +105,7 @@ namespace lannevik.Actuator
 
             if ((CloseFormOn & OkClickStyles.Ok) == OkClickStyles.Ok)
             {
-                (this.FindForm() as xForm).DialogResult = DialogResult.OK;
+                (this.FindForm() as dynamic).DialogResult = DialogResult.OK;
                 CloseParentFormAsync();
             }
         }

@@ -129,9 +129,8 @@ namespace lannevik.IO.Export
             XmlComposer composer;
             if (PathFilename.IsNotEmpty())
             {
-                // OpenReadWrite does not truncate, so a longer existing file keeps trailing bytes
-                // after the output.
-                stream = File.OpenReadWrite(PathFilename);
+                // The target is created, or emptied when it exists.
+                stream = File.OpenWriteOnly(PathFilename, false, false);
                 sw = new StreamWriter(stream, Encoding.UTF8, 8192, false);
                 composer = new XmlComposer(sw);
                 // The root element is written by hand around the composed nodes, and its value is
