@@ -134,6 +134,8 @@ namespace Tests.Library
 				Assert.True(ftp.Connected);
 				Assert.True(ftp.CreateFullPath(@"in\sub"));
 				Assert.True(ftp.Upload(System.IO.Path.Combine(local, "a.bin"), @"\in\a.bin", null));
+				// The server may still be writing the file when the client has sent its last byte.
+				System.Threading.SpinWait.SpinUntil(() => new System.IO.FileInfo(System.IO.Path.Combine(root, "in", "a.bin")).Length == data.Length, 5000);
 				Assert.Equal(data, System.IO.File.ReadAllBytes(System.IO.Path.Combine(root, "in", "a.bin")));
 
 				List<DirectoryItem> items = ftp.ListDirectoryItems("/in/");
