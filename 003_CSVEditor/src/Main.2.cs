@@ -78,6 +78,8 @@ namespace CSVEditor
 // DataGridData initialization
 //
             globals.Data = new GridView(this, dataGridData);
+            // The record grid shows the current line: its edits reach the lines grid's undo list.
+            globals.Data.IsUndoAction = true;
 
             globals.active_cell = globals.Lines.DGV.DefaultCellStyle.SelectionBackColor;
             globals.inactive_cell = ColorAction.Lighting(globals.active_cell, 1.4f);
