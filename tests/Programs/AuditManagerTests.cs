@@ -59,11 +59,14 @@ namespace Tests.Programs
 		}
 
 		// Mono's WindowsFormsSynchronizationContext posts to the thread that first made it, which in
-		// a test host may be an earlier test's thread: the upload's completion is left to the pool.
+		// a test host may be an earlier test's thread: the upload's completion is left to the pool
+		// (the contact dialog's controls would install that context again).
 		static void Upload(AuditManagerPanel Panel)
 		{
+			WindowsFormsSynchronizationContext.AutoInstall = false;
 			SynchronizationContext.SetSynchronizationContext(null);
-			Panel.GetType().GetMethod("button_Upload_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Panel, new object[] { null, EventArgs.Empty });
+			try { Panel.GetType().GetMethod("button_Upload_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Panel, new object[] { null, EventArgs.Empty }); }
+			finally { WindowsFormsSynchronizationContext.AutoInstall = true; }
 		}
 
 		static string Uploads

@@ -97,6 +97,12 @@ namespace Tests.Programs
 				var call = new System.Threading.Tasks.Task(() => Call(Handler));
 				try { call.RunSynchronously(System.Threading.Tasks.TaskScheduler.Default); call.GetAwaiter().GetResult(); }
 				finally { this.Answers.Clear(); }
+				// A progress dialog closes on its own thread after its job: the test goes on after that.
+				for (int i = 0; i < 200 && Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Any(); i++)
+				{
+					System.Threading.Thread.Sleep(25);
+					Application.DoEvents();
+				}
 				if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
 			}
 
@@ -198,7 +204,6 @@ namespace Tests.Programs
 			var ed = new Editor();
 			var file = ed.Write("people.csv", Text);
 			ed.Menu("MenuFileOpen_Click", FileName(file), Ok);
-			Settle();
 			return ed;
 		}
 
@@ -514,7 +519,7 @@ namespace Tests.Programs
 			});
 		}
 
-		[Fact(Skip = "Under Mono the test host crashes now and then in this run (libgdiplus heap corruption while progress dialogs draw on their own threads); passes when it does not (issue 8).")]
+		[Fact]
 		public void C11_ExportCsvAndDbaseThroughFieldMapping()
 		{
 			Sta(() =>
@@ -673,14 +678,6 @@ namespace Tests.Programs
 
 		// C17 replace, C19 marks, C20 options.
 
-		// Under Mono the end of the loading progress dialog's own message-loop thread raises
-		// Application.ApplicationExit (the test thread runs no Application.Run), and xForm then
-		// disposes every xForm alive, e.g. a Choice being built: that thread is let end first.
-		static void Settle()
-		{
-			for (int i = 0; i < 10; i++) { System.Threading.Thread.Sleep(40); Application.DoEvents(); }
-		}
-
 		// Text typed into a box as a user types it (a set of Text counts as the program's own).
 		static void Type(Control Box, string Text) => (Box as TextBox ?? All(Box).OfType<TextBox>().First()).SelectedText = Text;
 		static Control Named(Control Parent, string Name) => All(Parent).First(c => c.Name == Name);
@@ -716,7 +713,7 @@ namespace Tests.Programs
 			});
 		}
 
-		[Fact(Skip = "In the whole run Mono's timer list fails now and then in this test (XplatUIX11.KillTimer: key cannot be null) and the tests after it find no dialog answered; passes on its own (issue 8).")]
+		[Fact]
 		public void C19_MarksTwinsContentLinesAndRemove()
 		{
 			Sta(() =>
@@ -726,7 +723,6 @@ namespace Tests.Programs
 					Func<bool[]> marks = () => Enumerable.Range(0, ed.Lines.RowCount).Select(ed.Marked).ToArray();
 					ed.Select(0, 0);
 					ed.Menu("MenuActionMarkTwins_Click", Pick(1));
-					Settle();
 					Assert.Equal(new[] { true, false, true, false, true }, marks());
 					ed.Select(0, 0, 5, 1);
 					ed.Menu("MenueActionInvert_Click");
@@ -748,7 +744,7 @@ namespace Tests.Programs
 			});
 		}
 
-		[Fact(Skip = "Under Mono this run hangs now and then (UI work on worker threads: OkCancel.CloseParentFormAsync, xForm's exit handler); passes when it does not (issue 8).")]
+		[Fact]
 		public void C20_OptionsSplittingZoomFontRegisterLanguage()
 		{
 			Sta(() =>
