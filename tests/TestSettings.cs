@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -36,6 +37,20 @@ namespace Tests
 			}) { IsBackground = true };
 			loop.Start();
 			marked.WaitOne();
+		}
+	}
+
+	static class ProgressDialogs
+	{
+		// A progress dialog closes on its own thread after its job (some wait for the owner's thread
+		// first): the owner's messages go on, as in the program, until none is open or Seconds pass.
+		public static void WaitClosed(int Seconds)
+		{
+			for (int i = 0; i < Seconds * 20 && Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Any(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
 		}
 	}
 }

@@ -256,11 +256,7 @@ namespace Tests.Library
 				});
 				// The progress window runs on its own thread and waits for the owner's thread
 				// (BringToFront) until it has closed: the owner's messages go on as in the program.
-				for (int i = 0; i < 100 && Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Any(); i++)
-				{
-					Application.DoEvents();
-					System.Threading.Thread.Sleep(100);
-				}
+				ProgressDialogs.WaitClosed(10);
 				Assert.Empty(Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>());
 			}
 

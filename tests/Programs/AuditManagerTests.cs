@@ -126,11 +126,7 @@ namespace Tests.Programs
 		{
 			var progress = Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Single();
 			progress.GetType().GetMethod("okCancel_Choosen", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(progress, new object[] { OkCancelResults.Ok });
-			for (int i = 0; i < 100 && Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Any(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(50);
-			}
+			ProgressDialogs.WaitClosed(5);
 			Assert.Empty(Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>());
 			Assert.True(form.Enabled);
 		}

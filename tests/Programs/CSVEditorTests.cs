@@ -97,12 +97,8 @@ namespace Tests.Programs
 				var call = new System.Threading.Tasks.Task(() => Call(Handler));
 				try { call.RunSynchronously(System.Threading.Tasks.TaskScheduler.Default); call.GetAwaiter().GetResult(); }
 				finally { this.Answers.Clear(); }
-				// A progress dialog closes on its own thread after its job: the test goes on after that.
-				for (int i = 0; i < 200 && Application.OpenForms.OfType<lannevik.Dialog.ProgressDialog>().Any(); i++)
-				{
-					System.Threading.Thread.Sleep(25);
-					Application.DoEvents();
-				}
+				// The test goes on once the handler's progress dialogs have closed.
+				ProgressDialogs.WaitClosed(5);
 				if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
 			}
 
