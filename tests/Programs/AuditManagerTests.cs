@@ -201,25 +201,24 @@ namespace Tests.Programs
 			panel.Select(app, handed);
 			Assert.Equal(RowOf("crash.log"), List("selectionList_Logfile").Selected);
 
-			// The whole start with that command line, in a process of its own (a log database, which
-			// is sent without asking for contact info).
+			// The whole start with that command line, in a process of its own, started as the crash
+			// report and the help menu start it: from the program's folder (this test's), the path
+			// written with '\' as SpecialPathes.ExePath writes it (a log database, which is sent
+			// without asking for contact info).
 			File.WriteAllText(Path.Combine(logs, "events.sqlite"), "SQLite format 3");
-			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Path.GetDirectoryName(typeof(AuditManagerTests).Assembly.Location), "AuditManager.exe") + "\" " + app + " \"" + SpecialPathes.DocumentsLannevikPath + app + "\\Logs\\events.sqlite\"") { UseShellExecute = false };
-			using (var process = Process.Start(start))
+			Assert.True(lannevik.Sys.Processes.RunProcess(Path.GetDirectoryName(typeof(AuditManagerTests).Assembly.Location) + "\\AuditManager.exe", new[] { app, "\"" + SpecialPathes.DocumentsLannevikPath + app + "\\Logs\\events.sqlite\"" }));
+			try
 			{
-				try
-				{
-					for (int i = 0; i < 300 && Uploaded("events@").Length == 0; i++)
-						Thread.Sleep(100);
-					var sent = Uploaded("events@").Single();
-					Assert.Equal("SQLite format 3", File.ReadAllText(sent));
-					File.Delete(sent);
-				}
-				finally
-				{
-					if (!process.HasExited)
-						process.Kill();
-				}
+				for (int i = 0; i < 300 && Uploaded("events@").Length == 0; i++)
+					Thread.Sleep(100);
+				var sent = Uploaded("events@").Single();
+				Assert.Equal("SQLite format 3", File.ReadAllText(sent));
+				File.Delete(sent);
+			}
+			finally
+			{
+				// Under Mono its process is named mono-sgen: it is found by this test's app name.
+				Process.Start("pkill", "-f " + app).WaitForExit();
 			}
 		}
 	}

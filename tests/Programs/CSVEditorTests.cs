@@ -441,7 +441,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C21_HelpMenuAbout()
+		public void C21_HelpMenuAboutAndLicence()
 		{
 			Sta(() =>
 			{
@@ -453,6 +453,12 @@ namespace Tests.Programs
 					ed.Answers.Enqueue(Ok);
 					about.PerformClick();
 					Assert.NotEmpty(ed.Seen);
+
+					// The licence dialog has the editor as its parent; cancelled without a valid code,
+					// the check ends the program.
+					ed.Answers.Enqueue(Cancel);
+					help.DropDownItems["MenuHelpLicense"].PerformClick();
+					Assert.Contains(ed.Seen, s => s.StartsWith("LicenseDialog2:"));
 				}
 			});
 		}

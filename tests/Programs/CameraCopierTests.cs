@@ -156,6 +156,24 @@ namespace Tests.Programs
 			Assert.Contains("MenuHelpUpdate", names);
 			Assert.Contains("MenuHelpAbout", names);
 
+			// The licence entry shows the licence dialog with this window as its parent (cancelled
+			// without a valid code, the check ends the program).
+			bool licence = false;
+			using (var answer = new System.Windows.Forms.Timer { Interval = 200 })
+			{
+				answer.Tick += (s, e) =>
+				{
+					var dialog = Application.OpenForms.OfType<lannevik.Dialog.LicenseDialog2>().FirstOrDefault(f => f.Visible);
+					if (dialog == null) return;
+					licence = true;
+					var bar = dialog.Controls.Find("okCancel", true).OfType<lannevik.Actuator.OkCancel>().First();
+					((MenuStrip)bar.Controls.Find("MenuStrap", true)[0]).Items["MenuCancel"].PerformClick();
+				};
+				answer.Start();
+				help.DropDownItems["MenuHelpLicense"].PerformClick();
+			}
+			Assert.True(licence);
+
 			// As a user who switched the weekly update check off: the integrity check ends the program.
 			form.Load += (s, e) => lannevik.Framework.Persistence.Data.PeriodicalVersionCheck = false;
 			form.Show();

@@ -529,7 +529,7 @@ namespace lannevik.Dialog
                 PreCall(sender, e);
             // If VerifyOptions returns true, the application exits and PostCall is not raised.
             // Otherwise the persistence data is reloaded and passed to PostCall as the argument.
-            if (lannevik.Universal.App.VerifyOptions(Setting.MainForm, show_buttons, true))
+            if (lannevik.Universal.App.VerifyOptions(owner, show_buttons, true))
             {
                 Application.Exit();
             }
@@ -560,7 +560,7 @@ namespace lannevik.Dialog
             try
             {
                 About dlg = new About();
-                dlg.ShowDialog((Form) Setting.MainForm);
+                dlg.ShowDialog(owner);
             }
             finally
             {
@@ -597,7 +597,7 @@ namespace lannevik.Dialog
             {
                 // The changed periodic-check setting is saved before a possible exit.
                 po = ApplicationOptions.Load<VersionCheckRecord>();
-                (exit_app, po.PeriodicalVersionCheck) = UpdateCheckDialog.Display(Setting.MainForm, po.PeriodicalVersionCheck);
+                (exit_app, po.PeriodicalVersionCheck) = UpdateCheckDialog.Display(owner, po.PeriodicalVersionCheck);
                 ApplicationOptions.Save(po);
 
                 if (exit_app)

@@ -35,13 +35,14 @@ namespace lannevik.Sys
 
   /// <summary>
   /// Starts a program with the arguments joined by blanks (quote them where needed); false when
-  /// it could not be started.
+  /// it could not be started. The program's path is written with '\' by the callers: it takes this
+  /// system's separator, so that the program's folder is its base folder also where '/' separates.
   /// </summary>
   public static bool RunProcess(string PathFilename, string[] Arguments = null)
   {
    try
    {
-    Process.Start(PathFilename, Arguments == null ? "" : string.Join(" ", Arguments));
+    Process.Start(PathFilename.Replace('\\', System.IO.Path.DirectorySeparatorChar), Arguments == null ? "" : string.Join(" ", Arguments));
     return true;
    }
    catch (Exception)
