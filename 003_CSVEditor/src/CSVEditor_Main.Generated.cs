@@ -219,6 +219,7 @@ namespace CSVEditor
 				{
 					column_info = GetColumnInfo(column_index);
 					column_info.SetDataType(dt.Columns[column_index].DataType);
+					SetColumnInfo(column_index,column_info);
 				}
 			}
 

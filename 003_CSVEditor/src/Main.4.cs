@@ -397,10 +397,15 @@ namespace CSVEditor{
 				"Choice.InsertLines",
 				"Choice.InsertColumns",
 			};
+			bool LinesFocus=dataGridLines.ContainsFocus;
 			var ChoiceUi=new Choice();
 			// "Insert lines" is offered as the preselected option.
 			ChoiceUi.Init("Choice.Insert","",Options,1,0);
 			DialogResult DlgResult=ChoiceUi.ShowDialog(this);
+			// Under Mono the focus comes back only after ShowDialog; the paste goes to the grid
+			// that had it when the command was given.
+			if( LinesFocus )
+				dataGridLines.Focus();
 
 			if( DlgResult!=DialogResult.OK )
 				return;

@@ -246,15 +246,16 @@ namespace Tests.Programs
 			}
 		}
 
-		static void WriteSqlite(string PathFilename)
+		// Runs SQL on a SQLite file, by default making a table of two rows; gives the first value.
+		static object Sqlite(string PathFilename, string Sql = "CREATE TABLE people (Name TEXT, City TEXT); INSERT INTO people VALUES ('Anna', 'Oslo'), ('Carl', 'Tromsø, north');")
 		{
 			using (var cn = new System.Data.SQLite.SQLiteConnection("Data Source=" + PathFilename))
 			{
 				cn.Open();
 				using (var cmd = cn.CreateCommand())
 				{
-					cmd.CommandText = "CREATE TABLE people (Name TEXT, City TEXT); INSERT INTO people VALUES ('Anna', 'Oslo'), ('Carl', 'Tromsø, north');";
-					cmd.ExecuteNonQuery();
+					cmd.CommandText = Sql;
+					return cmd.ExecuteScalar();
 				}
 			}
 		}
@@ -283,7 +284,7 @@ namespace Tests.Programs
 				using (var ed = new Editor())
 				{
 					var db = ed.Dir + "people.sqlite";
-					WriteSqlite(db);
+					Sqlite(db);
 					ed.Menu("MenuFileOpen_Click", FileName(db), Ok);
 					Assert.Equal(new[] { "Name", "City" }, ed.Headers());
 					Assert.Equal(new[] { "Carl", "Tromsø, north" }, ed.Table()[1]);
@@ -367,10 +368,16 @@ namespace Tests.Programs
 			{
 				using (var ed = OpenCsv("Vorname;Nachname\r\nAnna;Berg\r\nCarl;Dahl\r\n"))
 				{
-					ed.Menu("MenuFileExportVCard_Click", Pick(0), Ok, Ok);
+					// Exported in the afternoon: a time zone where it is 14 o'clock now (Etc/GMT-N is UTC+N).
+					var zone = Environment.GetEnvironmentVariable("TZ");
+					Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (DateTime.UtcNow.Hour - 14).ToString("+0;-0"));
+					TimeZoneInfo.ClearCachedData();
+					try { ed.Menu("MenuFileExportVCard_Click", Pick(0), Ok, Ok); }
+					finally { Environment.SetEnvironmentVariable("TZ", zone); TimeZoneInfo.ClearCachedData(); }
 					var cards = Directory.GetFiles(ed.Dir, "*.vcf");
 					Assert.Equal(2, cards.Length);
 					Assert.Contains(cards, c => File.ReadAllText(c).Contains("Dahl"));
+					Assert.All(cards, c => Assert.Matches("REV:[0-9]{8}T1[45][0-9]{4}Z", File.ReadAllText(c)));
 				}
 			});
 		}
@@ -488,6 +495,15 @@ namespace Tests.Programs
 					};
 					roundTrip(lannevik.IO.File.FileTypes.SQLite3, new[] { Pick(1), FileName(ed.Dir + "towns.sqlite"), Type("TOWNS") });
 					roundTrip(lannevik.IO.File.FileTypes.DBase3, new[] { Pick(2), Ok, FileName(ed.Dir + "towns.dbf") });
+
+					// A plain save of an opened table keeps the types it was read with: it asks nothing (a
+					// question of a changed schema is cancelled) and writes the table anew.
+					var typed = ed.Dir + "typed.sqlite";
+					Sqlite(typed, "CREATE TABLE towns (Name TEXT, Zip INTEGER, Area REAL); INSERT INTO towns VALUES ('Oslo', 150, 454.03);");
+					ed.Menu("MenuFileOpen_Click", FileName(typed), Ok);
+					ed.Menu("MenuFileSave_Click", Cancel);
+					Assert.Equal("VARCHAR,INTEGER,DOUBLE", Sqlite(typed, "SELECT group_concat(type) FROM pragma_table_info('towns')"));
+					Assert.Equal("Oslo text 150 integer 454.03 real", Sqlite(typed, "SELECT Name || ' ' || typeof(Name) || ' ' || Zip || ' ' || typeof(Zip) || ' ' || Area || ' ' || typeof(Area) FROM towns"));
 					Assert.DoesNotContain(ed.Seen, d => d.StartsWith("InfoDialog"));
 				}
 			});
@@ -593,19 +609,19 @@ namespace Tests.Programs
 					ed.Select(0, 0, 2, 2);
 					ed.Menu("MenuEditCopy_Click");
 					ed.Select(1, 0);
-					ed.Menu("MenuEditInsert_Click", Back(ed.Lines.DGV, Pick(1)));
+					ed.Menu("MenuEditInsert_Click", Pick(1));
 					Assert.Equal(new[] { "Anna", "Anna", "Bert", "Bert", "Carl" }, ed.Column(0));
 					Assert.Equal(new[] { "Bert", "Bergen", "" }, ed.Table()[2]);
 					ed.Menu("MenuEditUndo_Click");
 					Assert.Equal(new[] { "Anna", "Bert", "Carl" }, ed.Column(0));
 
 					ed.Select(2, 1);
-					ed.Menu("MenuEditInsert_Click", Back(ed.Lines.DGV, Pick(0)));
+					ed.Menu("MenuEditInsert_Click", Pick(0));
 					Assert.Equal(new[] { "Carl", "Anna", "Oslo" }, ed.Table()[2]);
 					Assert.Equal(3, ed.Lines.RowCount);
 
 					ed.Select(0, 1);
-					ed.Menu("MenuEditInsert_Click", Back(ed.Lines.DGV, Pick(2)));
+					ed.Menu("MenuEditInsert_Click", Pick(2));
 					Assert.Equal(new[] { "Anna", "Anna", "Oslo", "Oslo", "says \"hi\", then" }, ed.Table()[0]);
 
 					ed.Select(0, 0, 1, 2);

@@ -259,6 +259,7 @@ namespace lannevik.Database
                     return (typeof(Decimal));
                 case "FLOAT":
                     return (typeof(float));
+                case "REAL":
                 case "DOUBLE":
                     return (typeof(double));
                 case "DATETIME":

@@ -59,7 +59,7 @@ namespace lannevik.Structure
     {
       Email = new List<string>();
       DateTime Now = System.DateTime.Now;
-      Revison = Now.ToString("yyyyMMdd") + "T" + Now.ToString("hhmmss") + "Z";
+      Revison = Now.ToString("yyyyMMdd") + "T" + Now.ToString("HHmmss") + "Z";
 
       FrontName = "";
       MiddleName = "";
