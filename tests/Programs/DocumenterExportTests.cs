@@ -37,8 +37,12 @@ namespace Tests.Programs
 			settings.AuthorDocument.DocumentLanguage = "de";
 			settings.AuthorDocument.AuthorName = "Autor";
 			// What the logo and watermark panels store when no picture is chosen.
-			settings.Logo.Image = null;
-			settings.Watermark.Image = null;
+			using (var logo = new Documenter.Actuator.LogoActuator())
+			using (var watermark = new Documenter.Actuator.WatermarkActuator())
+			{
+				settings.Logo = logo.Value;
+				settings.Watermark = watermark.Value;
+			}
 			settings.HtmlSettings.OutputPath = settings.DynamicSettings.OutputPath = root + "html";
 			settings.TexSettings.CompilePath = settings.ChmSettings.CompilePath = settings.EpubSettings.CompilePath = root + "compile";
 			settings.TexSettings.OutputPath = settings.ChmSettings.OutputPath = settings.EpubSettings.OutputPath = root + "out";
@@ -191,29 +195,40 @@ namespace Tests.Programs
 				Assert.Contains(chm.EntryFileNames, name => name == intro.ItemData.TopicId.ToLower() + ".html");
 		}
 
+		static string Read(Ionic.Zip.ZipFile Epub, string Name)
+		{
+			var stream = new MemoryStream();
+			Epub[Name].Extract(stream);
+			return System.Text.Encoding.UTF8.GetString(stream.ToArray()).TrimStart('\uFEFF');
+		}
+
 		[Fact]
 		public void D12_EpubPacksPagesTocAndPackageFile()
 		{
 			Export("AsEpub");
+			string page = "OEBPS/content/" + intro.ItemData.TopicId.ToLower() + ".html";
 			using (var epub = Ionic.Zip.ZipFile.Read(Directory.GetFiles(root + "out", "*.epub").Single()))
 			{
-				string Read(string Name)
-				{
-					var stream = new MemoryStream();
-					epub[Name].Extract(stream);
-					return System.Text.Encoding.UTF8.GetString(stream.ToArray()).TrimStart('\uFEFF');
-				}
-				Assert.Equal("application/epub+zip", Read("mimetype"));
-				Assert.Contains("OEBPS/content.opf", Read("META-INF/container.xml"));
+				Assert.Equal("application/epub+zip", Read(epub, "mimetype"));
+				Assert.Contains("OEBPS/content.opf", Read(epub, "META-INF/container.xml"));
 				XNamespace opf = "http://www.idpf.org/2007/opf";
-				var items = XDocument.Parse(Read("OEBPS/content.opf")).Descendants(opf + "item").Select(i => (string)i.Attribute("href")).ToList();
+				var items = XDocument.Parse(Read(epub, "OEBPS/content.opf")).Descendants(opf + "item").Select(i => (string)i.Attribute("href")).ToList();
 				Assert.Contains("content/" + intro.ItemData.TopicId.ToLower() + ".html", items);
 				// Every file the manifest lists is packed (fonts without a file of their own are not).
 				foreach (string item in items)
 					Assert.True(epub.ContainsEntry("OEBPS/" + item), item);
-				Assert.Contains("Anhang", Read("OEBPS/toc.ncx"));
-				var page = XDocument.Parse(Read("OEBPS/content/" + intro.ItemData.TopicId.ToLower() + ".html"));
-				Assert.Contains("Alpha", page.Root.Value);
+				Assert.Contains("Anhang", Read(epub, "OEBPS/toc.ncx"));
+				Assert.Contains("Alpha", XDocument.Parse(Read(epub, page)).Root.Value);
+				// Without a watermark picture the pages place none.
+				Assert.DoesNotContain("%IMAGE%", Read(epub, page));
+			}
+			// With one they show it, and the book holds it.
+			settings.Watermark.Image = new ScaledImage(new Bitmap(8, 8));
+			Export("AsEpub");
+			using (var epub = Ionic.Zip.ZipFile.Read(Directory.GetFiles(root + "out", "*.epub").Single()))
+			{
+				Assert.Contains("<img alt=\"\" src=\"watermark.png\" />", Read(epub, page));
+				Assert.True(epub.ContainsEntry("OEBPS/content/watermark.png"));
 			}
 		}
 	}

@@ -286,7 +286,31 @@ namespace Tests.Programs
 				Assert.Equal("Bild", figure.Title);
 				Assert.NotNull(figure.ScaledImage.Image);
 				Assert.Equal(1, table.ColumnCount);
+
+				// Pasted text goes into the current cell; the move buttons move the current row and column with their cells.
+				Show(form);
+				tree.Focus(tree.Selected.Parent.Nodes, 1);
+				var edit = (Control)Field(form, "TableEdit");
+				var grid = (TableGrid)Field(edit, "Data");
+				Click(edit, "TableColumnInsert_Click");
+				Click(edit, "TableRowInsert_Click");
+				grid[0, 0].Focus();
+				Application.DoEvents();
+				Invoke(edit, "PasteText", "z0");
+				for (int i = 1; i < 4; i++)
+					grid[i / 2, i % 2].Text = "z" + i;
+				Click(edit, "TableMoveDown_Click");
+				Click(edit, "TableMoveRight_Click");
+				Assert.Equal("z3 z2 z1 z0", Texts((TableNodeData)Invoke(form, "PopControl")));
+				Click(edit, "TableMoveUp_Click");
+				Click(edit, "TableMoveLeft_Click");
+				Assert.Equal("z0 z1 z2 z3", Texts((TableNodeData)Invoke(form, "PopControl")));
 			}
+		}
+
+		static string Texts(TableNodeData Table)
+		{
+			return string.Join(" ", Table.Data.SelectMany(row => row).Select(cell => new RichTextBox { Rtf = cell.Text }.Text.Trim()));
 		}
 
 		[Fact]
@@ -354,11 +378,14 @@ namespace Tests.Programs
 			using (var dialog = new Documenter.Dialog.OptionsDialog())
 			{
 				dialog.Value = options;
+				// The RTF tool's box shows its path, and what is entered there is kept.
+				var rtf = ((Control)Field(dialog, "ExePathes")).Controls.OfType<lannevik.Actuator.Dialog.FileFolderSelection>().Single(box => box.Value == dir + "soffice");
+				rtf.Value = dir + "libreoffice";
 				var value = dialog.Value;
 				Assert.Equal("/usr/bin/xelatex", value.ExePathes.TEX);
 				Assert.Equal(dir + "hhc", value.ExePathes.HHW);
 				Assert.Equal("/usr/bin/xdg-open", value.ExePathes.PdfViewer);
-				Assert.Equal(dir + "soffice", value.ExePathes.RTF);
+				Assert.Equal(dir + "libreoffice", value.ExePathes.RTF);
 				Assert.Equal(TickStates.True, value.CommonOptions.CloseCompileLogOnSuccess);
 			}
 		}

@@ -509,7 +509,7 @@ namespace lannevik.Actuator
 		/// swapped. Moving up from row 3 swaps rows 2 and 3, and the current row becomes 2,
 		/// following the moved row.
 		/// </summary>
-		private void MoveRow(int Row, bool Up)
+		internal void MoveRow(int Row, bool Up)
 		{
 			if (!SwapRowsEnabled) return;
 			if (Up) Row--;
@@ -521,7 +521,7 @@ namespace lannevik.Actuator
 			ResumeLayout();
 			if (Up) current_row--; else current_row++;
 		}
-		private void MoveColumn(int Column, bool Left)
+		internal void MoveColumn(int Column, bool Left)
 		{
 			if (!SwapColumnsEnabled) return;
 			int index;

@@ -246,6 +246,23 @@ namespace lannevik.Actuator
 		}
 
 		/// <summary>
+		/// Moves the current row one up or down, as Alt+Up and Alt+Down in a cell do.
+		/// </summary>
+		public void MoveRow(bool Up)
+		{
+			grid.MoveRow(grid.CurrentRow, Up);
+		}
+
+		/// <summary>
+		/// Moves the current column one left or right with its header, as Alt+Left and Alt+Right in
+		/// a cell do.
+		/// </summary>
+		public void MoveColumn(bool Left)
+		{
+			grid.MoveColumn(grid.CurrentColumn, Left);
+		}
+
+		/// <summary>
 		/// Called by the cell grid after it scrolled or changed its rows: the vertical bar follows.
 		/// </summary>
 		public void RowChange()

@@ -19,7 +19,7 @@ namespace Documenter.Actuator
         private lannevik.Actuator.Dialog.FileFolderSelection PathFilename_TEX;
         private lannevik.Actuator.Dialog.FileFolderSelection PathFilename_PdfViewer;
 
-        private lannevik.Actuator.Dialog.FileFolderSelection PathFilename_Rtf;
+        private lannevik.Actuator.Dialog.FileFolderSelection PathFilename_RTF;
         private System.Windows.Forms.Label label_RtfDescription;
         private System.Windows.Forms.Label label_RtfPath;
         private lannevik.Actuator.IconButton iconButton_HtmlWorkshop;
@@ -51,7 +51,7 @@ namespace Documenter.Actuator
             this.label_RtfPath = new System.Windows.Forms.Label();
             this.iconButton_Xetex = new lannevik.Actuator.IconButton();
             this.iconButton_HtmlWorkshop = new lannevik.Actuator.IconButton();
-            this.PathFilename_Rtf = new lannevik.Actuator.Dialog.FileFolderSelection();
+            this.PathFilename_RTF = new lannevik.Actuator.Dialog.FileFolderSelection();
             this.PathFilename_PdfViewer = new lannevik.Actuator.Dialog.FileFolderSelection();
             this.PathFilename_TEX = new lannevik.Actuator.Dialog.FileFolderSelection();
             this.PathFilename_HHW = new lannevik.Actuator.Dialog.FileFolderSelection();
@@ -158,17 +158,17 @@ namespace Documenter.Actuator
             this.iconButton_HtmlWorkshop.UseVisualStyleBackColor = true;
             this.iconButton_HtmlWorkshop.Click += new System.EventHandler(this.iconButton_HtmlWorkshop_Click);
             // 
-            // PathFilename_Rtf
+            // PathFilename_RTF
             // 
-            this.PathFilename_Rtf.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            this.PathFilename_RTF.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.PathFilename_Rtf.BackColor = System.Drawing.SystemColors.Control;
-            this.PathFilename_Rtf.Location = new System.Drawing.Point(83, 160);
-            this.PathFilename_Rtf.Mode = lannevik.Dialog.FileFolderSelectionDialog.Modes.File_Open;
-            this.PathFilename_Rtf.Name = "PathFilename_Rtf";
-            this.PathFilename_Rtf.Size = new System.Drawing.Size(353, 21);
-            this.PathFilename_Rtf.TabIndex = 12;
-            this.PathFilename_Rtf.Value = "";
+            this.PathFilename_RTF.BackColor = System.Drawing.SystemColors.Control;
+            this.PathFilename_RTF.Location = new System.Drawing.Point(83, 160);
+            this.PathFilename_RTF.Mode = lannevik.Dialog.FileFolderSelectionDialog.Modes.File_Open;
+            this.PathFilename_RTF.Name = "PathFilename_RTF";
+            this.PathFilename_RTF.Size = new System.Drawing.Size(353, 21);
+            this.PathFilename_RTF.TabIndex = 12;
+            this.PathFilename_RTF.Value = "";
             // 
             // PathFilename_PdfViewer
             // 
@@ -212,7 +212,7 @@ namespace Documenter.Actuator
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.iconButton_Xetex);
             this.Controls.Add(this.iconButton_HtmlWorkshop);
-            this.Controls.Add(this.PathFilename_Rtf);
+            this.Controls.Add(this.PathFilename_RTF);
             this.Controls.Add(this.label_RtfDescription);
             this.Controls.Add(this.label_RtfPath);
             this.Controls.Add(this.PathFilename_PdfViewer);

@@ -141,24 +141,28 @@ namespace Documenter.Actuator
         private void TableMoveLeft_Click(object sender, EventArgs e)
         {
             Data.SuspendLayout();
+            Data.MoveColumn(true);
             Data.ResumeLayout();
         }
 
         private void TableMoveRight_Click(object sender, EventArgs e)
         {
             Data.SuspendLayout();
+            Data.MoveColumn(false);
             Data.ResumeLayout();
         }
 
         private void TableMoveUp_Click(object sender, EventArgs e)
         {
             Data.SuspendLayout();
+            Data.MoveRow(true);
             Data.ResumeLayout();
         }
 
         private void TableMoveDown_Click(object sender, EventArgs e)
         {
             Data.SuspendLayout();
+            Data.MoveRow(false);
             Data.ResumeLayout();
         }
 
@@ -299,8 +303,13 @@ namespace Documenter.Actuator
             }
         }
 
+        /// <summary>
+        /// The text goes into the current cell at its caret, as typing it would.
+        /// </summary>
         public void PasteText(string Text)
         {
+            foreach (Control ctrl in Data.SelectedCells)
+                (ctrl as TextBoxBase).SelectedText = Text;
         }
 
         private void TextBoxTitel_ValueChanged(object sender, EventArgs e)

@@ -650,7 +650,7 @@ namespace lannevik.Types.Formats.Epub
             byte[] png;
             Text tsb = new Text();
 
-            if (Vars.settings.Watermark.Image == null) return tsb;
+            if (Vars.settings.Watermark.Image?.Image == null) return tsb;
 
             string img_name = "watermark.png";
             Text map_name = new Text();
