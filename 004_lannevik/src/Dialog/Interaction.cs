@@ -6,7 +6,9 @@ namespace lannevik.Dialog
 	/// <summary>
 	/// Window handling the dialogs share: bringing a form to the front, hiding and showing it,
 	/// finding the form a control sits on and the focused control. Handles are the window handles
-	/// of this program's own forms; each form is moved on its own thread.
+	/// of this program's own forms; each form is moved on its own thread. ForceForeground does not
+	/// wait for that thread (SetForegroundWindow does not either): a dialog that closes on its
+	/// thread hands the front to its parent while the parent's thread may be ordering the dialog.
 	/// </summary>
 	public static class Interaction
 	{
@@ -22,7 +24,7 @@ namespace lannevik.Dialog
 
 				Form.BringToFront();
 				Form.Activate();
-			});
+			}, false);
 		}
 
 		public static void ForceForeground(int Handle)
@@ -178,12 +180,14 @@ namespace lannevik.Dialog
 			return Handle == 0 ? null : Control.FromHandle(new IntPtr(Handle)) as Form;
 		}
 
-		static void On(Control Control, Action Work)
+		static void On(Control Control, Action Work, bool Wait = true)
 		{
-			if (Control.InvokeRequired)
+			if (!Control.InvokeRequired)
+				Work();
+			else if (Wait)
 				Control.Invoke(Work);
 			else
-				Work();
+				Control.BeginInvoke(Work);
 		}
 	}
 }
