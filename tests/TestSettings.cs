@@ -22,6 +22,7 @@ namespace Tests
 	sealed class ProgramLoopAttribute : BeforeAfterTestAttribute
 	{
 		static Thread loop;
+		static object marked_thread;
 
 		public override void Before(MethodInfo MethodUnderTest)
 		{
@@ -32,11 +33,29 @@ namespace Tests
 				var thread = typeof(Application).GetNestedType("MWFThread", BindingFlags.NonPublic);
 				var current = thread.GetProperty("Current", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
 				thread.GetProperty("MessageLoop").SetValue(current, true);
+				marked_thread = current;
 				marked.Set();
 				Thread.Sleep(Timeout.Infinite);
 			}) { IsBackground = true };
 			loop.Start();
 			marked.WaitOne();
+		}
+
+		// Once a modal dialog (a file dialog, Optionen) has ended on the program's first thread,
+		// Mono counts that thread's loop as ended, though Application.Run goes on: Work runs in
+		// that state, the marked thread not counted either.
+		public static void AfterModalDialog(Action Work)
+		{
+			var loop_running = marked_thread.GetType().GetProperty("MessageLoop");
+			loop_running.SetValue(marked_thread, false);
+			try
+			{
+				Work();
+			}
+			finally
+			{
+				loop_running.SetValue(marked_thread, true);
+			}
 		}
 	}
 

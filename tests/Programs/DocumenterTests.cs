@@ -161,6 +161,22 @@ namespace Tests.Programs
 				Assert.Equal(xml, AsXml(form));
 				Assert.True((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "p.xml")));
 				Assert.Equal(xml, AsXml(form));
+
+				// Opened as after the file dialog of Datei ▸ Öffnen: the end of the progress dialog's loop
+				// then raises ApplicationExit under Mono, yet the shown main form stays, with its menu.
+				Show(form);
+				ProgramLoopAttribute.AfterModalDialog(() =>
+				{
+					Assert.True((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "p.xml")));
+					ProgressDialogs.WaitClosed(10);
+					for (int i = 0; i < 20; i++)
+					{
+						Application.DoEvents();
+						System.Threading.Thread.Sleep(50);
+					}
+				});
+				Assert.False(form.IsDisposed);
+				Assert.NotEmpty(((MenuStrip)Field(form, "Menue")).Items);
 			}
 		}
 

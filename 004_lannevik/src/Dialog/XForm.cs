@@ -423,6 +423,14 @@ namespace lannevik.Dialog
 					return;
 				}
 
+				// Mono counts the main thread's loop as ended once a modal dialog on it has closed,
+				// and then raises ApplicationExit when a dialog's own loop ends: while the main
+				// form is still shown, the application has not exited.
+				if (Setting.MainForm != null && !Setting.MainForm.IsDisposed && Setting.MainForm.Visible)
+				{
+					return;
+				}
+
 				application_exit_status = CommonStatus.finalized;
 
 				while (application_exit_event_handlers.Count > 0)
