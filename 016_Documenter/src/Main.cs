@@ -59,7 +59,8 @@ namespace Documenter
 
             try
             {
-                search_position = active_edit.CurrentPosition;
+                // Null when no control has the focus (without a window manager, after a dialog).
+                search_position = active_edit.CurrentPosition ?? throw new InvalidOperationException();
             }
             catch (Exception)
             {

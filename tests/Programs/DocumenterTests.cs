@@ -263,14 +263,33 @@ namespace Tests.Programs
 				Tree(form).Focus(0);
 				var title = Title(form, "ChapterEdit");
 				title.Text = "Intro und Ende und";
-				// The toolbar's search button opens the dialog; the search starts at the chapter title (the editor's first control).
+				// The toolbar's search button opens the dialog; the search starts at the cursor in the
+				// focused title (without a window manager Mono makes no form active).
+				title.Focus();
+				title.Select(7, 0);
+				((ToolStripButton)Field(form, "ToolEditSearch")).PerformClick();
+				var search = new Infos { search_for = "und", start_at = StartPoints.CursorPosition, case_sensitive = true };
+				var find = form.GetType().GetMethod("Search", Any, null, new[] { typeof(Infos), typeof(bool) }, null);
+				find.Invoke(form, new object[] { search, true });
+				Assert.Equal(15, title.SelectionStart);
+				((Form)vars.GetField("search_replace", Any).GetValue(null)).Dispose();
+
+				// A closed window had the focus and, without a window manager, nothing gets it back: the
+				// search starts at the chapter title (the editor's first control).
+				using (var other = new Form())
+				{
+					other.Show();
+					other.Focus();
+				}
 				((ToolStripButton)Field(form, "ToolEditSearch")).PerformClick();
 				var dialog = (Form)vars.GetField("search_replace", Any).GetValue(null);
 				Assert.NotNull(dialog);
-				form.GetType().GetField("search_position", Any).SetValue(form, new SearchPosition(0, title));
-				var search = new Infos { search_for = "und", start_at = StartPoints.StartOfText, case_sensitive = true };
-				form.GetType().GetMethod("Search", Any, null, new[] { typeof(Infos), typeof(bool) }, null).Invoke(form, new object[] { search, true });
+				search.start_at = StartPoints.StartOfText;
+				find.Invoke(form, new object[] { search, true });
 				Assert.Equal(6, title.SelectionStart);
+				// With a window manager Mono passes WM_WINDOWPOSCHANGED on with the LParam of the message
+				// before (here a mouse position, x 12, y 0), not a WINDOWPOS.
+				form.GetType().GetMethod("WndProc", Any).Invoke(form, new object[] { Message.Create(form.Handle, 0x47, IntPtr.Zero, (IntPtr)12) });
 				((ToolStripButton)Field(form, "ToolEditSearchContinue")).PerformClick();
 				Assert.Equal(15, title.SelectionStart);
 				dialog.Dispose();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace lannevik.Dialog
@@ -106,9 +107,13 @@ namespace lannevik.Dialog
 			return null;
 		}
 
+		/// <summary>
+		/// The active form; without a window manager Mono makes none active, then the form that holds
+		/// the focus.
+		/// </summary>
 		public static Form GetFocusedForm()
 		{
-			return Form.ActiveForm;
+			return Form.ActiveForm ?? Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.ContainsFocus);
 		}
 
 		/// <summary>
@@ -116,7 +121,7 @@ namespace lannevik.Dialog
 		/// </summary>
 		public static Control GetFocusedControl()
 		{
-			Control control = Form.ActiveForm;
+			Control control = GetFocusedForm();
 
 			while (control is ContainerControl && ((ContainerControl)control).ActiveControl != null)
 				control = ((ContainerControl)control).ActiveControl;

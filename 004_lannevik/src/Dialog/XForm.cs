@@ -494,12 +494,8 @@ namespace lannevik.Dialog
 
 			if (m.Msg == 0x47)                                            // WM_WINDOWPOSCAHNGED=0x47 - Zorder
 			{
-				// Mono sends the message without the WINDOWPOS (LParam 0).
-				if (m.LParam != IntPtr.Zero)
-				{
-					var pos = (WindowPosStructure)Marshal.PtrToStructure(m.LParam, typeof(WindowPosStructure));
-				}
-
+				// The WINDOWPOS in LParam is not read: Mono passes none (LParam 0, or with a window
+				// manager whatever LParam the message before had).
 				if (ZorderChanged != null)
 				{
 					ZorderChanged(this, new EventArgs());
