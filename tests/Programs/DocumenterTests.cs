@@ -375,6 +375,43 @@ namespace Tests.Programs
 				Assert.Equal(15, value.Logo.Angle);
 				Assert.Equal(45, value.Watermark.Angle);
 			}
+
+			// Optionen ▸ Projekt on a new project (no release date set) opens; a date set there is kept
+			// after OK and after opening the dialog again. An exception in a window's handlers is
+			// kept here (without a handler Mono ends the program).
+			var vars = typeof(Settings).Assembly.GetType("Documenter.Structure.Vars");
+			Exception raised = null;
+			System.Threading.ThreadExceptionEventHandler keep = (s, e) => raised = raised ?? e.Exception;
+			Application.ThreadException += keep;
+			using (var form = Start())
+			{
+				vars.GetField("settings", Any).SetValue(null, new Settings());
+				using (AnswerSettings(dialog => ((DatePicker)Field(Field(dialog, "AuthorDokument"), "datePicker_ReleaseDate")).Value = new lannevik.Types.Date(2025, 3, 5)))
+					Click(form, "MenuOptionsProject_Click");
+				Assert.Null(raised?.ToString());
+				Assert.Equal("05.03.2025", ((Settings)vars.GetField("settings", Any).GetValue(null)).AuthorDocument.ReleaseDate.ToString());
+				using (AnswerSettings(dialog => { }))
+					Click(form, "MenuOptionsProject_Click");
+				Assert.Equal("05.03.2025", ((Settings)vars.GetField("settings", Any).GetValue(null)).AuthorDocument.ReleaseDate.ToString());
+			}
+			Application.ThreadException -= keep;
+		}
+
+		// Once the project settings dialog shows, Set changes it and OK is clicked.
+		static Timer AnswerSettings(Action<Form> Set)
+		{
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				var dialog = Application.OpenForms.OfType<Documenter.Dialog.SettingsDialog>().FirstOrDefault(d => d.Visible);
+				if (dialog == null)
+					return;
+				timer.Stop();
+				Set(dialog);
+				Click(Field(dialog, "okCancel"), "MenuOk_Click");
+			};
+			timer.Start();
+			return timer;
 		}
 
 		[Fact]

@@ -39,7 +39,8 @@ namespace lannevik.Actuator
             this.maskedTextBoxDate.InsertKeyMode = System.Windows.Forms.InsertKeyMode.Overwrite;
             this.maskedTextBoxDate.Location = new System.Drawing.Point(1, 0);
             this.maskedTextBoxDate.Margin = new System.Windows.Forms.Padding(0);
-            this.maskedTextBoxDate.Mask = "00/00/0000";
+            // Literal dots (a "/" is the culture's date separator): Value writes and reads D.M.Y.
+            this.maskedTextBoxDate.Mask = "00\\.00\\.0000";
             this.maskedTextBoxDate.Name = "maskedTextBoxDate";
             this.maskedTextBoxDate.ResetOnPrompt = false;
             this.maskedTextBoxDate.ResetOnSpace = false;

@@ -89,13 +89,14 @@ namespace lannevik.Actuator
             {
                 try
                 {
-                    // When the text does not parse, Value is null, the cast or ToString fails and
-                    // null is returned.
+                    // When the text does not parse (an empty date too), Value is null, the cast or
+                    // ToString fails and the text is empty: a window text is never null (Mono's
+                    // CreateWindow throws on null).
                     return ((Date)Value).ToString(default(Date.Formats));
                 }
                 catch (Exception ex)
                 {
-                    return null;
+                    return "";
                 }
             }
             set
