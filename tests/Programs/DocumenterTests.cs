@@ -161,6 +161,22 @@ namespace Tests.Programs
 				Assert.Equal(xml, AsXml(form));
 				Assert.True((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "p.xml")));
 				Assert.Equal(xml, AsXml(form));
+
+				// Opened as after the file dialog of Datei ▸ Öffnen: the end of the progress dialog's loop
+				// then raises ApplicationExit under Mono, yet the shown main form stays, with its menu.
+				Show(form);
+				ProgramLoopAttribute.AfterModalDialog(() =>
+				{
+					Assert.True((bool)Invoke(form, "OpenFile", new PersistenceLastUsed(dir + "p.xml")));
+					ProgressDialogs.WaitClosed(10);
+					for (int i = 0; i < 20; i++)
+					{
+						Application.DoEvents();
+						System.Threading.Thread.Sleep(50);
+					}
+				});
+				Assert.False(form.IsDisposed);
+				Assert.NotEmpty(((MenuStrip)Field(form, "Menue")).Items);
 			}
 		}
 
@@ -247,14 +263,33 @@ namespace Tests.Programs
 				Tree(form).Focus(0);
 				var title = Title(form, "ChapterEdit");
 				title.Text = "Intro und Ende und";
-				// The toolbar's search button opens the dialog; the search starts at the chapter title (the editor's first control).
+				// The toolbar's search button opens the dialog; the search starts at the cursor in the
+				// focused title (without a window manager Mono makes no form active).
+				title.Focus();
+				title.Select(7, 0);
+				((ToolStripButton)Field(form, "ToolEditSearch")).PerformClick();
+				var search = new Infos { search_for = "und", start_at = StartPoints.CursorPosition, case_sensitive = true };
+				var find = form.GetType().GetMethod("Search", Any, null, new[] { typeof(Infos), typeof(bool) }, null);
+				find.Invoke(form, new object[] { search, true });
+				Assert.Equal(15, title.SelectionStart);
+				((Form)vars.GetField("search_replace", Any).GetValue(null)).Dispose();
+
+				// A closed window had the focus and, without a window manager, nothing gets it back: the
+				// search starts at the chapter title (the editor's first control).
+				using (var other = new Form())
+				{
+					other.Show();
+					other.Focus();
+				}
 				((ToolStripButton)Field(form, "ToolEditSearch")).PerformClick();
 				var dialog = (Form)vars.GetField("search_replace", Any).GetValue(null);
 				Assert.NotNull(dialog);
-				form.GetType().GetField("search_position", Any).SetValue(form, new SearchPosition(0, title));
-				var search = new Infos { search_for = "und", start_at = StartPoints.StartOfText, case_sensitive = true };
-				form.GetType().GetMethod("Search", Any, null, new[] { typeof(Infos), typeof(bool) }, null).Invoke(form, new object[] { search, true });
+				search.start_at = StartPoints.StartOfText;
+				find.Invoke(form, new object[] { search, true });
 				Assert.Equal(6, title.SelectionStart);
+				// With a window manager Mono passes WM_WINDOWPOSCHANGED on with the LParam of the message
+				// before (here a mouse position, x 12, y 0), not a WINDOWPOS.
+				form.GetType().GetMethod("WndProc", Any).Invoke(form, new object[] { Message.Create(form.Handle, 0x47, IntPtr.Zero, (IntPtr)12) });
 				((ToolStripButton)Field(form, "ToolEditSearchContinue")).PerformClick();
 				Assert.Equal(15, title.SelectionStart);
 				dialog.Dispose();
@@ -364,6 +399,43 @@ namespace Tests.Programs
 				Assert.Equal(15, value.Logo.Angle);
 				Assert.Equal(45, value.Watermark.Angle);
 			}
+
+			// Optionen ▸ Projekt on a new project (no release date set) opens; a date set there is kept
+			// after OK and after opening the dialog again. An exception in a window's handlers is
+			// kept here (without a handler Mono ends the program).
+			var vars = typeof(Settings).Assembly.GetType("Documenter.Structure.Vars");
+			Exception raised = null;
+			System.Threading.ThreadExceptionEventHandler keep = (s, e) => raised = raised ?? e.Exception;
+			Application.ThreadException += keep;
+			using (var form = Start())
+			{
+				vars.GetField("settings", Any).SetValue(null, new Settings());
+				using (AnswerSettings(dialog => ((DatePicker)Field(Field(dialog, "AuthorDokument"), "datePicker_ReleaseDate")).Value = new lannevik.Types.Date(2025, 3, 5)))
+					Click(form, "MenuOptionsProject_Click");
+				Assert.Null(raised?.ToString());
+				Assert.Equal("05.03.2025", ((Settings)vars.GetField("settings", Any).GetValue(null)).AuthorDocument.ReleaseDate.ToString());
+				using (AnswerSettings(dialog => { }))
+					Click(form, "MenuOptionsProject_Click");
+				Assert.Equal("05.03.2025", ((Settings)vars.GetField("settings", Any).GetValue(null)).AuthorDocument.ReleaseDate.ToString());
+			}
+			Application.ThreadException -= keep;
+		}
+
+		// Once the project settings dialog shows, Set changes it and OK is clicked.
+		static Timer AnswerSettings(Action<Form> Set)
+		{
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				var dialog = Application.OpenForms.OfType<Documenter.Dialog.SettingsDialog>().FirstOrDefault(d => d.Visible);
+				if (dialog == null)
+					return;
+				timer.Stop();
+				Set(dialog);
+				Click(Field(dialog, "okCancel"), "MenuOk_Click");
+			};
+			timer.Start();
+			return timer;
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace lannevik.Dialog
@@ -6,7 +7,9 @@ namespace lannevik.Dialog
 	/// <summary>
 	/// Window handling the dialogs share: bringing a form to the front, hiding and showing it,
 	/// finding the form a control sits on and the focused control. Handles are the window handles
-	/// of this program's own forms; each form is moved on its own thread.
+	/// of this program's own forms; each form is moved on its own thread. ForceForeground does not
+	/// wait for that thread (SetForegroundWindow does not either): a dialog that closes on its
+	/// thread hands the front to its parent while the parent's thread may be ordering the dialog.
 	/// </summary>
 	public static class Interaction
 	{
@@ -22,7 +25,7 @@ namespace lannevik.Dialog
 
 				Form.BringToFront();
 				Form.Activate();
-			});
+			}, false);
 		}
 
 		public static void ForceForeground(int Handle)
@@ -104,9 +107,13 @@ namespace lannevik.Dialog
 			return null;
 		}
 
+		/// <summary>
+		/// The active form; without a window manager Mono makes none active, then the form that holds
+		/// the focus.
+		/// </summary>
 		public static Form GetFocusedForm()
 		{
-			return Form.ActiveForm;
+			return Form.ActiveForm ?? Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.ContainsFocus);
 		}
 
 		/// <summary>
@@ -114,7 +121,7 @@ namespace lannevik.Dialog
 		/// </summary>
 		public static Control GetFocusedControl()
 		{
-			Control control = Form.ActiveForm;
+			Control control = GetFocusedForm();
 
 			while (control is ContainerControl && ((ContainerControl)control).ActiveControl != null)
 				control = ((ContainerControl)control).ActiveControl;
@@ -178,12 +185,14 @@ namespace lannevik.Dialog
 			return Handle == 0 ? null : Control.FromHandle(new IntPtr(Handle)) as Form;
 		}
 
-		static void On(Control Control, Action Work)
+		static void On(Control Control, Action Work, bool Wait = true)
 		{
-			if (Control.InvokeRequired)
+			if (!Control.InvokeRequired)
+				Work();
+			else if (Wait)
 				Control.Invoke(Work);
 			else
-				Work();
+				Control.BeginInvoke(Work);
 		}
 	}
 }

@@ -423,6 +423,14 @@ namespace lannevik.Dialog
 					return;
 				}
 
+				// Mono counts the main thread's loop as ended once a modal dialog on it has closed,
+				// and then raises ApplicationExit when a dialog's own loop ends: while the main
+				// form is still shown, the application has not exited.
+				if (Setting.MainForm != null && !Setting.MainForm.IsDisposed && Setting.MainForm.Visible)
+				{
+					return;
+				}
+
 				application_exit_status = CommonStatus.finalized;
 
 				while (application_exit_event_handlers.Count > 0)
@@ -486,12 +494,8 @@ namespace lannevik.Dialog
 
 			if (m.Msg == 0x47)                                            // WM_WINDOWPOSCAHNGED=0x47 - Zorder
 			{
-				// Mono sends the message without the WINDOWPOS (LParam 0).
-				if (m.LParam != IntPtr.Zero)
-				{
-					var pos = (WindowPosStructure)Marshal.PtrToStructure(m.LParam, typeof(WindowPosStructure));
-				}
-
+				// The WINDOWPOS in LParam is not read: Mono passes none (LParam 0, or with a window
+				// manager whatever LParam the message before had).
 				if (ZorderChanged != null)
 				{
 					ZorderChanged(this, new EventArgs());
