@@ -87,6 +87,40 @@ namespace Tests.Library
 			Thread.Sleep(300);
 		}
 
+		// A dialog's Ok handler that waits on its parent's thread (AuditManager's upload result,
+		// Documenter's export log) while that thread orders the dialog over the parent (on an
+		// activation or z-order change): the ordering must not wait on the dialog's thread.
+		[Fact]
+		public void ProgressDialogOkHandlerReachesTheParentWhileTheParentOrdersTheForms()
+		{
+			var parent = new xForm();
+			parent.Show();
+			var dialog = ProgressDialog.Create("U4");
+			dialog.Show(parent);
+			dialog.OkClickStyle = OkClickStyles.Ok;
+			dialog.DetailsEnabled = OkClickStyles.OkCancel;
+			var waiting = new ManualResetEventSlim();
+			var reached = new ManualResetEventSlim();
+			var done = new ManualResetEventSlim();
+			bool answered = false;
+			dialog.ClickedOk += (s, d) =>
+			{
+				waiting.Set();
+				parent.BeginInvoke(new Action(reached.Set));
+				answered = reached.Wait(5000);
+				done.Set();
+			};
+			dialog.BeginInvoke(new Action(Button(dialog, "MenuOk").PerformClick));
+			Assert.True(waiting.Wait(5000));
+
+			typeof(lannevik.Dialog.FrameworkDialogs.NonModalForm).GetMethod("OrderFormsNow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, null);
+			for (int i = 0; i < 400 && !done.IsSet; i++) { Application.DoEvents(); Thread.Sleep(20); }
+			Assert.True(done.IsSet);
+			Assert.True(answered, "the parent's thread waited on the dialog's while the dialog waited on it");
+			dialog.Close(true);
+			parent.Dispose();
+		}
+
 		[Fact]
 		public void LoggingDialogListsTranslatedAndPlainLines()
 		{

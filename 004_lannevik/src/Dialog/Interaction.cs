@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace lannevik.Dialog
@@ -7,15 +8,19 @@ namespace lannevik.Dialog
 	/// <summary>
 	/// Window handling the dialogs share: bringing a form to the front, hiding and showing it,
 	/// finding the form a control sits on and the focused control. Handles are the window handles
-	/// of this program's own forms; each form is moved on its own thread. ForceForeground does not
-	/// wait for that thread (SetForegroundWindow does not either): a dialog that closes on its
-	/// thread hands the front to its parent while the parent's thread may be ordering the dialog.
+	/// of this program's own forms; each form is moved on its own thread. ForceForeground and
+	/// ShowBehindTo do not wait for that thread (SetForegroundWindow does not either): a dialog's
+	/// thread may be waiting on the parent's thread (closing, or its Ok handler touching the parent)
+	/// while the parent's thread orders the dialog.
 	/// </summary>
 	public static class Interaction
 	{
 		public static void ForceForeground(Form Form)
 		{
-			if (Form == null || Form.IsDisposed)
+			// The active form stays as it is (SetForegroundWindow changes nothing then either): with a
+			// window manager a raise moves the other forms, and their z-order events order the
+			// dialogs again.
+			if (Form == null || Form.IsDisposed || Form == Form.ActiveForm)
 				return;
 
 			On(Form, () =>
@@ -44,18 +49,22 @@ namespace lannevik.Dialog
 		}
 
 		/// <summary>
-		/// Puts the parent window right behind the dialog, both above the other windows.
+		/// Puts the parent window right behind the dialog, both above the other windows, without
+		/// activating the parent and without waiting for its thread. Mono has no such call: its
+		/// BringToFront activates the window, and raising the parent there covered the dialog or,
+		/// with a window manager, left it behind the parent; there the dialog's ForceForeground
+		/// alone orders them.
 		/// </summary>
 		public static void ShowBehindTo(int Parent, int Dialog)
 		{
-			Form parent = FormOf(Parent), dialog = FormOf(Dialog);
-
-			if (parent != null)
-				On(parent, parent.BringToFront);
-
-			if (dialog != null)
-				On(dialog, dialog.BringToFront);
+			if (Parent != 0 && Dialog != 0 && Environment.OSVersion.Platform == PlatformID.Win32NT)
+				SetWindowPos(new IntPtr(Parent), new IntPtr(Dialog), 0, 0, 0, 0, SWP_NOSIZE | SWP_NOMOVE | SWP_NOACTIVATE | SWP_ASYNCWINDOWPOS);
 		}
+
+		const uint SWP_NOSIZE = 0x0001, SWP_NOMOVE = 0x0002, SWP_NOACTIVATE = 0x0010, SWP_ASYNCWINDOWPOS = 0x4000;
+
+		[DllImport("user32.dll")]
+		static extern bool SetWindowPos(IntPtr Window, IntPtr InsertAfter, int X, int Y, int Width, int Height, uint Flags);
 
 		/// <summary>
 		/// Shows a hidden form again and brings it to the front.
