@@ -119,6 +119,20 @@ namespace Tests.Library
 			Assert.Equal(2, selection);
 		}
 
+		// CSVEditor's Bearbeiten > Einfuegen: the OK strip lies below the options, at the window's bottom.
+		[Fact]
+		public void ChoiceShowsItsOkStripBelowTheOptions()
+		{
+			var choice = new Choice();
+			choice.Init("Choice.Insert", "", new[] { "Choice.InsertOverwrite", "Choice.InsertLines", "Choice.InsertColumns" }, 1, 0);
+			choice.Show();
+			Application.DoEvents();
+			Control strip = Find<OkCancel>(choice, "okCancel"), options = Find<RadioButtonBox>(choice, "radioButtonBox");
+			Assert.True(strip.Top >= options.Bottom, "strip at " + strip.Top + ", options end at " + options.Bottom);
+			Assert.Equal(choice.ClientSize.Height, strip.Bottom);
+			choice.Dispose();
+		}
+
 		[Fact]
 		public void InfoDialogShowsTranslatedTextWithTheUntranslatedAddition()
 		{

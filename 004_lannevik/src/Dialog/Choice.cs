@@ -164,20 +164,18 @@ namespace lannevik.Dialog
 				radioButtonBox.Visible = false;
 			}
 
-			// Rectangle from inner form is undocumented outside of the window, form.Top=0
-			// coordinates are based from end of titlebar (besides at form.Top=0)
-			Rectangle rectInnerForm = RectangleToScreen(ClientRectangle);
+			// Calculation form inner width (of the form: the parameter Width may be 0)
+			int inner = (this.Width - ClientRectangle.Width) / 2;
 
-			// Calculation form inner width
-			int inner = (Width - ClientRectangle.Width) / 2;
-
-			// Calculation form inner height
-			int innerTitle = rectInnerForm.Top - Top;
+			// Calculation form inner height: the form's height less its client height and the
+			// bottom border (under Mono the client's screen position lags behind the form's moves)
+			int innerTitle = Height - ClientRectangle.Height - inner;
 
 			// RadioButtonBox height + Rect from multilebelCaption to Form ClientCoords
 			int multiFormTop = radioButtonBox.Top + radioButtonBox.Height;
 
-			// Set the form
+			// Set the form (not AutoSize: Mono docks the OK strip at an AutoSize form's preferred
+			// height, not at the height set here)
 			Height = (inner * 2) + innerTitle + multiFormTop + okCancel.Height;
 		}
 
@@ -345,7 +343,7 @@ namespace lannevik.Dialog
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-			this.AutoSize = true;
+			this.AutoSize = false;
 			this.ClientSize = new System.Drawing.Size(274, 110);
 			this.Controls.Add(this.radioButtonBox);
 			this.Controls.Add(this.multilineLabel);

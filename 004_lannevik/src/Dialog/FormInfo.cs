@@ -49,8 +49,9 @@ namespace lannevik.Dialog {
 			// Assumes equal left and right borders: form width 252 with client width 236 gives 8.
 			border_width = (parent_form.Width - inner_width) / 2;
 			// Distance from the window top to the client area, so it covers the caption and top
-			// border.
-			title_height = outer_rectangle.Top - parent_form.Top;
+			// border: the form's height less its client height and the bottom border (under Mono
+			// the client's screen position lags behind the form's moves).
+			title_height = parent_form.Height - inner_height - border_width;
 		}
 
 		internal SizeF MeasureString(string Text) {
