@@ -16,7 +16,6 @@ namespace lannevik.Dialog {
 		private int inner_height;
 		private int inner_width;
 		private int title_height;
-		private Rectangle outer_rectangle;
 		private int border_width;
 
 		/// <summary>
@@ -43,7 +42,6 @@ namespace lannevik.Dialog {
 
         public void Calc() {
 			// Marginal Size
-			outer_rectangle = parent_form.RectangleToScreen(parent_form.ClientRectangle);
 			inner_height = parent_form.ClientRectangle.Height;
 			inner_width = parent_form.ClientRectangle.Width;
 			// Assumes equal left and right borders: form width 252 with client width 236 gives 8.
