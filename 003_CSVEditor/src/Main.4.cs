@@ -623,7 +623,7 @@ namespace CSVEditor{
 			ColorCommentByColumn(InsertPointX);
 
 			globals.Lines.SetCurrentCell(InsertPointY,InsertPointX);
-			BuildDataGrid(InsertPointX,true);
+			BuildDataGrid(InsertPointY,true);
 			AutoSizeDoit(false);
 		}
 		
@@ -803,7 +803,7 @@ namespace CSVEditor{
 				}
 			} else {
 				CurrentRow = dataGridLines.FirstDisplayedScrollingRowIndex + 1;
-				if( CurrentRow > dataGridLines.Rows.Count+5 )
+				if( CurrentRow >= dataGridLines.Rows.Count )
 					return;
 				dataGridLines.FirstDisplayedScrollingRowIndex=CurrentRow;
 			}

@@ -694,6 +694,20 @@ namespace Tests.Programs
 			});
 		}
 
+		[Fact]
+		public void C14_InsertColumnKeepsTheCurrentLineInTheDataView()
+		{
+			Sta(() =>
+			{
+				using (var ed = OpenCsv())
+				{
+					ed.Select(2, 1);
+					ed.Menu("MenuEditInsertColumn_Click");
+					Assert.Equal("Carl", ((GridView)ed.Globals("Data")).GetCell(0, 0));
+				}
+			});
+		}
+
 		// C17 replace, C19 marks, C20 options.
 
 		// Text typed into a box as a user types it (a set of Text counts as the program's own).
