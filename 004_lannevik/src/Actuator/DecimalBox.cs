@@ -159,7 +159,9 @@ namespace lannevik.Actuator
                         format += "-";
                     }
                     format = "-." + format;
+                    var stored = item;
                     Text = TransformDecicmal.DecimalToText(item, format);
+                    item = stored;
                 }
             }
         }
