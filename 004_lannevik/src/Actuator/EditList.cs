@@ -186,6 +186,7 @@ namespace lannevik.Actuator
             int c;
             int column = 0;
             int total=this.gv.RowCount - 1;
+            this.gv.GetRow(total).Tag = TagItem;
             // Values and ColumnTagItems are indexed by column item. Only visible items advance the
             // grid column, so a hidden item's entries are skipped. Neither array may be shorter
             // than needed, and Values may not be longer than ColumnItems.
@@ -577,6 +578,7 @@ namespace lannevik.Actuator
             this.grid.TabIndex = 0;
             this.grid.SizeChanged += new System.EventHandler(this.grid_SizeChanged);
             this.grid.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.grid_PreviewKeyDown);
+            this.grid.DoubleClick += new System.EventHandler(this.grid_DoubleClick);
             // 
             // EditList
             // 
