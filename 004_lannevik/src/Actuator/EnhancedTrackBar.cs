@@ -152,7 +152,7 @@ namespace lannevik.Actuator
 				the_value = Numeric.MinMax((double)value, -100, 100);
 				the_value = Numeric.MinMax(the_value, Minimum, Maximum);
 				the_value = Math.Round(the_value, DecimalPlaces);
-				base.Value = (int)(the_value * factor);
+				base.Value = Numeric.MinMax((int)Math.Round(the_value * factor), base.Minimum, base.Maximum);
 				if (ValueChanged != null)
 				{
 					ValueChanged(this, new EventArgs());
