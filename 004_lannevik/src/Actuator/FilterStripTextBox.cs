@@ -174,7 +174,7 @@ namespace lannevik.Actuator
                         // Words are split on TextConstant.DelimiterChars, with empty entries
                         // dropped, and lowercased before FilterUpdate runs on the form's UI
                         // thread.
-                        string[] a = Text.Split(TextConstant.DelimiterChars, StringSplitOptions.RemoveEmptyEntries);
+                        string[] a = (text_local ?? "").Split(TextConstant.DelimiterChars, StringSplitOptions.RemoveEmptyEntries);
                         for (i = 0; i < a.Length; i++)
                             a[i] = a[i].ToLower();
 
