@@ -23,6 +23,7 @@ namespace lannevik.Actuator
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 
             iconButton.Image = Properties.Resources.help;
+            iconButton.Click += textBox_Click;
 
             new Universal.ToolTipData("FilterTextBox", "TitleStandard", "Standard", new Keyboard.xKeys[1])
                 .Compound(iconButton);
@@ -222,6 +223,8 @@ namespace lannevik.Actuator
                 }
                 return;
             }
+
+            last_tokens = tokens;
 
             try
             {
