@@ -86,6 +86,7 @@ namespace lannevik.Actuator
 					t.AppendString(", ", Language.Translate["Font.Underline"]);
 				}
 				base.Value = t.ToString();
+				FontSelector_ValueChanged(this, EventArgs.Empty);
 			}
 		}
 
