@@ -121,6 +121,21 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void GiantSelectionListKeepsTheSelectedEntryWhenAnEarlierOneIsRemoved()
+		{
+			var list = new GiantSelectionList();
+			list.ColumnItems.Add(new SelectionListColumnItem { Name = "Name", Text = "File" });
+			using (Show(list))
+			{
+				var files = Enumerable.Range(0, 4).Select(n => new LogFile { Name = n + ".log" }).ToList();
+				list.Add(files);
+				list.Selected = 3;
+				list.Remove(new[] { 1 });
+				Assert.Equal("3.log", list.SelectedItem<LogFile>().Name);
+			}
+		}
+
+		[Fact]
 		public void LogListTakesLinesFromAWorkerThread()
 		{
 			var log = new LogList { LanguagePrefix = "LogList" };

@@ -248,7 +248,12 @@ public class GiantSelectionList: SelectionList
 		int index=Find(Item);
 		if(index<0) return;
 
+		GiantSelectionListItemCacheItem removed=data_cache[index];
 		data_cache.RemoveAt(index);
+		for(int f=filter_cache.Count-1;f>=0;f--)
+		{
+			if(filter_cache[f].giant_cache_item==removed) filter_cache.RemoveAt(f);
+		}
 		if(data_cache.Count==0) selected=-1;
 
 		VirtualListSize=data_cache.Count;
@@ -293,19 +298,24 @@ public class GiantSelectionList: SelectionList
 					// Counts removals below the selection. Example: selection 4, removing {1,2,6}
 					// gives back=2.
 					if(Item<sel) back++;
+					GiantSelectionListItemCacheItem removed=data_cache[Item];
 					data_cache.RemoveAt(Item);
+					for(int f=filter_cache.Count-1;f>=0;f--)
+					{
+						if(filter_cache[f].giant_cache_item==removed) filter_cache.RemoveAt(f);
+					}
 
 					VirtualListSize=data_cache.Count;
 					if(data_cache.Count!=0)
 					{
 						int index=Item;
-						// The selection is only refreshed when the removed index was the last one,
-						// so it is pulled back inside the list.
+						// When the removed index was the last one, it is pulled back inside the list
+						// before the selection is refreshed.
 						if(index>=data_cache.Count)
 						{
 							index=data_cache.Count-1;
-							SelectionRefresh(index);
 						}
+						SelectionRefresh(index);
 					}
 				}
 			}
@@ -321,7 +331,7 @@ public class GiantSelectionList: SelectionList
 		}
 		if(data_cache.Count==0)
 		{
-			sel=-1;
+			selected=-1;
 		}
 		return(back);
 	}
@@ -336,6 +346,7 @@ public class GiantSelectionList: SelectionList
 
 		selected=-1;
 		data_cache.Clear();
+		filter_cache.Clear();
 		VirtualListSize=0;
 	}
 
@@ -520,11 +531,20 @@ public class GiantSelectionList: SelectionList
 	}
 
 	/// <summary>
-	/// Clears filter_cache so the next filter rebuilds it from the current data_cache, and the
-	/// forced flag stops the no-change early return.
+	/// Restores data_cache from the snapshot, then clears filter_cache so the next filter rebuilds
+	/// it from the full list, and the forced flag stops the no-change early return.
 	/// </summary>
 	public override void ForceUpdate()
 	{
+		if(filter_cache.Count!=0)
+		{
+			data_cache.Clear();
+			foreach(FilterCacheItem fci in filter_cache)
+			{
+				data_cache.Add(fci.giant_cache_item);
+			}
+			VirtualListSize=data_cache.Count;
+		}
 		filter_cache.Clear();
 		FilterUpdate(last_values,last_field_identifiers,true);
 	}
@@ -561,7 +581,7 @@ public class GiantSelectionList: SelectionList
 			if(pn>0)
 			{
 				filter_values[i].type=FilterValueType.Match;
-				filter_values[i].fieldname=Values[i].Lefttext(pn-1);
+				filter_values[i].fieldname=Values[i].Lefttext(Values[i].Subtext(pn-1,1)=="!" ? pn-1 : pn);
 				filter_values[i].value=Values[i].Subtext(pn+1);
 				filter_values[i].invert=Values[i].Subtext(pn-1,1)=="!";
 				if(filter_values[i].fieldname.Length==0) return;
@@ -798,6 +818,11 @@ public class GiantSelectionList: SelectionList
 		foreach(GiantSelectionListItemCacheItem item in ValueList)
 		{
 			data_cache.Add(item);
+			if(filter_cache.Count!=0)
+			{
+				if(item.ListViewItem==null) item.ListViewItem=CreateListViewItem(item);
+				filter_cache.Add(new FilterCacheItem(true,item));
+			}
 		}
 		VirtualListSize=data_cache.Count;
 		if(eve==0 && Enabled)
@@ -819,7 +844,13 @@ public class GiantSelectionList: SelectionList
 	{
 		if (InvokeRequired) return((int)Invoke(new Func<T,Color,Color,FontStyle,int>(Add<T>),new object[]{Item,ForeColor,BackColor,FontStyle}));
 
-		data_cache.Add(new GiantSelectionListItemCacheItem(Item,ForeColor,BackColor,FontStyle));
+		GiantSelectionListItemCacheItem gslc=new GiantSelectionListItemCacheItem(Item,ForeColor,BackColor,FontStyle);
+		data_cache.Add(gslc);
+		if(filter_cache.Count!=0)
+		{
+			gslc.ListViewItem=CreateListViewItem(gslc);
+			filter_cache.Add(new FilterCacheItem(true,gslc));
+		}
 		VirtualListSize++;
 		if(eve==0 && Enabled)
 		{
@@ -840,7 +871,13 @@ public class GiantSelectionList: SelectionList
 
 		foreach (T item in ValueList)
 		{
-			data_cache.Add(new GiantSelectionListItemCacheItem(item,Color.Empty,Color.Empty,FontStyle.Regular));
+			GiantSelectionListItemCacheItem gslc=new GiantSelectionListItemCacheItem(item,Color.Empty,Color.Empty,FontStyle.Regular);
+			data_cache.Add(gslc);
+			if(filter_cache.Count!=0)
+			{
+				gslc.ListViewItem=CreateListViewItem(gslc);
+				filter_cache.Add(new FilterCacheItem(true,gslc));
+			}
 		}
 		VirtualListSize+=ValueList.Count;
 		if (eve==0 && Enabled)
@@ -861,7 +898,13 @@ public class GiantSelectionList: SelectionList
 
 		foreach(T item in ValueList)
 		{
-			data_cache.Add(new GiantSelectionListItemCacheItem(item,ForeColor,BackColor,FontStyle));
+			GiantSelectionListItemCacheItem gslc=new GiantSelectionListItemCacheItem(item,ForeColor,BackColor,FontStyle);
+			data_cache.Add(gslc);
+			if(filter_cache.Count!=0)
+			{
+				gslc.ListViewItem=CreateListViewItem(gslc);
+				filter_cache.Add(new FilterCacheItem(true,gslc));
+			}
 		}
 		VirtualListSize+=ValueList.Count;
 		if(eve==0 && Enabled)
