@@ -20,9 +20,9 @@ namespace lannevik.Actuator {
     }
 
     private void HotkeyActionAssignmentActuator_Load(object sender, EventArgs e) {
-      // This resets the mode on every load, so a List mode set before the control loads is
-      // overwritten.
-      PanelMode = Mode.Panel;
+      // This reapplies the current mode on load, so a List mode set before the control loads is
+      // kept.
+      PanelMode = mode;
 
       comboTextBox_HotkeyActionType.Init<HotkeyActionType>("HotkeyActionType", 3, 3, 10);
       comboTextBox_HotkeyActionType.Value = HotkeyActionType.RunProcess;
