@@ -19,6 +19,10 @@ namespace lannevik.Actuator {
     xKeys key_code;
     xKeys modifiers;
 
+    // pair held before capture started
+    xKeys saved_key_code;
+    xKeys saved_modifiers;
+
     bool active;
 
     Color default_backcolor;
@@ -66,6 +70,9 @@ namespace lannevik.Actuator {
 
       if (e.KeyCode == xKeys.Escape) {
         Deactivate();
+        key_code = saved_key_code;
+        modifiers = saved_modifiers;
+        UpdateText();
         return;
       }
 
@@ -130,6 +137,8 @@ namespace lannevik.Actuator {
     void Activate() {
       active = true;
       // A new capture starts from an empty combination.
+      saved_key_code = key_code;
+      saved_modifiers = modifiers;
       key_code = xKeys.NoKey;
       modifiers = xKeys.NoKey;
       BackColor = ActiveBackColor;
