@@ -100,9 +100,9 @@ namespace lannevik.Actuator
 		{
 			if (e.KeyData == Shortcut)
 			{
-				// Only a visible button consumes the key. A hidden one leaves it for other
-				// handlers.
-				if (Visible)
+				// Only a visible, enabled button consumes the key. A hidden or disabled one leaves
+				// it for other handlers.
+				if (Visible && Enabled)
 				{
 					e.Handled = true;
 					OnClick(new EventArgs());
