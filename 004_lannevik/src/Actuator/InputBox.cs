@@ -275,9 +275,18 @@ namespace lannevik.Actuator
 			// base class.
 			if (ch < 32) return false;
 
+			if (selecting)
+			{
+				int selected_min = Generics.GenericMajorMinor.Minor(position, selected_start);
+				int selected_count = Generics.GenericMajorMinor.Major(position, selected_start) - selected_min;
+				if (selected_count > 0) text.Remove(selected_min, selected_count);
+				position = selected_min;
+				selecting = false;
+			}
 			text.Insert(position, ch);
 			position++;
 			Invalidate();
+			This_ValueChanged(this, System.EventArgs.Empty);
 			return true;
 		}
 
@@ -289,6 +298,7 @@ namespace lannevik.Actuator
 				{
 					text.Remove(position, 1);
 					Invalidate();
+					This_ValueChanged(this, System.EventArgs.Empty);
 				}
 				return;
 			}
@@ -299,6 +309,7 @@ namespace lannevik.Actuator
 				position--;
 				text.Remove(position, 1);
 				Invalidate();
+				This_ValueChanged(this, System.EventArgs.Empty);
 			}
 		}
 
@@ -313,6 +324,10 @@ namespace lannevik.Actuator
 				text.Clear();
 				// The runtime type of value picks the Append overload.
 				text.Append((dynamic)value);
+				position = Generics.GenericMajorMinor.Minor(position, text.Length);
+				selecting = false;
+				Invalidate();
+				This_ValueChanged(this, System.EventArgs.Empty);
 			}
 		}
 
