@@ -201,6 +201,22 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void OkCancelReturnKeyLeavesADisabledOkAlone()
+		{
+			var form = new xForm();
+			var bar = new OkCancel { DetailsEnabled = OkClickStyles.Cancel };
+			form.Controls.Add(bar);
+			var chosen = new System.Collections.Generic.List<OkCancelResults>();
+			bar.Choosen += r => chosen.Add(r);
+			form.Show();
+
+			typeof(OkCancel).GetMethod("Menu_KeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bar, new object[] { form, new KeyPressEventArgs('\r') });
+			Assert.Empty(chosen);
+			Assert.Equal(DialogResult.None, form.DialogResult);
+			form.Close();
+		}
+
+		[Fact]
 		public void OkCancelDialogReturnsTheChosenButtonAndShowAgain()
 		{
 			var show_again = new ShowAgainProperty("Show again", true);

@@ -97,6 +97,9 @@ namespace lannevik.Actuator
         /// </summary>
         private void MenuOk_Click(object sender, EventArgs e)
         {
+            if ((style & OkClickStyles.Ok) != OkClickStyles.Ok || (details_enabled & OkClickStyles.Ok) != OkClickStyles.Ok)
+                return;
+
             if (Click != null)
                 Click(sender, new OkClickEventArgs(DialogResult.OK));
 
@@ -134,6 +137,9 @@ namespace lannevik.Actuator
 
         private void MenuHelp_Click(object sender, EventArgs e)
         {
+            if ((style & OkClickStyles.Help) != OkClickStyles.Help || (details_enabled & OkClickStyles.Help) != OkClickStyles.Help)
+                return;
+
             // Help reports None in Click but Ignore to Choosen and as the form result.
             if (Click != null)
                 Click(sender, new OkClickEventArgs(DialogResult.None));
@@ -328,7 +334,7 @@ namespace lannevik.Actuator
         public void Menu_KeyDown(object sender, KeyEventArgs e)
         {
             // 0x70 is the F1 key code.
-            if (e.KeyValue == 0x70)
+            if (e.KeyValue == 0x70 && (style & OkClickStyles.Help) == OkClickStyles.Help && (details_enabled & OkClickStyles.Help) == OkClickStyles.Help)
                 MenuHelp_Click(sender, null);
 
             // Enter is only marked handled here; the button action runs in Menu_KeyPress.
