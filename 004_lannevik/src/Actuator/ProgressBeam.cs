@@ -231,7 +231,7 @@ namespace lannevik.Actuator
 
                 if (AlertEnabled == true)
                 {
-                    progress_color = ColorAction.Fading(ProgressColor, AlertColor, (float)(PaintPixels / Width));
+                    progress_color = ColorAction.Fading(ProgressColor, AlertColor, (float)PaintPixels / Width);
                 }
                 else
                 {
