@@ -34,11 +34,14 @@ namespace lannevik.Actuator
         private int point_steps = 10;
         private int offset = -10;
 
+        private Color end_color = Color.LightGray;
+        private Color start_color = Color.DarkGray;
+
         [DefaultValue(typeof(Color), "Color.LightGray")]
-        public Color EndColor { get; set; } = Color.LightGray;
+        public Color EndColor { get { return end_color; } set { end_color = value; BuildColors(); Invalidate(); } }
         [DefaultValue(typeof(Color), "Color.DarkGray")]
 
-        public Color StartColor { get; set; } = Color.DarkGray;
+        public Color StartColor { get { return start_color; } set { start_color = value; BuildColors(); Invalidate(); } }
 
         public SuspenderActuator()
         {
@@ -47,15 +50,8 @@ namespace lannevik.Actuator
             brushes = new Brush[color_steps];
             points = new Point[point_steps];
             rectanges = new Rectangle[point_steps];
-            // Colours are built once from the default EndColor and StartColor. Later property
-            // changes do not rebuild the pens or brushes. The fade factors run 0, 0.1 … 0.9 and
-            // never reach 1.
-            for (int i = 0; i< color_steps; i++)
-            {
-                Color right = Basic.Colors.ColorAction.Fading(EndColor, StartColor, i * (1 / (float)color_steps));
-                pens[i] = new Pen(right);
-                brushes[i] = new SolidBrush(right);
-            };
+            // The fade factors run 0, 0.1 … 0.9 and never reach 1.
+            BuildColors();
 
             this.BorderStyle = BorderStyle.None;
             ticker = new Ticker(Ticker, this,false,"SuspenderActuator");
@@ -65,6 +61,15 @@ namespace lannevik.Actuator
             Suspender_SizeChanged(null, null);
             this.SizeChanged += Suspender_SizeChanged;
             this.VisibleChanged += Suspender_VisibleChanged;
+        }
+        private void BuildColors()
+        {
+            for (int i = 0; i< color_steps; i++)
+            {
+                Color right = Basic.Colors.ColorAction.Fading(EndColor, StartColor, i * (1 / (float)color_steps));
+                pens[i] = new Pen(right);
+                brushes[i] = new SolidBrush(right);
+            };
         }
         public void Stop()
         {

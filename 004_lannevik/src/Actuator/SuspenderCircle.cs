@@ -12,9 +12,12 @@ namespace lannevik.Actuator
 	public class SuspenderCircle : lannevikActuator
 	{
 		[DefaultValue(typeof(Color), "Color.LightGray")]
-		public Color EndColor { get; set; } = Color.LightGray;
+		public Color EndColor { get { return end_color; } set { end_color = value; BuildColors(); Invalidate(); } }
 		[DefaultValue(typeof(Color), "Color.DarkGray")]
-		public Color StartColor { get; set; } = Color.DarkGray;
+		public Color StartColor { get { return start_color; } set { start_color = value; BuildColors(); Invalidate(); } }
+
+		Color end_color = Color.LightGray;
+		Color start_color = Color.DarkGray;
 
 		const int
 			color_steps = 10,
@@ -43,12 +46,7 @@ namespace lannevik.Actuator
 			rectanges = new Rectangle[point_steps];
 
 			// Faded colors
-			for(int i = 0; i < color_steps; i++)
-			{
-				Color nc_clr = ColorAction.Fading(EndColor, StartColor, i * (1f / color_steps));
-				pens[i] = new Pen(nc_clr);
-				brushes[i] = new SolidBrush(nc_clr);
-			}
+			BuildColors();
 
 			BorderStyle = BorderStyle.None;
 			ticker = new Ticker(StepNextPoint, this, false, "SuspenderActuator");
@@ -58,6 +56,18 @@ namespace lannevik.Actuator
 
 			SizeChanged += Suspender_SizeChanged;
 			VisibleChanged += SuspenderCircle_VisibleChanged;
+		}
+
+		private void BuildColors()
+		{
+			for(int i = 0; i < color_steps; i++)
+			{
+				Color nc_clr = ColorAction.Fading(EndColor, StartColor, i * (1f / color_steps));
+				pens[i]?.Dispose();
+				brushes[i]?.Dispose();
+				pens[i] = new Pen(nc_clr);
+				brushes[i] = new SolidBrush(nc_clr);
+			}
 		}
 
 		private void SuspenderCircle_VisibleChanged(object sender, EventArgs e)
@@ -73,6 +83,13 @@ namespace lannevik.Actuator
 			Stopp();
 			Hide();
 			base.Dispose();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				Stopp();
+			base.Dispose(disposing);
 		}
 
 		protected override void OnPaintBackground(PaintEventArgs e)
