@@ -261,25 +261,21 @@ namespace lannevik.Actuator
 		{
 			if (Setting.Designtime) return; //Do not run this code when in Designer-Mode
 
-			// Moves the previous tab's merged items back and empties the window strips. This needs
-			// both the window menu and the ToolStrap to have been found at Load, otherwise Clear
-			// throws.
+			// Moves the previous tab's merged items back, so the window strips hold only their own
+			// items again. A window menu or ToolStrap that was not found at Load is skipped.
 			if (SwichStraps)
 			{
 				if (used_tool_strip != null)
 				{
-					ToolStripManager.Merge(main_tool_strip, used_tool_strip);
+					ToolStripManager.RevertMerge(main_tool_strip, used_tool_strip);
 				}
 				if (used_menu != null)
 				{
-					ToolStripManager.Merge(main_menu, used_menu);
+					ToolStripManager.RevertMerge(main_menu, used_menu);
 				}
 
 				used_tool_strip = null;
 				used_menu = null;
-
-				main_menu.Items.Clear();
-				main_tool_strip.Items.Clear();
 			}
 
 			// The first pass shows and merges only the selected, enabled panel. The second pass
@@ -307,7 +303,7 @@ namespace lannevik.Actuator
 
 							if (SwichStraps)
 							{
-								used_tool_strip = GetToolStrap(ctrl.Controls);
+								used_tool_strip = main_tool_strip != null ? GetToolStrap(ctrl.Controls) : null;
 								if (used_tool_strip != null)
 								{
 									// Its items now live in the window toolbar.
@@ -315,7 +311,7 @@ namespace lannevik.Actuator
 									ToolStripManager.Merge(used_tool_strip, main_tool_strip);
 								}
 
-								used_menu = GetMenuStrap(ctrl.Controls);
+								used_menu = main_menu != null ? GetMenuStrap(ctrl.Controls) : null;
 								if (used_menu != null)
 								{
 									used_menu.Visible = false; //Dont show the merged MenuStrip!!!
@@ -390,13 +386,16 @@ namespace lannevik.Actuator
 			if (e.Alt && !e.Control && !e.Shift) //Hotkeys
 			{
 				string str_end = e.KeyCode.ToString();
+				if (str_end.Length == 2 && str_end[0] == 'D' && char.IsDigit(str_end[1])) str_end = str_end.Substring(1);
+				int k = 0;
 				for (i = 0; i < menuStrip.Items.Count; i += 2)
 				{
-					if (hotkey_sign[i] == str_end)
+					if (!menuStrip.Items[i].Enabled) continue;
+					if (hotkey_sign[k++] == str_end)
 					{
 						foreach (ToolStripItem myitem in menuStrip.Items)
 						{
-							if ((TabStripItem)myitem.Tag == items[i])
+							if ((TabStripItem)myitem.Tag == items[i / 2])
 							{
 								e.Handled = true;
 								e.SuppressKeyPress = true;
