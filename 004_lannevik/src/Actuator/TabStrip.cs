@@ -407,16 +407,18 @@ namespace lannevik.Actuator
                     {
                     key = e.KeyCode.ToString();
 
-                    // Steps by 2 to skip separators, but hotkey_sign and items are indexed by
-                    // enabled-tab count. Only the first enabled tabs line up this way when all
-                    // items are enabled.
-                    for (i = 0; i < menuStrip.Items.Count; i += 2)
+                    if (e.KeyCode >= Keys.D0 && e.KeyCode <= Keys.D9)
+                        key = (e.KeyCode - Keys.D0).ToString();
+
+                    // hotkey_sign is indexed by enabled-tab count, and enabled tab i sits at menu
+                    // index 2 * i, after the separators.
+                    for (i = 0; i < (menuStrip.Items.Count + 1) / 2; i++)
                         {
                         if (hotkey_sign[i] == key)
                             {
                             foreach (ToolStripItem per in menuStrip.Items)
                                 {
-                                if ((TabStripItem)per.Tag == items[i])
+                                if (per == menuStrip.Items[i * 2])
                                     {
                                     e.Handled = true;
                                     e.SuppressKeyPress = true;
