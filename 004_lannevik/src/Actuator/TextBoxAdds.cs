@@ -21,7 +21,14 @@ namespace lannevik.Actuator
 		{
 			Point point;
 			GetCaretPos(out point);
-			return textBox.GetCharIndexFromPosition(point);
+			int index = textBox.GetCharIndexFromPosition(point);
+			if (textBox.TextLength > 0 && index == textBox.TextLength - 1)
+			{
+				Point last = textBox.GetPositionFromCharIndex(index);
+				if (point.X > last.X || point.Y > last.Y)
+					return textBox.TextLength;
+			}
+			return index;
 		}
 
 		public static void SetCaretPosition(this TextBox textBox, int Index)
