@@ -99,13 +99,13 @@ namespace lannevik.Actuator
 
 			if (Enabled)
 			{
-				Brush brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundActiveColor);
+				using (Brush brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundActiveColor)) { }
 				back_brush = new SolidBrush(Basic.Colors.ColorsConst.RegularBackColor);
 				text_brush = new SolidBrush(Basic.Colors.ColorsConst.ActiveTextColor);
 			}
 			else
 			{
-				Brush brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundInactiveColor);
+				using (Brush brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundInactiveColor)) { }
 				back_brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundInactiveColor);
 				text_brush = new SolidBrush(Basic.Colors.ColorsConst.InactiveTextColor);
 			}
@@ -193,7 +193,11 @@ namespace lannevik.Actuator
 				Pen FocusedPen = new Pen(Basic.Colors.ColorsConst.FocusedFrameColor);
 				FocusedPen.DashPattern = dashValues;
 				e.Graphics.DrawRectangle(FocusedPen, new Rectangle(0, 0, Width - 1, Height - 1));
+				FocusedPen.Dispose();
 			}
+			pen.Dispose();
+			back_brush.Dispose();
+			text_brush.Dispose();
 		}
 
 		[Category("_lannevik")]
