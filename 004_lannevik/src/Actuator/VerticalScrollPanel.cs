@@ -79,6 +79,7 @@ namespace lannevik.Actuator
 			if(ctrl == null) return;
 
 			int i = this.Selected;
+			if(i < 0) return;
 			int sum = 0;
 
 			// Wheel deltas add up across events; each 15 units moves one item, and the remainder
@@ -257,7 +258,8 @@ namespace lannevik.Actuator
 			ctrls[Index].VisibleChanged -= Ctrl_VisibleChanged;
 			panel.Controls.Remove(ctrls[Index]);
 			ctrls.RemoveAt(Index);
-			// The bar is not recalculated here, unlike in Remove(Control).
+			// The bar is recalculated here, as in Remove(Control).
+			SetBar();
 			PlaceControls();
 		}
 
