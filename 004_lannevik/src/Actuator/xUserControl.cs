@@ -189,6 +189,12 @@ namespace lannevik.Actuator
 						ctrl.Left = this.Width - ctrl.Width;
 						ctrl.Height = this.Height;
 						break;
+					case DockStyle.Fill:
+						ctrl.Top = 0;
+						ctrl.Left = 0;
+						ctrl.Width = this.Width;
+						ctrl.Height = this.Height;
+						break;
 					default:
 						break;
 				}
@@ -198,9 +204,11 @@ namespace lannevik.Actuator
 				switch (ctrl.Anchor)
 				{
                     case AnchorStyles.Right:
+                    case AnchorStyles.Top | AnchorStyles.Right:
                         ctrl.Left += this.Width - last_width;
                         break;
                     case AnchorStyles.Right | AnchorStyles.Left:
+                    case AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right:
                         ctrl.Width += this.Width - last_width;
                         break;
 
