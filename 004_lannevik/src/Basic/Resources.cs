@@ -75,7 +75,7 @@ namespace lannevik.Basic
         /***************************************************************************/
         public Icon GetIcon(string name)
         {
-            return Icon.FromHandle(new Bitmap(GetImage("database.png")).GetHicon());
+            return Icon.FromHandle(new Bitmap(GetImage(name)).GetHicon());
         }
     }
 }
