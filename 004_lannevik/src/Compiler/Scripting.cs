@@ -113,9 +113,14 @@ using lannevik.Basic;
             var code = new Text();
             foreach (var line in Script.Split("\r\n"))
             {
-                int b;
-                while ((b = line.IndexOf("using ")) != -1)
+                int b = 0;
+                while ((b = line.IndexOf("using ", b)) != -1)
                 {
+                    if (line.ToString().Substring(b + 6).TrimStart().StartsWith("("))
+                    {
+                        b += 6;
+                        continue;
+                    }
                     var e = line.IndexOf(";", b);
                     if (e < 0)
                         e = line.Length;
