@@ -79,7 +79,7 @@ namespace lannevik.Crypt
             // copied.
             hash.TransformBlock(Bytes, 0, Bytes.Length, null, 0);
             // The empty final block completes the computation so that Hash can be read.
-            hash.TransformFinalBlock(null, 0, 0);
+            hash.TransformFinalBlock(new byte[0], 0, 0);
             return hash.Hash;
         }
 
@@ -175,7 +175,7 @@ namespace lannevik.Crypt
         {
             MD5 md5 = System.Security.Cryptography.MD5.Create();
             md5.TransformBlock(Bytes, 0, Bytes.Length, null, 0);
-            md5.TransformFinalBlock(null, 0, 0);
+            md5.TransformFinalBlock(new byte[0], 0, 0);
             return md5.Hash;
         }
 
