@@ -27,7 +27,9 @@ namespace lannevik.Database
 
     public static bool operator ==(AccessIndicator Left, AccessIndicator Right)
     {
-      // Both operands are dereferenced, so comparing with null throws NullReferenceException.
+      // Two nulls are equal; a null and a non-null are not.
+      if (ReferenceEquals(Left, Right)) return true;
+      if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null)) return false;
       return (Left.WhoID == Right.WhoID && Left.Timestamp.CompareTo(Right.Timestamp) == 0);
     }
 
