@@ -183,6 +183,7 @@ namespace lannevik.Database
             { 
 
             cmd.CommandText = InsertQuery;
+            cmd.Parameters.Clear();
             a = 'a';
             for (i = 0; i < ColumnNames.Count; i++)
             {
@@ -264,6 +265,7 @@ namespace lannevik.Database
         public List<Row> GetAll(Func<Row, bool> Callback, string Tablename, params QueryItem[] WhereClauses)
         {
             ColumnsSchema TableSchema = connector.GetTableSchema(Tablename);
+            if (TableSchema == null) return new List<Row>();
             ColumnsSchema TypeSchema = TableSchema;
             int[] additional = TypeSchema.GetIndexIndexMap(TableSchema);
             List<Row> Rows = new List<Row>();
@@ -291,7 +293,7 @@ namespace lannevik.Database
                         if (Callback != null) run = Callback(Row);
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { throw; }
                 finally { sqlite_reader.Close(); }
 
             return Rows;
@@ -335,7 +337,7 @@ namespace lannevik.Database
                         if (Callback != null) run = Callback(Item);
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { throw; }
                 finally { sqlite_reader.Close(); }
 
             return Items;
@@ -498,6 +500,7 @@ namespace lannevik.Database
             lock(this)
             { 
             cmd.CommandText = UpdateQuery;
+            cmd.Parameters.Clear();
             a = 'a';
             object o;
             foreach (string ColumnName in ColumnNames)
@@ -513,8 +516,7 @@ namespace lannevik.Database
                 if (a >= 'z') a = 'a';
             }
 
-            // The where parameters are added after the column parameters, with no clear, so
-            // parameters from an earlier call stay on cmd.
+            // The where parameters are added after the column parameters.
             QueryCache.PrepareWherePart(cmd, WhereClauses);
             try
             {
