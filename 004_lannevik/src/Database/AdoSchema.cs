@@ -203,7 +203,10 @@ namespace lannevik.Database
                     catch (Exception) { }
                 }
                 else
-                { AddSubData(Row, field.Name, field.GetValue(Obj)); }
+                {
+                    try { AddSubData(Row, field.Name, field.GetValue(Obj)); }
+                    catch (Exception) { }
+                }
             }
 
             foreach (PropertyInfo property in DataType.GetProperties())
@@ -232,8 +235,7 @@ namespace lannevik.Database
             object value;
             Type DataType;
 
-            // Obj must not be null; for fields this throws outside any catch, while null
-            // properties are caught by ToDataRow.
+            // Obj must not be null; null fields and properties are caught by ToDataRow.
             DataType = Obj.GetType();
             foreach (FieldInfo field in DataType.GetFields())
             {
