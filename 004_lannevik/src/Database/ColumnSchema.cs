@@ -89,7 +89,7 @@ namespace lannevik.Database
         /// </summary>
         private void CreateSchema(Text PrefixName, Type Type)
         {
-            schema_type = Type;
+            if (PrefixName.Length == 0) schema_type = Type;
             if (PrefixName.Length > 0) PrefixName.AppendChar('_');
 
             // The prefix length is saved so each field can cut the shared Text back to the parent
@@ -118,11 +118,12 @@ namespace lannevik.Database
             Type when;
             foreach (PropertyInfo property in Type.GetProperties())
             {
-                when = property.GetType();
+                string column_name = PrefixName.Length > 0 ? (string)PrefixName + "_" + property.Name : property.Name;
+                when = property.PropertyType;
                 if (when.IsClass && !when.IsSealed && !when.IsGenericType)
-                    AddProperties(property.Name, when);
+                    AddProperties(column_name, when);
                 else
-                    Add(property.Name.Replace('.', '_'), property.PropertyType);
+                    Add(column_name.Replace('.', '_'), property.PropertyType);
 
             }
         }
