@@ -216,6 +216,21 @@ namespace Tests.Library
 			Assert.Equal(1, mongo.CountDocuments("People", "Name", "Bob"));
 		}
 
+		public class Ticket : LUIDRecordBase
+		{
+			public string Name;
+		}
+
+		[Fact]
+		public void Mongo2xUpdateLUIdReplacesOnlyTheRecordWithThatLUID()
+		{
+			var mongo = new Mongo2x("Tickets" + Guid.NewGuid().ToString("N"));
+			mongo.Store("Tickets", new Ticket { LUID = 1, Name = "First" });
+			mongo.Store("Tickets", new Ticket { LUID = 2, Name = "Second" });
+			Assert.True(mongo.UpdateLUId("Tickets", new Ticket { LUID = 2, Name = "Changed" }));
+			Assert.Equal(new[] { "Changed", "First" }, mongo.GetAll<Ticket>("Tickets").Select(t => t.Name).OrderBy(n => n));
+		}
+
 		[Fact]
 		public void Mongo2xSortsAndKeepsBlobs()
 		{

@@ -51,8 +51,8 @@ namespace lannevik.Database
 		public string DatabaseName;
 
 		/// <summary>
-		/// When the counter record cannot be read, it is created with the starting value 10 and 10
-		/// is returned. A read failure is treated the same way as a missing record.
+		/// When the counter record does not exist, it is created with the starting value 10 and 10
+		/// is returned. A read failure throws an exception.
 		/// </summary>
 		public long GetCurrentUid(string CounterName)
 		{
@@ -61,11 +61,12 @@ namespace lannevik.Database
 			{
 				return item.LUID;
 			}
-			else
+			else if(stat == lannevik.Universal.CommonStatus.NODATA)
 			{
 				PutCurrentUid(CounterName, 10);
 				return 10;
 			}
+			throw new System.InvalidOperationException("Counter record could not be read: " + CounterName);
 		}
 
 		public void PutCurrentUid(string CounterName, long LUID)
@@ -86,8 +87,8 @@ namespace lannevik.Database
 
 		/// <summary>
 		/// AllowDuplicateNames lets two clauses on the same column, for example GR and LE, sit side
-		/// by side in the query. Null clauses are skipped, and any exception leaves the query
-		/// holding the clauses added so far.
+		/// by side in the query. Null clauses are skipped, and any exception is passed on to the
+		/// caller.
 		/// </summary>
 		private MongoDB.Driver.IMongoQuery CreateQuery(params QueryItem[] WhereClauses)
 		{
@@ -136,6 +137,7 @@ namespace lannevik.Database
 			}
 			catch(System.Exception)
 			{
+				throw;
 			}
 
 			return BsonDoc;
@@ -649,7 +651,7 @@ namespace lannevik.Database
 
 		public bool UpdateLUId<T>(string Collection, T Item) where T : LUIDRecordBase
 		{
-			return UpdateLUId<T>(Collection, lannevik.Transform.NetToMongo.Get(Item), Item.LUID);
+			return UpdateLUId<T>(Collection, lannevik.Transform.NetToMongo.Get(Item), Item.LUID, EqualLUIDQuery(Item.LUID));
 		}
 
 		public bool UpdateLUId<T>(string Collection, T Item, long LUID)
@@ -1849,10 +1851,13 @@ namespace lannevik.Database
 				// name becomes "Shop".
 				i = this.DatabaseName.IndexOf("_BSON2XML");
 				this.DatabaseName = this.DatabaseName.Lefttext(i);
-				// The restore runs on a separate connection to the local server with the name from
+				// The restore runs on a separate connection to the same server with the name from
 				// the file, not on this instance's connection. DatabaseName on this instance is
 				// overwritten as a side effect.
-				srv = new Mongo2x(this.DatabaseName);
+				srv = new Mongo2x();
+				srv.connection_str = this.connection_str;
+				srv.port = this.port;
+				srv.DatabaseName = this.DatabaseName;
 				srv.Connect();
 
 				collections = srv.ListCollections();
