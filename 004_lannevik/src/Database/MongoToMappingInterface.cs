@@ -88,8 +88,8 @@ namespace lannevik.Database
             BsonDocument MyValue = new BsonDocument();
 
             // Stores the member name, not the number, so the stored value depends on enum member
-            // names. Values that are not a named member, such as combined flags, give a null name.
-            MyValue.Add("Value", Enum.GetName(Type, Value));
+            // names. Combined flags are written as a comma-separated list of names.
+            MyValue.Add("Value", Value.ToString());
             MyValue.Add("Type", Type.AssemblyQualifiedName);
             MyValue.Add("BaseType", "System.Enum");
 
