@@ -166,8 +166,12 @@ namespace lannevik.Database
     /// </summary>
     public CommonStatus CompareSchema(string Tablename, ColumnsSchema ColumnSchema)
     {
-      // GetTableSchema returns null for a missing table, so the Count access below then throws.
+      // GetTableSchema returns null for a missing table, which does not match any schema.
       ColumnsSchema table_schema      = GetTableSchema(Tablename);
+      if (table_schema == null)
+      {
+        return( CommonStatus.NOT_OK); 
+      }
       if (table_schema.Count != ColumnSchema.Count)
       {
         return( CommonStatus.NOT_OK); 
@@ -434,8 +438,12 @@ namespace lannevik.Database
       try
       {
         // Opening creates the file if it is missing; the connection is closed again right away.
-        Open();
+        bool opened = Open();
         Close();
+        if (!opened)
+        {
+          return (false);
+        }
       }
       catch (Exception)
       {
@@ -448,6 +456,7 @@ namespace lannevik.Database
     {
       // Each call builds a new connection without closing the previous one.
       connection = new SQLiteConnection();
+      disposed = false;
       connection.ConnectionString = connection_str;
       try
       {
@@ -463,8 +472,8 @@ namespace lannevik.Database
 
     public void Close()
     {
-      // Closing disposes, and disposed is never reset, so reopening does not make a later Dispose
-      // close again.
+      // Closing disposes; Open resets disposed, so a reopened connection is closed again by a later
+      // Close or Dispose.
       Dispose();
     }//func
 
