@@ -166,7 +166,7 @@ namespace lannevik.Database
 
             if (connector.AutoUpdate)
             {
-                connector.da.Update(ds);
+                connector.da.Update(ds, table_name);
                 ds.AcceptChanges();
             }
         }
@@ -179,7 +179,7 @@ namespace lannevik.Database
 
             if (connector.AutoUpdate)
             {
-                connector.da.Update(ds);
+                connector.da.Update(ds, table_name);
                 ds.AcceptChanges();
             }
         }
@@ -204,7 +204,7 @@ namespace lannevik.Database
 
                     if (connector.AutoUpdate)
                     {
-                        connector.da.Update(ds);
+                        connector.da.Update(ds, table_name);
                         ds.AcceptChanges();
 
                     }
@@ -664,6 +664,8 @@ namespace lannevik.Database
                         connector.CloseActor();
 
                         connector.OpenActor();
+                        // The flushed rows left the collection; step back over them.
+                        n -= i;
                         i = 0;
                     }
                 }
