@@ -43,9 +43,8 @@ namespace lannevik.Database {
             foreach (var item in Data) {
                 row = schema.ToDataRow(item);
                 sqlite_data.AddRow(row, schema);
-                // rowCounter is never increased, so this flush never runs; all rows are written on
-                // CloseActor.
-                if (rowCounter >= 1000) connector.FlushActor();
+                // Every 1000 rows are committed.
+                if (++rowCounter >= 1000) { connector.FlushActor(); rowCounter = 0; }
             }
             connector.CloseActor();
             connector.Close();

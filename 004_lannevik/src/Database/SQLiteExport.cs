@@ -28,6 +28,7 @@ namespace lannevik.Database {
         }
 
         private void Flush() {
+            flush_counter++;
             if (flush_counter >= 1000) {
                 connector.FlushActor();
                 flush_counter = 0;
