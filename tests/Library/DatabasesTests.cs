@@ -184,6 +184,18 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void DBaseMemoLongerThanOneBlockReadsBackWhole()
+		{
+			string file = Path.Combine(folder, "memo.dbf");
+			var table = new DataTable();
+			table.Columns.Add("Note", typeof(string)).ExtendedProperties.Add("ColumnType", typeof(System.Text.StringBuilder));
+			string note = string.Concat(Enumerable.Repeat("Memo text.", 150));
+			table.Rows.Add(note);
+			Assert.True(new dBase(file).WriteDataTable(table));
+			Assert.Equal(note, new dBase(file).ReadDataTable().Rows[0]["Note"]);
+		}
+
+		[Fact]
 		public void DBaseReadOfAMissingFileReportsAReadError()
 		{
 			var db = new dBase(Path.Combine(folder, "missing.dbf"));

@@ -430,7 +430,7 @@ namespace lannevik.Database
 					case 'F':
 						dBaseFloat tp_float = new dBaseFloat(c.Length, c.Decimal);
 						// Unboxing needs the row value to be exactly a float.
-						tp_float.Float = (float)DataSet[c.Name];
+						tp_float.Float = double.Parse(((float)DataSet[c.Name]).ToString("R", System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
 						bin = tp_float.Binary;
 						break;
 					case 'N':
@@ -806,16 +806,21 @@ namespace lannevik.Database
 							else
 							{
 								memo_reader.Seek((memo_blocksize * TransformString.StringToInt32(value)), SeekOrigin.Begin);
-								// Only one block is read, so memos longer than one block are cut.
+								// The 8 header bytes are read first; bytes 4 to 7 hold the memo length.
 								// Byte 2 equal to 0x08 marks a valid memo header.
-								memo_reader.Read(memo_buffer, 0, memo_blocksize - 8);
+								memo_reader.Read(memo_buffer, 0, 8);
 								if (memo_buffer[2] != 0x08)
 								{
 									tp_dataset[column_name] = "";
 								}
 								else
 								{
-									value = TransformByteArray.ArrayToString(memo_buffer, 8, memo_blocksize - 8); 
+									int memo_length = TransformByteArray.ArrayToInt32(memo_buffer, 4) - 8;
+									byte[] memo_text = new byte[memo_length + 4];
+									memo_reader.Read(memo_text, 0, memo_length);
+									// WriteMemo stores the length in 8 bytes, so its text starts 4 bytes later.
+									if (TransformByteArray.ArrayToInt32(memo_text, 0) == 0) memo_reader.Read(memo_text, memo_length, 4);
+									value = TransformByteArray.ArrayToString(memo_text, 0, memo_text.Length); 
 									value = value.Trim(new char[] { ' ', '\0' });
 									tp_dataset[column_name] = value;
 								}
