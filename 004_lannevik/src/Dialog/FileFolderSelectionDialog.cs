@@ -259,6 +259,11 @@ namespace lannevik.Dialog {
 			fileFolderSelectionList_Network.ValueChanged+=new System.EventHandler(textBox_Filenname_ValueChanged);
 			fileFolderSelectionList_Special.ValueChanged+=new System.EventHandler(textBox_Filenname_ValueChanged);
 			fileFolderSelectionList_Devices.ValueChanged += new System.EventHandler(textBox_Filenname_ValueChanged);
+			fileFolderSelectionList_Local.ValueChanged+=new System.EventHandler(This_ValueChanged);
+			fileFolderSelectionList_Network.ValueChanged+=new System.EventHandler(This_ValueChanged);
+			fileFolderSelectionList_Special.ValueChanged+=new System.EventHandler(This_ValueChanged);
+			fileFolderSelectionList_Devices.ValueChanged += new System.EventHandler(This_ValueChanged);
+			textBox_Filenname.ValueChanged+=new System.EventHandler(This_ValueChanged);
 			// VisibleChanged is also hooked so that switching tabs recomputes the OK state and the
 			// shown path for the newly visible list.
 			fileFolderSelectionList_Local.VisibleChanged+=new System.EventHandler(textBox_Filenname_ValueChanged);
