@@ -73,7 +73,7 @@ namespace lannevik.Dialog {
 			}
 			set {
 				inner_height = value;
-				parent_form.Height = inner_height + border_width + border_width + title_height;
+				parent_form.Height = inner_height + border_width + title_height;
 			}
 		}
         public int UsableHeight {
@@ -98,7 +98,7 @@ namespace lannevik.Dialog {
                         height += c.Height;
                     } else if (c is ToolBar) {
                         height += c.Height;
-                    } else if (c is ToolStrip) {
+                    } else if (c is ToolStrip && c != parent_form.MainMenuStrip) {
                         height += c.Height;
                     } else if (c is lannevik.Actuator.ToolStrap) {
                         height += c.Height;
@@ -151,14 +151,14 @@ namespace lannevik.Dialog {
 				if(x != null) {
 					return x;
 				}
-				// StatusStrip items are matched too, so the result can be a ToolStripItem rather
-				// than a Control.
-				if(Ctrl.GetType() == typeof(System.Windows.Forms.StatusStrip)) {
-					var st = (System.Windows.Forms.StatusStrip)Ctrl;
-					foreach(dynamic sc in st.Items) {
-						if(sc.Name.ToLower().Contains(Contained)) {
-							return sc;
-						}
+			}
+			// StatusStrip items are matched too, so the result can be a ToolStripItem rather
+			// than a Control.
+			if(Ctrl.GetType() == typeof(System.Windows.Forms.StatusStrip)) {
+				var st = (System.Windows.Forms.StatusStrip)Ctrl;
+				foreach(dynamic sc in st.Items) {
+					if(sc.Name.ToLower().Contains(Contained)) {
+						return sc;
 					}
 				}
 			}
