@@ -70,6 +70,7 @@ namespace lannevik.Dialog.FrameworkDialogs {
             newthread.Start();
             wait_for_completion.WaitOne();
             wait_for_completion.Dispose();
+            wait_for_completion = null;
         }
 
         public new void Hide() {
@@ -93,8 +94,8 @@ namespace lannevik.Dialog.FrameworkDialogs {
                 Left = owner.Left + owner.Width / 2 - Width / 2;
                 Top = owner.Top + owner.Height / 2 - Height / 2;
             }
-            // Unblocks ShowDialog; this depends on ShowDialog having created the semaphore first.
-            wait_for_completion.Release(1);
+            // Unblocks ShowDialog when it is waiting; a plain Show has no semaphore to release.
+            if (wait_for_completion != null) wait_for_completion.Release(1);
         }
 
         new public void Close() {
