@@ -123,10 +123,12 @@ namespace lannevik.Dialog.FrameworkDialogs {
 
 			// A new thread per dialog. The caller blocks only until the instance exists, not until
 			// the dialog is shown.
-			new Thread((object unused) => {
+			Thread form_thread = new Thread((object unused) => {
 
 				CreateAsyncDialog<T>(form_created, out created_form, FormName);
-			}).Start();
+			});
+			form_thread.SetApartmentState(ApartmentState.STA);
+			form_thread.Start();
 
 			form_created.WaitOne();
 			form_created.Dispose();
