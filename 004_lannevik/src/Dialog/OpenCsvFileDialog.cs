@@ -252,7 +252,7 @@ namespace lannevik.Dialog
                     {
                         split_char = (char)SplitChars.Comma;
                     }
-                    smartComboBox_CharSplit.Text = split_char.ToString().Subtext(1, 1);
+                    smartComboBox_CharSplit.Text = split_char.ToString();
 
                     s = s.Subtext(2);
                 }
