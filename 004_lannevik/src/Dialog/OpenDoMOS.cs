@@ -76,10 +76,12 @@ namespace lannevik.Dialog
       {
       try
         {
+        if (this.DialogResult != DialogResult.OK) return;
         // A typed name wins over the list selection. Schema is null to mark a new table that has
         // no columns yet.
         if (this.textBoxCreate.Text.IsNotEmpty())
           {
+          Status = Universal.CommonStatus.OK;
           UsedCollectionName = textBoxCreate.Text;
           Schema = null;
           }
