@@ -177,7 +177,7 @@ namespace lannevik.Dialog {
          this.comboBoxSearch.AcceptReturn = lannevik.Actuator.AcceptReturnModes.None;
          this.comboBoxSearch.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
          this.comboBoxSearch.Location = new System.Drawing.Point(82, 16);
-         this.comboBoxSearch.Mode = lannevik.Actuator.EnhancedTextBoxModes.StreetOrNumberRight;
+         this.comboBoxSearch.Mode = lannevik.Actuator.EnhancedTextBoxModes.ComboBox;
          this.comboBoxSearch.Name = "comboBoxSearch";
          this.comboBoxSearch.Size = new System.Drawing.Size(342, 20);
          this.comboBoxSearch.TabIndex = 1;
