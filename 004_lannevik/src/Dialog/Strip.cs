@@ -364,12 +364,9 @@ namespace lannevik.Dialog
             else
             {
                 // Auf Aus
-                if (!(Ctrl.Tag is null))
+                if (Ctrl.Tag is null || typeof(bool) == Ctrl.Tag.GetType())
                 {
-                    if (typeof(bool) == Ctrl.Tag.GetType())
-                    {
-                        Ctrl.Tag = Ctrl.Enabled;
-                    }
+                    Ctrl.Tag = Ctrl.Enabled;
                 }
 
                 Ctrl.Enabled = Enabled;
