@@ -98,7 +98,12 @@ namespace lannevik.Dialog
                 string o = GetVersion();
                 labelVersionActualText.Text = o;
 
-                if (o.CompareTo(Credits.Version) <= 0)
+                System.Version vo, vc;
+                int cmp = (System.Version.TryParse(o, out vo) && System.Version.TryParse(Credits.Version, out vc))
+                    ? vo.CompareTo(vc)
+                    : o.CompareTo(Credits.Version);
+
+                if (cmp <= 0)
                 {
                     return_value = 1;
                 }
