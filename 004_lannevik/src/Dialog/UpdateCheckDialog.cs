@@ -112,7 +112,9 @@ namespace lannevik.Dialog
 
 				labelVersionActualText.Text = text;
 
-				if (text.CompareTo(Credits.Version) <= 0)
+				bool parsed = System.Version.TryParse(text, out System.Version server_version) & System.Version.TryParse(Credits.Version.ToString(), out System.Version current_version);
+
+				if (parsed ? server_version.CompareTo(current_version) <= 0 : text.CompareTo(Credits.Version) <= 0)
 				{
 					result = 1;
 				}
