@@ -79,7 +79,7 @@ namespace lannevik.Dialog
 			    var cmdKeyEventArgs = new CmdKeyEventArgs	                                    // Build a command key event object
 				{
 					KeyData = (xKeys)keyData,
-					CmdKeyMessages = (CmdKeyMessage)(int)msg.WParam
+					CmdKeyMessages = (CmdKeyMessage)msg.Msg
 				};
 
 				CmdKeyPressed(this, cmdKeyEventArgs);										    // Check, whether the event listener is interested into proccessing
@@ -502,11 +502,11 @@ namespace lannevik.Dialog
 				}
 			}
 
-            if (RegisteredMessages.ContainsKey(0x47))
+            if (RegisteredMessages.ContainsKey((uint)m.Msg))
             {
                 if (RegisterdMessageReceived != null)
                 {
-                    RegisterdMessageReceived(this, RegisteredMessages[0x47]);
+                    RegisterdMessageReceived(this, RegisteredMessages[(uint)m.Msg]);
                 }
             }
 		}
