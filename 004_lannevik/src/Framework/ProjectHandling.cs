@@ -303,8 +303,9 @@ namespace lannevik.Framework
                         ProjectData = result;
                         state = ProjectStates.WellKnownFilename;
                         // The stored path is overwritten with the dialog's resolved path before
-                        // the recent list is updated. path_filename itself is left unchanged.
+                        // the recent list is updated. path_filename takes the same path.
                         RUI.PathFilename = SFD.UsedPathFilename;
+                        path_filename = RUI.PathFilename;
                         UpdateRecentUsed?.Invoke(RUI);
                     }
                     return (status, result);
