@@ -95,7 +95,7 @@ namespace lannevik.Generic.Actuator
                     {
                         Value = Fields.GetFieldValue(DataObj, Name);
                         if (Value != null)
-                            (ctrl as NumericUpDown).Value = (decimal)Value;
+                            (ctrl as NumericUpDown).Value = Convert.ToDecimal(Value);
                         continue;
                     }
                     if (CtrlType == typeof(RichTextBox))
@@ -183,6 +183,11 @@ namespace lannevik.Generic.Actuator
         public static void Pop(this object DataObj, Control RootForm)
         {
             Fields.SetPublicDefaults(DataObj);
+            PopControls(DataObj, RootForm);
+        }
+
+        private static void PopControls(object DataObj, Control RootForm)
+        {
             object Value;
             string Name;
             Type CtrlType;
@@ -231,7 +236,7 @@ namespace lannevik.Generic.Actuator
                         continue;
                     // Unmatched controls are descended into, so nested panels write into the same
                     // object.
-                    UniControls.Pop(DataObj, ctrl);
+                    PopControls(DataObj, ctrl);
                 }
                 catch (System.Exception ex) { }
             }

@@ -157,7 +157,7 @@ namespace lannevik.Generics.Actuator
 
                         if (Field != null)
                         {
-                            (Ctrl as NumericUpDown).Value = (decimal)Field;
+                            (Ctrl as NumericUpDown).Value = Convert.ToDecimal(Field);
                         }
                     }
                     else
@@ -248,6 +248,11 @@ namespace lannevik.Generics.Actuator
         public static void Pop(object DataObj, Control RootForm)
         {
             Fields.SetPublicDefaults(DataObj);
+            PopControls(DataObj, RootForm);
+        }
+
+        private static void PopControls(object DataObj, Control RootForm)
+        {
 
             Object oval;
             String cname;
@@ -312,7 +317,7 @@ namespace lannevik.Generics.Actuator
 
                     try
                     {
-                     Pop(DataObj, c);
+                     PopControls(DataObj, c);
                     }
                     catch (Exception)
                     { }
