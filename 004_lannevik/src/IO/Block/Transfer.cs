@@ -887,6 +887,10 @@ namespace lannevik.IO.Block
 					try
 					{
 						tqo.count = reader.Read(ref tqo.buffer, buffersize);
+						if (tqo.count <= 0)
+						{
+							transfer_status = false;
+						}
 					}
 					catch (Exception)
 					{
@@ -1201,6 +1205,7 @@ namespace lannevik.IO.Block
 		{
 			buffer = new byte[1048576];
 			is_first_transfer_object = true;
+			flushed = false;
 			writer = Writer;
 			transfer_status = writer.OpenWriter();
 			if (transfer_status == true)
@@ -1261,6 +1266,8 @@ namespace lannevik.IO.Block
 			catch (Exception)
 			{
 			}
+			got_give_pos = 0;
+			flushed = true;
 			return writer.Flush();
 		}
 
