@@ -193,6 +193,13 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void ReadTextFileKeepsBlankLinesOfAnLfFile()
+		{
+			SysFile.WriteAllText(P("template.tex"), "a\n\nb\n");
+			Assert.Equal("a\r\n\r\nb\r\n", IOFile.ReadTextFile(P("template.tex")).ToString());
+		}
+
+		[Fact]
 		public void PathFileDissectsLocalAndNetworkPaths()
 		{
 			var local = new PathFile(@"c:\data\\sub\.\archive.tar.gz");

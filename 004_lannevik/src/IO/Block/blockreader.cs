@@ -98,7 +98,7 @@ namespace lannevik.IO.Block
             break;
           case StreamTypes.MongoDB:
             try {
-              stream = database.OpenWrite(path_filename);
+              stream = database.OpenRead(path_filename);
               length = stream.Length;
             }
             catch (Exception) {
@@ -108,8 +108,8 @@ namespace lannevik.IO.Block
             break;
         }
         // stream=null if not opened properly
-        is_open = true;
-        r = true;
+        r = stream != null && (r || base.DeviceType != StreamTypes.WebDav);
+        is_open = r;
 
       }
       catch (Exception) {
@@ -197,10 +197,9 @@ namespace lannevik.IO.Block
         // Drops the CR or LF from the result; a 0x1A stop byte stays in the returned text.
         position--;
         int next = stream.ReadByte();
-        // Consumes one more CR or LF so "<CR><LF>" counts as one break; any other byte is stepped
-        // back so the next line starts with it. Two blank lines written as "<LF><LF>" are read as
-        // one.
-        if (next >= 0 && next != 0x0D && next != 0x0A) stream.Seek(-1, SeekOrigin.Current);
+        // Consumes the LF after a CR so "<CR><LF>" counts as one break; any other byte is stepped
+        // back so the next line starts with it.
+        if (next >= 0 && !(chr == 0x0D && next == 0x0A)) stream.Seek(-1, SeekOrigin.Current);
       }
       return used_encoding.GetString(buffer, 0, position);
     }
