@@ -120,11 +120,11 @@ namespace lannevik.IO.Block
               r = false;
             }
           }
-          // Append mode leaves r false, so the writer is reported as not open and the next Write
-          // opens the file again.
+          // Append mode positions the stream at the end of the existing file before writing.
           if (OpenMode == OpenModes.Append) {
             stream = File.OpenWrite(path_filename, write_through);
             stream.Seek(0, SeekOrigin.End);
+            r = true;
           }
           break;
         case StreamTypes.Ftp:
