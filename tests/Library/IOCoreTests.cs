@@ -200,6 +200,14 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void WriteToFileReplacesALongerFileWhole()
+		{
+			Assert.Equal(CommonStatus.OK, IOFile.WriteToFile(P("data.bin"), false, Data(8), 0, 8));
+			Assert.Equal(CommonStatus.OK, IOFile.WriteToFile(P("data.bin"), false, Data(3), 0, 3));
+			Assert.Equal(Data(3), SysFile.ReadAllBytes(P("data.bin")));
+		}
+
+		[Fact]
 		public void PathFileDissectsLocalAndNetworkPaths()
 		{
 			var local = new PathFile(@"c:\data\\sub\.\archive.tar.gz");

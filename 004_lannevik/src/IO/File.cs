@@ -744,9 +744,12 @@ namespace lannevik.IO
 
             if (Append)
             {
-                // Without Append, writing starts at offset 0 and overwrites the file's content
-                // without shortening it.
+                // Without Append, the file is emptied and writing starts at offset 0.
                 fs.Seek(0, System.IO.SeekOrigin.End);
+            }
+            else
+            {
+                fs.SetLength(0);
             }
 
             // Encoding.UTF8 writes a byte order mark when the stream is at offset 0.
@@ -774,6 +777,7 @@ namespace lannevik.IO
                     return CommonStatus.CannotStoreData_0030;
                 }
 
+                fs.SetLength(0);
                 fs.Write(Data, Offset, Length);
                 // The stream is not closed if Write throws.
                 fs.Close();
@@ -1143,8 +1147,11 @@ namespace lannevik.IO
 
             fileSecurity.RemoveAccessRule(rule);
 
-            // A failure to write the ACL is swallowed here, while AddFileSecurity throws.
-            File.SetFileSecurity(PathFilename, fileSecurity);
+            // A failure to write the ACL throws here, as in AddFileSecurity.
+            if (!File.SetFileSecurity(PathFilename, fileSecurity))
+            {
+                throw new Exception("RemoveFileSecurity failed - cannot write ACL");
+            }
         }
 
         /// <summary>
