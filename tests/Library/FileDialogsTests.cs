@@ -262,6 +262,14 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void ExtensionSetsJoinTheirPatternsAsAFileDialogFilter()
+		{
+			var sets = new lannevik.IO.Filesystem.ExtensionSets(new lannevik.IO.Filesystem.ExtensionSet("Programs", new[] { "exe", "bat" }));
+			Assert.Equal("Programs|*.exe;*.bat", sets.AsFilter);
+			Assert.Equal(new[] { "exe", "bat" }, new lannevik.IO.Filesystem.ExtensionSets(sets.AsFilter)[0].ExtensionNoJoker);
+		}
+
+		[Fact]
 		public void FolderSelectionPickerTakesThePathChosenInTheDialog()
 		{
 			string root = Folders();

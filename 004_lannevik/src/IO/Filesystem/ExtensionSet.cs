@@ -63,7 +63,7 @@ namespace lannevik.IO.Filesystem
                 // is joined after the filter text.
                 foreach (var ExtensionText in ExtensionsText)
                     ExtensionText.Prepend("*.");
-                result.Concat(",", false, true, false, ExtensionsText);
+                result.Concat(";", false, true, false, ExtensionsText);
                 return result.ToString();
             }
         }
