@@ -24,7 +24,7 @@ namespace lannevik.IO.Filesystem
                 foreach (var ExtensionSet in this)
                 {
                     if (ExtensionSet.IsDefault)
-                        return "*." + ExtensionSet.ExtensionNoJoker?.ToString();
+                        return "*." + ExtensionSet.ExtensionNoJoker?[0];
                 }
 
                 return "*.*";
