@@ -153,9 +153,9 @@ namespace lannevik.IO.Ftp {
       int i;
 
       TimeStamp tm_lte = TimeStamp.Now;
-      // Upper limit for listing times, now minus the tolerance, used to correct dates that carry
+      // Upper limit for listing times, now plus the tolerance, used to correct dates that carry
       // no year.
-      tm_lte.Add(0, 0, 0, 0, 0, -time_tollerance);
+      tm_lte.Add(0, 0, 0, 0, 0, time_tollerance);
       // Spaces around the year let it be inserted into a month-day-time stamp so it can be parsed.
       year = " " + Date.Now.Year.ToString() + " ";
 
@@ -179,8 +179,8 @@ namespace lannevik.IO.Ftp {
         path_filename = regex_match.Groups["dir"].Value;
         item.ItemType = DirectoryItemTypes.Directory;
 
-        // Anything other than "d" counts as a file, including symbolic links.
-        if (path_filename != "d") {
+        // Anything other than "d" or "<DIR>" counts as a file, including symbolic links.
+        if (path_filename != "d" && !string.Equals(path_filename, "<DIR>", StringComparison.OrdinalIgnoreCase)) {
           item.ItemType = DirectoryItemTypes.File;
           long.TryParse(regex_match.Groups["size"].Value, out item.Size);
           path_filename = regex_match.Groups["timestamp"].Value;
@@ -204,7 +204,7 @@ namespace lannevik.IO.Ftp {
             item.Time = new TimeStamp(DateTime.Parse(path_filename));
 
           // shift by the server time difference
-          item.Time.Seconds -= time_diff;
+          item.Time.Seconds += time_diff;
         }
 
         rv.Add(item);
