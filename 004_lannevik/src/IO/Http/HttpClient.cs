@@ -69,6 +69,7 @@ namespace lannevik.IO.Http
 			long byte_read;				// Anzahl der empfangenen Bytes
 			long byte_full_size = 0;	// Anzahl der bisher empfangenen Bytes
 			Stream response_stream;		// Stream mit den empfangenen Daten
+			HttpWebResponse response;	// Antwort des Servers
 			byte[] buffer = new byte[1048576];
 
 			try
@@ -90,7 +91,8 @@ namespace lannevik.IO.Http
 				}
 
 				// Empfangsstream
-				response_stream = ((HttpWebResponse)request.GetResponse()).GetResponseStream();
+				response = (HttpWebResponse)request.GetResponse();
+				response_stream = response.GetResponseStream();
 			}
 			catch (Exception)
 			{
@@ -98,6 +100,8 @@ namespace lannevik.IO.Http
 			}
 
 			// Daten Empfangen
+			using (response)
+			using (response_stream)
 			do
 			{
 				byte_read = response_stream.Read(buffer, (int)byte_full_size, 8192);
