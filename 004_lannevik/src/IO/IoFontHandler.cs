@@ -83,7 +83,28 @@ namespace lannevik.IO
             // recorded.
             if (AddFontResource(destname) != 1)
                 return false;
-            return Marshal.GetLastWin32Error() == 0;
+            if (Marshal.GetLastWin32Error() != 0)
+                return false;
+            RegisterFont(destname, fn.FullName);
+            return true;
+        }
+
+        private static void RegisterFont(string destname, string fileName)
+        {
+            using (var pfc = new System.Drawing.Text.PrivateFontCollection())
+            {
+                pfc.AddFontFile(destname);
+                FontFamily family = pfc.Families[0];
+                FontStyle style = FontStyle.Regular;
+                foreach (FontStyle s in new[] { FontStyle.Regular, FontStyle.Bold, FontStyle.Italic, FontStyle.Bold | FontStyle.Italic })
+                    if (family.IsStyleAvailable(s)) { style = s; break; }
+                string fontName = family.Name;
+                if ((style & FontStyle.Bold) != 0)
+                    fontName += " Bold";
+                if ((style & FontStyle.Italic) != 0)
+                    fontName += " Italic";
+                Microsoft.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Windows NT\\CurrentVersion\\Fonts", fontName + " (TrueType)", fileName);
+            }
         }
 
         public static void RefreshFontCache()
