@@ -208,6 +208,17 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void PathFileClearRelativeDropsTheParentsAndKeepsDotFolders()
+		{
+			var up = new PathFile(@"C:\a\b\..\c\f.txt");
+			up.ClearRelative();
+			Assert.Equal(@"C:\a\c\f.txt", up.PathFilename);
+			var dot = new PathFile(@"C:\a\.git\f.txt");
+			dot.ClearRelative();
+			Assert.Equal(@"C:\a\.git\f.txt", dot.PathFilename);
+		}
+
+		[Fact]
 		public void PathFileDissectsLocalAndNetworkPaths()
 		{
 			var local = new PathFile(@"c:\data\\sub\.\archive.tar.gz");

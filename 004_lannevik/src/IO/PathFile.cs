@@ -138,7 +138,10 @@ namespace lannevik.IO
         /// <param name="Text">The complete combination to decompose.</param>
         public PathFile(string Text)
         {
-            this.Dissect(Text);
+            if (!this.Dissect(Text))
+            {
+                this.Dissect(null);
+            }
         }
 
         /// <summary>
@@ -380,6 +383,7 @@ namespace lannevik.IO
             ps = s.IndexOf(':');
             if (ps == -1)
             {
+                this.Drive = "";
                 // A path with no colon is treated as UNC only when it starts with "\\"; a plain
                 // relative path keeps an empty Drive and Unknown type.
                 if (s.Lefttext(2) == @"\\")
@@ -420,6 +424,7 @@ namespace lannevik.IO
             }
 
             // determine the transit-path
+            this.CrudePath = "";
             ps = s.LastIndexOf('\\');
             if (ps >= 0)
             {
@@ -594,14 +599,18 @@ namespace lannevik.IO
 
             while ((ps = t.IndexOf((Types.Text)@"\..")) >= 0)
             {
-                var px = t.LastIndexOf((Types.Text)@"\", ps - 1);
-                // When ".." is the first segment, LastIndexOf gives -1 and Remove throws.
+                var px = t.LastIndexOf((Types.Text)@"\", t.Length - ps);
+                // When ".." is the first segment, only the "\.." itself is removed.
+                if (px < 0)
+                {
+                    px = ps;
+                }
                 t.Remove(px, ps - px + 3);
             }
 
-            // This runs after the ".." pass so that the "\." it searches for does not cut into
+            // This runs after the ".." pass so that the "\.\" it searches for does not cut into
             // "\..".
-            while ((ps = t.IndexOf((Types.Text)@"\.")) >= 0)
+            while ((ps = t.IndexOf((Types.Text)@"\.\")) >= 0)
             {
                 t.Remove(ps, 2);
             }
