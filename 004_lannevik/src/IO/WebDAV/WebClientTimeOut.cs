@@ -11,7 +11,8 @@ public class WebClientTimeOut : WebClient
     protected override WebRequest GetWebRequest(Uri address)
     {
         request              = (HttpWebRequest)base.GetWebRequest(address);
-        request.Timeout      = time_out;
+        if (time_out != 0)
+            request.Timeout  = time_out;
         request.ServicePoint.ConnectionLeaseTimeout = 3000;
         request.ServicePoint.MaxIdleTime = 2000;
         return request;
