@@ -101,6 +101,8 @@ namespace lannevik.IO.Xml
             Stream l_input_stream = Stream;
             try
             {
+                if ((Coding & Coding.SkipByteOrderMask) != 0)
+                    DefaultsStream.SkipByteOrderMark(l_input_stream);
                 if ((Coding & Coding.Base64) != 0)
                     l_input_stream = new DecodeStream(l_input_stream, Pwd);
                 if ((Coding & Coding.Encrypted) != 0)
