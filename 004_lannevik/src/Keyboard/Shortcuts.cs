@@ -30,7 +30,9 @@ public static class Shortcuts
    if ((key & 0x20000) != 0) tb.Append(Language.Translate["Ctrl"], "+"); 
    if ((key & 0x40000) != 0) tb.Append(Language.Translate["Alt"], "+"); 
    if ((key & 0x10000) != 0) tb.Append(Language.Translate["Shift"], "+"); 
-   tb.Append((char)((int)ShortcutKeys & 0xff)); 
+   Keys code = (Keys)(key & 0xff);
+   if ((code >= Keys.A && code <= Keys.Z) || (code >= Keys.D0 && code <= Keys.D9)) tb.Append((char)code);
+   else tb.Append(code.ToString(), "");
 
    return tb.ToString(); 
   }
