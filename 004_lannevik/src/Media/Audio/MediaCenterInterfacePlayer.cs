@@ -53,7 +53,7 @@ namespace lannevik.Media.Audio
         /// </summary>
         public PlayingStates PlayingState { get; set; } = PlayingStates.Stopped;
 
-        int speed = 1000;
+        int speed = 100;
 
         /// <summary>
         /// Player that drives winmm MCI string commands under an alias unique to this instance.
@@ -395,8 +395,7 @@ namespace lannevik.Media.Audio
         /// </summary>
         public double PlayRate
         {
-            // Speed starts at 1000 while the setter allows at most 200, so before the first set
-            // this returns 10.0.
+            // Speed starts at 100, so before the first set this returns 1.0.
             get { return (double)speed / 100d; }
             set { this.Speed = (int)(value * 100); }
         }
@@ -415,12 +414,12 @@ namespace lannevik.Media.Audio
         {
             try
             {
-                // A loaded file has not played yet, so Play is called to start it before moving.
+                // A loaded file has not played yet, so PlayAgain is called to start it before moving.
                 if (PlayingState == PlayingStates.Loaded)
                 {
                     try
                     {
-                        this.Play();
+                        this.PlayAgain(false);
                     }
                     catch (Exception) { }
                  }
@@ -434,7 +433,7 @@ namespace lannevik.Media.Audio
                         pos = 0;
                     }
 
-                    this.Position = (long)pos;
+                    this.Seek((long)pos, PlayingState == PlayingStates.Playing);
                 
             }
             catch (Exception)
@@ -455,7 +454,7 @@ namespace lannevik.Media.Audio
                 {
                     try
                     {
-                        this.Play();
+                        this.PlayAgain(false);
                     }
                     catch (Exception) { }
                 }
@@ -469,7 +468,7 @@ namespace lannevik.Media.Audio
                         pos = length - 2;
                     }
 
-                    this.Position = (long)pos;
+                    this.Seek((long)pos, PlayingState == PlayingStates.Playing);
                 
             }
             catch (Exception)
@@ -489,7 +488,7 @@ namespace lannevik.Media.Audio
             {
                 try
                 {
-                    this.Play();
+                    this.PlayAgain(false);
                 }
                 catch (Exception) { }                
             }
@@ -509,7 +508,7 @@ namespace lannevik.Media.Audio
 
                 if (was_playing)
                 {
-                    this.Play();
+                    this.PlayAgain(false);
                 }
 
             }
