@@ -40,6 +40,8 @@ namespace System.Speech.Synthesis
 
 		public void StartVoice(CultureInfo culture) { cultures.Push(culture); }
 
+		public void StartVoice(VoiceInfo voice) { cultures.Push(voice?.Culture); }
+
 		public void EndVoice() { cultures.Pop(); }
 
 		public void AppendText(string textToSpeak)
@@ -91,6 +93,8 @@ namespace System.Speech.Synthesis
 				rate = value;
 			}
 		}
+
+		public VoiceInfo Voice { get { return voice; } }
 
 		public ReadOnlyCollection<InstalledVoice> GetInstalledVoices()
 		{

@@ -264,7 +264,7 @@ namespace lannevik.Media.Audio
                     if (!(TChar < Text.Length-1 && Text[TChar+1] == ','))
                     {
                         //Assume: is a dot, while one precedes;
-                        if (!(ArrayAdapter.Contains(Literals.StoppChars, Text[TChar - 1])))
+                        if (TChar > 0 && !(ArrayAdapter.Contains(Literals.StoppChars, Text[TChar - 1])))
                         {
                             // A dot is added before the closing sign so the synthesizer pauses
                             // there, unless a stop character already comes just before it.
@@ -372,8 +372,9 @@ namespace lannevik.Media.Audio
         public void Say(params string[] Text)
         {
             PromptBuilder prompt = new PromptBuilder();
-            // Every prompt is spoken with the de-DE culture, whatever voice has been selected.
-            prompt.StartVoice(new CultureInfo("de-DE"));
+            // A chosen voice speaks the prompt; without one it is spoken with the de-DE culture.
+            if (PreferredVoice != null) prompt.StartVoice(synthesizer.Voice);
+            else prompt.StartVoice(new CultureInfo("de-DE"));
             foreach (string Str in Text)
             {
                 foreach (string Piece in PrepareText((lannevik.Types.Text)Str))
