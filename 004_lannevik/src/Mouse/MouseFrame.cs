@@ -146,6 +146,9 @@ public class MouseFrame : IDisposable
             return;
         }
         disposing=true;
+        MouseHook.MouseDown-=OnMouseDown;
+        MouseHook.MouseMove-=OnMouseMove;
+        MouseHook.MouseUp-=OnMouseUp;
         if (ticker!=null)
         {
             ticker.Stop(500);
@@ -252,13 +255,9 @@ public class MouseFrame : IDisposable
         {
             MouseUp.Invoke(Obj,e);
         }
-        if (MouseMoveDone!=null)
+        if (start_moving && MouseMoveDone!=null)
         {
             MouseMoveDone.Invoke(Obj,e);
-        }
-        if (MouseUp!=null)
-        {
-            MouseUp.Invoke(Obj,e);
         }
     }
 
