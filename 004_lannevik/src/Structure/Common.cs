@@ -47,18 +47,24 @@ namespace lannevik.Structure
    {
     System.Threading.Thread caller = System.Threading.Thread.CurrentThread; // Calling Thread
 
+    lock (stack_list)
+    {
     if (!stack_list.ContainsKey(caller)) stack_list.Add(caller, new System.Collections.Generic.List<Object>() ); 
 
     stack_list[caller].Insert(0, Value); 
+    }
    }
 
    public static void PopFromStack(out Object Value)
    {
     System.Threading.Thread caller = System.Threading.Thread.CurrentThread; // Calling Thread
 
+    lock (stack_list)
+    {
     Value = stack_list[caller][0]; 
     stack_list[caller].RemoveAt(0); 
     if (stack_list[caller].Count == 0) stack_list.Remove(caller); 
+    }
    }
 
    public static Object PopFromStack()
@@ -66,9 +72,12 @@ namespace lannevik.Structure
     Object result; 
     System.Threading.Thread caller = System.Threading.Thread.CurrentThread; // Calling Thread
 
+    lock (stack_list)
+    {
     result = stack_list[caller][0]; 
     stack_list[caller].RemoveAt(0);
     if (stack_list[caller].Count == 0) stack_list.Remove(caller);
+    }
     return result; 
    }
 
