@@ -92,10 +92,10 @@ namespace lannevik.Structure
             new IdentInfo(0,"Gender","Gechlecht","",0),
 
             new IdentInfo(0,"StreetHome","Straße (privat)","",0),
-            new IdentInfo(0,"NoHome","Ort (privat)","",0),
+            new IdentInfo(0,"NoHome","NoHome","",0),
             new IdentInfo(0,"PlzHome","Postleitzahl (privat)","",0),
-            new IdentInfo(0,"CityHome","Bundesland (privat)","",0),
-            new IdentInfo(0,"RegionHome","Region (privat)","",0),
+            new IdentInfo(0,"CityHome","Ort (privat)","",0),
+            new IdentInfo(0,"RegionHome","Bundesland (privat)","",0),
             new IdentInfo(0,"CounntryHome","Land (privat)","",0),
 
             new IdentInfo(0,"StreetWork","Straße (geschäftlich)","",0),
@@ -111,7 +111,7 @@ namespace lannevik.Structure
             new IdentInfo(0,"Room","Büro","",0),
             new IdentInfo(0,"TelWork","Telefon (geschäftlich)","",0),
             new IdentInfo(0,"TelHome","Telefon (privat)","",0),
-            new IdentInfo(0,"TelCell","TelCell","",0),
+            new IdentInfo(0,"TelMobile","TelCell","",0),
             new IdentInfo(0,"FaxWork","Fax (geschäftlich)","",0),
             new IdentInfo(0,"FaxHome","FaxHome","",0),
             new IdentInfo(0,"Pager","Pager","",0),
@@ -248,6 +248,7 @@ namespace lannevik.Structure
       List<string> Names;
 
       n = Line.IndexOf(':');
+      if (n < 0) { return; }
       Left = Line.Substring(0, n);
       Right = Line.Substring(n + 1);
 
@@ -256,25 +257,25 @@ namespace lannevik.Structure
       if (Names[0] =="N")
       {
         List<string> Words = Right.Dissect(';', '"');
-        RearName = Words[0];
-        FrontName = Words[1];
-        MiddleName = Words[2];
-        Titel = Words[3];
+        RearName = Words.Count > 0 ? Words[0] : "";
+        FrontName = Words.Count > 1 ? Words[1] : "";
+        MiddleName = Words.Count > 2 ? Words[2] : "";
+        Titel = Words.Count > 3 ? Words[3] : "";
 
       }
       else
       if (Names[0] == "EMAIL")
       {
-        if (Names[1] == "PREF") { EmailPreferred = Right; }
-        if (Names[1] == "INTERNET") { Email.Add(Right); }
+        if (Names.Count > 1 && Names[1] == "PREF") { EmailPreferred = Right; }
+        if (Names.Count > 1 && Names[1] == "INTERNET") { Email.Add(Right); }
         
 
       }
       else
       if (Names[0] == "URL")
       {
-        if (Names[1] == "HOME") { UrlHome = Right; }
-        if (Names[1] == "WORK") { UrlWork = Right; }
+        if (Names.Count > 1 && Names[1] == "HOME") { UrlHome = Right; }
+        if (Names.Count > 1 && Names[1] == "WORK") { UrlWork = Right; }
      }
 
     }
