@@ -79,9 +79,9 @@ namespace lannevik.Sys.Network
   {
    List<String> randList = new List<String>();
    String Host;
-   foreach (IPAddress ip in IpAddresses.ListIpAddresses(StripDomainPart))
+   foreach (IPAddress ip in IpAddresses.ListIpAddresses(true))
    { // gethostentry
-    Host = GetIpName(ip,true);
+    Host = GetIpName(ip,StripDomainPart);
     if (Host != null)
      randList.Add(Host);
    }
