@@ -51,6 +51,7 @@ namespace lannevik.Sys.Network
                     if (line.Contains("#++"))
                     {
                         var x = false;
+                        var m = false;
 
                         foreach (var wd in line.TrimStart().Split(' ', '\t'))
                         {
@@ -62,6 +63,7 @@ namespace lannevik.Sys.Network
                                 if (wd != null && wd != "" && wd.Substring(0, 3) == "#++" && wd.Substring(3).TrimEnd().ToLower() == ssid)
                                 {
                                     line = line.TrimStart();
+                                    m = true;
                                     // Only one leading '#' is removed per matching marker, so
                                     // "##host" becomes "#host" and stays disabled.
                                     if (line[0] == '#')
@@ -75,7 +77,7 @@ namespace lannevik.Sys.Network
                         }
                         // A line with no matching marker is commented out unless it already starts
                         // with '#', so repeated runs do not stack '#' characters.
-                        if (!x && line[0] != '#')
+                        if (!m && line[0] != '#')
                         {
                             line = "#" + line;
                             x = true;
