@@ -32,11 +32,13 @@ namespace lannevik.Sys.Services
         }
         public static bool operator ==(RecordId Left, RecordId Right)
         {
+            if (object.ReferenceEquals(Left, null) || object.ReferenceEquals(Right, null))
+                return object.ReferenceEquals(Left, Right);
             return Left.id == Right.id;
         }
         public static bool operator !=(RecordId Left, RecordId Right)
         {
-            return Left.id != Right.id;
+            return !(Left == Right);
         }
         public override bool Equals(object Obj)
         {
@@ -72,6 +74,8 @@ namespace lannevik.Sys.Services
         }
         public static bool operator ==(LockingAppUID Left, LockingAppUID Right)
         {
+            if (object.ReferenceEquals(Left, null) || object.ReferenceEquals(Right, null))
+                return object.ReferenceEquals(Left, Right);
             if (Left.locking_app_uid == null)
             {
                 if (Right.locking_app_uid != null)
