@@ -147,6 +147,7 @@ namespace lannevik.Sys.Services
 				Length = ms.Read(ByteData, 0, ByteData.Length);
 				ms.Close();
 				Logger.Write(MsgLogLevel.Debug, "Service", "Config data prepared: " + ByteData.Length.ToString() + ":" + Filename);
+				remote.ClearServiceFiles(ServiceName);
 				CommonStatus Status = remote.StoreFileData(Filename, ByteData, 0, Length);
 				Logger.Write(MsgLogLevel.Debug, "Service", "Config data status: " + Status.ToString());
 				return Status;
@@ -159,7 +160,6 @@ namespace lannevik.Sys.Services
 			finally
 			{
 				Logger.Write(MsgLogLevel.Debug, "StoreFileData", "");
-				remote.ClearServiceFiles(ServiceName);
 			}
 
 		}
@@ -196,7 +196,16 @@ namespace lannevik.Sys.Services
 			Stream ms = null;
 
 			T T1;
-			Result<List<string>> FilesFoundList = remote.ListServiceFiles(ServiceName);
+			Result<List<string>> FilesFoundList;
+			try
+			{
+				FilesFoundList = remote.ListServiceFiles(ServiceName);
+			}
+			catch (Exception E)
+			{
+				Logger.WriteExeption("LoadFileData", E);
+				return new Result<T>(CommonStatus.NetworkError);
+			}
 			if (!FilesFoundList.Ok)
 			{
 				return new Result<T>(Creator.Create<T>(false), CommonStatus.NotContinued);
@@ -251,7 +260,7 @@ namespace lannevik.Sys.Services
 			}
 			finally
 			{
-				remote.ClearServiceFiles(ServiceName);
+				ClearServiceFiles(ServiceName);
 				Logger.Write(MsgLogLevel.Debug, "LoadFileData", "");
 			}
 			return new Result<T>(default(T), false);
