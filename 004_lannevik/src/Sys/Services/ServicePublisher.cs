@@ -115,7 +115,7 @@ public class ServicePublisher : MarshalByRefObject
 	      {
 	       foreach (LockingAppUID locker_id in lockers.Keys)
 	       {
-	        if (lockers[locker_id].Ticks < (timestamp + 900000)) del_lockers.Add(locker_id); 
+	        if (lockers[locker_id].Ticks < (timestamp - 900000 * TimeSpan.TicksPerMillisecond)) del_lockers.Add(locker_id); 
 	       }
 
 	       foreach (LockingAppUID del_locker in del_lockers)
@@ -126,7 +126,7 @@ public class ServicePublisher : MarshalByRefObject
 	       
 	       foreach(LockId locker_id in locks.Keys) 
 	       {
-	        if (locks[locker_id].timestamp.Ticks < (timestamp + 900000)) del_locks.Add(locker_id); 
+	        if (locks[locker_id].timestamp.Ticks < (timestamp - 900000 * TimeSpan.TicksPerMillisecond)) del_locks.Add(locker_id); 
 	       }
 
 	       foreach (LockId del_locker in del_locks)
@@ -151,7 +151,7 @@ public class ServicePublisher : MarshalByRefObject
 
    foreach ( var item in cc)
    {
-    if (item.Value.timestamp.Ticks <= System.DateTime.Now.Ticks - 900*1000) continue ; 
+    if (item.Value.timestamp.Ticks > System.DateTime.Now.Ticks - 900*1000*TimeSpan.TicksPerMillisecond) continue ; 
 
     try
     {
@@ -268,7 +268,7 @@ public class ServicePublisher : MarshalByRefObject
 	{   
      if (!Connect(LockerId)) 
         {
-         Unlock(RecordUID, CollectionName, LockerId); 
+         Unlock(CollectionName, RecordUID, LockerId); 
          return LockResults.ProcessNotConnected; 
         }
 	 
@@ -291,12 +291,12 @@ public class ServicePublisher : MarshalByRefObject
         }
         else
         {
-         locks.Add(locker_id, new LockState(LockerId) );    
          state = LockResults.SucessfullyLocked; 
 
 	     count = DBs[DatabaseName].CountDocuments(CollectionName, "UID", RecordUID); 
 	     if (count == 0) state = LockResults.RecordNotFound; 
 	     if (count >  1) state = LockResults.AmbiguousUID; 
+	     if (state == LockResults.SucessfullyLocked) locks.Add(locker_id, new LockState(LockerId) ); 
         }
        }
        catch (Exception cause)
@@ -312,7 +312,7 @@ public class ServicePublisher : MarshalByRefObject
        Thread.Sleep(250);           // wait before retry
      }
      
-     if (state != LockResults.SucessfullyLocked) Unlock(RecordUID, CollectionName, LockerId); 
+     if (state != LockResults.SucessfullyLocked) Unlock(CollectionName, RecordUID, LockerId); 
 
 	 return state; 
 	}
@@ -329,7 +329,7 @@ public class ServicePublisher : MarshalByRefObject
 	      bool success; 
 	      try
 	      {
-	       LockId       locker_id = new LockId(RecordUID, CollectionName); 
+	       LockId       locker_id = new LockId(CollectionName, RecordUID); 
 
 	       if (locks.ContainsKey(locker_id))
 	       {
