@@ -194,9 +194,10 @@ namespace lannevik.Sys.Services
                     stream = System.IO.File.OpenRead(PathFilename);
                     step = "reading data";
                     if (Length == 0)
-                        Length = (int)stream.Length;
+                        Length = (int)(stream.Length - Offset);
                     array = new byte[Length];
-                    stream.Read(array, Offset, Length);
+                    stream.Seek(Offset, System.IO.SeekOrigin.Begin);
+                    stream.Read(array, 0, Length);
 
                     step = "closing file";
                     Logger.Write(MsgLogLevel.normal, "LoadFileData", "Returning data from file: " + PathFilename);
