@@ -33,12 +33,16 @@ namespace lannevik.Sys.Services
 
 		public static bool operator ==(LockId Left, LockId Right)
 		{
+			if (ReferenceEquals(Left, Right))
+				return true;
+			if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null))
+				return false;
 			return (Left.record_uid == Right.record_uid) && (Left.table_name == Right.table_name);
 		}
 
 		public static bool operator !=(LockId Left, LockId Right)
 		{
-			return (Left.record_uid != Right.record_uid) || (Left.table_name != Right.table_name);
+			return !(Left == Right);
 		}
 
 		public override bool Equals(object Obj)
