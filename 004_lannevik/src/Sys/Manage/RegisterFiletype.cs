@@ -71,8 +71,8 @@ namespace lannevik.Sys.Manage
             // Without this the print command would be appended to the open command line.
             CmdLine.Clear();
             CmdLine.Concat("", "\"", ExePathFileName, "\" ", CmdPrint, " \"%1\"");
-            Registry.CreateKey(Branch, RegBranchKey + @"shell\open\print");
-            Registry.SetValue(Branch, RegBranchKey + @"shell\open\print", "@", CmdLine.ToString());
+            Registry.CreateKey(Branch, RegBranchKey + @"shell\print\command");
+            Registry.SetValue(Branch, RegBranchKey + @"shell\print\command", "@", CmdLine.ToString());
 						}
       Logger.Write(MsgLogLevel.Normal,"RegisterAs","CreateApplicationsEntry: "+Reference+" on "+ExePathFileName );
     }

@@ -40,8 +40,8 @@ namespace lannevik.Sys.Win
 				CmdLine.Clear();
 				CmdLine.Concat("","\"",ExePathFileName,"\" ",CmdPrint," \"%1\"");
 				
-				Registry.CreateKey(RegistryBranches.HKEY_CLASSES_ROOT, Reference+@"\shell\open\print");
-				Registry.SetValue(RegistryBranches.HKEY_CLASSES_ROOT, Reference+@"\shell\open\print", "@", CmdLine.ToString());
+				Registry.CreateKey(RegistryBranches.HKEY_CLASSES_ROOT, Reference+@"\shell\print\command");
+				Registry.SetValue(RegistryBranches.HKEY_CLASSES_ROOT, Reference+@"\shell\print\command", "@", CmdLine.ToString());
 			}
 			
 			CmdLine.Dispose();
