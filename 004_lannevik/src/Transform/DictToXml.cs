@@ -22,14 +22,14 @@ namespace lannevik.Transform
             object Value;
 
             Type type_item = type.GetElementType();
-            object[] result = (object[])Array.CreateInstance(type_item, node.SubNodes.Count);
+            Array result = Array.CreateInstance(type_item, node.SubNodes.Count);
 
             index = 0;
             foreach (var item in node.SubNodes)
             {
                 Value = GetValue(type_item, item);
 
-                result[index] = Value;
+                result.SetValue(Value, index);
                 index++;
             }
 
@@ -241,7 +241,7 @@ namespace lannevik.Transform
             int count, position;
             XmlNode result, item;
 
-            object[] array = (object[])(obj);
+            Array array = (Array)(obj);
             Type type = obj.GetType();
             PropertyInfo count_property = type.GetProperty("Length");
             count = (int)count_property.GetValue(obj, null);
@@ -252,7 +252,7 @@ namespace lannevik.Transform
             object list_item;
             for (position = 0; position < count; position++)
             {
-                list_item = array[position];
+                list_item = array.GetValue(position);
                 item = GetValue(list_item);
                 item.Name = "Item";
 
@@ -419,7 +419,8 @@ namespace lannevik.Transform
             }
 
             Type type = Value.GetType();
-            bool IsClass = type.IsClass && !type.IsSealed && !type.IsGenericType;
+            bool IsClass = (type.IsClass && !type.IsSealed && !type.IsGenericType)
+                || (!type.IsEnum && !type.IsArray && !type.IsGenericType && !type.ToString().StartsWith("System."));
 
             if (IsClass)
                  return GetStructure(Value);
