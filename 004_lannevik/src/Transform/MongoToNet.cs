@@ -55,7 +55,7 @@ namespace lannevik.Transform
                 return Activator.CreateInstance(TypeOf);
             }
             object X;
-            lock (mongo_to_instance)
+            lock (type_dispatcher)
             {
                 X = type_dispatcher.TypeDispatcher(Doc, TypeOf);
             }
