@@ -19,6 +19,8 @@ namespace lannevik.Transform
         /// </summary>
         public bool Simplified { get; set; }
 
+        private HashSet<Type> visiting = new HashSet<Type>();
+
         private ClassReportDataSet PutArray(Type Type)
         {
             return new ClassReportDataSet(Type);
@@ -77,7 +79,7 @@ namespace lannevik.Transform
             // Class structures are tested first, so nested ones recurse through GetStructure
             // before any other rule is tried.
             if (IsTypeOf.IsClassStructure(Type))
-                return GetStructure(Type);
+                return visiting.Contains(Type) ? ret : GetStructure(Type);
 
             if (Type.BaseType == typeof(Enum))
                 return GetEnum(Type);
@@ -91,7 +93,7 @@ namespace lannevik.Transform
             if (Type == typeof(Font))
                 return GetFont(Type);
 
-            if (Type.BaseType.ToString() == "System.Array")
+            if (Type.BaseType != null && Type.BaseType.ToString() == "System.Array")
                 return PutArray(Type);
 
             string BaseType = Type.ToString();
@@ -109,6 +111,7 @@ namespace lannevik.Transform
         {
             ClassReportDataSet ret = new ClassReportDataSet(Type);
             ClassReportDataSet Value;
+            visiting.Add(Type);
 
             // Only public fields are reported, static ones included. Properties never appear.
             foreach (FieldInfo Field in Type.GetFields())
@@ -120,6 +123,7 @@ namespace lannevik.Transform
                     ret.SubSet.Add(Value);
                 }
             }
+            visiting.Remove(Type);
             return ret;
         }
 
