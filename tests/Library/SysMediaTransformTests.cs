@@ -82,6 +82,19 @@ namespace Tests.Library
 			Assert.IsType<Part>(back.Root);
 		}
 
+		public class Grid
+		{
+			public int[] Cells;
+		}
+
+		[Fact]
+		public void ValueTypeArrayGoesThroughNetToXmlAndBack()
+		{
+			var grid = new Grid { Cells = new[] { 1, 2, 3 } };
+			Grid back = XmlToNet_5_2.Get<Grid>(ThroughText(NetToXml_5_2.Get(grid, null)));
+			Assert.Equal(new[] { 1, 2, 3 }, back.Cells);
+		}
+
 		[Fact]
 		public void StoredTypesAreQualifiedAndUsedOnlyWhenAsked()
 		{

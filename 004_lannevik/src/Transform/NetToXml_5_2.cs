@@ -39,7 +39,7 @@ namespace lannevik.Transform
 			XmlNode Root,ValueNode;
 			object item;
 			
-			object[] ArrayData=(object[])obj;
+			System.Array ArrayData=(System.Array)obj;
 			
 			Type type=obj.GetType();
 			Type generic_type=type.GetElementType();
@@ -60,7 +60,7 @@ namespace lannevik.Transform
 			
 			for(k=0;k<len;k++)
 			{
-				item=ArrayData[k];
+				item=ArrayData.GetValue(k);
 				ValueNode=GetValue(item,generic_type);
 				
 				ValueNode.Name="Item";
@@ -86,7 +86,7 @@ namespace lannevik.Transform
 			Text strItem=new Types.Text("Item");
 			
 			System.Type type=obj.GetType();
-			generic_type=type.GetGenericTypeDefinition();
+			generic_type=type.GetGenericArguments()[0];
 			
 			System.Reflection.PropertyInfo pi=type.GetProperty("Count");
 			len=(int)pi.GetValue(obj,null);
@@ -128,7 +128,7 @@ namespace lannevik.Transform
 			lannevik.Types.Text strItem=new Types.Text("Item");
 			
 			generic_type=obj.GetType();
-			enum_type=generic_type.GetGenericTypeDefinition();
+			enum_type=generic_type.GetGenericArguments()[0];
 			
 			// put number of Items
 			PropertyInfo pi_length=generic_type.GetProperty("Count");
@@ -328,7 +328,7 @@ namespace lannevik.Transform
 				{
 					if(type.IsGenericType)
 					{
-						string GenericName=FieldType.GetGenericTypeDefinition().Name;
+						string GenericName=type.GetGenericTypeDefinition().Name;
 						
 						switch(GenericName)
 						{
@@ -347,7 +347,7 @@ namespace lannevik.Transform
 						return GetEnum(type, Obj);
 					}
 					
-					if(FieldType.BaseType.FullName=="System.Array")
+					if(type.IsArray)
 					{
 						if(type==typeof(byte[]))
 							return GetByteArray(type, Obj);
