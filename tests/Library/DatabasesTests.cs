@@ -25,6 +25,22 @@ namespace Tests.Library
 			public int Age;
 		}
 
+		public class City
+		{
+			public string Name;
+		}
+
+		public class Address
+		{
+			public City City;
+		}
+
+		public class Customer
+		{
+			public string Key;
+			public Address Address;
+		}
+
 		private readonly string folder = Path.Combine(Path.GetTempPath(), "DatabasesTests-" + Guid.NewGuid().ToString("N"));
 
 		public DatabasesTests()
@@ -54,6 +70,16 @@ namespace Tests.Library
 				Assert.Equal(7, all[1].Count);
 				Assert.Equal(1.25, all[1].Weight);
 			}
+		}
+
+		[Fact]
+		public void DataPodReadsBackFieldsNestedTwoLevelsDeep()
+		{
+			string file = Path.Combine(folder, "customers.sqlite");
+			using (var pod = new DataPod<Customer>(file, "Customers"))
+				pod.Add(new Customer { Key = "a", Address = new Address { City = new City { Name = "Bern" } } });
+			using (var pod = new DataPod<Customer>(file, "Customers"))
+				Assert.Equal("Bern", pod.GetAll().Single().Address.City.Name);
 		}
 
 		[Fact]

@@ -36,7 +36,7 @@ namespace lannevik.Transform
                     {
                         if (IsTypeOf.IsClassStructure(type))
                         {// sub table
-                            val = ToNet(odfi.FieldType, Row, PreName + ss + "_");
+                            val = ToNet(odfi.FieldType, Row, ss + "_");
                             odfi.SetValue(Net, val);
                         }
                         continue;
@@ -78,7 +78,7 @@ namespace lannevik.Transform
                     // "0" gives false, and text the converter accepts, such as "True" or "false",
                     // is used as is. Anything it rejects, such as "1" or "yes", sets the field to
                     // true.
-                    if (type == typeof(Boolean))
+                    if (type == typeof(Boolean) && vtype != typeof(Boolean))
                     {
                         ss = val as string;
                         try
