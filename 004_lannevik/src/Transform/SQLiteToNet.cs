@@ -9,6 +9,7 @@ using System.Linq;
 using lannevik.IO;
 using System.Reflection;
 using System.Data.SQLite;
+using System.Globalization;
 
 namespace lannevik.Transform {
 	using Text = lannevik.Types.Text;
@@ -19,12 +20,11 @@ namespace lannevik.Transform {
 			try {
 				// Text values are parsed with the invariant culture; if the converter fails,
 				// Convert.ChangeType is tried instead.
-				return TypeDescriptor.GetConverter(Type).ConvertFromInvariantString(Obj as string);
+				return TypeDescriptor.GetConverter(Type).ConvertFromInvariantString(Convert.ToString(Obj, CultureInfo.InvariantCulture));
 			}
 			catch (Exception) {
-				// A non-string Obj becomes null here, so only string column values can be
-				// converted this way.
-				return Convert.ChangeType(Obj as string, Type);
+				// Obj is passed as read, so numeric column values can be converted this way too.
+				return Convert.ChangeType(Obj, Type);
 			}
 		}
 		private static object CreateObject(SQLiteDataReader Reader, List<string> ColumnNames, Text PrefixName, Type ObjType) {
