@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net.Mime;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace lannevik.Transform
@@ -13,11 +14,11 @@ namespace lannevik.Transform
             // that was split across lines before it is decoded.
             string ret = Regex.Replace(Text, @"=\x0d\x0a", "", RegexOptions.Compiled);
 
-            if (ContentType.CharSet.ToLower().Contains("utf-8"))
+            if (ContentType.CharSet != null && ContentType.CharSet.ToLower().Contains("utf-8"))
             {
-                // For UTF-8 only two-byte sequences with a lead byte from 80 to FF are matched.
+                // For UTF-8 each run of consecutive =XX pairs is matched and decoded as one byte sequence.
                 // For example =C3=A9 is passed on as "C3A9".
-                ret = Regex.Replace(ret, @"=(?<hexcode>[8-9a-f][0-9a-f]=[0-9a-f][0-9a-f])", QuotedPrintableMatchEvaluatorUtf8, RegexOptions.IgnoreCase | RegexOptions.Compiled);
+                ret = Regex.Replace(ret, @"=(?<hexcode>[0-9a-f][0-9a-f](?:=[0-9a-f][0-9a-f])*)", QuotedPrintableMatchEvaluatorUtf8, RegexOptions.IgnoreCase | RegexOptions.Compiled);
             }
             else
             {
@@ -30,7 +31,10 @@ namespace lannevik.Transform
         public static string QuotedPrintableMatchEvaluatorUtf8(Match m)
         {
             string HexCode = m.Groups["hexcode"].Value.Replace("=", "");
-            return TransformHex.HexUtf8ToText(HexCode);
+            byte[] bytes = new byte[HexCode.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+                bytes[i] = Convert.ToByte(HexCode.Substring(i * 2, 2), 16);
+            return Encoding.UTF8.GetString(bytes);
         }
 
         public static string QuotedPrintableMatchEvaluatorAscii(Match m)
