@@ -20,16 +20,16 @@ namespace lannevik.Transform
 		{
 			int ArrayIndex;
 			object item_value;
-			object[] TypedArray;
+			Array TypedArray;
 			Type item_type=type.GetElementType();
 			
-			TypedArray=(object[])(object)Array.CreateInstance(item_type,node.SubNodes.Count);
+			TypedArray=Array.CreateInstance(item_type,node.SubNodes.Count);
 			
 			ArrayIndex=0;
 			foreach(Xml.XmlNode SubNode in node.SubNodes)
 			{
 				item_value=GetValue(item_type,SubNode);
-				TypedArray[ArrayIndex]=item_value;
+				TypedArray.SetValue(item_value,ArrayIndex);
 				ArrayIndex++;
 			}
 			return TypedArray;
@@ -183,7 +183,7 @@ namespace lannevik.Transform
 				{
 					return null;
 				}
-				else if(ValueType.BaseType.FullName=="System.Array")
+				else if(ValueType.BaseType!=null&&ValueType.BaseType.FullName=="System.Array")
 				{
 					if(ValueType==typeof(byte[]))
 						return GetByteArray(ValueType,node);
