@@ -19,7 +19,7 @@ namespace lannevik.Web
             keep_alive = true;
             put = (method == "PUT") || (method == "PROPFIND");
 
-            builder = new UriBuilder(ConnectionInfo.secure ? "https" : "http", ConnectionInfo.host, ConnectionInfo.port, Path);
+            builder = new UriBuilder(ConnectionInfo.secure ? "https" : "http", ConnectionInfo.host, ConnectionInfo.port == 0 ? -1 : ConnectionInfo.port, Path);
 
             url = builder.Uri;
 
