@@ -82,7 +82,10 @@ namespace lannevik.Web
             if (OpenStream)
                 return response.GetResponseStream();
             else
+            {
+                response.Close();
                 return null;
+            }
         }
     }
 }
