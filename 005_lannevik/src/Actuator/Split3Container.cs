@@ -149,8 +149,8 @@ namespace lannevik.Actuator
             control.LocationChanged -= Control_LocationChanged;
 
             // Compares the child's Top, which is in this control's coordinates, against this
-            // control's Top, which is in the parent's coordinates.
-            if ((control.Top > (this.Top + this.Height)) || (control.Top < this.Top))
+            // control's own vertical extent, 0 to Height.
+            if ((control.Top > this.Height) || (control.Top < 0))
             {
                 if (control == BottomPanelControl) BottomPanelControl = null;
                 if (control == TopPanelControl) TopPanelControl = null;
@@ -193,6 +193,8 @@ namespace lannevik.Actuator
                 // Clamped so that at least HSplitSizeMinimum remains on both sides of the divider,
                 // relative to the current Width.
                 hsplitsize = lannevik.Basic.Numeric.Interval(value,HSplitSizeMinimum,Width- HSplitSizeMinimum);
+
+                CalculateGeometry();
 
                 if (LeftPanelControl != null) LeftPanelControl.Invalidate();
                 if (TopPanelControl != null) TopPanelControl.Invalidate();
