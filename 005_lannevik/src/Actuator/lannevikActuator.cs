@@ -69,7 +69,7 @@ namespace lannevik.Actuator
                 transparency_color = this.Parent.BackColor;
 
             // Maps opacity 0–100 onto alpha 0–255; for example, 50 gives 127.
-            alpha = opacity * 255 / 100;
+            alpha = Opacity * 255 / 100;
 
             // While dragging, BackColor is blended over the parent color by hand and painted fully
             // opaque. Example at alpha 127: red 200 over a parent red of 100 gives 99 + 50 = 149.
