@@ -18,6 +18,14 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void AddingMonthsCarriesIntoTheNextYear()
+		{
+			var date = new Date(2024, 11, 15);
+			date.Add(0, 3, 0);
+			Assert.True(date == new Date(2025, 2, 15));
+		}
+
+		[Fact]
 		public void TimeStampRoundTripsThroughItsInvariantForm()
 		{
 			var stamp = new TimeStamp(2023, 12, 31, 23, 59, 58);

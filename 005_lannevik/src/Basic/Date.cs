@@ -346,6 +346,7 @@ namespace lannevik.Basic
 
         public static bool operator ==(Date Left, Date Right)
         {
+            if (Date.IsNull(Left)) return Date.IsNull(Right);
             return Left.Compare(Right) == 0;
         }
 
@@ -383,6 +384,7 @@ namespace lannevik.Basic
             this.year += Years;
             this.year += (Month / 12);
             this.month += (Month % 12);
+            if (this.month > 12) { this.month -= 12; this.year++; }
 
             this.Seconds += (Days * 86400);
         }
@@ -392,6 +394,7 @@ namespace lannevik.Basic
             this.year -= Years;
             this.year -= (Month / 12);
             this.month -= (Month % 12);
+            if (this.month < 1) { this.month += 12; this.year--; }
 
             this.Seconds -= (Days * 86400);
         }

@@ -462,11 +462,11 @@ namespace lannevik.Types
 		}
 
 		/// <summary>
-		/// Left is dereferenced, so a null left operand throws; a null right operand only compares
-		/// as unequal.
+		/// Two nulls are equal; a null on one side only compares as unequal.
 		/// </summary>
 		public static bool operator ==(Date Left, Date Right)
 		{
+			if (IsNull(Left)) return IsNull(Right);
 			return Left.CompareTo(Right) == 0;
 		}
 
@@ -506,6 +506,7 @@ namespace lannevik.Types
 			this.Year += Years;
 			this.Year += Month / 12;
 			this.Month += Month % 12;
+			if (this.Month > 12) { this.Month -= 12; this.Year++; }
 			this.Seconds += Days * 24 * 3600;
 		}
 		public void Sub(int Years, int Month, int Days)
@@ -513,6 +514,7 @@ namespace lannevik.Types
 			this.Year -= Years;
 			this.Year -= Month / 12;
 			this.Month -= Month % 12;
+			if (this.Month < 1) { this.Month += 12; this.Year--; }
 			this.Seconds -= Days * 24 * 3600;
 		}
 
