@@ -102,7 +102,9 @@ namespace lannevik.Sys {
             List<String> ValueList = new List<String>();
             RegistryKey branch = GetBranch(Branch);
             RegistryKey key = branch.OpenSubKey(Key);
-            ValueList = key.GetValueNames().ToList();
+            if (key != null) {
+                ValueList = key.GetValueNames().ToList();
+            }
             branch.Close();
             return ValueList;
         }
