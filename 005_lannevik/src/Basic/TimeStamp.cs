@@ -394,7 +394,9 @@ namespace lannevik.Basic
 
         public override bool Equals(object obj)
         {
-            return (this == (TimeStamp)(obj));
+            TimeStamp ts = obj as TimeStamp;
+            if ((object)ts == null) return false;
+            return (this == ts);
         }
     }
 }

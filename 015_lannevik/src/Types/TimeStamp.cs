@@ -794,8 +794,9 @@ namespace lannevik.Types
 
     public override bool Equals(object obj)
     {
-      // An obj that is not a TimeStamp throws InvalidCastException here.
-      return (this == (TimeStamp)obj);
+      TimeStamp ts = obj as TimeStamp;
+      if ((object)ts == null) return false;
+      return (this == ts);
     }
 
     public static bool Validate(TimeStamp Timestamp)
