@@ -61,7 +61,7 @@ namespace lannevik.Crypt {
 		}
 
 		public static int CompareInt(int a, int b) {
-			return a - b;
+			return a.CompareTo(b);
 		}
 
 		public static string GetHashString(this Image Image) {
