@@ -88,7 +88,7 @@ namespace lannevik.Dialog {
         }
 
         public static DialogEnable DisableForm(Control FormOrCtrl) {
-            DialogEnable dialog_enable   = new DialogEnable();
+            DialogEnable dialog_enable   = new DialogEnable(FormOrCtrl);
             dialog_enable.Disable(FormOrCtrl);
             return dialog_enable;
         }
@@ -113,6 +113,8 @@ namespace lannevik.Dialog {
                     (h.item as ToolStripMenuItem).ShortcutKeys = h.keys;
                 }
             }
+            cache.Clear();
+            tool_strip_items.Clear();
         }
 
         /// <summary>
