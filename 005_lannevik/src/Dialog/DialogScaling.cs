@@ -32,12 +32,14 @@ namespace lannevik.Dialog
                 FormInfo fi = new FormInfo();
                 fi.Font = this.original_font;
                 form_infos.Add(form, fi);
+                form.Disposed += (sender, e) => form_infos.Remove(form);
             }
+            this.form_info = form_infos[form];
             // The search above only finds the reference font. Scaling acts on the control passed
             // in and its descendants.
             used_form = FormOrControl;
-            // With nothing scaled yet, the first ratio is measured against the original font.
-            this.scaled_font = original_font;
+            // A control scaled before continues from its current font; otherwise the first ratio is measured against the original font.
+            this.scaled_font = form_info.ScaledFonts.ContainsKey(used_form) ? form_info.ScaledFonts[used_form] : original_font;
          }
 
 
@@ -60,9 +62,11 @@ namespace lannevik.Dialog
                 FormInfo fi = new FormInfo();
                 fi.Font = this.original_font;
                 form_infos.Add(form, fi);
+                form.Disposed += (sender, e) => form_infos.Remove(form);
             }
+            this.form_info = form_infos[form];
             used_form = FormOrControl;
-            this.scaled_font = original_font;
+            this.scaled_font = form_info.ScaledFonts.ContainsKey(used_form) ? form_info.ScaledFonts[used_form] : original_font;
         }
 
         /// <summary>
@@ -228,6 +232,7 @@ namespace lannevik.Dialog
 
         #region fields
         System.Windows.Forms.Control used_form;
+        FormInfo form_info;
         System.Drawing.Font original_font = null;  // saved original font for second time "new DS()" usage
         System.Drawing.Font scaled_font = null;    // the current font
         /// <summary>
@@ -246,12 +251,12 @@ namespace lannevik.Dialog
         // shared between all DialogScaling class objects
         static readonly System.Collections.Generic.Dictionary<System.Windows.Forms.Control, FormInfo> form_infos = new System.Collections.Generic.Dictionary<System.Windows.Forms.Control, FormInfo>();
         /// <summary>
-        /// Holds the first font seen for a form. Entries are only ever added, so a form keeps this
-        /// font for the life of the process.
+        /// Holds the first font seen for a form. The entry is removed when the form is disposed.
         /// </summary>
         internal class FormInfo
         {
             public System.Drawing.Font Font;
+            public System.Collections.Generic.Dictionary<System.Windows.Forms.Control, System.Drawing.Font> ScaledFonts = new System.Collections.Generic.Dictionary<System.Windows.Forms.Control, System.Drawing.Font>();
         }
         #endregion
 
@@ -272,6 +277,7 @@ namespace lannevik.Dialog
             this.ScaleByRatio(this.xratio, this.yratio);
             // Stored so the next ratio is taken against the size just reached.
             this.scaled_font = new System.Drawing.Font(this.original_font.FontFamily, Size, this.original_font.Style);
+            this.form_info.ScaledFonts[used_form] = this.scaled_font;
         }
 
 
@@ -290,6 +296,7 @@ namespace lannevik.Dialog
 
             this.ScaleByRatio(this.xratio, this.yratio);
             this.scaled_font = NewFont;
+            this.form_info.ScaledFonts[used_form] = this.scaled_font;
         }
 
         /// <summary>
@@ -368,12 +375,12 @@ namespace lannevik.Dialog
                 if (Form.Height > rScreen.Height)
                     Form.Height = rScreen.Height;   // force shrink
                 // Example: working height 1040, form height 800 at Top 400 moves to Top 240.
-                if ((Form.Top + Form.Height) > rScreen.Height)
-                    Form.Top = (rScreen.Height - Form.Height);
-                if ((Form.Left + Form.Width) > rScreen.Width)
-                    Form.Left = (rScreen.Width - Form.Width);
-                if (Form.Left < 0)
-                    Form.Left = 0;
+                if ((Form.Top + Form.Height) > rScreen.Bottom)
+                    Form.Top = (rScreen.Bottom - Form.Height);
+                if ((Form.Left + Form.Width) > rScreen.Right)
+                    Form.Left = (rScreen.Right - Form.Width);
+                if (Form.Left < rScreen.Left)
+                    Form.Left = rScreen.Left;
             }
             catch
             {
