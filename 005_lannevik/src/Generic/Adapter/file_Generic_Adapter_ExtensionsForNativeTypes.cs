@@ -108,7 +108,7 @@ namespace lannevik.Generic.Adapter
 
 		public ThreadingParameters(object Obj)
 		{
-			parms = ((ThreadingParameters)Obj).parms;
+			parms = Obj is ThreadingParameters ? ((ThreadingParameters)Obj).parms : new object[] { Obj };
 		}
 
 		public object this [int Index]
