@@ -95,8 +95,8 @@ namespace lannevik.Generics
         }
         public static int LongAscending(object Left, object Right)
         {
-            // A boxed long binds to the long overload at runtime rather than back to this one.
-            return BasicComparers.LongAscending((dynamic)Left, (dynamic)Right);
+            // Both arguments are converted to long, so the long overload below compares them.
+            return BasicComparers.LongAscending((long)(dynamic)Left, (long)(dynamic)Right);
         }
         public static int LongAscending(long Left, long Right)
         {

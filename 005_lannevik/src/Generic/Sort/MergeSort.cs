@@ -218,14 +218,13 @@ namespace lannevik.Generic.Sort
         public static int IntDescending        ( int Left, int Right){ return Right - Left; }
 
         /// <summary>
-        /// Overload resolution happens at run time on the actual argument types, so two boxed longs
-        /// reach the long overload below. Other argument types resolve back to this method and
-        /// recurse without end.
+        /// Both arguments are converted to long at run time, so the comparison is done by the
+        /// long overload below.
         /// </summary>
         public static int LongAscending ( dynamic Left, dynamic Right )
         { 
 
-        return LongAscending ( Left, Right );
+        return LongAscending ( (long)Left, (long)Right );
 
             }
 
@@ -300,13 +299,30 @@ namespace lannevik.Generic.Sort
             }
             catch (Exception)
             { 
-                // A cell that does not convert makes the left row sort first. This result does not
-                // depend on argument order, so the ordering can be inconsistent.
-                return -1;
+                // Cells that do not convert sort before cells that do, and equal to each other.
+                bool LeftConverts = Converts(Left);
+                bool RightConverts = Converts(Right);
+                return LeftConverts == RightConverts ? 0 : (LeftConverts ? 1 : -1);
             }
 
 
             return comparer_callback(Leftvalue, Rightvalue);
+        }
+
+        private bool Converts(ListViewItem Item)
+        {
+            try
+            {
+                if (value_type.IsValueType || value_type == typeof(string))
+                    TransformString.ToTypeof<T>(Item.SubItems[compare_index].Text.Trim());
+                else
+                    Activator.CreateInstance(value_type, Item.SubItems[compare_index].Text.Trim());
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
         }
     }
