@@ -65,13 +65,20 @@ namespace lannevik.Generic.Stack
 
 		public T Pop()
 		{
-			// An exception on an empty stack skips Release, which leaves the semaphore held and
-			// blocks every later call.
+			// Popping an empty stack throws ArgumentOutOfRangeException; the finally block still
+			// releases the semaphore.
 			semaphore.WaitOne();
-			T Item = stack[0];
-			stack.RemoveAt(0);
-			length--;
-			semaphore.Release();
+			T Item;
+			try
+			{
+				Item = stack[0];
+				stack.RemoveAt(0);
+				length--;
+			}
+			finally
+			{
+				semaphore.Release();
+			}
 			return Item;
 		}
 
