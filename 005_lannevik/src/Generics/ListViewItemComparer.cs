@@ -41,11 +41,25 @@ namespace lannevik.Generics {
                     right   = (T)Activator.CreateInstance(this.value_type,     new object[] {Right.SubItems[compare_index].Text.Trim() });
                 }
             }catch(Exception) {
-                // A parse failure always counts as smaller, so comparisons involving bad text are
-                // not consistent in both directions.
-                return -1;
+                // Text that does not parse sorts before text that does, and two such cells compare
+                // as equal.
+                return TextParses(Left).CompareTo(TextParses(Right));
             }
             return comparer_callback(left, right);
+        }
+
+        private bool TextParses(ListViewItem Item) {
+            try {
+                string text = Item.SubItems[compare_index].Text.Trim();
+                if (value_type.IsValueType || value_type == typeof(string)) {
+                    text.ToTypeof<T>();
+                }else {
+                    Activator.CreateInstance(this.value_type, new object[] { text });
+                }
+                return true;
+            }catch(Exception) {
+                return false;
+            }
         }
     }
 }
