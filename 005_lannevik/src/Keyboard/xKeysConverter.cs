@@ -69,7 +69,7 @@ namespace lannevik.Keyboard
 			if (t == typeof(string)) return Parse((Text)(value as string));
 			if (t == typeof(int)) return (xKeys)value;
 			if (t == typeof(Tuple<xKeys, xKeys>) || t == typeof(Tuple<,>) || t == typeof((xKeys Modifiers, xKeys Key)))
-				return value as Tuple<xKeys, xKeys>;
+				return value is Tuple<xKeys, xKeys> tp ? ConvertFromTuple(tp) : ConvertFromTuple(new Tuple<xKeys, xKeys>(((ValueTuple<xKeys, xKeys>)value).Item1, ((ValueTuple<xKeys, xKeys>)value).Item2));
 			return base.ConvertFrom(context, culture, value);
 		}
 		private xKeys ConvertFromTuple(Tuple<xKeys, xKeys> Tuple)
