@@ -28,7 +28,7 @@ namespace lannevik.StringExtensions
 
    //--- Is the first line an delemiter line (used by excel excport)
    P = Text.IndexOf("sep=");
-   if (P != -1)
+   if (P != -1 && P == Text.Length - Text.TrimStart('\uFEFF').Length && P + 4 < Text.Length)
    {
     AdditionalSeperatorLine = true;
     return (Text[P + 4]);
@@ -317,6 +317,11 @@ namespace lannevik.StringExtensions
         _result.Add(_word.ToString());
         return (_result);
        }
+       // A closing quote followed by a line break is dropped, so the break can end the record.
+       if (Text[_pos] == Const.fCarriageReturn || Text[_pos] == Const.fLineFeed) {
+        _secondFound = false;
+        continue;
+       }
        // A closing quote followed by the splitter ends the field and consumes the splitter too.
        if (Text[_pos] == SplittingChar) {
         _result.Add(_word.ToString());
@@ -433,9 +438,9 @@ namespace lannevik.StringExtensions
     Chr = MultipleLines[_pos];
 
     // Change quote status:
-    if (Chr == Const.fTabulator && last == Const.fDoubleQuote) _inQuote = false;
-    // A quote opens a quoted cell only at cell start, after a tab. It closes only when a tab
-    // follows a quote.
+    if ((Chr == Const.fTabulator || Chr == Const.fCarriageReturn || Chr == Const.fLineFeed || Chr == '\u001A') && last == Const.fDoubleQuote) _inQuote = false;
+    // A quote opens a quoted cell only at cell start, after a tab. It closes only when a tab or
+    // a line break follows a quote.
     if (Chr == Const.fDoubleQuote && last == Const.fTabulator) _inQuote = true;
 
     // Only read non-quote contents:

@@ -11,17 +11,16 @@ namespace lannevik.Types {
 
 
         /// <summary>
-        /// Returns the character right after the first "sep=" and sets AdditionalSeperatorLine when
-        /// that marker appears anywhere in Text. Otherwise it counts candidates: any tab wins, then
-        /// any bar, then comma only if strictly more frequent than semicolon. So "a;b,c" gives ';'
-        /// on the tie, and text with none of these also gives ';'.
+        /// Returns the character right after "sep=" and sets AdditionalSeperatorLine when Text
+        /// starts with that marker, after any byte order mark. Otherwise it counts candidates: any
+        /// tab wins, then any bar, then comma only if strictly more frequent than semicolon. So
+        /// "a;b,c" gives ';' on the tie, and text with none of these also gives ';'.
         /// </summary>
         public static char ResearchDelemiter(this string Text, out bool AdditionalSeperatorLine) {
 
             int pos = Text.IndexOf("sep=");
-            if (pos != -1) {// Line is first line in file.
+            if (pos != -1 && pos == Text.Length - Text.TrimStart('\uFEFF').Length && pos + 4 < Text.Length) {// Line is first line in file.
                 AdditionalSeperatorLine = true;
-                // Throws when "sep=" ends the text, since pos + 4 is then past the last index.
                 return Text[pos + 4];// There we expect the Delimiter. Straight
             }
             AdditionalSeperatorLine = false;
@@ -219,6 +218,12 @@ namespace lannevik.Types {
                                 return AllParts;
                             }
 
+                            // A closing enclose char followed by a line break is dropped, so the break can end the record.
+                            if (Text[FPos] == '\r' || Text[FPos] == '\n') {
+                                UnclosedEnclosingChar = false;
+                                continue;
+                            }
+
                             if (Text[FPos] == SplittingChar) {   // The last char was a properly closing enclosingchar; encchar is end of encl.Sequence
                                 AllParts.Add(sb.ToString());
                                 sb.Clear();
@@ -282,9 +287,8 @@ namespace lannevik.Types {
         /// <summary>
         /// Splits text on CR, LF, CRLF or char 26, ignoring line breaks inside a quoted field. A
         /// quote opens a field only right after a tab, or at the start, since PrevChar begins as a
-        /// tab. The field closes only at a tab right after a quote, so a quote followed by a line
-        /// break leaves the quoted state open. Empty lines between breaks are kept as empty
-        /// entries.
+        /// tab. The field closes at a tab or a line break right after a quote. Empty lines between
+        /// breaks are kept as empty entries.
         /// </summary>
         public static List<string> DissectTabbedLines(this string MultipleLines) {
 
@@ -301,7 +305,7 @@ namespace lannevik.Types {
             int i = 0;
             for (i = 0; i < MultipleLines.Length; i++) {// Collect all the lines
                 ThisChar = MultipleLines[i];
-                if (ThisChar == '\t' && PrevChar == '"') // Tab after a quote ends the quoted part
+                if ((ThisChar == '\t' || ThisChar == '\r' || ThisChar == '\n' || ThisChar == (char)26) && PrevChar == '"') // Tab or line break after a quote ends the quoted part
                 {
                     InQuotes = false;
                 }
@@ -735,20 +739,23 @@ namespace lannevik.Types {
                 Result = Text;
                 int lSearch = SearchFor.Length;
                 int lReplace = ReplaceWith.Length;
+                if (lSearch == 0) {
+                    return Result;
+                }
                 int pos = Result.IndexOf(SearchFor, 0, StringComparison.OrdinalIgnoreCase);
                 while (pos >= 0) {
                     Result = Lefttext(Result, pos) + ReplaceWith + ( Subtext(Result, pos + lSearch) );
                     try {
-                        // The next search starts one char past the replacement, so a match
-                        // beginning right after the inserted text is skipped. The length check
-                        // ends the loop early once no full match can fit.
-                        if (pos + lReplace + 1 + lSearch > Result.Length) {
+                        // The next search starts right after the replacement, so a replacement
+                        // containing SearchFor is never matched again. The length check ends the
+                        // loop once no full match can fit.
+                        if (pos + lReplace + lSearch > Result.Length) {
                             return Result;
                         }
 
                         // The catch covers the start index running beyond Result and ends the
                         // loop.
-                        pos = Result.IndexOf(SearchFor, pos + lReplace + 1,  StringComparison.OrdinalIgnoreCase);
+                        pos = Result.IndexOf(SearchFor, pos + lReplace,  StringComparison.OrdinalIgnoreCase);
                     }
                     catch (Exception) {
                         pos = -1;
