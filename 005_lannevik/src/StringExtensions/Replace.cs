@@ -118,6 +118,11 @@ namespace lannevik.StringExtensions
     Result = Text;
     SearchLen = SearchFor.Length;
     ReplaceLen = ReplaceWith.Length;
+    // An empty SearchFor would match again right after each insert and never end.
+    if (SearchLen == 0)
+    {
+     return Result;
+    }
     Index = Result.IndexOf(SearchFor, 0, StringComparison.OrdinalIgnoreCase);
     while (Index >= 0)
     {
@@ -125,13 +130,13 @@ namespace lannevik.StringExtensions
      Result = Result.Lefttext(Index) + ReplaceWith + Result.Subtext(Index + SearchLen);
      try
      {
-      // The next search starts one char past the inserted text, so a replacement containing
+      // The next search starts right after the inserted text, so a replacement containing
       // SearchFor is never matched again. It ends when too little text remains for another match.
-      if (Index + ReplaceLen + 1 + SearchLen > Result.Length)
+      if (Index + ReplaceLen + SearchLen > Result.Length)
       {
        break;
       }
-      Index = Result.IndexOf(SearchFor, Index + ReplaceLen + 1, StringComparison.OrdinalIgnoreCase);
+      Index = Result.IndexOf(SearchFor, Index + ReplaceLen, StringComparison.OrdinalIgnoreCase);
      }
      catch (Exception)
      {
