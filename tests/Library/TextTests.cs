@@ -40,5 +40,11 @@ namespace Tests.Library
 			string line = Csv.BuildCsvLine(fields, ';', '"', EncloseMode.Compact);
 			Assert.Equal(fields, Csv.Dissect(line, ';', '"'));
 		}
+
+		[Fact]
+		public void CsvDropsTheClosingQuoteOfAFieldBeforeALineBreak()
+		{
+			Assert.Equal(new List<string> { "a", "b;c" }, Csv.Dissect("a;\"b;c\"\r\n", ';', '"'));
+		}
 	}
 }

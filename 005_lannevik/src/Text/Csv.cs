@@ -12,10 +12,10 @@ namespace lannevik.Text
 		/// </summary>
 		public static char ResearchDelemiter(this string Text, out bool AdditionalSeperatorLine)
 		{
-			// A sep= header names the delimiter as the character after it, wherever it appears in
-			// the text.
+			// A sep= header names the delimiter as the character after it, when it starts the
+			// text.
 			var ptr = Text.IndexOf("sep=");
-			if (ptr != -1)
+			if (ptr == 0 && Text.Length > 4)
 			{
 				AdditionalSeperatorLine = true;
 				return Text[ptr + 4];
@@ -191,6 +191,13 @@ namespace lannevik.Text
 							}
 							else
 							{
+								// A closing quote followed by a line break is dropped, so the
+								// break can end the record.
+								if (Text[ptr] == TextConstant.CR || Text[ptr] == TextConstant.LF)
+								{
+									hc = false;
+									continue;
+								}
 								// Quote then separator ends the field and the separator is
 								// skipped.
 								if (Text[ptr] == SplittingChar)
