@@ -22,15 +22,15 @@ namespace lannevik.StringExtensions
   /// <returns></returns>
   public static string GetLastPart(string Text, string Delemiter)
   {
-   // Delemiter must be non-empty. The text must be at least as long as the delimiter, because
-   // Subtext is called with a negative start otherwise.
+   // Delemiter must be non-empty. When the text is shorter than the delimiter the trailing check
+   // is skipped.
    int index;
    int deCnt = Delemiter.Length;
    string Temp = Text;
 
    index = Temp.Length;
    // A trailing delimiter is stripped first, so "a,b," with "," gives "b".
-   if (Temp.Subtext(index - deCnt) == Delemiter)
+   if (index >= deCnt && Temp.Subtext(index - deCnt) == Delemiter)
    {
     Temp = Temp.Lefttext(index - deCnt);
    }

@@ -15,9 +15,8 @@ namespace lannevik.Text
 			var del_len = Delemiter.Length;
 			string fnm = Text;
 			idx = fnm.Length;
-			// When the text is shorter than the delimiter the start index is negative and Subtext
-			// throws.
-			if (Subtext(fnm, idx - del_len) == Delemiter)
+			// When the text is shorter than the delimiter the trailing check is skipped.
+			if (idx >= del_len && Subtext(fnm, idx - del_len) == Delemiter)
 				fnm = Lefttext(fnm, idx - del_len);
 
 			idx = fnm.LastIndexOf(Delemiter);
