@@ -148,6 +148,9 @@ namespace lannevik.Text
 		{
 			if (CaseSensitive == false)
 			{
+				SearchForAll = (string[])SearchForAll.Clone();
+				Text = (string[])Text.Clone();
+
 				for (int i=0; i < SearchForAll.Length; i++)
 					SearchForAll[i] = SearchForAll[i].ToLower();
 
