@@ -31,7 +31,7 @@ namespace lannevik.Text
             if (index < 0)
                 return Text;
 
-            return (Edit.Lefttext(Text, index) + ReplaceWith) + Edit.Subtext(Text, index + SearchFor.Length - 1);
+            return (Edit.Lefttext(Text, index) + ReplaceWith) + Edit.Subtext(Text, index + SearchFor.Length);
         }
 
 		/// <summary>
