@@ -579,7 +579,7 @@ namespace lannevik.Text
 		/// <returns></returns>
 		public bool Compare(TextBuilder Text, int Start)
 		{
-			if (Start >= Text.Length)
+			if (Start >= this.length)
 				return false;
 
 			if (Start + Text.Length > this.length)
@@ -612,7 +612,7 @@ namespace lannevik.Text
 		/// <returns></returns>
 		public bool Compare(string Text, int Start)
 		{
-			if (Start >= Text.Length)
+			if (Start >= this.length)
 				return false;
 
 			if (Start + Text.Length > this.length)
@@ -660,6 +660,7 @@ namespace lannevik.Text
 			cached.Push (text);
 			this.text = tb.text;
 			this.length = tb.length;
+			tb.text = null;
 		}
 
 		/// <summary>
@@ -714,6 +715,7 @@ namespace lannevik.Text
 			// replace the text buffers
 			text = tb.text;
 			length = tb.length;
+			tb.text = null;
 		}
 
 		/// <summary>
