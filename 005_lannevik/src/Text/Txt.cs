@@ -45,17 +45,18 @@ namespace lannevik.Text
 
 		public static bool operator ==(Txt Left, Txt Right)
 		{
+			if (ReferenceEquals (Left, null) || ReferenceEquals (Right, null)) return ReferenceEquals (Left, Right);
 			return Left.CompareTo (Right);
 		}
 
 		public static bool operator !=(Txt Left, Txt Right)
 		{
-			return !Left.CompareTo (Right);
+			return !(Left == Right);
 		}
 
 		public static implicit operator bool(Txt Text)
 		{
-			return (Text.Length >= 0);
+			return (Text.Length > 0);
 		}
 
 		public static implicit operator Txt(string Text)
