@@ -140,7 +140,9 @@ namespace lannevik.Threads {
 		/// </summary>
 		static public void Suspend() {
 			// The thread is recorded before it suspends so that Resume can find it afterwards.
-			joining_threads.Push(Thread.CurrentThread);
+			lock (joining_threads) {
+				joining_threads.Push(Thread.CurrentThread);
+			}
 			Thread.CurrentThread.Suspend();
 		}
 
@@ -148,10 +150,18 @@ namespace lannevik.Threads {
 	    /// Resume all suspended threads
 	    /// </summary>
 		static public void Resume() {
-			while (joining_threads.Count > 0) {
-				// Threads resume in reverse order of suspension, because the store is last in,
-				// first out.
-				joining_threads.Pop().Resume();
+			lock (joining_threads) {
+				while (joining_threads.Count > 0) {
+					// Threads resume in reverse order of suspension, because the store is last in,
+					// first out.
+					Thread joining_thread = joining_threads.Pop();
+					while (joining_thread.IsAlive && (joining_thread.ThreadState & ThreadState.Suspended) == 0) {
+						Thread.Sleep(1);
+					}
+					if (joining_thread.IsAlive) {
+						joining_thread.Resume();
+					}
+				}
 			}	
 		}
 	
