@@ -241,8 +241,8 @@ namespace lannevik.Threads {
             // Check for cancellation
             if (cancel)
             {
-                // Checked again after waking, because ReleaseThreads frees one blocked adder only
-                // to make it leave.
+                // Checked again after waking, because ReleaseThreads frees blocked adders only
+                // to make them leave.
                 return false;
             }
 
@@ -305,16 +305,19 @@ namespace lannevik.Threads {
             }
 
             // Release a fill thread if we hadn'n any outstanding take request that releases a fill
-            if (pushed_counter == 0)
+            lock (pipelined)
             {
-                // Pushed items never took a fill slot, so only taking an added item frees one;
-                // pushed_counter is changed outside the lock.
-                fill.Release();
-            }
-            else
-            {
-                // One Pusher was serviced
-                pushed_counter--;
+                if (pushed_counter == 0)
+                {
+                    // Pushed items never took a fill slot, so only taking an added item frees one;
+                    // pushed_counter is changed under the lock.
+                    fill.Release();
+                }
+                else
+                {
+                    // One Pusher was serviced
+                    pushed_counter--;
+                }
             }
 
             // Return the object enqued
@@ -401,8 +404,11 @@ namespace lannevik.Threads {
             // Release semaphore waites
             try
             {
-                // Frees one blocked adder only; any others stay blocked on the semaphore.
-                fill.Release();
+                // Frees every blocked adder by filling the semaphore up to its maximum.
+                while (true)
+                {
+                    fill.Release();
+                }
             }
             catch (Exception e)
             {
@@ -561,17 +567,20 @@ namespace lannevik.Threads {
             Monitor.Enter(pipelined_objects);
             go = false;
           
-            // Queued jobs are dropped rather than processed; one fill slot is released to unblock
-            // an adder, which then sees go false.
+            // Queued jobs are dropped rather than processed; fill slots are released to unblock
+            // the blocked adders, which then see go false.
             if (pipelined_counter > 0) {
                 // Empty the jobs
                 pipelined_objects.Clear();
                 pipelined_counter = 0;
 
-                // Skip a limiter once for unblocking
+                // Skip the limiter up to its maximum for unblocking
                 try
                 {
-                    fill_limiter.Release();
+                    while (true)
+                    {
+                        fill_limiter.Release();
+                    }
                 }
                 catch (Exception e)
                 {
@@ -809,16 +818,21 @@ namespace lannevik.Threads {
                     break;
                 }
 
-                // Release space for new queue operations
-                fill_limiter.Release();
-
                 // Fetch the work
                 Monitor.Enter(pipelined_objects);
                 // An item is present because Add queues before releasing the worker, unless Take
                 // or Truncate removed it first.
+                if (pipelined_objects.Count == 0)
+                {
+                    workers_count++;
+                    Monitor.Exit(pipelined_objects);
+                    continue;
+                }
                 object work = pipelined_objects[0];
                 pipelined_objects.RemoveAt(0);
-                // The fill slot was already returned above, before the item was removed.
+                // Release space for new queue operations
+                fill_limiter.Release();
+                // The fill slot is returned only once the item was removed here.
                 pipelined_counter--;
 
                 // Indicate that the worker awakes
