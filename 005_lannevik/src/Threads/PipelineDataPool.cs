@@ -36,14 +36,15 @@ namespace lannevik.Threads
 			}
 			var obj = pipelined[0];
 			pipelined.RemoveAt(0);
-			Monitor.Exit(pipelined);
 			// Pushed items never took a slot, so taking them gives none back.
 			if (pushed_counter == 0)
 			{
+				Monitor.Exit(pipelined);
 				fill.Release();
 				return obj;
 			}
 			pushed_counter--;
+			Monitor.Exit(pipelined);
 			return obj;
 		}
 
