@@ -80,7 +80,7 @@ namespace lannevik.Threads
 					break;
 				// The callback runs outside the lock, so several items are handled at once.
 				callback(next_member, obj);
-				pipelined_counter--;
+				lock (pipelined) { pipelined_counter--; }
 			}
 			// Any worker leaving resets both counts to zero, so Working is false while other
 			// workers may still run.
@@ -114,14 +114,19 @@ namespace lannevik.Threads
 
 		public PipelineDataObject Take()
 		{
-			// Reads and removes without the lock and without taking a work token, so the token
-			// count stays higher than the queue.
-			if (pipelined.Count == 0)
+			// Takes a work token without waiting, then removes under the lock, so the token
+			// count keeps matching the queue.
+			if (!work.WaitOne(0))
 				return null;
-			var tti = (PipelineDataObject)pipelined[0];
-			pipelined.RemoveAt(0);
+			object obj;
+			lock (pipelined)
+			{
+				obj = pipelined[0];
+				pipelined.RemoveAt(0);
+				pipelined_counter--;
+			}
 			fill.Release();
-			pipelined_counter--;
+			var tti = (PipelineDataObject)obj;
 			return tti;
 		}
 
