@@ -40,7 +40,8 @@ namespace lannevik.Threads
             Loop.id = ThreadLoop.Loop(Loop.DoIt, LoopEndedHandler, ThreadIdentifier);
             // Registered under the managed thread id, which Add and the other static members later
             // use to find the loop.
-            queue_loops.Add(Loop.id, Loop);
+            lock (queue_loops)
+                queue_loops[Loop.id] = Loop;
 
             return Loop.id;
         }
@@ -57,7 +58,10 @@ namespace lannevik.Threads
         //-----------------------------------------------
         public static void Add(int ThreadId, T Value)
         {
-            (queue_loops[ThreadId] as QueueLoop<T>).queue.Add(Value);
+            QueueLoop Target;
+            lock (queue_loops)
+                Target = queue_loops[ThreadId];
+            (Target as QueueLoop<T>).queue.Add(Value);
             // The wakeup comes after the enqueue, so the worker never wakes to a queue without
             // this item.
             Wakeup(ThreadId);
