@@ -27,6 +27,21 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void SleepAlsoWaitsOnABackgroundThread()
+		{
+			long elapsed = -1;
+			var thread = new Thread(() =>
+			{
+				var watch = System.Diagnostics.Stopwatch.StartNew();
+				ThreadHandling.Sleep(300);
+				elapsed = watch.ElapsedMilliseconds;
+			}) { IsBackground = true };
+			thread.Start();
+			Assert.True(thread.Join(5000));
+			Assert.True(elapsed >= 250, "slept " + elapsed + " ms");
+		}
+
+		[Fact]
 		public void ParallelQuickSortSortsALongList()
 		{
 			var random = new Random(7);

@@ -78,7 +78,10 @@ namespace lannevik.Threads
         {
             try
             {
-                return Thread.Join(Milliseconds);
+                bool ended = Thread.Join(Milliseconds);
+                if (!ended)
+                    Kill(Thread);
+                return ended;
             }
             catch (Exception)
             {
@@ -106,7 +109,7 @@ namespace lannevik.Threads
             {
                 // Sleeps only when the calling thread is in the Running state, otherwise it
                 // returns at once.
-                if (System.Threading.Thread.CurrentThread.ThreadState == System.Threading.ThreadState.Running)
+                if ((System.Threading.Thread.CurrentThread.ThreadState & ~System.Threading.ThreadState.Background) == System.Threading.ThreadState.Running)
                     System.Threading.Thread.Sleep(Milliseconds);
             }
             catch (Exception)
