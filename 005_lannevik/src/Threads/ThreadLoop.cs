@@ -27,7 +27,8 @@ namespace lannevik.Threads
                 Identifier = LoopIdentifier
             };
 
-            loops.Add(Thread.ManagedThreadId, Item);
+            // A thread id may be reused after an earlier loop ended, so its entry is replaced.
+            loops[(long)Thread.ManagedThreadId] = Item;
         }
         //---------------------------------------------------
         public static int Loop(Action Action, EventHandler LoopEndedHandler, string ThreadIdentifier)
@@ -67,15 +68,19 @@ namespace lannevik.Threads
                         // waken counts requested passes; decrementing and re-releasing under the
                         // same lock as Wakeup keeps at most one count pending on the semaphore.
                         MyLoopItem.waken--;
+                        MyLoopItem.ticket++;
                         if (MyLoopItem.waken > 0)
                         {
                             MyLoopItem.semaphore.Release();
                         }
                     }
                 }
+                else
+                {
+                    MyLoopItem.ticket++;
+                }
                 // ticket and signal advance on every pass, even one where go is false, so waiters
                 // are freed when the loop stops.
-                MyLoopItem.ticket++;
                 MyLoopItem.signal.Set();
 
             } while (MyLoopItem.go);
@@ -141,11 +146,14 @@ namespace lannevik.Threads
         {
             int LocalTicket;
             LoopItem MyLoopItem = loops[(long)ThreadId];
-            // The ticket is read before the wakeup so that the pass this call triggers is what
-            // changes it.
-            LocalTicket = MyLoopItem.ticket;
-            Wakeup(ThreadId);
-            while (LocalTicket == MyLoopItem.ticket)
+            // The ticket and the pending passes are read together with the wakeup so that the
+            // pass this call triggers is what reaches the target.
+            lock (MyLoopItem)
+            {
+                LocalTicket = MyLoopItem.ticket + MyLoopItem.waken;
+                Wakeup(ThreadId);
+            }
+            while (LocalTicket >= MyLoopItem.ticket && MyLoopItem.waken != 0)
             {
                 ThreadHandling.Sleep(10);
             }
@@ -155,8 +163,9 @@ namespace lannevik.Threads
         public static void WaitForSignal(int ThreadId)
         {
             LoopItem MyLoopItem = loops[(long)ThreadId];
+            MyLoopItem.signal.Reset();
             Wakeup(ThreadId);
-            // AutoResetEvent: a signal already set by an earlier pass satisfies this wait at once.
+            // AutoResetEvent: cleared before the wakeup so a signal left by an earlier pass does not satisfy this wait.
             MyLoopItem.signal.WaitOne();
         }
         //------------------------------------------------------------------
