@@ -76,8 +76,11 @@ namespace lannevik.Threads {
 		/// <param name="Right"></param>
 		/// <returns>Comparision result</returns>
 		public static bool operator == (ThreadSaveBool Left, ThreadSaveBool Right) {
-			// Both operands are dereferenced, so comparing against a null wrapper throws instead
-			// of returning false.
+			// A null wrapper equals only another null wrapper; otherwise the contained values
+			// are compared.
+			if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null)) {
+				return ReferenceEquals(Left, Right);
+			}
 			return Left.Value == Right.Value;
 		}
 
@@ -88,7 +91,7 @@ namespace lannevik.Threads {
 		/// <param name="Right"></param>
 		/// <returns>Comparision result</returns>
 		public static bool operator != (ThreadSaveBool Left, ThreadSaveBool Right) {
-			return !(Left.Value == Right.Value);
+			return !(Left == Right);
 		}
 
 	}
