@@ -52,6 +52,11 @@ namespace lannevik.Threads
 				return;
 
 			// Starting a new thread
+			lock (this)
+			{
+				tickers_timeout_semaphore = new Semaphore(0, 1);
+				state = TickerStates.Ticking;
+			}
 			ticker = new Thread(new ThreadStart(TickTick));
 			ticker.Start();
 		}
@@ -66,13 +71,20 @@ namespace lannevik.Threads
 
 			// Signaling a wish to stop to the ticking thread
 			state = TickerStates.StoppSignaled;
-			// Wakes the wait early; this throws if the thread has not yet made the semaphore.
+			// Wakes the wait early.
 			tickers_timeout_semaphore.Release();
 
 			if (Wait)
 			{
 				// Blocks until the thread has left its loop; a hung callback blocks here too.
-				wait_on_stop_semaphore.WaitOne();
+				// On the thread of InvokeOn, messages are pumped so a pending Invoke can run.
+				if (InvokeOn != null && !InvokeOn.InvokeRequired)
+				{
+					while (!wait_on_stop_semaphore.WaitOne(Interval))
+						Application.DoEvents();
+				}
+				else
+					wait_on_stop_semaphore.WaitOne();
 				wait_on_stop_semaphore.Dispose();
 				wait_on_stop_semaphore = null;
 			}
@@ -95,12 +107,11 @@ namespace lannevik.Threads
 
 		private void TickTick()
 		{
-			state = TickerStates.Ticking;
-			// Made on the ticker thread, so Stop called right after Start can find it still null.
-			tickers_timeout_semaphore = new Semaphore(0, 1);
+			// Made by Start; kept here so a later Start cannot swap it under this thread.
+			var own_semaphore = tickers_timeout_semaphore;
 			int ctr = 0;
 			// WaitOne times out after Interval ms; Stop's Release ends the wait sooner.
-			tickers_timeout_semaphore.WaitOne(Interval);	// after time interval is passed, it returns false
+			own_semaphore.WaitOne(Interval);	// after time interval is passed, it returns false
 			while (state == TickerStates.Ticking)
 			{
 				var tea = new TickerEventArgs(ctr);
@@ -121,17 +132,22 @@ namespace lannevik.Threads
 				}
 				catch (Exception) { }
 				ctr++;
-				tickers_timeout_semaphore.WaitOne(Interval);
+				own_semaphore.WaitOne(Interval);
 			}
 
 			if (wait_on_stop_semaphore != null)
 				wait_on_stop_semaphore.Release();
 			// Released before nulling, so a late Release from Stop still finds a count it can add
 			// to.
-			tickers_timeout_semaphore.Release();
-			tickers_timeout_semaphore = null;
-
-			state = TickerStates.Stopped;
+			own_semaphore.Release();
+			lock (this)
+			{
+				if (tickers_timeout_semaphore == own_semaphore)
+				{
+					tickers_timeout_semaphore = null;
+					state = TickerStates.Stopped;
+				}
+			}
 		}
 
 		private TickerStates state;
