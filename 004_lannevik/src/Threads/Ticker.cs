@@ -99,7 +99,6 @@ namespace lannevik.Threads
 
     private void TickTick()
     {
-      state = TickerStates.Ticking;
       bool ticking = true;
       int cycle = 0;
       while( ticking )

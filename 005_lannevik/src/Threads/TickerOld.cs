@@ -33,6 +33,7 @@ namespace lannevik.Threads
 				return;
 
 			// Starting a new thread
+			state = TickerStates.Ticking;
 			ticker = new Thread(new ThreadStart(TickTick));
 			ticker.Start();
 		}
@@ -52,7 +53,11 @@ namespace lannevik.Threads
 			// forever.
 			if (Wait)
 				do
+				{
+					if (InvokeOn != null && !InvokeOn.InvokeRequired)
+						Application.DoEvents();
 					Thread.Sleep(50);
+				}
 				while (state != TickerStates.Stopped);
 			ticker = null;
 		}
@@ -74,7 +79,6 @@ namespace lannevik.Threads
 
 		private void TickTick()
 		{
-			state = TickerStates.Ticking;
 			int slp_ctr = 0;
 			int ctr = 0;
 			while (state == TickerStates.Ticking)
