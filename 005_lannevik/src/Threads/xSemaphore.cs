@@ -59,10 +59,11 @@ namespace lannevik.Threads
         //------------------------------------------------------------------
         public void WaitOne(int MilliSeconds)
         {
-            // InUse is raised even when the wait times out and without taking the lock, so after a
-            // timeout it can count a slot that was never acquired.
-            this.stinky.WaitOne(MilliSeconds);
-            this.InUse++;
+            // InUse is raised under the lock, and only when the wait acquires a slot before the
+            // timeout.
+            if (this.stinky.WaitOne(MilliSeconds))
+                lock (this.stinky)
+                    this.InUse++;
         }
         //------------------------------------------------------------------
         [System.ComponentModel.DefaultValue(0)]
