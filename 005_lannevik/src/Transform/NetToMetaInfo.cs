@@ -34,11 +34,11 @@ namespace lannevik.Transform
         }
         lannevik.Xml.XmlNode GetLinkedList(Type type)
         {
-            type = type.GetType();
+            var value_type = type.GetGenericArguments()[0];
             lannevik.Xml.XmlNode N =  new lannevik.Xml.XmlNode("", "");
             N.AddAttribute("type", type.ToString());
             N.AddAttribute("base_type", type.BaseType.ToString());
-            N.AddAttribute("value_type", type.MemberType.ToString());
+            N.AddAttribute("value_type", value_type.ToString());
             return N;
         }
         lannevik.Xml.XmlNode GetDictionary(Type Type)
@@ -53,7 +53,7 @@ namespace lannevik.Transform
                     ""
                    );
             N.AddAttribute("type", Type.ToString());
-            N.AddAttribute("value_type", type.ToString());
+            N.AddAttribute("value_type", T2.ToString());
             N.AddAttribute("key_type", T1.ToString());
             N.AddAttribute("base_type", Type.BaseType.ToString());
             return N;
@@ -98,7 +98,7 @@ namespace lannevik.Transform
                 return GetType(Type);
             // Arrays other than byte[] land here because their BaseType is System.Array; byte[] is
             // caught just above.
-            if (Type.BaseType.ToString() == "System.Array")
+            if (Type.IsArray)
                 return GetArray(Type);
             var name = Type.ToString();
             if (name.Contains("System.Collections.Generic.List"))
@@ -109,7 +109,8 @@ namespace lannevik.Transform
                 return GetDictionary(Type);
             lannevik.Xml.XmlNode N =  new lannevik.Xml.XmlNode("", "");
             N.AddAttribute("type", name);
-            N.AddAttribute("base_type", Type.BaseType.ToString());
+            if (Type.BaseType != null)
+                N.AddAttribute("base_type", Type.BaseType.ToString());
             return N;
         }
         /// <summary>
