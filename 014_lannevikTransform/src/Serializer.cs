@@ -188,7 +188,7 @@ namespace lannevik.Transform
                 int Size = Marshal.SizeOf(Value);
                 byte[] arr = new byte[Size];
                 IntPtr ptr = Marshal.AllocHGlobal(Size);
-                Marshal.StructureToPtr(Value, ptr, true);
+                Marshal.StructureToPtr(Value, ptr, false);
                 Marshal.Copy(ptr, arr, 0, Size);
                 Marshal.FreeHGlobal(ptr);
                 return arr;

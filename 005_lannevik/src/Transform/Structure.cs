@@ -15,9 +15,9 @@ namespace lannevik.Transform
             byte[] bytes = new byte[size];
 
             IntPtr ptr = Marshal.AllocHGlobal(size);
-            // Passing true tells the runtime to release any old content at ptr; fresh memory from
+            // Passing false tells the runtime not to release old content at ptr; fresh memory from
             // AllocHGlobal holds none.
-            Marshal.StructureToPtr(Value, ptr, true);
+            Marshal.StructureToPtr(Value, ptr, false);
             Marshal.Copy(ptr, bytes, 0, size);
             // If StructureToPtr or Copy throws, this free is skipped.
             Marshal.FreeHGlobal(ptr);
