@@ -31,7 +31,7 @@ namespace lannevik.Transform
         stream.Write(ImageData, 0, ImageData.Length);
         // Rewound after writing so the decoder reads from the first byte.
         stream.Position = 0;
-        var jpg = new JpegBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+        var jpg = new JpegBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
         stream.Close();
         return BitmapFromSource(jpg.Frames[0]).ToImage(); // crossreference often called with try catch to prevent errors on invalid jpg data
       }
