@@ -17,6 +17,7 @@ namespace lannevik.Transform
       
       encoder.Frames.Add(BitmapFrame.Create(bi));
       encoder.Save(ms);
+      ms.Position = 0;
       return System.Drawing.Image.FromStream(ms);
     }
   }
