@@ -28,7 +28,7 @@ namespace lannevik.Transform
                 return (char)0;
             Keys Key = (Keys)KeyData;
             if (Key != Keys.None)
-                Native.ToUnicode((uint)Key, 0, keystate, builder, 256, 0);
+                Native.ToUnicode((uint)(Key & Keys.KeyCode), 0, keystate, builder, 256, 0);
             if (builder.Length == 0)
                 return (char)0;
             t.AppendText(builder.ToString());
