@@ -373,14 +373,15 @@ namespace lannevik.Types
         }
 
         /// <summary>
-        /// The left operand is called directly, so a null left side throws instead of comparing.
+        /// A null left side is equal only to a null right side; otherwise the dates are compared.
         /// </summary>
         public static bool operator == (DateCompact Left, DateCompact Right) {
+            if (IsNull(Left)) { return IsNull(Right); }
             return (Left.Compare(Right) == 0);
         }
 
         public static bool operator !=( DateCompact Left, DateCompact Right) {
-            return (Left.Compare(Right) != 0);
+            return !(Left == Right);
         }
 
         public static bool operator <( DateCompact Left, DateCompact Right) {
@@ -401,8 +402,8 @@ namespace lannevik.Types
 
         /// <summary>
         /// Months are split into whole years and a rest, and a rest that runs past December carries
-        /// into the next year, e.g. 11 plus 3 months gives month 2 of the following year. The day
-        /// is kept as it is and can end up past the month's last day.
+        /// into the next year, e.g. 11 plus 3 months gives month 2 of the following year. Without Days
+        /// the day is kept as it is and can end up past the month's last day; otherwise Days are added as whole days.
         /// </summary>
         public void Add(int Years, int Month, int Days) {
             int yy, mm, dd;
@@ -412,6 +413,7 @@ namespace lannevik.Types
             mm +=Month%12;
             if (mm > 12) { mm -= 12; yy++; }
             this.value=yy<<16 |mm <<8 | dd;
+            if (Days != 0) { this.Add((long)Days * lannevik.Basic.DateCalculate.SecondsOfADay); }
         }
 
         /// <summary>
@@ -426,6 +428,7 @@ namespace lannevik.Types
             mm -=Month%12;
             if (mm < 1) { mm += 12; yy--; }
             this.value=yy<<16 |mm<<8 | dd;
+            if (Days != 0) { this.Sub((long)Days * lannevik.Basic.DateCalculate.SecondsOfADay); }
 
         }
 
