@@ -23,14 +23,13 @@ namespace lannevik.Types
     public int this[int Flags]  // Byte/int, als Int
     {
       get { return (int)(flags & Flags); }
-      // The setter only ORs in the indexer's bits and ignores the assigned value, so bits are
-      // never cleared.
-      set { flags |= Flags; }
+      // The setter sets the indexer's bits for a nonzero value and clears them for zero.
+      set { if (value != 0) flags |= Flags; else flags &= ~Flags; }
     }
     public long this[long Flags] // Long, als Long
     {
       get { return flags & Flags; }
-      set { flags |= Flags; }
+      set { if (value != 0) flags |= Flags; else flags &= ~Flags; }
     }
     public void Set(Flags Flags)
     {
