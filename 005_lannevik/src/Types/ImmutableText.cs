@@ -145,11 +145,10 @@ namespace lannevik.Types {
     }
 
     /// <summary>
-    /// Any non-null argument that is not an ImmutableText makes the cast throw
-    /// InvalidCastException.
+    /// Any argument that is not an ImmutableText, including null, gives false.
     /// </summary>
     public override bool Equals(object Right) {
-      if(Right == null) {
+      if(!(Right is ImmutableText)) {
         return false;
       }
       return CompareTo((ImmutableText)Right);
