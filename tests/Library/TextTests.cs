@@ -25,6 +25,14 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void PlaceholderMatchesWhenTheLastPieceAlsoOccursEarlier()
+		{
+			Assert.True(new Text("data").MatchesPlaceholder(new Text("*a"), true));
+			Assert.True(new Text("a.txt.txt").MatchesPlaceholder(new Text("*.txt"), false));
+			Assert.False(new Text("data").MatchesPlaceholder(new Text("da"), true));
+		}
+
+		[Fact]
 		public void XmlEncodeAndDecodeRoundTrip()
 		{
 			var plain = new Text("a<b & \"c\">'d'");

@@ -299,7 +299,11 @@ namespace lannevik.Types
 				{
 					if (DeliveryOrder == Order.Forward)
 						return(split_list [0]);
-					return split_list[split_list.Count-1];
+					newindex = this.IndexOfChar (0, Order.Forward, SplitChar);
+					Text rest_text = newindex >= 0 ? this.Subtext (newindex + 1) : Clone ();
+					if (Trim)
+						rest_text.Trim ();
+					return rest_text;
 				}
 				return new Text ();
 			}
@@ -1271,8 +1275,8 @@ namespace lannevik.Types
 		}
 		public Int32 NextUppercaseIndex(Int32 Offset)
 		{
-			// The scan always starts at index 0, whatever Offset is.
-			for(int i=0;i<this.length;i++)
+			// The scan starts at Offset.
+			for(int i=Offset;i<this.length;i++)
 			{
 				if(Char.IsUpper(this.text[this.offset+i]))
 					return(i);
@@ -1474,7 +1478,13 @@ namespace lannevik.Types
 							// The last segment must consume exactly the rest of the source. For
 							// example, "a*c" against "abc" succeeds only when "c" is tried at the
 							// final position.
-							return sl==pattern.length;
+							if (sl == pattern.length)
+								return true;
+							if (PatternOffset == 0)
+								return false;
+							i++;
+							sl--;
+							continue;
 						}
 						// Backtracking: if the remaining segments cannot match after this
 						// position, the current segment is retried one char further on.
@@ -1613,7 +1623,7 @@ namespace lannevik.Types
 			// everything is rebuilt into a fresh buffer that has new headroom.
 			if(this.offset<totallen)
 			{
-				criticaltext=new Text(totallen);
+				criticaltext=new Text(totallen+this.length);
 				foreach(Text append in prependtexts)
 				{
 					criticaltext.AppendRaw(append.text,append.offset,append.length);

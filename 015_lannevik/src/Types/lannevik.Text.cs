@@ -1546,10 +1546,15 @@ namespace lannevik.Types
                 {
                     // The last piece must end exactly at the source end. For example, "a*c"
                     // against "abc" needs "c" to fill the last 1 char.
-                    if (PatternOffset + 1 == Patterns.Count) return sourceLength == pattern.length;
+                    if (PatternOffset + 1 == Patterns.Count)
+                    {
+                        if (sourceLength == pattern.length) return true;
+                        // Piece 0 is anchored, so it cannot be tried further right.
+                        if (PatternOffset == 0) return false;
+                    }
                     // Backtracking: if the rest fails after this placement, the piece is tried one
                     // char further right.
-                    if (MatchCompare(Source, sourceOffset + pattern.length, sourceLength - pattern.length, Patterns, PatternOffset + 1)) return true;
+                    else if (MatchCompare(Source, sourceOffset + pattern.length, sourceLength - pattern.length, Patterns, PatternOffset + 1)) return true;
 
                     sourceOffset++;
                     sourceLength--;
@@ -2314,11 +2319,15 @@ namespace lannevik.Types
 
             if (SplitOrder == Order.Forward)
             {
-                // Forward split takes only the first piece. DeliveryOrder picks the first or last
-                // of the returned list.
+                // Forward split takes only the first piece.
                 var d = Split(SplitChar, SkipEmptyEntries, Trim, 1);
-                if (d.Count != 0) return d[DeliveryOrder == Order.Forward ? 0 : d.Count - 1];
-                return new Text();
+                if (d.Count == 0) return new Text();
+                if (DeliveryOrder == Order.Forward) return d[0];
+                // Backward delivery gives the rest after the first separator.
+                id = IndexOfChar(0, 0, SplitOrder, SplitChar);
+                txt = id >= 0 ? Subtext(id + 1) : Clone();
+                if (Trim) txt.Trim();
+                return txt;
             }
 
             // Finds the last separator when searching backward.
