@@ -54,7 +54,7 @@ namespace lannevik.Types {
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType) {
             if (destinationType == typeof(string)) {
-                return ( value as Text ).ToString();
+                return value is Text ? ( (Text)value ).ToString() : string.Empty;
             }
 
             if (destinationType == typeof(char[])) {
