@@ -35,6 +35,16 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void AddingAndSubtractingTimeCarriesIntoTheDate()
+		{
+			var stamp = new TimeStamp(2023, 12, 31, 23, 30, 0);
+			stamp.Add(0, 0, 0, 1, 0, 0);
+			Assert.Equal(new DateTime(2024, 1, 1, 0, 30, 0), stamp.ToDateTime());
+			stamp.Sub(0, 0, 0, 0, 45, 0);
+			Assert.Equal(new DateTime(2023, 12, 31, 23, 45, 0), stamp.ToDateTime());
+		}
+
+		[Fact]
 		public void LocalTimeComesFromTheClock()
 		{
 			DateTime before = DateTime.Now.AddSeconds(-2);

@@ -871,12 +871,14 @@ namespace lannevik.Types
 			{
             date.Add(Year, Month, Day);
             time.Add(Hour, Minute, Seconds);
+			this.Seconds = this.Seconds;
 			return this;
 			}
 		public TimeStamp Sub(int Year, int Month, int Day, int Hour, int Minute, int Seconds)
 			{
 			date.Sub(Year, Month, Day);
 			time.Sub(Hour, Minute, Seconds);
+			this.Seconds = this.Seconds;
 			return this;
 			}
 		#region Operators
@@ -898,11 +900,13 @@ namespace lannevik.Types
 			}
 		public static bool operator == (TimeStamp Left, TimeStamp Right)
 			{
+			if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null))
+				return ReferenceEquals(Left, Right);
 			return (Left.CompareTo(Right) == 0);
 			}
 		public static bool operator != (TimeStamp Left, TimeStamp Right)
 			{
-			return (Left.CompareTo(Right) != 0);
+			return !(Left == Right);
 			}
 		#endregion
 
@@ -914,7 +918,7 @@ namespace lannevik.Types
 
 		public override bool Equals(object obj)
 			{
-			// A null or non-TimeStamp argument throws here, through the cast or through CompareTo.
+			// A non-TimeStamp argument throws here, through the cast.
 			return (this == ((TimeStamp)obj));
 			}
 		#region Validate

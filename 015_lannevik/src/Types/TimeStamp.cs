@@ -706,10 +706,11 @@ namespace lannevik.Types
     /// <seealso cref="lannevik.Types.TimeStamp" />
     public TimeStamp Add(int Year, int Month, int Day, int Hour, int Minute, int Seconds)
     {
-      // Date and time are changed independently, and no carry from the time into the date is done
-      // here. The same instance is returned, so the change is visible to every holder.
+      // Date and time are changed independently, then the time's overflow is carried into the
+      // date. The same instance is returned, so the change is visible to every holder.
       date.Add(Year, Month, Day);
       time.Add(Hour, Minute, Seconds);
+      this.Seconds = this.Seconds;
 
       return this;
     }
@@ -722,9 +723,11 @@ namespace lannevik.Types
     /// <seealso cref="lannevik.Types.TimeStamp" />
     public TimeStamp Sub(int Year, int Month, int Day, int Hour, int Minute, int Seconds)
     {
-      // Date and time are subtracted independently on this instance, which is also returned.
+      // Date and time are subtracted independently on this instance, which is also returned; a
+      // negative time borrows from the date.
       date.Sub(Year, Month, Day);
       time.Sub(Hour, Minute, Seconds);
+      this.Seconds = this.Seconds;
 
       return this;
     }
@@ -773,7 +776,8 @@ namespace lannevik.Types
     /// <returns>Gibt <c>true</c> zurück, wenn die TimeStamp-Variable den gleichen Wert enthällt</returns>
     public static bool operator ==(TimeStamp Left, TimeStamp Right)
     {
-      // Comparing with null through == or != throws rather than returning a result.
+      if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null))
+        return ReferenceEquals(Left, Right);
       return Left.CompareTo(Right) == 0;
     }
 
@@ -783,7 +787,7 @@ namespace lannevik.Types
     /// <returns>Gibt <c>false</c> zurück, wenn die TimeStamp-Variable den gleichen Wert enthällt</returns>
     public static bool operator !=(TimeStamp Left, TimeStamp Right)
     {
-      return Left.CompareTo(Right) != 0;
+      return !(Left == Right);
     }
 
     public override int GetHashCode()
