@@ -82,6 +82,12 @@ namespace lannevik.Types
       return base.Remove(Key);
     }
 
+    public new void Clear()
+    {
+      base.Clear();
+      key_list = null; //invalidate
+    }
+
     /// <summary>
     /// Position follows dictionary enumeration order. When TKey is int, an int argument binds to
     /// this positional indexer, not the key indexer.
@@ -121,7 +127,7 @@ namespace lannevik.Types
       var result = new Text();
       foreach (TValue val in Values)
       {
-        result.Concat(" ,",true,true,val.ToString());
+        result.Concat(" ,",true,true,val == null ? "" : val.ToString());
       }
       return result;
     }
