@@ -14,7 +14,7 @@ namespace lannevik.Universal {
         public TimeoutWatch() : base() {
             this.TimeoutSeconds                               = 15;
             // The thread starts before Restart, so the first check already sees a running watch.
-            new Thread(new ThreadStart(WatchDog)).Start();
+            new Thread(new ThreadStart(WatchDog)) { IsBackground = true }.Start();
             this.Restart();
         }
 
