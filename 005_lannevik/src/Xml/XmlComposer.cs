@@ -36,7 +36,7 @@ namespace lannevik.Xml {
 		public XmlComposer(string PathFilename) {
 			File.Delete(PathFilename);
 			Stream stream = File.OpenWrite(PathFilename);
-			tw = new StreamWriter(stream, Encoding.UTF8, 8192, true);
+			tw = new StreamWriter(stream, Encoding.UTF8, 8192, false);
 			auto_flush = true;
 		}
 
@@ -105,7 +105,7 @@ namespace lannevik.Xml {
 					if(chunk != null) {
 						int chunk_size = TransformString.StringToInt32(chunk);
 
-						t.AppendText(ChunkedValue(Node.Value, chunk_size));
+						t.AppendText(ChunkedValue(Node.EncodedValue, chunk_size));
 					} else {
 						t.AppendString(Node.EncodedValue);
 					}
@@ -150,11 +150,18 @@ namespace lannevik.Xml {
 			Text t = new Text(Value.Length);
 			int i = 0;
 			int next_chunk = 0;
+			bool in_entity = false;
 			while(i < Value.Length) {
-				t.AppendChar(Value[i]);
+				char c = Value[i];
+				t.AppendChar(c);
+				if(c == '&') {
+					in_entity = true;
+				} else if(c == ';') {
+					in_entity = false;
+				}
 				++i;
 				++next_chunk;
-				if(next_chunk == ChunkSize) {
+				if(ChunkSize > 0 && next_chunk >= ChunkSize && !in_entity) {
 					t.AppendChars('\r', '\n');
 					next_chunk = 0;
 				}
