@@ -57,6 +57,18 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void NodeTextWithMarkupCharactersReadsBack()
+		{
+			// Documenter copies a tree item as AsString text and pastes it through XmlNode.Parse.
+			Assert.Equal("a<b & c", XmlNode.Parse(new XmlNode("Item", "a<b & c").AsString(""), true).Value);
+			XmlNode node = XmlNode.FromString("<R><N>a&lt;b</N><E/><M>2</M></R>");
+			Assert.Equal(3, node.SubNodes.Count);
+			Assert.Equal("a<b", node.SubNodes[0].Value);
+			Assert.Equal("E", node.SubNodes[1].Name);
+			Assert.Equal("2", node.SubNodes[2].Value);
+		}
+
+		[Fact]
 		public void SerializerRoundTripsAnObject()
 		{
 			var serializer = new Serializer();

@@ -633,7 +633,7 @@ namespace lannevik.Xml
 
         public String AsCompactString()
         {
-            String ReturnText = "<" + Name + ">" + Value;
+            String ReturnText = "<" + Name + ">" + EncodedValue;
             if (SubNodes.Count > 0)
             {
                 foreach (XmlNode z in SubNodes)
@@ -656,7 +656,7 @@ namespace lannevik.Xml
                     ReturnText.AppendString(" ", attribute.Key, "=\"", attribute.Value, "\"");
                 }
 
-                ReturnText.AppendString(">", Value);
+                ReturnText.AppendString(">", EncodedValue);
 
                 if (SubNodes.Count > 0)
                 {
@@ -704,7 +704,7 @@ namespace lannevik.Xml
             }
 
             Result.Append(">");
-            Result.Append(Value);
+            Result.Append(EncodedValue);
 
             if (SubNodes.Count > 0)
             {
@@ -776,7 +776,7 @@ namespace lannevik.Xml
             iEnd = S.IndexOf('>');
             if (iEnd < 2)
                 return null;
-            return S.Substring(iBeginning + 1, iEnd - 1).Trim();
+            return S.Substring(iBeginning + 1, iEnd - 1).TrimEnd('/').Trim();
         }
 
         public static XmlNode FromString(String Text)
@@ -788,7 +788,7 @@ namespace lannevik.Xml
             S = ReduceNode(S);
             String NodeValue = GetValueFromString(S);
             List<XmlNode> L = GetSubNodes(S);
-            return new XmlNode(NodeName, NodeValue) { SubNodes = L, Attributes = Attributes };
+            return new XmlNode(NodeName) { EncodedValue = NodeValue, SubNodes = L, Attributes = Attributes };
         }
 
         private static List<XmlNode> GetSubNodes(String Text)
@@ -822,7 +822,9 @@ namespace lannevik.Xml
                             break;
 
                         case '/':
-                            if (FirstTime == false)
+                            if (Temp[iPosition + 1] == '>')
+                                Counter--;
+                            else if (FirstTime == false)
                             {
                                 Counter--;
                                 Counter--;
@@ -834,7 +836,7 @@ namespace lannevik.Xml
                             break;
                     }
                 }
-                iEnd = Temp.IndexOf('>', iPosition + 1);
+                iEnd = Temp.IndexOf('>', iPosition);
                 NewNode = XmlNode.FromString(Temp.Substring(0, iEnd + 1));
                 R.Add(NewNode);
                 Temp = Temp.Substring(iEnd + 1);
