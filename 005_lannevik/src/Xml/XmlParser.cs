@@ -131,12 +131,15 @@ namespace lannevik.Xml {
 							state = ParseState.NodeNotOpened;
 							break;
 						}
-						if(Char.IsWhiteSpace(c) || c == '>') {
+						if(Char.IsWhiteSpace(c) || c == '>' || c == '/') {
 							node = new XmlNode(temp.ToString());
 							if(c == '>') {
 								temp = new Text(32 * 1024 * 1024);
 								state = ParseState.ReadNodeContent;
 							} else {
+								if(c == '/') {
+									UnreadChar(c);
+								}
 								temp.Clear();
 								state = ParseState.LookForNodeAttributesOrClosingNode;
 							}
