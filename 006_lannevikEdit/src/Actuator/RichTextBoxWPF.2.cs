@@ -25,12 +25,18 @@ namespace lannevik.Edit.Actuator
     /// </summary>
     public partial class RichTextBoxWPF : System.Windows.Controls.UserControl
 	{
+		private bool isSetUp;
+
 		private void RTFwpf_Loaded(object sender, RoutedEventArgs e)
 		{
 			// At design time there is no live document to set up, so the styles, handlers and key
 			// bindings are skipped.
 			if (Setting.Designtime)
 				return;
+
+			if (isSetUp)
+				return;
+			isSetUp = true;
 
 			// IsDocumentEnabled lets embedded UI elements such as images take part in selection
 			// and input.
@@ -40,8 +46,8 @@ namespace lannevik.Edit.Actuator
 			// Set default paragraph style to a margin of 3
 			var style = new System.Windows.Style(typeof(Paragraph));
 			style.Setters.Add(new Setter(Block.MarginProperty, new Thickness(3)));
-			// Adding to Resources throws if the key is already there, so this setup relies on
-			// Loaded running only once.
+			// Adding to Resources throws if the key is already there, so this setup runs only on
+			// the first Loaded.
 			this.RTFwpf.Document.Resources.Add(typeof(Paragraph), style);
 
 			style = new System.Windows.Style(typeof(List));
