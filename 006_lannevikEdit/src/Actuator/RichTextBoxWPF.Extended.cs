@@ -252,6 +252,12 @@ namespace lannevik.Edit.Actuator
 				}
 			}
 
+			if (caretRun == null)
+			{
+				caret.InsertTextInRun(Text);
+				return;
+			}
+
 			// The length of text after the caret in its run is used to split the run into before
 			// and after parts, with the new text placed between them.
 			int RunLength = RTFwpf.CaretPosition.GetTextRunLength(LogicalDirection.Forward);
