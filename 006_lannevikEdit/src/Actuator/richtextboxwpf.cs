@@ -263,7 +263,7 @@ namespace lannevik.Edit.Actuator
 		{
 			foreach (XmlNode node in Nodes)
 			{
-				if (node.Name == "InlineUIContainer")
+				if (node.Name == "InlineUIContainer" && Images.Count > 0 && Sizes.Count > 0)
 				{
 					node.Name = "InlineImage";
 					node.AddAttribute("Width", Sizes[0].Width.ToString());
