@@ -214,6 +214,18 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void F4_F5_ClosingAfterCancelClosesTheWindowOnceTheRunStops()
+		{
+			var (s, c) = Trees(40);
+			var dialog = Open(s, c);
+			Click(dialog, "MenuFileStart_Click");
+			Click(dialog, "MenuFileCancel_Click");
+			dialog.Close();
+			Assert.False(dialog.IsDisposed);
+			Assert.True(Pump(() => dialog.IsDisposed));
+		}
+
+		[Fact]
 		public void F6_LanguageMenuSetsAndStoresTheLanguage()
 		{
 			var (s, c) = Trees();

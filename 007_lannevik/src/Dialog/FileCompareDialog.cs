@@ -72,10 +72,10 @@ namespace lannevik.Dialog {
       SourcePath = fileComparerActuator.SourcePath;
       ComparePath = fileComparerActuator.ComparePath;
 
-      // A status below Cancel means a run is still active. Closing is refused, the form is
-      // disabled and the status is set to 4353, so the done callback closes the form once the
-      // worker stops.
-      if (fileComparerActuator.FileComparer.CommonStatus < lannevik.Universal.CommonStatus.Cancel) {
+      // A status up to Cancel means a run is still active or stopping. Closing is refused, the
+      // form is disabled and the status is set to 4353, so the done callback closes the form
+      // once the worker stops.
+      if (fileComparerActuator.FileComparer.CommonStatus <= lannevik.Universal.CommonStatus.Cancel) {
         e.Cancel = true;
         Enabled = false;
         fileComparerActuator.FileComparer.CommonStatus = (lannevik.Universal.CommonStatus)4353;
