@@ -97,9 +97,9 @@ namespace lannevik.Actuator
                 if (this.sqlite_pathfilename.IsEmpty())
                     return;
 
-                // For C:\data\x.db this adds "ConnectionString=Data
+                // For C:\data\x.db this sets "ConnectionString=Data
                 // Source=C:\data\x.db;Version=3;".
-                this.viewer.Parameters += string.Format("ConnectionString={0}", "Data Source=" + this.sqlite_pathfilename + ";Version=3;");
+                this.viewer.Parameters = string.Format("ConnectionString={0}", "Data Source=" + this.sqlite_pathfilename + ";Version=3;");
             }
         }
 
