@@ -69,6 +69,14 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void FieldValueFromStringSetsANullStringField()
+		{
+			var record = new Record();
+			lannevik.Generics.Fields.SetFieldValueFromString(record, "Name", "x");
+			Assert.Equal("x", record.Name);
+		}
+
+		[Fact]
 		public void SerializerRoundTripsAnObject()
 		{
 			var serializer = new Serializer();

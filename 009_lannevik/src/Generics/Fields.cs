@@ -282,7 +282,10 @@ public static class Fields
         Type ftype;
         try
         {
-            ftype = GetObjectType(Obj, FieldName);
+            try
+            { ftype = GetObjectType(Obj, FieldName); }
+            catch (NullReferenceException)
+            { ftype = GetFieldType(Obj.GetType(), FieldName); }
             if (ftype == Obj.GetType())
                 return;
             try
@@ -347,6 +350,9 @@ public static class Fields
         }
     }
 
+    // Types whose fields are being filled further up the current thread's SetPublicDefaults calls.
+    [ThreadStatic] private static HashSet<Type> fillingTypes;
+
     /// <summary>
     /// Fills public fields that lack values. Strings become "", lists become a new empty instance,
     /// and classes deriving directly from object or unsealed get a new instance filled recursively.
@@ -361,60 +367,72 @@ public static class Fields
         var flds = objt.GetFields();
 
         var tt = typeof(string);
-        foreach (var fld in flds)
+        fillingTypes ??= new HashSet<Type>();
+        var added = fillingTypes.Add(objt);
+        try
         {
-            ftype = fld.FieldType;
-            // A field of the object's own type would recurse without end, e.g. a Next field on a
-            // node class.
-            if (ftype == objt)
-                continue;
-            if (ftype == tt)
+            foreach (var fld in flds)
             {
-                if (OkToSet(Obj, fld, InitMode))
-                    fld.SetValue(Obj, "");
-            }
-            else if (ftype.ToString().Subtext(0, 31) == "System.Collections.Generic.List")
-            {
-                if (OkToSet(Obj, fld, InitMode))
+                ftype = fld.FieldType;
+                // A field of the object's own type, or of a type being filled further up, would
+                // recurse without end, e.g. a Next field on a node class or a Parent field on a child.
+                if (ftype == objt || fillingTypes.Contains(ftype))
+                    continue;
+                if (ftype == tt)
                 {
-                    tobj = Activator.CreateInstance(ftype);
-                    fld.SetValue(Obj, tobj);
+                    if (OkToSet(Obj, fld, InitMode))
+                        fld.SetValue(Obj, "");
                 }
-            }
-            else if (ftype.BaseType != null && ftype.BaseType.IsArray)
-            {
-                tobj = fld.GetValue(Obj);
-                if (tobj != null)
+                else if (ftype.ToString().Subtext(0, 31) == "System.Collections.Generic.List")
                 {
-                    SetPublicDefaultsArray(tobj, InitMode);
-                }
-            }
-            else if ((ftype.BaseType == typeof(object)) || (ftype.IsClass && !ftype.IsSealed))
-            {
-                if (OkToSet(Obj, fld, InitMode))
-                {
-                    try
+                    if (OkToSet(Obj, fld, InitMode))
                     {
-                        // The instance is filled before it is assigned, so a failure leaves the
-                        // field as it was. Types without a parameterless constructor are silently
-                        // skipped.
                         tobj = Activator.CreateInstance(ftype);
-                        SetPublicDefaults(tobj, InitMode);
                         fld.SetValue(Obj, tobj);
                     }
-                    catch (Exception Err) { }
                 }
-                else
+                else if (ftype.IsArray)
                 {
-                    // A field that keeps its instance still has that instance filled.
-                    try
+                    tobj = fld.GetValue(Obj);
+                    if (tobj != null)
                     {
-                        tobj = fld.GetValue(Obj);
-                        SetPublicDefaults(tobj, InitMode);
+                        try
+                        { SetPublicDefaultsArray(tobj, InitMode); }
+                        catch (Exception Err) { }
                     }
-                    catch (Exception Err) { }
+                }
+                else if ((ftype.BaseType == typeof(object)) || (ftype.IsClass && !ftype.IsSealed))
+                {
+                    if (OkToSet(Obj, fld, InitMode))
+                    {
+                        try
+                        {
+                            // The instance is filled before it is assigned, so a failure leaves the
+                            // field as it was. Types without a parameterless constructor are silently
+                            // skipped.
+                            tobj = Activator.CreateInstance(ftype);
+                            SetPublicDefaults(tobj, InitMode);
+                            fld.SetValue(Obj, tobj);
+                        }
+                        catch (Exception Err) { }
+                    }
+                    else
+                    {
+                        // A field that keeps its instance still has that instance filled.
+                        try
+                        {
+                            tobj = fld.GetValue(Obj);
+                            SetPublicDefaults(tobj, InitMode);
+                        }
+                        catch (Exception Err) { }
+                    }
                 }
             }
+        }
+        finally
+        {
+            if (added)
+                fillingTypes.Remove(objt);
         }
     }
 
@@ -556,7 +574,7 @@ public static class Fields
             fobj = fld.GetValue(Source);
             if (ftype == typeof(string))
             {
-                item = (T)fobj;
+                item = (T)(dynamic)fobj;
                 if (item.IsNotEmpty())
                     fobjs.Add(item);
             }
@@ -593,7 +611,7 @@ public static class Fields
             searchme = FlatTo<Text>(Source);
         }
         else
-            searchme = new List<Text>() { Source as Text };
+            searchme = new List<Text>() { (Text)(string)Source };
 
         if (ForceLowerCase)
         {

@@ -371,7 +371,11 @@ namespace lannevik.Generic.Structure
             {
                 object val;
 
-                Type FieldType = GetObjectType(Obj, FieldName);
+                Type FieldType;
+                try
+                { FieldType = GetObjectType(Obj, FieldName); }
+                catch (NullReferenceException)
+                { FieldType = GetFieldType(Obj.GetType(), FieldName); }
                 // An unresolved path leaves now at Obj, so getting Obj's own type back means there
                 // is nothing to set.
                 if (FieldType == Obj.GetType())
@@ -480,6 +484,9 @@ namespace lannevik.Generic.Structure
 
             }
 
+        // Types whose fields are being filled further up the current thread's SetPublicDefaults calls.
+        [ThreadStatic] static HashSet<Type> FillingTypes;
+
         /// <summary>
         /// Replaces null public fields with empty strings, empty lists and new instances,
         /// recursively, according to InitMode. Obj must not be null.
@@ -489,13 +496,16 @@ namespace lannevik.Generic.Structure
 
             Type ObjType = Obj.GetType();
 
-
+            if (FillingTypes == null) FillingTypes = new HashSet<Type>();
+            bool Added = FillingTypes.Add(ObjType);
+            try
+            {
             foreach (FieldInfo fi in ObjType.GetFields())
             {
                 Type fieldtype = fi.FieldType;
 
                 //ignore self-reference issues.. for one or more instances would be infinite-loop-prone.. 
-                if (fieldtype == ObjType)
+                if (fieldtype == ObjType || FillingTypes.Contains(fieldtype))
                     continue;
 
                 if (fieldtype == typeof(string))
@@ -514,7 +524,7 @@ namespace lannevik.Generic.Structure
                         }
                     }
                     else
-                        if (fieldtype.BaseType != null && fieldtype.BaseType.IsArray)
+                        if (fieldtype.IsArray)
                         { 
 
                         // for all elements in the array.. create
@@ -522,7 +532,8 @@ namespace lannevik.Generic.Structure
 
                         if ( ObjArr != null )
                             { 
-                            SetPublicDefaultsArray ( ObjArr, InitMode );
+                            try { SetPublicDefaultsArray ( ObjArr, InitMode ); }
+                            catch (Exception) { }
                             }
                           }
                         else
@@ -559,6 +570,11 @@ namespace lannevik.Generic.Structure
 
 
 
+            }
+            }
+            finally
+            {
+                if (Added) FillingTypes.Remove(ObjType);
             }
 
 
@@ -778,7 +794,7 @@ namespace lannevik.Generic.Structure
 
                 if (SourceType == typeof(string))
                 {
-                    Target = (T)val;
+                    Target = (T)(dynamic)val;
 
                     if ( Target.IsNotEmpty () )
                     targets.Add(Target );
