@@ -56,9 +56,9 @@ namespace lannevik.IO
         {
             get
             {
-                // FullCompare is rebuilt from the backslash test alone, so a FullCompare flag set
-                // only on the source setting is not carried back.
-                return new IncludeExcludeSetting(Mode, Type) { PathFilename = PathFilename, FullCompare = PathFilename.Contains("\\") };
+                // FullCompare is carried back as held by this item, which already includes the
+                // backslash test.
+                return new IncludeExcludeSetting(Mode, Type) { PathFilename = PathFilename, FullCompare = FullCompare };
             }
         }
     }
