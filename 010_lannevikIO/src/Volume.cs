@@ -45,7 +45,10 @@ namespace lannevik.IO
 			if(!FromLetter.RemoveMountPoint())
 				return false;
 			if(!VolumeName.AddMountPoint(ToLetter))
+			{
+				VolumeName.AddMountPoint(FromLetter);
 				return false;
+			}
 			return true;
 		}
 		
