@@ -158,11 +158,12 @@ namespace lannevik.Database.PersistentIndex
                     }
 
                     // The list is read again because the removals may have changed it, or dropped
-                    // the key, which makes this lookup throw.
+                    // the key, which leaves it empty.
                     current.Clear();
 
-                    foreach (var v in a[Key])
-                        current.Add(v.Value);
+                    if (a.TryGetValue(Key, out var remaining))
+                        foreach (var v in remaining)
+                            current.Add(v.Value);
 
                     foreach (var v in value)
                     {
