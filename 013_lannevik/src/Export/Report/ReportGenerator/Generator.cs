@@ -268,9 +268,11 @@ namespace lannevik.Export.Report.ReportGenerator
 
                 if (ri.ItemType == ItemTypes.Block)
                 {
-                    // The nested call overwrites LinesFit, LinesRest and Adhesion through the out
-                    // parameters. The sums below then build on the nested block's counts.
-                    my_height = BlockHeight(ri, out LinesFit, out LinesRest, out Adhesion); // Sorgt für Rekursion.
+                    // The nested call overwrites LinesFit and LinesRest through the out parameters,
+                    // and its adhesion is merged in. The sums below then build on the nested block's counts.
+                    bool nested_adhesion;
+                    my_height = BlockHeight(ri, out LinesFit, out LinesRest, out nested_adhesion); // Sorgt für Rekursion.
+                    Adhesion = Adhesion || nested_adhesion;
                 }
 
                 object value;
@@ -525,8 +527,7 @@ namespace lannevik.Export.Report.ReportGenerator
             StringFormat sf;
             float angle;
 
-            // Text restores the area on every return. The early not-done returns before line 566
-            // do not pop it, and the outer Pop in SwitchOnItemType restores the state.
+            // Text restores the area on every return, including the early not-done returns.
             od.area_stack.Push(od.area);
             od.area = ParseClippingArea(RI);
 
@@ -587,6 +588,7 @@ namespace lannevik.Export.Report.ReportGenerator
                 {
                     // Kein Zeilenumbruch gestattet.
                     od.current_data_obj = null;
+                    od.area = od.area_stack.Pop();
                     return (new ActionResult(false, out_height));
                 }
 
@@ -594,6 +596,7 @@ namespace lannevik.Export.Report.ReportGenerator
                 {
                     // Hier nicht einmal positves Resultat im Mixdown (PagebreakMinimum + OverflowMinimum).
                     od.current_data_obj = null;
+                    od.area = od.area_stack.Pop();
                     return (new ActionResult(false, out_height));
                 }
 
@@ -601,6 +604,7 @@ namespace lannevik.Export.Report.ReportGenerator
                 if (od.area.Height < (float)RI.PagebreakMinimum)
                 {
                     od.current_data_obj = null;
+                    od.area = od.area_stack.Pop();
                     return (new ActionResult(false, out_height));
                 }
 
@@ -608,6 +612,7 @@ namespace lannevik.Export.Report.ReportGenerator
                 {
                     // Zeilenumbruch nicht gestattet.
                     od.current_data_obj = null;
+                    od.area = od.area_stack.Pop();
                     return (new ActionResult(false, out_height));
                 }
 
@@ -636,7 +641,7 @@ namespace lannevik.Export.Report.ReportGenerator
             }
 
             // The text gets the whole remaining area, moved down by its top offset.
-            position = new RectangleF(od.area.Left, od.area.Top + RI.Position.Top, od.area.Width, od.area.Height);
+            position = new RectangleF(od.area.Left, od.area.Top, od.area.Width, od.area.Height);
             pi = new PrintingItem(ItemTypes.Text, position, font, brush, sf, angle);
             pi.value = str;
             od.pages[od.page_index].Items.Add(pi);
@@ -1373,7 +1378,7 @@ namespace lannevik.Export.Report.ReportGenerator
 				max_height = Head.Position.Height;
 
 			od.area.Y = od.area.Y + max_height;
-			od.area.Height = od.area.Height - result_stage_4.used_height;
+			od.area.Height = od.area.Height - max_height;
 
 			// Text that overflowed on the previous page is drawn first. The list is swapped out
 			// before drawing, so only new overflow ends up in od.rest_to_handle.
