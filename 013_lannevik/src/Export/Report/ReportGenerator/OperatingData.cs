@@ -130,11 +130,11 @@ public class OperatingData
         brushes.Add("Regular", new SolidBrush(Color.Black));
 
         Formats = new Dictionary<string, Formated>();
-        // Default tab stops for SetTabStops: index i is i*7, so they run 0, 7, 14 … 182.
+        // Default tab stops for SetTabStops: each entry is the distance from the previous stop, so they fall at 0, 7, 14 … 182.
         float[] tabs_default = new float[27]       ;
         for (int i = 0; i < 27; i++)
         {
-            tabs_default[i] = i * 7;
+            tabs_default[i] = (i == 0) ? 0 : 7;
         }
 
         foreach (Format f in report.Format.Items)

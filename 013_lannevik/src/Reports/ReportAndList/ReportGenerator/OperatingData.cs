@@ -177,7 +177,7 @@ namespace lannevik.Reports.ReportAndList.ReportGenerator
       int i = 0;
       for (; i < 27; i++)
       {
-        TabStops[i] = i * 7;
+        TabStops[i] = (i == 0) ? 0 : 7;
       }
       foreach (Format Format in this.report.Format.Items)
       {
