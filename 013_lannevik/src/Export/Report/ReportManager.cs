@@ -114,20 +114,19 @@ namespace lannevik.Export.Report
 			Result = rme.ShowDialog(this);
 			if (Result != DialogResult.OK) return;
 			
-			// The old record and blob are removed before the new file is uploaded. If the upload
-			// fails, the old report does not come back.
-			db.Remove(Constant.DATABASE_REPORT_LIST,item.UID);
-			db.BlobRemove(item.UsedName);
-
 			pf = new PathFile(rme.Value,DirectoryItemTypes.File);
 			NewItem = new ReportListItem();
 			NewItem.ReportName = rme.ReportName;
 			NewItem.UsedName = comboTextBox_Range.Text + "_" + pf.Name;
 			// The category comes from the combo box as it is now, not from the replaced item.
 			NewItem.Range = (Enum)comboTextBox_Range.Value;
+			// The old record and blob are removed only after the new file is uploaded, so a failed
+			// upload keeps the old report.
 			OK = db.BlobUpload(pf.PathFilename,NewItem.UsedName);
 			if (OK)
 				{
+				db.Remove(Constant.DATABASE_REPORT_LIST,item.UID);
+				if (item.UsedName != NewItem.UsedName) db.BlobRemove(item.UsedName);
 				db.Update(Constant.DATABASE_REPORT_LIST,NewItem,NewItem.UID);
 				RangeChangeCallback();
 				}
