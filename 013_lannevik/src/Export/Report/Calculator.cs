@@ -51,10 +51,10 @@ public class Calculator
         float tmp_return;
         String formula  = OperatingData.common_data.Parse(FunctionText);
 
-        // Text with a double quote is a text comparison. It is handed over as written, not the
-        // placeholder-filled formula.
+        // Text with a double quote is a text comparison. It is handed over placeholder-filled,
+        // like the formula.
         if (FunctionText.Contains('"'))
-            return TextFunction.Parse(FunctionText);
+            return TextFunction.Parse(formula);
 
         tmp_return = (float) fp.Parse(formula , 0);
 

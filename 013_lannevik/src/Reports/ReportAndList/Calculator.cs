@@ -47,7 +47,7 @@ namespace lannevik.Reports.ReportAndList
       string Text = ReportGenerator.OperatingData.common_data.Parse(FunctionText);
 
       if (FunctionText.Contains('\"'))
-        return TextParser.TextFunction.Parse(FunctionText);
+        return TextParser.TextFunction.Parse(Text);
 
       return ((float)fp.Parse(Text, 0) != 0);
     }
