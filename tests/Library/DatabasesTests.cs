@@ -25,6 +25,22 @@ namespace Tests.Library
 			public int Age;
 		}
 
+		public class City
+		{
+			public string Name;
+		}
+
+		public class Address
+		{
+			public City City;
+		}
+
+		public class Customer
+		{
+			public string Key;
+			public Address Address;
+		}
+
 		private readonly string folder = Path.Combine(Path.GetTempPath(), "DatabasesTests-" + Guid.NewGuid().ToString("N"));
 
 		public DatabasesTests()
@@ -54,6 +70,16 @@ namespace Tests.Library
 				Assert.Equal(7, all[1].Count);
 				Assert.Equal(1.25, all[1].Weight);
 			}
+		}
+
+		[Fact]
+		public void DataPodReadsBackFieldsNestedTwoLevelsDeep()
+		{
+			string file = Path.Combine(folder, "customers.sqlite");
+			using (var pod = new DataPod<Customer>(file, "Customers"))
+				pod.Add(new Customer { Key = "a", Address = new Address { City = new City { Name = "Bern" } } });
+			using (var pod = new DataPod<Customer>(file, "Customers"))
+				Assert.Equal("Bern", pod.GetAll().Single().Address.City.Name);
 		}
 
 		[Fact]
@@ -184,6 +210,18 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void DBaseMemoLongerThanOneBlockReadsBackWhole()
+		{
+			string file = Path.Combine(folder, "memo.dbf");
+			var table = new DataTable();
+			table.Columns.Add("Note", typeof(string)).ExtendedProperties.Add("ColumnType", typeof(System.Text.StringBuilder));
+			string note = string.Concat(Enumerable.Repeat("Memo text.", 150));
+			table.Rows.Add(note);
+			Assert.True(new dBase(file).WriteDataTable(table));
+			Assert.Equal(note, new dBase(file).ReadDataTable().Rows[0]["Note"]);
+		}
+
+		[Fact]
 		public void DBaseReadOfAMissingFileReportsAReadError()
 		{
 			var db = new dBase(Path.Combine(folder, "missing.dbf"));
@@ -214,6 +252,21 @@ namespace Tests.Library
 			Assert.True(mongo.Remove("People", ann.UID));
 			Assert.Equal(lannevik.Universal.CommonStatus.NODATA, mongo.GetOne<Contact>("People", ann.UID).r);
 			Assert.Equal(1, mongo.CountDocuments("People", "Name", "Bob"));
+		}
+
+		public class Ticket : LUIDRecordBase
+		{
+			public string Name;
+		}
+
+		[Fact]
+		public void Mongo2xUpdateLUIdReplacesOnlyTheRecordWithThatLUID()
+		{
+			var mongo = new Mongo2x("Tickets" + Guid.NewGuid().ToString("N"));
+			mongo.Store("Tickets", new Ticket { LUID = 1, Name = "First" });
+			mongo.Store("Tickets", new Ticket { LUID = 2, Name = "Second" });
+			Assert.True(mongo.UpdateLUId("Tickets", new Ticket { LUID = 2, Name = "Changed" }));
+			Assert.Equal(new[] { "Changed", "First" }, mongo.GetAll<Ticket>("Tickets").Select(t => t.Name).OrderBy(n => n));
 		}
 
 		[Fact]

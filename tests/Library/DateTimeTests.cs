@@ -18,12 +18,30 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void AddingMonthsCarriesIntoTheNextYear()
+		{
+			var date = new Date(2024, 11, 15);
+			date.Add(0, 3, 0);
+			Assert.True(date == new Date(2025, 2, 15));
+		}
+
+		[Fact]
 		public void TimeStampRoundTripsThroughItsInvariantForm()
 		{
 			var stamp = new TimeStamp(2023, 12, 31, 23, 59, 58);
 			TimeStamp back = TimeStamp.ParseCultureInvariant(stamp.ToCultureInvariant());
 			Assert.Equal(new DateTime(2023, 12, 31, 23, 59, 58), back.ToDateTime());
 			Assert.True(new TimeStamp(2024, 1, 1, 0, 0, 0) > back);
+		}
+
+		[Fact]
+		public void AddingAndSubtractingTimeCarriesIntoTheDate()
+		{
+			var stamp = new TimeStamp(2023, 12, 31, 23, 30, 0);
+			stamp.Add(0, 0, 0, 1, 0, 0);
+			Assert.Equal(new DateTime(2024, 1, 1, 0, 30, 0), stamp.ToDateTime());
+			stamp.Sub(0, 0, 0, 0, 45, 0);
+			Assert.Equal(new DateTime(2023, 12, 31, 23, 45, 0), stamp.ToDateTime());
 		}
 
 		[Fact]

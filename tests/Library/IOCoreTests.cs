@@ -193,6 +193,32 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void ReadTextFileKeepsBlankLinesOfAnLfFile()
+		{
+			SysFile.WriteAllText(P("template.tex"), "a\n\nb\n");
+			Assert.Equal("a\r\n\r\nb\r\n", IOFile.ReadTextFile(P("template.tex")).ToString());
+		}
+
+		[Fact]
+		public void WriteToFileReplacesALongerFileWhole()
+		{
+			Assert.Equal(CommonStatus.OK, IOFile.WriteToFile(P("data.bin"), false, Data(8), 0, 8));
+			Assert.Equal(CommonStatus.OK, IOFile.WriteToFile(P("data.bin"), false, Data(3), 0, 3));
+			Assert.Equal(Data(3), SysFile.ReadAllBytes(P("data.bin")));
+		}
+
+		[Fact]
+		public void PathFileClearRelativeDropsTheParentsAndKeepsDotFolders()
+		{
+			var up = new PathFile(@"C:\a\b\..\c\f.txt");
+			up.ClearRelative();
+			Assert.Equal(@"C:\a\c\f.txt", up.PathFilename);
+			var dot = new PathFile(@"C:\a\.git\f.txt");
+			dot.ClearRelative();
+			Assert.Equal(@"C:\a\.git\f.txt", dot.PathFilename);
+		}
+
+		[Fact]
 		public void PathFileDissectsLocalAndNetworkPaths()
 		{
 			var local = new PathFile(@"c:\data\\sub\.\archive.tar.gz");

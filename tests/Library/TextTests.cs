@@ -25,6 +25,14 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void PlaceholderMatchesWhenTheLastPieceAlsoOccursEarlier()
+		{
+			Assert.True(new Text("data").MatchesPlaceholder(new Text("*a"), true));
+			Assert.True(new Text("a.txt.txt").MatchesPlaceholder(new Text("*.txt"), false));
+			Assert.False(new Text("data").MatchesPlaceholder(new Text("da"), true));
+		}
+
+		[Fact]
 		public void XmlEncodeAndDecodeRoundTrip()
 		{
 			var plain = new Text("a<b & \"c\">'d'");
@@ -39,6 +47,12 @@ namespace Tests.Library
 			var fields = new List<string> { "plain", "with;semicolon", "with \"quote\"" };
 			string line = Csv.BuildCsvLine(fields, ';', '"', EncloseMode.Compact);
 			Assert.Equal(fields, Csv.Dissect(line, ';', '"'));
+		}
+
+		[Fact]
+		public void CsvDropsTheClosingQuoteOfAFieldBeforeALineBreak()
+		{
+			Assert.Equal(new List<string> { "a", "b;c" }, Csv.Dissect("a;\"b;c\"\r\n", ';', '"'));
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace lannevik.Web
             keep_alive = true;
             put = (method == "PUT") || (method == "PROPFIND");
 
-            builder = new UriBuilder(ConnectionInfo.secure ? "https" : "http", ConnectionInfo.host, ConnectionInfo.port, Path);
+            builder = new UriBuilder(ConnectionInfo.secure ? "https" : "http", ConnectionInfo.host, ConnectionInfo.port == 0 ? -1 : ConnectionInfo.port, Path);
 
             url = builder.Uri;
 
@@ -82,7 +82,10 @@ namespace lannevik.Web
             if (OpenStream)
                 return response.GetResponseStream();
             else
+            {
+                response.Close();
                 return null;
+            }
         }
     }
 }
