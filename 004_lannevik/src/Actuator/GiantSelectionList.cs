@@ -248,12 +248,7 @@ public class GiantSelectionList: SelectionList
 		int index=Find(Item);
 		if(index<0) return;
 
-		GiantSelectionListItemCacheItem removed=data_cache[index];
-		data_cache.RemoveAt(index);
-		for(int f=filter_cache.Count-1;f>=0;f--)
-		{
-			if(filter_cache[f].giant_cache_item==removed) filter_cache.RemoveAt(f);
-		}
+		RemoveCacheItemAt(index);
 		if(data_cache.Count==0) selected=-1;
 
 		VirtualListSize=data_cache.Count;
@@ -298,12 +293,7 @@ public class GiantSelectionList: SelectionList
 					// Counts removals below the selection. Example: selection 4, removing {1,2,6}
 					// gives back=2.
 					if(Item<sel) back++;
-					GiantSelectionListItemCacheItem removed=data_cache[Item];
-					data_cache.RemoveAt(Item);
-					for(int f=filter_cache.Count-1;f>=0;f--)
-					{
-						if(filter_cache[f].giant_cache_item==removed) filter_cache.RemoveAt(f);
-					}
+					RemoveCacheItemAt(Item);
 
 					VirtualListSize=data_cache.Count;
 					if(data_cache.Count!=0)
@@ -712,6 +702,33 @@ public class GiantSelectionList: SelectionList
 	}
 
 	/// <summary>
+	/// Adds an entry to data_cache and, once a filter has taken its snapshot of the full list, to
+	/// that snapshot too, so the next filter or ForceUpdate keeps it.
+	/// </summary>
+	private void AddCacheItem(GiantSelectionListItemCacheItem Item)
+	{
+		data_cache.Add(Item);
+		if(filter_cache.Count!=0)
+		{
+			if(Item.ListViewItem==null) Item.ListViewItem=CreateListViewItem(Item);
+			filter_cache.Add(new FilterCacheItem(true,Item));
+		}
+	}
+
+	/// <summary>
+	/// Removes the entry at Index from data_cache and from the filter snapshot.
+	/// </summary>
+	private void RemoveCacheItemAt(int Index)
+	{
+		GiantSelectionListItemCacheItem removed=data_cache[Index];
+		data_cache.RemoveAt(Index);
+		for(int f=filter_cache.Count-1;f>=0;f--)
+		{
+			if(filter_cache[f].giant_cache_item==removed) filter_cache.RemoveAt(f);
+		}
+	}
+
+	/// <summary>
 	/// A virtual ListView needs e.Item to be set, so an empty list still gets a blank item. Rows
 	/// are built lazily and cached.
 	/// </summary>
@@ -817,12 +834,7 @@ public class GiantSelectionList: SelectionList
 
 		foreach(GiantSelectionListItemCacheItem item in ValueList)
 		{
-			data_cache.Add(item);
-			if(filter_cache.Count!=0)
-			{
-				if(item.ListViewItem==null) item.ListViewItem=CreateListViewItem(item);
-				filter_cache.Add(new FilterCacheItem(true,item));
-			}
+			AddCacheItem(item);
 		}
 		VirtualListSize=data_cache.Count;
 		if(eve==0 && Enabled)
@@ -844,13 +856,7 @@ public class GiantSelectionList: SelectionList
 	{
 		if (InvokeRequired) return((int)Invoke(new Func<T,Color,Color,FontStyle,int>(Add<T>),new object[]{Item,ForeColor,BackColor,FontStyle}));
 
-		GiantSelectionListItemCacheItem gslc=new GiantSelectionListItemCacheItem(Item,ForeColor,BackColor,FontStyle);
-		data_cache.Add(gslc);
-		if(filter_cache.Count!=0)
-		{
-			gslc.ListViewItem=CreateListViewItem(gslc);
-			filter_cache.Add(new FilterCacheItem(true,gslc));
-		}
+		AddCacheItem(new GiantSelectionListItemCacheItem(Item,ForeColor,BackColor,FontStyle));
 		VirtualListSize++;
 		if(eve==0 && Enabled)
 		{
@@ -871,13 +877,7 @@ public class GiantSelectionList: SelectionList
 
 		foreach (T item in ValueList)
 		{
-			GiantSelectionListItemCacheItem gslc=new GiantSelectionListItemCacheItem(item,Color.Empty,Color.Empty,FontStyle.Regular);
-			data_cache.Add(gslc);
-			if(filter_cache.Count!=0)
-			{
-				gslc.ListViewItem=CreateListViewItem(gslc);
-				filter_cache.Add(new FilterCacheItem(true,gslc));
-			}
+			AddCacheItem(new GiantSelectionListItemCacheItem(item,Color.Empty,Color.Empty,FontStyle.Regular));
 		}
 		VirtualListSize+=ValueList.Count;
 		if (eve==0 && Enabled)
@@ -898,13 +898,7 @@ public class GiantSelectionList: SelectionList
 
 		foreach(T item in ValueList)
 		{
-			GiantSelectionListItemCacheItem gslc=new GiantSelectionListItemCacheItem(item,ForeColor,BackColor,FontStyle);
-			data_cache.Add(gslc);
-			if(filter_cache.Count!=0)
-			{
-				gslc.ListViewItem=CreateListViewItem(gslc);
-				filter_cache.Add(new FilterCacheItem(true,gslc));
-			}
+			AddCacheItem(new GiantSelectionListItemCacheItem(item,ForeColor,BackColor,FontStyle));
 		}
 		VirtualListSize+=ValueList.Count;
 		if(eve==0 && Enabled)
