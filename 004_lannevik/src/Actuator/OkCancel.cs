@@ -334,7 +334,7 @@ namespace lannevik.Actuator
         public void Menu_KeyDown(object sender, KeyEventArgs e)
         {
             // 0x70 is the F1 key code.
-            if (e.KeyValue == 0x70 && (style & OkClickStyles.Help) == OkClickStyles.Help && (details_enabled & OkClickStyles.Help) == OkClickStyles.Help)
+            if (e.KeyValue == 0x70)
                 MenuHelp_Click(sender, null);
 
             // Enter is only marked handled here; the button action runs in Menu_KeyPress.
