@@ -99,13 +99,11 @@ namespace lannevik.Actuator
 
 			if (Enabled)
 			{
-				using (Brush brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundActiveColor)) { }
 				back_brush = new SolidBrush(Basic.Colors.ColorsConst.RegularBackColor);
 				text_brush = new SolidBrush(Basic.Colors.ColorsConst.ActiveTextColor);
 			}
 			else
 			{
-				using (Brush brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundInactiveColor)) { }
 				back_brush = new SolidBrush(Basic.Colors.ColorsConst.BackgroundInactiveColor);
 				text_brush = new SolidBrush(Basic.Colors.ColorsConst.InactiveTextColor);
 			}
