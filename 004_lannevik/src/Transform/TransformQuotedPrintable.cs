@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Mime;
-using System.Text;
 using System.Text.RegularExpressions;
 
 namespace lannevik.Transform
@@ -31,10 +30,7 @@ namespace lannevik.Transform
         public static string QuotedPrintableMatchEvaluatorUtf8(Match m)
         {
             string HexCode = m.Groups["hexcode"].Value.Replace("=", "");
-            byte[] bytes = new byte[HexCode.Length / 2];
-            for (int i = 0; i < bytes.Length; i++)
-                bytes[i] = Convert.ToByte(HexCode.Substring(i * 2, 2), 16);
-            return Encoding.UTF8.GetString(bytes);
+            return TransformHex.HexUtf8ToText(HexCode);
         }
 
         public static string QuotedPrintableMatchEvaluatorAscii(Match m)
