@@ -293,7 +293,6 @@ namespace lannevik.Database
                         if (Callback != null) run = Callback(Row);
                     }
                 }
-                catch (Exception) { throw; }
                 finally { sqlite_reader.Close(); }
 
             return Rows;
@@ -337,7 +336,6 @@ namespace lannevik.Database
                         if (Callback != null) run = Callback(Item);
                     }
                 }
-                catch (Exception) { throw; }
                 finally { sqlite_reader.Close(); }
 
             return Items;
