@@ -98,12 +98,7 @@ namespace lannevik.Dialog
                 string o = GetVersion();
                 labelVersionActualText.Text = o;
 
-                System.Version vo, vc;
-                int cmp = (System.Version.TryParse(o, out vo) && System.Version.TryParse(Credits.Version, out vc))
-                    ? vo.CompareTo(vc)
-                    : o.CompareTo(Credits.Version);
-
-                if (cmp <= 0)
+                if (UpdateCheckDialog.CompareVersions(o, Credits.Version) <= 0)
                 {
                     return_value = 1;
                 }

@@ -101,6 +101,17 @@ namespace lannevik.Dialog
 		}
 
 
+		/// <summary>
+		/// Compares two version texts as versions, so "1.10" is newer than "1.9"; when one of them
+		/// is no version, they are compared as text.
+		/// </summary>
+		internal static int CompareVersions(string Left, string Right)
+		{
+			return System.Version.TryParse(Left, out System.Version left) && System.Version.TryParse(Right, out System.Version right)
+				? left.CompareTo(right)
+				: Left.CompareTo(Right);
+		}
+
 		int CheckVersion()
 		{
 			int result = -1;
@@ -112,9 +123,7 @@ namespace lannevik.Dialog
 
 				labelVersionActualText.Text = text;
 
-				bool parsed = System.Version.TryParse(text, out System.Version server_version) & System.Version.TryParse(Credits.Version.ToString(), out System.Version current_version);
-
-				if (parsed ? server_version.CompareTo(current_version) <= 0 : text.CompareTo(Credits.Version) <= 0)
+				if (CompareVersions(text, Credits.Version) <= 0)
 				{
 					result = 1;
 				}
