@@ -67,6 +67,8 @@ namespace lannevik.Actuator
             for (int i = 0; i< color_steps; i++)
             {
                 Color right = Basic.Colors.ColorAction.Fading(EndColor, StartColor, i * (1 / (float)color_steps));
+                pens[i]?.Dispose();
+                brushes[i]?.Dispose();
                 pens[i] = new Pen(right);
                 brushes[i] = new SolidBrush(right);
             };
