@@ -128,6 +128,7 @@ namespace lannevik.Reports.ReportAndList
                 }
                 catch (Exception e)
                 {
+                    success = false;
                 }
                 finally
                 {
