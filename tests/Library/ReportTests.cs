@@ -278,6 +278,44 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void TextCarriedToTheNextPageLeavesTheRowLayoutAlone()
+		{
+			// Each city has four lines in a 6 mm box, so every row carries text over to the next page.
+			Report report = ListLayout();
+			ReportItem city = report.Items.Items[1].Items[0].Items[1].Items[0].Items[1];
+			city.PagebreakMinimum = 0.1m;
+
+			var mapping = new Mapping();
+			mapping.Add("Name");
+			mapping.Add("City");
+			var data = new ReportData();
+			data.SetMapping(mapping);
+			data.SetRowData(Enumerable.Range(0, 8).Select(i => (object)new[] { "Person " + i, "Stadt " + i + "\nZeile 2\nZeile 3\nZeile 4" }).ToList());
+			var generator = new Generator();
+			generator.AddReportData(data);
+
+			List<List<string>> pages = null;
+			using (var owner = new Form())
+			{
+				owner.Show();
+				WhileModal(() => generator.Print(owner, report, true, "PDF"), () =>
+				{
+					var preview = Application.OpenForms.OfType<lannevik.Dialog.Preview>().FirstOrDefault(f => f.Visible);
+					if (preview == null || LaidOutTexts().Count == 0)
+						return;
+					pages = LaidOutTexts();
+					preview.Close();
+				});
+				ProgressDialogs.WaitClosed(10);
+			}
+
+			List<string> all = pages.SelectMany(p => p).ToList();
+			for (int i = 0; i < 8; i++)
+				Assert.Contains(all, text => text.StartsWith("Stadt " + i + "\n"));
+			Assert.Equal("%City%", city.Value);
+		}
+
+		[Fact]
 		public void GridPrintsItsRowsAsTablePagesToPdf()
 		{
 			using (var owner = new Form())

@@ -537,7 +537,8 @@ namespace lannevik.Export.Report.ReportGenerator
             {
                 GetFont(RI, out font, out brush);
                 GetTextFormat(RI, out sf, out angle);
-                str = TextByLanguageId(RI);
+                // A leftover from the previous page comes as the data object (see Table).
+                str = od.handle_rest ? (string)od.current_data_obj : TextByLanguageId(RI);
             }
             else
             {

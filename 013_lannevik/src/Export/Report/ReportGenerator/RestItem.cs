@@ -12,8 +12,7 @@ using lannevik.Text;
 namespace lannevik.Export.Report.ReportGenerator
 {
 /// <summary>
-/// Pairs the remaining text with its report item; the constructor also writes that text into the
-/// item's Value, so the item itself changes.
+/// Pairs the remaining text with its report item; the item itself is left unchanged.
 /// </summary>
 class RestItem
 {
@@ -24,9 +23,6 @@ class RestItem
     {
         rest = Text;
         rest_ri = RI;
-
-        rest_ri.Value = Text;
-
     }
 }
 }

@@ -17,9 +17,6 @@ namespace lannevik.Reports.ReportAndList.ReportGenerator
     {
       rest = Text;
       rest_ri = RI;
-      // Writes the text into the report item's Value as well, so the item and this record hold the
-      // same leftover text.
-      rest_ri.Value = Text;
     }
   } // End of class RestItem
 } // End of namespace lannevik.Reports.ReportAndList.ReportGenerator

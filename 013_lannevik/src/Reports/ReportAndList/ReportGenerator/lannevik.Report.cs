@@ -653,7 +653,9 @@ namespace lannevik.Reports.ReportAndList.ReportGenerator
 					GetFont(RI, out font, out xfont, out brush);
 					GetTextFormat(RI, out textFormat, out f);
 
-					s = TextByLanguageId(RI);
+					// A leftover from the previous page comes as the data object; the layout
+					// item keeps its own text.
+					s = operating_data.handle_rest ? (string)operating_data.current_data_obj : TextByLanguageId(RI);
 				}
 				else
 				{
