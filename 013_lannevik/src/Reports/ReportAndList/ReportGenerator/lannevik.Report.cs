@@ -54,13 +54,13 @@ namespace lannevik.Reports.ReportAndList.ReportGenerator
 			Graphics graphics = owner.CreateGraphics();
 			PrintPageEventArgs e = new PrintPageEventArgs(graphics, new Rectangle(), new Rectangle(), new PageSettings());
 			// The loop ends when PrintCallback clears HasMorePages, which happens after the last
-			// stored page. It also ends when the callback returns early on cancel, because
-			// HasMorePages then stays false.
+			// stored page. It also ends when the output is canceled, because the callback then
+			// returns early and leaves HasMorePages as it was.
 			do
 			{
 				PrintCallback(null, e);
 			}
-			while (e.HasMorePages);
+			while (e.HasMorePages && !canceled);
 			Document.Save(PathFilename);
 		}
 
@@ -1502,7 +1502,7 @@ namespace lannevik.Reports.ReportAndList.ReportGenerator
 				}
 
 				operating_data.area.Y += section_used_height;
-				operating_data.area.Height -= AR.used_height;
+				operating_data.area.Height -= section_used_height;
 
 				// Text that overflowed on the previous page is placed first, below the repeated
 				// header. The tallest leftover decides how far the rows move down.
