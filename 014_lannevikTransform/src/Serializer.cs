@@ -640,14 +640,14 @@ namespace lannevik.Transform
             {
                 byte[] BA = new byte[Name.Length * 2 + 2];
                 BitConverter.GetBytes((Int16)Name.Length).CopyTo(BA, 0);
-                Name.ToCharArray().CopyTo(BA, 2);
+                Encoding.Unicode.GetBytes(Name).CopyTo(BA, 2);
                 return BA;
             }
 
             public static string Deserialize(byte[] BA)
             {
                 Int16 len = BitConverter.ToInt16(BA, 0);
-                return BitConverter.ToString(BA, 2);
+                return Encoding.Unicode.GetString(BA, 2, len * 2);
             }
 
             public static int Length(string Name)
@@ -1106,7 +1106,11 @@ namespace lannevik.Transform
 
             public object ToByteArray(NodeBuffer Data, string Name)
             {
-                return ByteArraySerializer.Pull(Data.FindValue(Name).Buffer);
+                var val = Data.FindValue(Name);
+                if (val == null)
+                    return null;
+
+                return ByteArraySerializer.Pull(val.Buffer);
             }
 
             public object ToEnum(object RawData, Type DataType)
@@ -1127,7 +1131,11 @@ namespace lannevik.Transform
 
             public object ToType(NodeBuffer Data, string Name)
             {
-                return DeserializeTypeFullName(Data.FindValue(Name).Buffer);
+                var val = Data.FindValue(Name);
+                if (val == null)
+                    return null;
+
+                return DeserializeTypeFullName(val.Buffer);
             }
 
             public object ToFont(object RawData, Type DataType)
@@ -1167,7 +1175,7 @@ namespace lannevik.Transform
             internal SerializeBuffer Serialize(string Name, Object Data)
             {
                 Type t = Data.GetType();
-                if (t.IsClass && !t.IsSealed & !t.IsAbstract)
+                if (t.IsClass && !t.IsAbstract && (!t.IsSealed || !DispatchTypes.IsValue(DispatchTypes.Kind(t, UseCultureInvariant))))
                 {
                     NodeBuffer local_node = TypeDispatcher<NodeBuffer>(Data);
                     local_node.Name = Name;

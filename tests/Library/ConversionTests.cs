@@ -20,6 +20,12 @@ namespace Tests.Library
 			public Date Day;
 		}
 
+		public sealed class SealedRecord
+		{
+			public string Name;
+			public int Count;
+		}
+
 		static Record Sample() => new Record
 		{
 			Name = "a<b & c",
@@ -84,6 +90,16 @@ namespace Tests.Library
 			(string name, Record back) = serializer.DeserializeFull<Record>(bytes);
 			Assert.Equal("Record", name);
 			AssertSame(Sample(), back);
+		}
+
+		[Fact]
+		public void SerializerRoundTripsASealedObjectAndAnArray()
+		{
+			var serializer = new Serializer();
+			SealedRecord back = serializer.Deserialize<SealedRecord>(serializer.Serialize("Sealed", new SealedRecord { Name = "n", Count = 3 }));
+			Assert.Equal("n", back.Name);
+			Assert.Equal(3, back.Count);
+			Assert.Equal(new[] { "x", "y" }, serializer.Deserialize<string[]>(serializer.Serialize("Tags", new[] { "x", "y" })));
 		}
 	}
 }
