@@ -25,8 +25,11 @@ namespace lannevik.Transform
             // NotSupportedException.
             var Converter = TypeDescriptor.GetConverter(typeof(T));
 
-            // Only an exact type match skips the converter; a subclass of T or an int passed for
-            // long still goes through ConvertFrom, and a null Value throws before that at GetType.
+            // Only an exact type match skips the converter; a subclass of T still goes through
+            // ConvertFrom, an int passed for long goes through Convert.ChangeType when the converter
+            // cannot take it, and a null Value throws before that at GetType.
+            if (!Converter.CanConvertFrom(Value.GetType()) && Value is IConvertible)
+                return (T)Convert.ChangeType(Value, typeof(T));
             return (T)(Converter.ConvertFrom(Value));
         }
     }
