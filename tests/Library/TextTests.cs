@@ -50,6 +50,14 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void Utf32LittleEndianMarkIsNotTakenForUtf16()
+		{
+			byte[] head = { 0xFF, 0xFE, 0x00, 0x00, 0x41, 0x00, 0x00, 0x00 };
+			Assert.Equal(EncodingTypes.UTF32LE, ByteOrderMark.DetectEncodingType(head));
+			Assert.Equal(EncodingTypes.UTF16LE, ByteOrderMark.DetectEncodingType(new byte[] { 0xFF, 0xFE, 0x41, 0x00 }));
+		}
+
+		[Fact]
 		public void CsvDropsTheClosingQuoteOfAFieldBeforeALineBreak()
 		{
 			Assert.Equal(new List<string> { "a", "b;c" }, Csv.Dissect("a;\"b;c\"\r\n", ';', '"'));

@@ -946,10 +946,10 @@ namespace lannevik.IO
 
             if (fs.CanSeek)
             {
-                fs.Read(headBytes, 0, 4);
+                int count = fs.Read(headBytes, 0, 4);
 
-                // The checks run in order and a later match overwrites an earlier one. A UTF-32LE
-                // mark (FF FE 00 00) is reported as UTF-16LE.
+                // The checks run in order and a later match overwrites an earlier one, so a
+                // UTF-32LE mark (FF FE 00 00) overrides the UTF-16LE one.
                 if (headBytes[0] == 0xef && headBytes[1] == 0xbb && headBytes[2] == 0xbf) // UTF8
                 {
                     enc = System.Text.UTF8Encoding.UTF8;
@@ -969,6 +969,11 @@ namespace lannevik.IO
                 {
                     // UTF32Encoding(true, true) means big-endian with a byte order mark.
                     enc = new System.Text.UTF32Encoding(true, true);
+                }
+
+                if (count == 4 && headBytes[0] == 0xff && headBytes[1] == 0xfe && headBytes[2] == 0 && headBytes[3] == 0) // UTF32LE
+                {
+                    enc = System.Text.Encoding.UTF32;
                 }
 
                 fs.Close();

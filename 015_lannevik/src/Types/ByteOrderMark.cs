@@ -32,11 +32,12 @@ namespace lannevik.Types
         return EncodingTypes.Unknown;
 
       // & binds tighter than ||. An exact length always tests, while a longer buffer tests its
-      // prefix only when Parse is true. Because this check runs first, FF FE 00 00 with Parse set
-      // yields UTF16LE, and UTF32LE is only returned when Parse is false and the length is exactly
-      // 4.
+      // prefix only when Parse is true. A buffer of four or more bytes starting with FF FE 00 00
+      // is taken as UTF32LE before the two-byte marks are tested.
       if (ByteOrderMark.Length == 2 || ByteOrderMark.Length > 2 & Parse)
       {
+        if (ByteOrderMark.Length >= 4 && Adapter.ArrayCompare.Compare(ByteOrderMark, 0, Utf32LE, 0, 4))
+          return EncodingTypes.UTF32LE;
         if (ByteOrderMark[0] == 0xFF && ByteOrderMark[1] == 0xFE)
           return EncodingTypes.UTF16LE;
         if (ByteOrderMark[0] == 0xFE && ByteOrderMark[1] == 0xFF)
