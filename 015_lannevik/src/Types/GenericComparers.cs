@@ -68,7 +68,7 @@ namespace lannevik.Types
                 }
                 else
                 {                    
-                    var Comparer = (Left as System.Collections.Generic.IComparer<object>);
+                    var Comparer = System.Collections.Generic.Comparer<object>.Default;
                     // Nulls are already settled above, so this compare only ever sees two non-null
                     // values.
                     return Comparer.Compare(Left, Right);
