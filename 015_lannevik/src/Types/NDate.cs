@@ -25,49 +25,38 @@ namespace lannevik.Types {
             days     = Years * ONE_YEAR + b4ThisYear / LEAP_YEAR_INTERVAL - b4ThisYear / LEAP_YEAR_SKIP + b4ThisYear / LEAP_YEAR_MUST;
             // Month must be 0 to 12, since it indexes the running day totals; Month 2 adds 59.
             days += DAYS_BY_MONTH[Month];
-            if (Month > 2 && Years / LEAP_YEAR_INTERVAL == 0 && (b4ThisYear / LEAP_YEAR_SKIP != 0 || b4ThisYear / LEAP_YEAR_MUST != 0)) days++;
+            if (Month > 1 && Years > 0 && Years % LEAP_YEAR_INTERVAL == 0 && (Years % LEAP_YEAR_SKIP != 0 || Years % LEAP_YEAR_MUST == 0)) days++;
             days += Days;
             return days;
         }
 
         private static (Int32 year, Int32 month, Int32 day) DateToValues(Int32 Date) {
-            Int32 day;  
-            Int32 month;  
-            Int32 used1000 = Date / DAYS1000 * 1000;
-            Date -= used1000 * DAYS1000;
-            Int32 used100  = Date / DAYS100  *  100;
-            Date -= used100 * DAYS100;
-            Int32 used4    = Date / DAYS4;
-            Date -= used4 * DAYS4;
-            Int32 used     = Date / DAYS1;
-            Date -= used * DAYS1;
-            used += used1000 + used100 + used4;
-            // The table has 13 entries, so month can reach 12 and still index it.
-            for(month = 0; month < 12; month++) if (Date <= DAYS_BY_MONTH[month]) break;
-            day = Date - DAYS_BY_MONTH[month];
+            // DaysOfDate is inverted by search: a year has at least 365 days, so Date / 365 is
+            // never below the year, and the loops step to the year and month that hold Date.
+            Int32 used = Date / ONE_YEAR;
+            while (DaysOfDate(used, 0, 0) > Date) used--;
+            Int32 month;
+            for(month = 0; month < 11; month++) if (Date < DaysOfDate(used, month + 1, 0)) break;
 
-            return (used, month, day);
+            return (used, month, Date - DaysOfDate(used, month, 0));
         }
 
         public  (Int32 year, Int32 month, Int32 day) Values => DateToValues(this.date);
         public  Int64 Ticks => (Int64)date * ONE_DAY_TICKS;
         public override Int32 GetHashCode() => date.GetHashCode();
-        /// <summary>
-        /// A null or non-NDate argument throws NullReferenceException.
-        /// </summary>
-        public override bool Equals(object Right) => date == (Right as NDate).date;
+        public override bool Equals(object Right) => Right is NDate other && date == other.date;
         public Int32 Compare(object Left, object Right) => Compare(Left as NDate, Right as NDate);
         public static Int32 Compare(NDate Left, NDate Right) => GenericComparers.Compare(Left.date, Right.date);
         public  Int32 CompareTo(NDate Right) => GenericComparers.Compare(date, Right.date);
         /// <summary>
         /// These test for exactly -1 and 1 from the comparer.
         /// </summary>
-        public static Boolean operator < (NDate Left, NDate Right) => Left.CompareTo(Right) == -1;
-        public static Boolean operator > (NDate Left, NDate Right) => Left.CompareTo(Right) ==  1;
-        public static Boolean operator <=(NDate Left, NDate Right) => Left.CompareTo(Right) <=  0;
-        public static Boolean operator >=(NDate Left, NDate Right) => Left.CompareTo(Right) >=  0;
-        public static Boolean operator ==(NDate Left, NDate Right) => Left.CompareTo(Right) ==  0;
-        public static Boolean operator !=(NDate Left, NDate Right) => Left.CompareTo(Right) !=  0;
+        public static Boolean operator < (NDate Left, NDate Right) => !(Left is null) && !(Right is null) && Left.CompareTo(Right) == -1;
+        public static Boolean operator > (NDate Left, NDate Right) => !(Left is null) && !(Right is null) && Left.CompareTo(Right) ==  1;
+        public static Boolean operator <=(NDate Left, NDate Right) => !(Left is null) && !(Right is null) && Left.CompareTo(Right) <=  0;
+        public static Boolean operator >=(NDate Left, NDate Right) => !(Left is null) && !(Right is null) && Left.CompareTo(Right) >=  0;
+        public static Boolean operator ==(NDate Left, NDate Right) => Left is null ? Right is null : !(Right is null) && Left.CompareTo(Right) ==  0;
+        public static Boolean operator !=(NDate Left, NDate Right) => !(Left == Right);
 
         /// <summary>
         /// A single argument binds here, not to the Years overload, so Add(5) adds 5 ms and moves
@@ -86,14 +75,6 @@ namespace lannevik.Types {
         private static readonly Int32 LEAP_YEAR_SKIP   = 100;
         private static readonly Int32 LEAP_YEAR_MUST   = 1000;
         private static readonly Int32[] DAYS_BY_MONTH = new Int32[] { 0, 31, 59, 90, 120, 151, 181, 212, 243, 273, 304, 334, 365 };
-        /// <summary>
-        /// These call DaysOfDate, so they must stay below the constants and table it reads, as
-        /// static fields initialize in textual order. DAYS4 is 5*365 + 1 = 1826.
-        /// </summary>
-        private static readonly Int32 DAYS1000   = DaysOfDate(1000 + 1, 0, 0);
-        private static readonly Int32 DAYS100    = DaysOfDate( 100 + 1, 0, 0);
-        private static readonly Int32 DAYS4      = DaysOfDate(   4 + 1, 0, 0);
-        private static readonly Int32 DAYS1      = DaysOfDate(   1 + 1, 0, 0);
         private static readonly Int32 ONE_DAY_TICKS = NTime.TimeFromValues(24);//24 * 60 * 60 * 1000
         
 
