@@ -46,7 +46,7 @@ namespace lannevik.Types {
         public  Int32 Seconds => time / ONE_SECOND;
         public  Int32 Ticks => time;
         public override Int32 GetHashCode() => time.GetHashCode();
-        public override bool Equals(object Right) => time == (Right as NTime).time;
+        public override bool Equals(object Right) => Right is NTime other && time == other.time;
         public Int32 Compare(object Left, object Right) => Compare(Left as NTime, Right as NTime);
         public static Int32 Compare(NTime Left, NTime Right) => GenericComparers.Compare(Left.time, Right.time);
         public Int32 CompareTo(NTime Right) => GenericComparers.Compare(time, Right.time);
@@ -54,8 +54,8 @@ namespace lannevik.Types {
         public static Boolean operator > (NTime Left, NTime Right) => Left.CompareTo(Right) ==  1;
         public static Boolean operator <=(NTime Left, NTime Right) => Left.CompareTo(Right) <=  0;
         public static Boolean operator >=(NTime Left, NTime Right) => Left.CompareTo(Right) >=  0;
-        public static Boolean operator ==(NTime Left, NTime Right) => Left.CompareTo(Right) ==  0;
-        public static Boolean operator !=(NTime Left, NTime Right) => Left.CompareTo(Right) !=  0;
+        public static Boolean operator ==(NTime Left, NTime Right) => ReferenceEquals(Left, Right) || (!ReferenceEquals(Left, null) && !ReferenceEquals(Right, null) && Left.CompareTo(Right) ==  0);
+        public static Boolean operator !=(NTime Left, NTime Right) => !(Left == Right);
         /// <summary>
         /// A single argument binds here, so Add(5) adds 5 ms, not 5 hours.
         /// </summary>
