@@ -15,7 +15,7 @@ namespace lannevik.Types
         /// </summary>
         Close = 0X201D,
 
-        HalfOpen = 0X2019,
-        HalfClose = 0X2018
+        HalfOpen = 0X2018,
+        HalfClose = 0X2019
     }
 }

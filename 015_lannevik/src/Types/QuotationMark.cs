@@ -9,7 +9,7 @@ namespace lannevik.Types
         private static char[][] marks = new char[][] { new char[]{ '„', '“', '‚', '‘' },
                                                        new char[]{ '»', '«', '›', '‹' },
                                                        new char[]{ '‘', '’', '“', '”' },
-                                                       new char[]{ '“', '”', '’', '‘' } };
+                                                       new char[]{ '“', '”', '‘', '’' } };
 
         /// <summary>
         /// A public mutable static field shared by all callers that omit the culture.
