@@ -249,12 +249,13 @@ namespace lannevik.Basic
 
         public static bool operator ==(Time Left, Time Right)
         {
+            if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null)) return ReferenceEquals(Left, Right);
             return Left.CompareTo(Right) == 0;
         }
         
         public static bool operator !=(Time Left, Time Right)
         {
-            return Left.CompareTo(Right) != 0;
+            return !(Left == Right);
         }
 
         /// <summary>

@@ -390,11 +390,13 @@ namespace lannevik.Types
 			{
 			// This is a value comparison on H:M:S. Equals and GetHashCode use reference identity,
 			// so two equal Times can hash differently.
+			if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null))
+				return ReferenceEquals(Left, Right);
 			return (Left.CompareTo(Right) == 0);
 			}
 		public static bool operator != (Time Left, Time Right)
 			{
-			return (Left.CompareTo(Right) != 0);
+			return !(Left == Right);
 			}
 		#endregion
 

@@ -393,12 +393,12 @@ namespace lannevik.Types
 
 		public static bool operator ==(Time Left, Time Right)
 		{
-			return Left.CompareTo(Right) == 0;
+			return ReferenceEquals(Left, Right) || (!ReferenceEquals(Left, null) && !ReferenceEquals(Right, null) && Left.CompareTo(Right) == 0);
 		}
 
 		public static bool operator !=(Time Left, Time Right)
 		{
-			return Left.CompareTo(Right) != 0;
+			return !(Left == Right);
 		}
 
 		public void Add(int Hours, int Minutes, int Seconds)
