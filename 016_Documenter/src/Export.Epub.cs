@@ -276,9 +276,14 @@ namespace Documenter
 			ZipFile ZipFile = new ZipFile( epubfile.PathFilename );
 			try
 			{
-				// AddDirectory runs over the whole compile folder; errors are ignored and whatever
-				// was added is saved.
-				ZipFile.AddDirectory( epubfile.DrivePath );
+				// The mimetype file goes first, uncompressed and without extra field (readers find
+				// "mimetypeapplication/epub+zip" at byte 30), then the OEBPS and META-INF folders;
+				// errors are ignored and whatever was added is saved.
+				ZipEntry MimeEntry = ZipFile.AddFile( epubfile.DrivePath + "mimetype", "" );
+				MimeEntry.CompressionMethod = CompressionMethod.None;
+				MimeEntry.EmitTimesInWindowsFormatWhenSaving = false;
+				ZipFile.AddDirectory( OebpPath.DrivePath, "OEBPS" );
+				ZipFile.AddDirectory( MetaPath.DrivePath, "META-INF" );
 			}
 			catch( Exception ) {}
 			ZipFile.Save();

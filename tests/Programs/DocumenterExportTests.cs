@@ -203,6 +203,20 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void D12_EpubStartsWithStoredMimetypeAndHoldsOnlyTheBook()
+		{
+			// A file another export left in the shared compile folder.
+			Directory.CreateDirectory(root + "compile");
+			File.WriteAllText(root + "compile/0_praeambel.tex", "");
+			Export("AsEpub");
+			string file = Directory.GetFiles(root + "out", "*.epub").Single();
+			// Readers find "mimetype" first, stored, without extra field: its text at byte 30.
+			Assert.Equal("mimetypeapplication/epub+zip", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(file), 30, 28));
+			using (var epub = Ionic.Zip.ZipFile.Read(file))
+				Assert.All(epub.EntryFileNames, name => Assert.True(name == "mimetype" || name.StartsWith("OEBPS/") || name.StartsWith("META-INF/"), name));
+		}
+
+		[Fact]
 		public void D12_EpubPacksPagesTocAndPackageFile()
 		{
 			Export("AsEpub");
