@@ -89,6 +89,8 @@ namespace Documenter
 
 
 			Microsoft.Win32.RegistryKey oKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey( "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\swriter.exe" );
+			if ( oKey == null )
+				return;
 			System.Diagnostics.Process myProcess;
 
 			// The stored Path is used directly as a prefix, so it must end with a separator for
