@@ -31,6 +31,8 @@ namespace Documenter
 
 
 			Microsoft.Win32.RegistryKey oKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey( "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\swriter.exe" );
+			if ( oKey == null )
+				return;
 			System.Diagnostics.Process myProcess;
 
 			string cmd32 = (string) oKey.GetValue( "Path", "" );
