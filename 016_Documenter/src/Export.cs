@@ -37,7 +37,7 @@ namespace Documenter
 		{
 			Dictionary<string, ExportFormat> Formats = new Dictionary<string, ExportFormat>(  );
 			ExportFormat ExportFormat = new ExportFormat( "Arial", 11 );
-			Formats.Add( "p", ExportFormat.Emphase(  ) );
+			Formats.Add( "p", ExportFormat );
 			Formats.Add( "em", ExportFormat.Emphase(  ) );
 			for ( int i = 0; i < 10; i++ )
 				Formats.Add( "h" + i, ExportFormat.Headline( i ) );
