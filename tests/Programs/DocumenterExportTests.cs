@@ -121,6 +121,19 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void D8_HtmlHeadsEachChapterLevelOneBelowItsParent()
+		{
+			// A chapter in "Details" is the third level: h3, below Details' h2.
+			intro.SubItems[2].SubItems.Add(Item(TextNodeTypes.Chapter, "Tiefer"));
+			project.Clear();
+			foreach (var item in new[] { intro, appendix })
+				project.AddRange(item.AsIntermediate(null));
+			Export("AsHtml");
+			Assert.Contains(">Details</h2>", Page("html", intro));
+			Assert.Contains(">Tiefer</h3>", Page("html", intro));
+		}
+
+		[Fact]
 		public void D8_HtmlWritesOnePagePerChapterTreeAndStylesheets()
 		{
 			Export("AsHtml");

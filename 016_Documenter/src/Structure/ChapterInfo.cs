@@ -114,9 +114,9 @@ namespace Documenter.Structure
 		{
 			get
 			{
-				// Ein Kind beginnt bei 1; ChapterLevel und IndentLevel sind danach 1, denn der
-				// Konstruktor übernimmt sie nicht von den Eltern.
-				ChapterInfo Child = new ChapterInfo(ChapterTypes.SubChapter, this, 1);
+				// Ein Kind beginnt bei 1; ChapterLevel und IndentLevel liegen danach eine Ebene
+				// unter denen der Eltern.
+				ChapterInfo Child = new ChapterInfo(ChapterTypes.SubChapter, this, 1) { ChapterLevel = this.ChapterLevel, IndentLevel = this.IndentLevel };
 				Child.ChapterLevel++;
 				Child.IndentLevel++;
 				return Child;

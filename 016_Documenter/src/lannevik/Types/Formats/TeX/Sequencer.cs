@@ -47,8 +47,7 @@ namespace lannevik.Types.Formats.TeX
 		#endregion
 		#region confs
 		/// <summary>
-		/// Indexed by ChapterLevel, so only levels 0 to 3 are valid; a deeper level throws
-		/// IndexOutOfRangeException.
+		/// Indexed by ChapterLevel; levels deeper than 3 take the last entry.
 		/// </summary>
 		private static string[] CHAPTER_LEVELS = new string[]	{
 																"chapter", "section", "subsection", "subsubsection"
@@ -259,7 +258,7 @@ namespace lannevik.Types.Formats.TeX
 					char level = lannevik.Transform.TransformInt.IntToChar( ChapterInfo.ChapterLevel );
 					level.ToString();
 					string header_text	= Prepare.PrepareId( document_info.Sequences[ "Header" ], Paragraph, ChapterInfo.Filename, document_info, LinkTypes.label );
-					header_text			= header_text.Replace( "%Level%",	CHAPTER_LEVELS[ ChapterInfo.ChapterLevel ] );
+					header_text			= header_text.Replace( "%Level%",	CHAPTER_LEVELS[ Math.Min( ChapterInfo.ChapterLevel, CHAPTER_LEVELS.Length - 1 ) ] );
 					header_text			= header_text.Replace( "%Title%",	Paragraph.Title );
 					Result.Append( header_text );
 					//
