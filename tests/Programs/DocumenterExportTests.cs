@@ -148,6 +148,23 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void D8_HtmlKeepsCellTextAfterAPictureGroup()
+		{
+			// A cell whose paragraph holds a picture group as WordPad writes it ({\*\shppict{\pict ...}}):
+			// the nested group has no value of its own.
+			var table = Item(TextNodeTypes.Table, "Bilder");
+			var table_data = (TableNodeData)table.ItemData;
+			table_data.ColumnWidth.Add(120);
+			table_data.Data.Add(new List<CellData> { Cell("{\\*\\shppict{\\pict\\pngblip 00}}Gamma") });
+			appendix.SubItems.Add(table);
+			project.Clear();
+			foreach (var item in new[] { intro, appendix })
+				project.AddRange(item.AsIntermediate(null));
+			Export("AsHtml");
+			Assert.Contains("Gamma", Page("html", appendix));
+		}
+
+		[Fact]
 		public void D9_DynamicWritesEveryChapterLevelOnItsOwn()
 		{
 			settings.DynamicSettings.LinkPrefix = "doc/";

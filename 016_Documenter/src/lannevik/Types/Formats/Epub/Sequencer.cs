@@ -547,8 +547,8 @@ namespace lannevik.Types.Formats.Epub
 
             string xCompositeText;
 
-            tsb.Append(document_info.Sequences["Document"]);
-            tsb.Append(document_info.Sequences["Head"]);
+            tsb.Append(CompositeDocument());
+            tsb.Append(CompositeHead());
             
             tsb.Append(document_info.Sequences["Body"]);
 
@@ -618,8 +618,8 @@ namespace lannevik.Types.Formats.Epub
             // for URLs, instead of a full document head.
             if (!DynamicPage)
             {
-                tsb.Append(document_info.Sequences["Document"]);
-                tsb.Append(document_info.Sequences["Head"]);
+                tsb.Append(CompositeDocument());
+                tsb.Append(CompositeHead());
             }
             else
             {
