@@ -489,7 +489,7 @@ namespace lannevik.Types.Formats.HTML
 			block_writer.OpenWriter(); 
 			block_writer.Write(image_data, image_data.Length);
 			block_writer.Close(); 
-			this.image_names.Add(new_image_url);
+			this.image_names.Add(temp_image);
 			temp_image = new_image_url;
 			// Only the dynamic export prefixes the link with the dynamic path prefix; the file
 			// itself is still written under PathPrefix.
@@ -540,8 +540,7 @@ namespace lannevik.Types.Formats.HTML
 			block_writer.OpenWriter(); 
 			block_writer.Write(image_data, image_data.Length);
 			block_writer.Close(); 
-			// Unlike ImageFormat, which records only the relative URL, this records the file path
-			// including PathPrefix, so image_names mixes both forms.
+			// Like ImageFormat, this records the file path including PathPrefix.
 			this.image_names.Add(temp_image);
 			temp_image = new_image_url;
 			if (this.ExportType == ExportTypes.Dynamic) 
