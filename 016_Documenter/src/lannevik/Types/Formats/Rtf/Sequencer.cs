@@ -314,7 +314,7 @@ namespace lannevik.Types.Formats.Rtf
 			tmp_block = new LinkedList<RichtextBlock>();
 			while (node_ != null)
 			{
-				if (node_.Value.Value == @"\trowd")
+				if ((table == null) && (node_.Value.Value == @"\trowd"))
 				{
 					table = new ContentNode(ParentNode, ContentType.TABLE);
 					ParentParagraphs.Add(table);
@@ -339,11 +339,13 @@ namespace lannevik.Types.Formats.Rtf
 					}
 					else if (new_paragraph.IndentLevel > IndentLevel)
 					{
-						new_container = new ContentNode(ParentNode, ContentType.CONTAINER);
-						ParentParagraphs.Add(new_container);
-						paragraph_stack.Push(ParentParagraphs);
-						ParentParagraphs = new_container.SubContentNodes;
-						IndentLevel++;
+						for (; new_paragraph.IndentLevel > IndentLevel; IndentLevel++)
+						{
+							new_container = new ContentNode(ParentNode, ContentType.CONTAINER);
+							ParentParagraphs.Add(new_container);
+							paragraph_stack.Push(ParentParagraphs);
+							ParentParagraphs = new_container.SubContentNodes;
+						}
 
 						ParentParagraphs.Add(new_paragraph);
 					}
@@ -586,7 +588,7 @@ namespace lannevik.Types.Formats.Rtf
 			for (block = Blocks.First; block != null; block = block.Next)
 			{
 				value = block.Value.Value;
-				if (value.Length == 0)
+				if (string.IsNullOrEmpty(value))
 				{
 					continue;
 				}
