@@ -36,7 +36,7 @@ namespace lannevik.IO {
 
       // Creating the file happens before any Store call, because every Store method seeks and
       // writes on this stream.
-      management_stream=File.CreateNewReadWrite(container_pathfilename);
+      if (container_pathfilename != null) management_stream=File.CreateNewReadWrite(container_pathfilename);
 
       stream_infos = new Dictionary<short, StreamInfo> ();
       datablocks = new Dictionary<short, List<DataBlockInfoStruct>> ();
@@ -428,6 +428,10 @@ namespace lannevik.IO {
             this.container.ExpandAvailableSize(this.stream_info, Length);
           } else if (Length < this.stream_info.CurrentStreamSize) {
             this.container.ShrinkAvailableSize(stream_info, Length);
+            if ((long)cache_block_index * this.container.container_info.MetronBlockSize >= Length) {
+              cache_is_dirty = false;
+              cache_is_empty = true;
+            }
           }
 
           this.stream_info.CurrentStreamSize = Length;
@@ -516,6 +520,7 @@ namespace lannevik.IO {
 
     public override void Write (byte[] ba, int Offset, int Length) {
       lock (container.management_stream) {
+        if (current_position + Length > stream_info.MaxBytes) throw new Exception("Exceeding the maximum size (" + this.stream_info.MaxBytes.ToString("###,###,###,###,###") + " bytes) of the stream!");
         // Blocks must exist for every byte written before ReadBlock can be called on them.
         container.ExpandAvailableSize(stream_info, current_position+Length);
 
@@ -731,7 +736,7 @@ namespace lannevik.IO {
         // CloseFile only clears the Stream field, so the dictionary is not changed while it is
         // being enumerated.
         foreach (StreamInfo si in stream_infos.Values) {
-          if (si.Stream != null) CloseFile(si.StreamId);
+          if (si.Stream != null) si.Stream.Close();
         }
         StoreStreamInfos();
         StoreManagementBlocks();
@@ -748,7 +753,7 @@ namespace lannevik.IO {
     public void OpenExistingContainer () {
       if (is_disposing) throw new Exception("Container is disposed!");
 
-      management_stream=File.OpenReadWrite(container_pathfilename);
+      if (container_pathfilename != null) management_stream=File.OpenReadWrite(container_pathfilename);
 
       stream_infos = new Dictionary<short, StreamInfo> ();
       datablocks = new Dictionary<short, List<DataBlockInfoStruct>> ();

@@ -251,5 +251,27 @@ namespace Tests.Library
 			Assert.EndsWith(".tmp", tmp);
 			Assert.NotEqual(tmp, (string)SpecialPathes.TmpPathFilename);
 		}
+
+		[Fact]
+		public void ContainerStreamLeftOpenAtDisposeKeepsItsLastWrite()
+		{
+			// Without the mend Dispose only cleared the stream and dropped its dirty cached block.
+			string file = P("open.musco");
+			using (var container = new MetronStreamsContainer(file, IOFile.OpenReadWrite))
+			{
+				container.CreateNewContainer();
+				container.CreateNewFile(1);
+				container.OpenFile(1).Write(Data(100), 0, 100);
+			}
+			using (var container = new MetronStreamsContainer(file, IOFile.OpenReadWrite))
+			{
+				container.OpenExistingContainer();
+				var stream = container.OpenFile(1);
+				var read = new byte[100];
+				Assert.Equal(100, stream.Read(read, 0, 100));
+				Assert.Equal(Data(100), read);
+				stream.Close();
+			}
+		}
 	}
 }
