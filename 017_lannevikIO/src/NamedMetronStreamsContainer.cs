@@ -139,6 +139,7 @@ The list of what C# doesn't do is legion!";
             // The base stream is deleted before its name is removed from the map.
             base.DeleteFile(name_id_mapping[StreamName]);
             name_id_mapping.Remove(StreamName);
+            StoreNames();
         }
 
         /// <summary>

@@ -273,5 +273,25 @@ namespace Tests.Library
 				stream.Close();
 			}
 		}
+
+		[Fact]
+		public void NamedContainerForgetsADeletedNameAfterReopening()
+		{
+			// Without the mend the stored name list still held "a" after the delete.
+			string file = P("named.musco");
+			using (var container = new NamedMetronStreamsContainer(file, IOFile.OpenReadWrite))
+			{
+				container.CreateNewContainer();
+				container.CreateNewFile("a");
+				container.CreateNewFile("b");
+				container.DeleteFile("a");
+			}
+			using (var container = new NamedMetronStreamsContainer(file, IOFile.OpenReadWrite))
+			{
+				container.OpenExistingContainer();
+				Assert.False(container.Exists("a"));
+				Assert.True(container.Exists("b"));
+			}
+		}
 	}
 }
