@@ -215,6 +215,11 @@ namespace CameraCopier
 
                 logList.Update(n1, new UserLogData(LogMsg: "Kopiere Datei: " + Source + " : " + BytesCount.ToString("###,###,##0") + "/" + TotalBytes.ToString("###,###,##0")));
             }
+            catch
+            {
+                CopyError = true;
+                throw;
+            }
             finally
             {
                 TargetStream.Close();

@@ -130,6 +130,22 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void K2_ReadFailureLeavesNoPartialFile()
+		{
+			// A device file whose read throws: reading /proc/self/mem at offset 0 fails with EIO.
+			System.Diagnostics.Process.Start("ln", "-s /proc/self/mem " + Path.Combine(devices, "Cam", "DCIM", "bad.jpg")).WaitForExit();
+			using (var form = Start())
+			{
+				Select(form, "\\Cam\\", target);
+				Call(form, "button_Start_Click");
+				var run = (lannevik.Threads.Run)vars.GetField("copy_run", Any).GetValue(null);
+				Pump(() => !run.IsRunning);
+				Assert.True(File.Exists(Path.Combine(target, "Cam", "DCIM", "100", "a.jpg")));
+				Assert.False(File.Exists(Path.Combine(target, "Cam", "DCIM", "bad.jpg")));
+			}
+		}
+
+		[Fact]
 		public void K4_BothFoldersKeptAcrossRuns()
 		{
 			using (var form = Start())
