@@ -266,11 +266,14 @@ namespace lannevik.Database
             /// </summary>
             public void Clear()
             {
-                if (storage_stream != null)
+                lock (this)
                 {
-                    storage_stream.SetLength(0);
-                    key_index.Clear();
-                    leak_index.Clear();
+                    if (storage_stream != null)
+                    {
+                        storage_stream.SetLength(0);
+                        key_index.Clear();
+                        leak_index.Clear();
+                    }
                 }
             }
 
