@@ -303,5 +303,37 @@ namespace Tests.Library
 			Assert.Equal("Ann", mongo.GetAll<Contact>("People").Single().Name);
 			Assert.Equal(new[] { "Bern" }, mongo.GetAll<Contact>("Places").Select(c => c.Name));
 		}
+
+		[Fact]
+		public void DomosConnectAfterAFailedOpenDoesNotHang()
+		{
+			// Without the mend the failed OpenExisting kept the semaphore and the second Connect waited forever.
+			var db = new PureDoMOS(Path.Combine(folder, "late.domos"));
+			Assert.Equal(lannevik.Universal.CommonStatus.FileNotFound, db.Connect("test", PureDoMOS.ConnectModes.OpenExisting));
+			var connect = System.Threading.Tasks.Task.Run(() => db.Connect("test"));
+			Assert.True(connect.Wait(10000));
+			Assert.Equal(PureDoMOS.Success, connect.Result);
+			db.Disconnect();
+			Assert.False(db.IsConnected);
+		}
+
+		[Fact]
+		public void DomosUpdateByNameRewritesAnIndexedDocumentAndAndedQueriesKeepTheIndex()
+		{
+			var db = new PureDoMOS(Path.Combine(folder, "update.domos"));
+			Assert.Equal(PureDoMOS.Success, db.Connect("test"));
+			long col = db.AddCollection("Phrases");
+			db.AddIndex(col, new PureDoMOS.FieldNameAndType("Key", typeof(string)), new PureDoMOS.FieldNameAndType("Text", typeof(string)));
+			var a = new DomosDocument("", new Phrase { Key = "a", Text = "Alpha" });
+			db.StoreDocument(col, a);
+			db.StoreDocument(col, new DomosDocument("", new Phrase { Key = "a", Text = "Beta" }));
+			// Two indexed conditions: without Clone the first list (the live index of Key "a") lost a's id.
+			Assert.Equal(1, db.CountDocuments(col, new QueryItem("Key", "a", QueryCompareType.Equal), new QueryItem("Text", "Beta", QueryCompareType.Equal)));
+			Assert.Equal(2, db.CountDocuments(col, new QueryItem("Key", "a", QueryCompareType.Equal)));
+			// By name, Old is null: without the mend the update threw inside and was not written.
+			db.UpdateDocument("Phrases", new DomosDocument("", new Phrase { Key = "a", Text = "Bravo" }) { Id = a.Id });
+			Assert.Equal("Bravo", db.Load(col, a.Id).Items["Text"].Value);
+			db.Disconnect();
+		}
 	}
 }

@@ -952,6 +952,7 @@ namespace lannevik.Database
                 newdoc.Name = Name;
                 newdoc.Documents = document.Documents;
                 newdoc.Items = document.Items;
+                this.Documents.Add(Name, newdoc);
             } 
             #endregion
 
@@ -1554,6 +1555,7 @@ namespace lannevik.Database
         {
             object o = indexe.search_indexe[CollectionId][Fieldname];
             ((dynamic)o).Dispose();
+            indexe.search_indexe[CollectionId].Remove(Fieldname);
         }
 
         internal KeyMapper CreateValueMultiIdMapper(long CollectionId, string Fieldname, System.Type FieldType)
@@ -1614,13 +1616,13 @@ namespace lannevik.Database
                 switch (ConnectMode)
                 {
                     case ConnectModes.OpenExisting:
-                        if (!lannevik.IO.File.FileExists(db_path_filename)) { return lannevik.Universal.CommonStatus.FileNotFound; }
+                        if (!lannevik.IO.File.FileExists(db_path_filename)) { return ConnectFailed(lannevik.Universal.CommonStatus.FileNotFound); }
                         break;
                     case ConnectModes.NewRequired:
-                        if (lannevik.IO.File.FileExists(db_path_filename)) { return lannevik.Universal.CommonStatus.FileExists; }
+                        if (lannevik.IO.File.FileExists(db_path_filename)) { return ConnectFailed(lannevik.Universal.CommonStatus.FileExists); }
                         break;
                     case ConnectModes.OverrideExisting:
-                        if (lannevik.IO.File.FileExists(db_path_filename) && lannevik.IO.File.Delete(db_path_filename) == false) { return lannevik.Universal.CommonStatus.DeleteFailed; }
+                        if (lannevik.IO.File.FileExists(db_path_filename) && lannevik.IO.File.Delete(db_path_filename) == false) { return ConnectFailed(lannevik.Universal.CommonStatus.DeleteFailed); }
                         break;
                 }
 
@@ -1636,7 +1638,7 @@ namespace lannevik.Database
                     {
                         Try++;
                         Logger.Write(MsgLogLevel.Debug, "PureDoMOS", "Try connect domos (" + this.db_path_filename + ") : " + Try.ToString() + " times.");
-                        if (Try > 12) { return CommonStatus.OperatingSystemError; }
+                        if (Try > 12) { return ConnectFailed(CommonStatus.OperatingSystemError); }
                         ThreadHandling.Sleep(250);
                     }
                 } while (this.db_stream == null);
@@ -1655,10 +1657,23 @@ namespace lannevik.Database
             }
             catch (System.Exception ex)
             {
-                this.connection_used.Release();
+                ConnectFailed(CommonStatus.OperatingSystemError);
                 Logger.WriteExeption("Connect", ex);
                 return CommonStatus.OperatingSystemError;
             }
+        }
+
+        /// <summary>
+        /// A failed <c>Connect</c> withdraws its request and frees the connection again
+        /// </summary>
+        CommonStatus ConnectFailed(CommonStatus Status)
+        {
+            lock (this.connection_used)
+            {
+                this.connection_requests--;
+            }
+            this.connection_used.Release();
+            return Status;
         }
 
         public Universal.CommonStatus Disconnect(Universal.CommonStatus RegularyClose = Universal.CommonStatus.Succeeded)
@@ -1818,7 +1833,12 @@ namespace lannevik.Database
 
 
                 int anz = Storage.page_size - Buffer.Size - StorageInfo.STORAGE_INFO_SIZE;
-                db_stream.Write(EMPTY_SPACE, 0, anz);
+                while (anz > 0)
+                {
+                    int chunk = Math.Min(anz, EMPTY_SPACE.Length);
+                    db_stream.Write(EMPTY_SPACE, 0, chunk);
+                    anz -= chunk;
+                }
                 if (write_mode != WriteModes.Turbo)
                 {
                     db_stream.Flush();
@@ -2132,7 +2152,7 @@ namespace lannevik.Database
                 tmp = QueryIndex(CollectionId, IndexedQueries[i]);
                 if (i == 0)
                 {
-                    ret = tmp;
+                    ret = ListClone.Clone(tmp);
                 }
                 else
                 {
@@ -2712,6 +2732,7 @@ namespace lannevik.Database
                         case QueryCompareType.Less: if (Value is IComparable) { sts = (Value as IComparable).CompareTo(Query.Value) < 0; } else { continue; } break;
                         case QueryCompareType.LessOrEqual: if (Value is IComparable) { sts = (Value as IComparable).CompareTo(Query.Value) <= 0; } else { continue; } break;
                         case QueryCompareType.Like: sts = Value.ToString().Contains(Query.Value.ToString()); break;
+                        case QueryCompareType.NotEqual: sts = !Value.Equals(Query.Value); break;
 
                     }
                     if (!sts) { return false; }
@@ -2885,6 +2906,20 @@ namespace lannevik.Database
         #endregion
 
         #region Datensätze öffentlich - privat
+        private void ReserveId(long Id)
+        {
+            if (Id <= this.current_id) { return; }
+            this.current_id = Id;
+            lock (ob)
+            {
+                if (WorkingData.NextIdStart < Id)
+                {
+                    WorkingData.NextIdStart = Id;
+                    WriteWorkingData();
+                }
+            }
+        }
+
         private long NextId(int QuantityWanted = 10)
         {
             if (this.current_id >= WorkingData.NextIdStart)
@@ -2969,6 +3004,7 @@ namespace lannevik.Database
                     {
                         StorageIndexed.page_size = LeakCapacity;
                         dii = OverwriteData(CollectionId, StorageIndexed, ByteArray, LeakOffset);
+                        IncCounter(CollectionId);
 
                         indexe.leaks.RemoveLeak(LeakOffset, LeakCapacity);
                     }
@@ -3023,7 +3059,7 @@ namespace lannevik.Database
 
                         if (CollectionId != 1)
                         {
-                            RemoveDocumentFromSearchIndex(CollectionId, Old);
+                            RemoveDocumentFromSearchIndex(CollectionId, Old ?? ReadDocument(CollectionId, Doc.Id));
                         }
 
                         var StorageInfo = new StorageInfo(CollectionId, ByteArray.Size, dii.page_size);
@@ -3056,6 +3092,7 @@ namespace lannevik.Database
                                     dii.position = LeakOffset;
 
                                     dii = OverwriteData(CollectionId, StorageInfo, ByteArray, dii.position);
+                                    IncCounter(CollectionId);
                                     indexe.leaks.RemoveLeak(LeakOffset, LeakCapacity);
                                 }
                                 else
@@ -3088,6 +3125,7 @@ namespace lannevik.Database
                             {
                                 StorageInfo.page_size = LeakCapacity;
                                 dii = OverwriteData(CollectionId, StorageInfo, ByteArray, LeakOffset);
+                                IncCounter(CollectionId);
 
                                 indexe.leaks.RemoveLeak(LeakOffset, LeakCapacity);
                             }
@@ -3494,21 +3532,25 @@ namespace lannevik.Database
         #region RemoveDatabase
         public void RemoveDatabase()
         {
-            RemoveDatabase(this.db_path, this.db_name);
+            RemoveDatabase(this.db_path, System.IO.Path.GetFileName(this.db_path_filename));
         } // ready
 
         void RemoveDatabase(string Path, string SourceFilename)
         {
-            lannevik.IO.File.Delete(Path + SourceFilename);
+            lannevik.IO.File.Delete(System.IO.Path.Combine(Path, SourceFilename));
 
-            string DirName = null;
+            string DirName = Path;
+            string Prefix = System.IO.Path.GetFileNameWithoutExtension(SourceFilename) + ".";
 
             (CommonStatus CmdSts, xList<DirectoryItem> Content) LstItms = lannevik.IO.Directory.ListDirectoryItems(DirName);
 
             List<DirectoryItem> list = LstItms.Content;
             foreach (lannevik.IO.DirectoryItem di in list)
             {
-                lannevik.IO.File.Delete(di.PathFilename);
+                if (di.Name.StartsWith(Prefix))
+                {
+                    lannevik.IO.File.Delete(di.PathFilename);
+                }
             }
         } // ready
         #endregion
@@ -3521,7 +3563,7 @@ namespace lannevik.Database
             Text SrcParts = (Text)System.IO.Path.GetFileNameWithoutExtension(SourceFilename);
 
             Text newFilename;
-            string DirName = null;
+            string DirName = Path;
 
             (CommonStatus CmdSts, xList<DirectoryItem> Content) LstItms = lannevik.IO.Directory.ListDirectoryItems(DirName);
 
@@ -3529,6 +3571,7 @@ namespace lannevik.Database
 
             foreach (lannevik.IO.DirectoryItem di in lst)
             {
+                if (!di.Name.StartsWith(SrcParts.ToString() + ".")) { continue; }
                 newFilename = new Text(di.Name);
                 newFilename.TruncateFront(SrcParts.Length);
                 newFilename.Prepend(AddName);
@@ -3638,6 +3681,7 @@ namespace lannevik.Database
                         data = br.ReadBytes(len);
                         DomosDocument dd = new DomosDocument(); 
                         dd.PutBinary(data, 0);
+                        ReserveId(dd.Id);
                         sts = StoreDocument(CollectionId, dd);
                         if (sts != CommonStatus.CommandSucceeded)
                         {
@@ -3722,6 +3766,7 @@ namespace lannevik.Database
                     for (int SetsInCollection = 0; SetsInCollection < cnt; SetsInCollection++)
                     {
                         DomosDocument dd = par.ParseNode().ToInstance<DomosDocument>();
+                        ReserveId(dd.Id);
                         sts = StoreDocument(CollectionId, dd);
                         if (sts != CommonStatus.CommandSucceeded)
                         {
