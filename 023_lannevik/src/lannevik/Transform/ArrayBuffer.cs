@@ -46,7 +46,11 @@ namespace lannevik.Transform
         public static byte[] ReadFromStream(System.IO.Stream Stream)
         {
             byte[] ho = new byte[4];
-            Stream.Read(ho, 0, ho.Length);
+            int got = 0, r;
+            while (got < ho.Length && (r = Stream.Read(ho, got, ho.Length - got)) > 0)
+            {
+                got += r;
+            }
             int Length = System.BitConverter.ToInt32(ho, 0);
             // Rejects a negative length, and on seekable streams one longer than the bytes left,
             // before allocating the buffer.
@@ -55,7 +59,16 @@ namespace lannevik.Transform
                 throw new System.IO.InvalidDataException("Block length prefix is out of range.");
             }
             ho = new byte[Length];
-            Stream.Read(ho, 0, Length);
+            int offset = 0;
+            while (offset < Length)
+            {
+                int n = Stream.Read(ho, offset, Length - offset);
+                if (n <= 0)
+                {
+                    throw new System.IO.EndOfStreamException("Stream ended before the whole block was read.");
+                }
+                offset += n;
+            }
             return ho;
         }
     }
