@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Configuration.Install;
 using System.Diagnostics;
+using System.IO;
 using System.ServiceProcess;
 using PublisherService;
 
@@ -24,8 +25,8 @@ public class Establish : Installer
         }
 
         // Version ermitteln
-        string ServiceExe = "PublisherService.exe";
-        // The relative path is resolved against the current working directory. If the file is not
+        string ServiceExe = Path.Combine(Path.GetDirectoryName(typeof(Establish).Assembly.Location), "PublisherService.exe");
+        // The file name is resolved against the folder of this assembly. If the file is not
         // found there, this throws and installation stops.
         FileVersionInfo ServiceExeVersionInfo = FileVersionInfo.GetVersionInfo(ServiceExe);
 
