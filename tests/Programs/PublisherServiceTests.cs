@@ -101,6 +101,29 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void P1_MonoServiceEndsWhenNoPortIsFree()
+		{
+			var taken = Firm.PUBLISHER_PORTS.Where(p => !Listening(p)).Select(p => new TcpListener(IPAddress.Any, p)).ToList();
+			taken.ForEach(l => l.Start());
+			string exe = Path.Combine(Path.GetDirectoryName(typeof(PublisherServiceTests).Assembly.Location), "PublisherService.exe");
+			string lockFile = Path.Combine(Path.GetTempPath(), "PublisherService" + Guid.NewGuid().ToString("N") + ".lock");
+			var service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " -d:" + Path.GetDirectoryName(exe) + " " + exe) { UseShellExecute = false });
+			try
+			{
+				// Start fails on the port search: the service must end, not run without a publisher.
+				Assert.True(service.WaitForExit(30000));
+				Assert.NotEqual(0, service.ExitCode);
+			}
+			finally
+			{
+				if (!service.HasExited)
+					service.Kill();
+				taken.ForEach(l => l.Stop());
+				File.Delete(lockFile);
+			}
+		}
+
+		[Fact]
 		public void P2_SignInRefusedByTheEnvironmentCheck()
 		{
 			// Under Mono the WMI query fails, which the check counts as a virtual machine.

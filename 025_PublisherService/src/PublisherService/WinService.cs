@@ -40,7 +40,7 @@ namespace PublisherService
 			{
 				database_publisher = new PublisherServer();
 				// This reuses the port chosen in Start; it is not searched again. If another
-				// process took the port during sleep, Start throws and the error is only logged.
+				// process took the port during sleep, Start throws and the service stops.
 				database_publisher.Start(Firm.PUBLISHER_SERVICE_NAME, PublisherService.Structure.Vars.config.ServicePort);
 				Logger.Write(MsgLogLevel.high, "OnResume", "Lock-Publisher started.");
 				Logger.Write(MsgLogLevel.high, "OnResume", "Lock-Publisher version: " + Credits.Version);
@@ -48,6 +48,8 @@ namespace PublisherService
 			catch (Exception exp)
 			{
 				Logger.WriteExeption("OnResume", exp);
+				// No publisher is serving: stop the service rather than report it running.
+				base.Stop();
 			}
 		}
 
@@ -116,11 +118,15 @@ namespace PublisherService
 			try
 			{
                 config = new Configuration();
-				// Start returns false without throwing, so a failed start only skips the success
-				// message and the service keeps running.
+				// Start returns false without throwing, so a failed start is turned into an
+				// exception here and the service start fails.
 				if (Start(config))
 				{
 					Logger.Write(MsgLogLevel.high, "OnStart", "Successfully started.");
+				}
+				else
+				{
+					throw new InvalidOperationException("Start failed.");
 				}
 			}
 			catch (Exception exp)
@@ -128,6 +134,7 @@ namespace PublisherService
 				Logger.WriteExeption("OnStart", exp);
 				// Stop also runs after an exception to release the power handler and publisher.
 				Stop();
+				throw;
 			}
 
 		}
