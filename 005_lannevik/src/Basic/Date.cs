@@ -226,7 +226,7 @@ namespace lannevik.Basic
 
         public override bool Equals(object obj)
         {
-            return (this == (Date)(obj));
+            return obj is Date && (this == (Date)(obj));
         }
 
         public string ToString(Formats Format)
@@ -352,7 +352,7 @@ namespace lannevik.Basic
 
         public static bool operator !=(Date Left, Date Right)
         {
-            return Left.Compare(Right) != 0;
+            return !(Left == Right);
         }
 
         public static bool operator <(Date Left, Date Right)

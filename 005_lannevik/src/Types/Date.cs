@@ -207,9 +207,8 @@ namespace lannevik.Types {
     }
 
     public override bool Equals(object obj) {
-      // Any non-Date argument makes the cast throw InvalidCastException; null comes back as not
-      // equal.
-      return this == (Date)obj;
+      // A non-Date argument or null comes back as not equal.
+      return obj is Date && this == (Date)obj;
     }
 
     public string DebuggerDisplay() {
@@ -422,14 +421,15 @@ namespace lannevik.Types {
     }
 
     /// <summary>
-    /// A null left operand throws NullReferenceException, even when Right is also null.
+    /// Two nulls are equal; a null on one side only compares as unequal.
     /// </summary>
     public static bool operator ==(Date Left, Date Right) {
+      if(IsNull(Left)) return IsNull(Right);
       return Left.CompareTo(Right) == 0;
     }
 
     public static bool operator !=(Date Left, Date Right) {
-      return Left.CompareTo(Right) != 0;
+      return !(Left == Right);
     }
 
     public static bool operator <(Date Left, Date Right) {
@@ -449,13 +449,14 @@ namespace lannevik.Types {
     }
 
     /// <summary>
-    /// Years and months go straight into the fields without carrying: adding 5 months to October
-    /// gives month 15. The day shift goes through Seconds, which rebuilds all three fields.
+    /// Whole years in Month go to Year and the rest to Month, carrying past December. The day
+    /// shift goes through Seconds, which rebuilds all three fields.
     /// </summary>
     public void Add(int Years, int Month, int Days) {
       Year += Years;
       Year += Month / 12;
       this.Month += Month % 12;
+      if(this.Month > 12) { this.Month -= 12; Year++; }
       // Days * 86400 is int arithmetic, so it overflows past about 24855 days.
       Seconds += Days * 86400;
     }
@@ -464,6 +465,7 @@ namespace lannevik.Types {
       Year -= Years;
       Year -= Month / 12;
       this.Month -= Month % 12;
+      if(this.Month < 1) { this.Month += 12; Year--; }
       Seconds -= Days * 86400;
     }
 

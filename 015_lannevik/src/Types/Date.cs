@@ -229,7 +229,7 @@ namespace lannevik.Types
 
 		public override bool Equals(object obj)
 		{
-			return this == (Date)obj;
+			return obj is Date && this == (Date)obj;
 		}
 
 		public string DebuggerDisplay()
@@ -472,7 +472,7 @@ namespace lannevik.Types
 
 		public static bool operator !=(Date Left, Date Right)
 		{
-			return Left.CompareTo(Right) != 0;
+			return !(Left == Right);
 		}
 
 		public static bool operator <(Date Left, Date Right)
