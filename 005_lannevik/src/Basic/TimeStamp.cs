@@ -376,12 +376,13 @@ namespace lannevik.Basic
 
         public static bool operator ==(TimeStamp Left, TimeStamp Right)
         {
+            if (ReferenceEquals(Left, null) || ReferenceEquals(Right, null)) return ReferenceEquals(Left, Right);
             return Left.CompareTo(Right) == 0;
         }
 
         public static bool operator !=(TimeStamp Left, TimeStamp Right)
         {
-            return Left.CompareTo(Right) != 0;
+            return !(Left == Right);
         }
 
         /// <summary>

@@ -732,8 +732,8 @@ namespace lannevik.Types
 		#endregion
 
 		/// <summary>
-		/// This is one shared instance returned by Null, set to the default of new Date() and
-		/// 00:00:00. Changing it changes Null for every caller.
+		/// This is the template copied by Null, set to the default of new Date() and 00:00:00.
+		/// Changing a Null value does not change Null for other callers.
 		/// </summary>
 		private static TimeStamp null_value	= new TimeStamp();
 		public int Compare(object Left, Object Right)
@@ -786,7 +786,7 @@ namespace lannevik.Types
 			{
 			get
 				{
-				return null_value;
+				return null_value.Clone();
 				}
 			}
 		public static TimeStamp Now
@@ -920,8 +920,8 @@ namespace lannevik.Types
 
 		public override bool Equals(object obj)
 			{
-			// A non-TimeStamp argument throws here, through the cast.
-			return (this == ((TimeStamp)obj));
+			// A non-TimeStamp argument gives false here.
+			return (obj is TimeStamp) && (this == ((TimeStamp)obj));
 			}
 		#region Validate
 		

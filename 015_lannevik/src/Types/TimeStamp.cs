@@ -26,8 +26,8 @@ namespace lannevik.Types
     private static Formats format;
 
     /// <summary>
-    /// Shared instance returned by Null. Every caller gets this same object, so Set, Add, Sub or
-    /// the Compact setter on Null changes it for all later users.
+    /// Template for Null. Every caller gets its own copy, so Set, Add, Sub or the Compact setter
+    /// on a Null value does not change it for later users.
     /// </summary>
     private static readonly TimeStamp null_value = new TimeStamp();
 
@@ -531,7 +531,7 @@ namespace lannevik.Types
 
     public int Compare(object Left, object Right)
     {
-      return Compare((TimeStamp)(Left as Date), (TimeStamp)(Right as Date));
+      return Compare(Left as TimeStamp ?? (TimeStamp)(Left as Date), Right as TimeStamp ?? (TimeStamp)(Right as Date));
     }
 
     public static int Compare(TimeStamp Left, TimeStamp Right)
@@ -583,8 +583,8 @@ namespace lannevik.Types
     /// <seealso cref="lannevik.Types.TimeStamp" />
     public static TimeStamp Null
     {
-      // The same shared instance is returned on every call, not a new one.
-      get { return null_value; }
+      // A new copy of the shared template is returned on every call.
+      get { return null_value.Clone(); }
     }
 
     /// <summary>Systemzeit</summary>
@@ -839,8 +839,7 @@ namespace lannevik.Types
       }
       set
       {
-        // This writes into the existing Date and Time objects in place. On the shared Null
-        // instance it changes Null for everyone.
+        // This writes into the existing Date and Time objects in place.
         date.Year = (int)(value >> 48);
         date.Month = (int)((value >> 40) & 0xFF);
         date.Day = (int)((value >> 32) & 0xFF);
