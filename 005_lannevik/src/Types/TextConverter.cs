@@ -66,7 +66,7 @@ namespace lannevik.Types {
         return value is Text ? ((Text)value).ToString() : string.Empty;
       }
       if(destinationType == typeof(char[])) {
-        return (value as Text).ToCharArray();
+        return value is Text ? ((Text)value).ToCharArray() : new char[0];
       }
       // Any other target type is handled by the base TypeConverter.
       return base.ConvertTo(context, culture, value, destinationType);

@@ -47,8 +47,7 @@ namespace lannevik.Types {
         }
 
         public string ConvertToInvariantString(object value) {
-            // A value that is not a Text throws NullReferenceException, and so do both branches of
-            // ConvertTo.
+            // A value that is not a Text throws NullReferenceException.
             return ( value as Text ).ToString();
         }
 
@@ -58,7 +57,7 @@ namespace lannevik.Types {
             }
 
             if (destinationType == typeof(char[])) {
-                return ( value as Text ).ToCharArray();
+                return value is Text ? ( (Text)value ).ToCharArray() : new char[0];
             }
 
             return base.ConvertTo(context, culture, value, destinationType);
