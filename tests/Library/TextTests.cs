@@ -62,5 +62,15 @@ namespace Tests.Library
 		{
 			Assert.Equal(new List<string> { "a", "b;c" }, Csv.Dissect("a;\"b;c\"\r\n", ';', '"'));
 		}
+
+		[Fact]
+		public void ReplaceAllEndsWhenTheReplacementHoldsTheSearchedText()
+		{
+			// Without the mend every pass replaces all line feeds again and the text grows forever.
+			var text = new Text("a\nb\nc");
+			var run = System.Threading.Tasks.Task.Run(() => text.ReplaceAll(new Text("\n"), new Text("\r\n")));
+			Assert.True(run.Wait(5000));
+			Assert.Equal("a\r\nb\r\nc", (string)text);
+		}
 	}
 }

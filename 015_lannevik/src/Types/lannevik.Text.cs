@@ -1886,7 +1886,7 @@ namespace lannevik.Types
             do
             {
                 pos += Replaceable.Length;
-                if (pos + Replaceable.Length >= length) return this;
+                if (pos + Replaceable.Length > length) return this;
 
                 count++;
                 pos = IndexOf(Replaceable, pos);
@@ -2058,11 +2058,11 @@ namespace lannevik.Types
             int startIndex = IndexOf(Replaceable);
             int lastIndex = 0;
 
-            // Each pass calls the full Replace, which replaces every occurrence. The next search
-            // starts after the inserted replacement.
+            // Each pass replaces the occurrence at startIndex. The next search starts after the
+            // inserted replacement.
             while (startIndex >= 0)
             {
-                Replace(Replaceable, Replacement);
+                Replace(startIndex, Replaceable.length, Replacement);
 
                 lastIndex = startIndex + Replacement.length;
                 startIndex = IndexOf(Replaceable, lastIndex);
@@ -2511,7 +2511,7 @@ namespace lannevik.Types
             do
             {
                 pos += Replaceable.Length;
-                if (pos + Replaceable.Length >= length) return this;
+                if (pos + Replaceable.Length > length) return this;
 
                 count++;
                 pos = IndexOf(Replaceable, pos);
@@ -2920,7 +2920,7 @@ namespace lannevik.Types
             int start = GetTrimStartLength(Trim);
             int end = GetTrimEndLength(Trim);
 
-            int len = length - start - end;
+            int len = end - start;
             if (len <= 0) return new Text();
 
             Text txt = new Text(len);
