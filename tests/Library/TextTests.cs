@@ -50,9 +50,27 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void Utf32LittleEndianMarkIsNotTakenForUtf16()
+		{
+			byte[] head = { 0xFF, 0xFE, 0x00, 0x00, 0x41, 0x00, 0x00, 0x00 };
+			Assert.Equal(EncodingTypes.UTF32LE, ByteOrderMark.DetectEncodingType(head));
+			Assert.Equal(EncodingTypes.UTF16LE, ByteOrderMark.DetectEncodingType(new byte[] { 0xFF, 0xFE, 0x41, 0x00 }));
+		}
+
+		[Fact]
 		public void CsvDropsTheClosingQuoteOfAFieldBeforeALineBreak()
 		{
 			Assert.Equal(new List<string> { "a", "b;c" }, Csv.Dissect("a;\"b;c\"\r\n", ';', '"'));
+		}
+
+		[Fact]
+		public void ReplaceAllEndsWhenTheReplacementHoldsTheSearchedText()
+		{
+			// Without the mend every pass replaces all line feeds again and the text grows forever.
+			var text = new Text("a\nb\nc");
+			var run = System.Threading.Tasks.Task.Run(() => text.ReplaceAll(new Text("\n"), new Text("\r\n")));
+			Assert.True(run.Wait(5000));
+			Assert.Equal("a\r\nb\r\nc", (string)text);
 		}
 	}
 }

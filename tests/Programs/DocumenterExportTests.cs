@@ -121,6 +121,19 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void D8_HtmlHeadsEachChapterLevelOneBelowItsParent()
+		{
+			// A chapter in "Details" is the third level: h3, below Details' h2.
+			intro.SubItems[2].SubItems.Add(Item(TextNodeTypes.Chapter, "Tiefer"));
+			project.Clear();
+			foreach (var item in new[] { intro, appendix })
+				project.AddRange(item.AsIntermediate(null));
+			Export("AsHtml");
+			Assert.Contains(">Details</h2>", Page("html", intro));
+			Assert.Contains(">Tiefer</h3>", Page("html", intro));
+		}
+
+		[Fact]
 		public void D8_HtmlWritesOnePagePerChapterTreeAndStylesheets()
 		{
 			Export("AsHtml");
@@ -132,6 +145,23 @@ namespace Tests.Programs
 			Assert.Contains(">Anhang</a>", File.ReadAllText(root + "html/index.html"));
 			foreach (string css in new[] { "layout.css", "html.css", "documenter.css", "generic.css" })
 				Assert.True(File.Exists(root + "html/" + css), css);
+		}
+
+		[Fact]
+		public void D8_HtmlKeepsCellTextAfterAPictureGroup()
+		{
+			// A cell whose paragraph holds a picture group as WordPad writes it ({\*\shppict{\pict ...}}):
+			// the nested group has no value of its own.
+			var table = Item(TextNodeTypes.Table, "Bilder");
+			var table_data = (TableNodeData)table.ItemData;
+			table_data.ColumnWidth.Add(120);
+			table_data.Data.Add(new List<CellData> { Cell("{\\*\\shppict{\\pict\\pngblip 00}}Gamma") });
+			appendix.SubItems.Add(table);
+			project.Clear();
+			foreach (var item in new[] { intro, appendix })
+				project.AddRange(item.AsIntermediate(null));
+			Export("AsHtml");
+			Assert.Contains("Gamma", Page("html", appendix));
 		}
 
 		[Fact]
@@ -200,6 +230,20 @@ namespace Tests.Programs
 			var stream = new MemoryStream();
 			Epub[Name].Extract(stream);
 			return System.Text.Encoding.UTF8.GetString(stream.ToArray()).TrimStart('\uFEFF');
+		}
+
+		[Fact]
+		public void D12_EpubStartsWithStoredMimetypeAndHoldsOnlyTheBook()
+		{
+			// A file another export left in the shared compile folder.
+			Directory.CreateDirectory(root + "compile");
+			File.WriteAllText(root + "compile/0_praeambel.tex", "");
+			Export("AsEpub");
+			string file = Directory.GetFiles(root + "out", "*.epub").Single();
+			// Readers find "mimetype" first, stored, without extra field: its text at byte 30.
+			Assert.Equal("mimetypeapplication/epub+zip", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(file), 30, 28));
+			using (var epub = Ionic.Zip.ZipFile.Read(file))
+				Assert.All(epub.EntryFileNames, name => Assert.True(name == "mimetype" || name.StartsWith("OEBPS/") || name.StartsWith("META-INF/"), name));
 		}
 
 		[Fact]
