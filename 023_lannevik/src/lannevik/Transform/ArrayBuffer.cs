@@ -46,11 +46,7 @@ namespace lannevik.Transform
         public static byte[] ReadFromStream(System.IO.Stream Stream)
         {
             byte[] ho = new byte[4];
-            int got = 0, r;
-            while (got < ho.Length && (r = Stream.Read(ho, got, ho.Length - got)) > 0)
-            {
-                got += r;
-            }
+            ReadUpTo(Stream, ho, ho.Length);
             int Length = System.BitConverter.ToInt32(ho, 0);
             // Rejects a negative length, and on seekable streams one longer than the bytes left,
             // before allocating the buffer.
@@ -59,17 +55,24 @@ namespace lannevik.Transform
                 throw new System.IO.InvalidDataException("Block length prefix is out of range.");
             }
             ho = new byte[Length];
-            int offset = 0;
-            while (offset < Length)
+            if (ReadUpTo(Stream, ho, Length) < Length)
             {
-                int n = Stream.Read(ho, offset, Length - offset);
-                if (n <= 0)
-                {
-                    throw new System.IO.EndOfStreamException("Stream ended before the whole block was read.");
-                }
-                offset += n;
+                throw new System.IO.EndOfStreamException("Stream ended before the whole block was read.");
             }
             return ho;
+        }
+
+        /// <summary>
+        /// Reads until Count bytes are in Buffer or the stream ends, and returns how many were read.
+        /// </summary>
+        private static int ReadUpTo(System.IO.Stream Stream, byte[] Buffer, int Count)
+        {
+            int got = 0, n;
+            while (got < Count && (n = Stream.Read(Buffer, got, Count - got)) > 0)
+            {
+                got += n;
+            }
+            return got;
         }
     }
 }
