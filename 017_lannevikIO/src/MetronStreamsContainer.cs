@@ -417,12 +417,17 @@ namespace lannevik.IO {
         }
       }
       
+      // Throws when Size passes the stream's maximum; a size of exactly MaxBytes is allowed.
+      void CheckMaxBytes (long Size) {
+        if (Size > stream_info.MaxBytes) throw new Exception("Exceeding the maximum size (" + this.stream_info.MaxBytes.ToString("###,###,###,###,###") + " bytes) of the stream!");
+      }
+
       public override void SetLength (long Length) {
         lock (container.management_stream) {
           if (Length < 0) throw new Exception("Stream length below 0 is not allowed!");
           // Block indices are ushort, so a stream holds at most 65535 blocks. With 8192-byte
           // blocks that is 536,862,720 bytes.
-          if (Length > stream_info.MaxBytes) throw new Exception("Exceeding the maximum size (" + this.stream_info.MaxBytes.ToString("###,###,###,###,###") + " bytes) of the stream!");
+          CheckMaxBytes(Length);
 
           if (Length > this.stream_info.CurrentStreamSize) {
             this.container.ExpandAvailableSize(this.stream_info, Length);
@@ -458,7 +463,7 @@ namespace lannevik.IO {
         // Positions beyond the current length are accepted up to MaxBytes. A later Write there
         // expands the stream first.
         if (npos < 0) throw new Exception("Stream length below 0 is not allowed!");
-        if (npos > this.stream_info.MaxBytes) throw new Exception("Exceeding the maximum size (" + this.stream_info.MaxBytes.ToString("###,###,###,###,###")+ " bytes) of the stream!");
+        CheckMaxBytes(npos);
 
         this.current_position = npos;
         return this.current_position;
@@ -520,7 +525,7 @@ namespace lannevik.IO {
 
     public override void Write (byte[] ba, int Offset, int Length) {
       lock (container.management_stream) {
-        if (current_position + Length > stream_info.MaxBytes) throw new Exception("Exceeding the maximum size (" + this.stream_info.MaxBytes.ToString("###,###,###,###,###") + " bytes) of the stream!");
+        CheckMaxBytes(current_position + Length);
         // Blocks must exist for every byte written before ReadBlock can be called on them.
         container.ExpandAvailableSize(stream_info, current_position+Length);
 
