@@ -68,6 +68,13 @@ namespace Tests.Programs
 			intro.SubItems.AddRange(new[] { table, figure, Item(TextNodeTypes.Chapter, "Details") });
 			appendix = Item(TextNodeTypes.Chapter, "Anhang");
 			project = new List<ContentNode>();
+			BuildProject();
+		}
+
+		// The export's input: the two chapter trees as intermediate nodes, built anew after a test adds items.
+		void BuildProject()
+		{
+			project.Clear();
 			foreach (var item in new[] { intro, appendix })
 				project.AddRange(item.AsIntermediate(null));
 		}
@@ -125,9 +132,7 @@ namespace Tests.Programs
 		{
 			// A chapter in "Details" is the third level: h3, below Details' h2.
 			intro.SubItems[2].SubItems.Add(Item(TextNodeTypes.Chapter, "Tiefer"));
-			project.Clear();
-			foreach (var item in new[] { intro, appendix })
-				project.AddRange(item.AsIntermediate(null));
+			BuildProject();
 			Export("AsHtml");
 			Assert.Contains(">Details</h2>", Page("html", intro));
 			Assert.Contains(">Tiefer</h3>", Page("html", intro));
@@ -157,9 +162,7 @@ namespace Tests.Programs
 			table_data.ColumnWidth.Add(120);
 			table_data.Data.Add(new List<CellData> { Cell("{\\*\\shppict{\\pict\\pngblip 00}}Gamma") });
 			appendix.SubItems.Add(table);
-			project.Clear();
-			foreach (var item in new[] { intro, appendix })
-				project.AddRange(item.AsIntermediate(null));
+			BuildProject();
 			Export("AsHtml");
 			Assert.Contains("Gamma", Page("html", appendix));
 		}
