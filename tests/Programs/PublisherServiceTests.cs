@@ -78,13 +78,19 @@ namespace Tests.Programs
 			return true;
 		}
 
+		// Runs the built PublisherService.exe under mono-service in the foreground; it writes its pid to LockFile.
+		static Process StartMonoService(string LockFile)
+		{
+			string exe = Path.Combine(Path.GetDirectoryName(typeof(PublisherServiceTests).Assembly.Location), "PublisherService.exe");
+			return Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + LockFile + " -d:" + Path.GetDirectoryName(exe) + " " + exe) { UseShellExecute = false });
+		}
+
 		[Fact]
 		public void P1_MonoServiceStartsOnFirstFreePortAndStopsOnSignal()
 		{
 			int expected = Discover.GetFreePortNumber(Firm.PUBLISHER_PORTS);
-			string exe = Path.Combine(Path.GetDirectoryName(typeof(PublisherServiceTests).Assembly.Location), "PublisherService.exe");
 			string lockFile = Path.Combine(Path.GetTempPath(), "PublisherService" + Guid.NewGuid().ToString("N") + ".lock");
-			var service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " -d:" + Path.GetDirectoryName(exe) + " " + exe) { UseShellExecute = false });
+			var service = StartMonoService(lockFile);
 			try
 			{
 				Assert.True(WaitFor(() => Listening(expected) && File.Exists(lockFile), 30000));
@@ -105,9 +111,8 @@ namespace Tests.Programs
 		{
 			var taken = Firm.PUBLISHER_PORTS.Where(p => !Listening(p)).Select(p => new TcpListener(IPAddress.Any, p)).ToList();
 			taken.ForEach(l => l.Start());
-			string exe = Path.Combine(Path.GetDirectoryName(typeof(PublisherServiceTests).Assembly.Location), "PublisherService.exe");
 			string lockFile = Path.Combine(Path.GetTempPath(), "PublisherService" + Guid.NewGuid().ToString("N") + ".lock");
-			var service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " -d:" + Path.GetDirectoryName(exe) + " " + exe) { UseShellExecute = false });
+			var service = StartMonoService(lockFile);
 			try
 			{
 				// Start fails on the port search: the service must end, not run without a publisher.
