@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// lannevik.Edit (006) parts the Documenter jobs rest on and that load without WPF.
+	// lannevik.Edit parts the Documenter jobs rest on and that load without WPF.
 	public class EditTests
 	{
 		[Fact]

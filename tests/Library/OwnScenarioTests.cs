@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// The first commit's own test scenarios (021 SeOS.Tests, 023 DomosTest, 017's container test),
+	// The first commit's own test scenarios (SeOS.Tests, DomosTest, MetronStreamsContainer's test),
 	// run as they are; each then checks what its scenario leaves behind.
 	public class OwnScenarioTests
 	{

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// The RDL report window (008): FyiReport rewrites a report's data source, FyiReportForm shows it
+	// The RDL report window: FyiReport rewrites a report's data source, FyiReportForm shows it
 	// (over the RdlViewer stand-in, stubs/FyiReporting).
 	public class ReportingTests
 	{
