@@ -148,7 +148,7 @@ namespace Tests.Library
 			using (var form = new Form())
 			{
 				var grid = Grid(form, 2, 2);
-				// The editor hooks these two events (Main.2.cs dataGridLines_CellBeginEdit, Main.3.cs).
+				// The editor hooks these two events (Main.Window.cs dataGridLines_CellBeginEdit, Main.Grids.cs).
 				grid.DGV.CellBeginEdit += (s, e) => grid.CellBeginEdit(s, e);
 				grid.DGV.CellValueChanged += (s, e) => { if (grid.DGV.IsCurrentCellInEditMode) grid.CellChanged(s, e); };
 				grid.DGV.Focus();
@@ -212,7 +212,7 @@ namespace Tests.Library
 				grid.SetCell(2, 0, "pineapple", false);
 				Assert.True(grid.FindNextText("APPLE", 0, 0));
 				Assert.Equal(new[] { 0, 1 }, new[] { grid.GetCurrentRowIndex(), grid.GetCurrentColumnIndex() });
-				// Find next starts one column after the hit (Main.5.cs Find).
+				// Find next starts one column after the hit (Main.Menus.cs Find).
 				Assert.True(grid.FindNextText("apple", 0, 2));
 				Assert.Equal(new[] { 2, 0 }, new[] { grid.GetCurrentRowIndex(), grid.GetCurrentColumnIndex() });
 				Assert.False(grid.FindNextText("apple", 2, 1));
