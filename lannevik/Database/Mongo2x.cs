@@ -1079,9 +1079,9 @@ namespace lannevik.Database
 
 			try
 			{
-				SysIO.Stream str1 = lannevik.IO.File.OpenRead(PathFilename);
-				SysIO.Stream str2 = this.OpenWrite(UsedName);
-				return CopyMove(str1, str2);
+				SysIO.Stream source = lannevik.IO.File.OpenRead(PathFilename);
+				SysIO.Stream target = this.OpenWrite(UsedName);
+				return CopyMove(source, target);
 			}
 			catch (System.Exception)
 			{
@@ -1093,9 +1093,9 @@ namespace lannevik.Database
 		{
 			try
 			{
-				SysIO.Stream str1 = this.OpenRead(UsedName);
-				SysIO.Stream str2 = lannevik.IO.File.OpenWriteOnly(PathFilename, true, false);
-				return CopyMove(str1, str2);
+				SysIO.Stream source = this.OpenRead(UsedName);
+				SysIO.Stream target = lannevik.IO.File.OpenWriteOnly(PathFilename, true, false);
+				return CopyMove(source, target);
 			}
 			catch (System.Exception)
 			{

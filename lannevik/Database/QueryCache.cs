@@ -280,7 +280,7 @@ namespace lannevik.Database
 
 			tp_where.Append(" WHERE ");
 
-			Text _XX;
+			Text _name;
 
 			// where clauses
 			foreach (QueryItem ITEM in WhereClauses)
@@ -295,12 +295,12 @@ namespace lannevik.Database
 					}
 
 					// replace special char in column name
-					_XX = (Text)ITEM.ColumnName;
-					_XX.ReplaceAllChar(true, "_X" + _r + "X_", SQLiteConnector.replace_in_query);
-					_XX.Prepend("@_");
+					_name = (Text)ITEM.ColumnName;
+					_name.ReplaceAllChar(true, "_X" + _r + "X_", SQLiteConnector.replace_in_query);
+					_name.Prepend("@_");
 
 					// Like items compare with LIKE; PrepareWherePart adds the "%" suffix to the value.
-					tp_where.Append(" ", ITEM.ColumnName, ITEM.CompareType == QueryCompareType.Like ? " LIKE " : "=", _XX, "");
+					tp_where.Append(" ", ITEM.ColumnName, ITEM.CompareType == QueryCompareType.Like ? " LIKE " : "=", _name, "");
 
 					// Unlike the other builders this does not wrap at 'z', so after 25 clauses the
 					// names drift from those made by PrepareWherePart.
@@ -319,7 +319,7 @@ namespace lannevik.Database
 			if (WhereClauses == null || WhereClauses.Length == 0) { return; }
 
 			char _r = 'a';
-			Text _XX;
+			Text _name;
 
 			// where clauses
 			foreach (QueryItem ITEM in WhereClauses)
@@ -327,17 +327,17 @@ namespace lannevik.Database
 				if (ITEM != null)
 				{
 					// replace special char in column name
-					_XX = (Text)ITEM.ColumnName;
-					_XX.ReplaceAllChar(true, "_X" + _r + "X_", SQLiteConnector.replace_in_query);
+					_name = (Text)ITEM.ColumnName;
+					_name.ReplaceAllChar(true, "_X" + _r + "X_", SQLiteConnector.replace_in_query);
 
 					if (ITEM.CompareType == QueryCompareType.Like)
 					{
 						// A null Like value becomes just "%".
-						Cmd.Parameters.AddWithValue((Text)"@_" + _XX, (ITEM.Value?.ToString()) + "%");
+						Cmd.Parameters.AddWithValue((Text)"@_" + _name, (ITEM.Value?.ToString()) + "%");
 					}
 					else
 					{
-						Cmd.Parameters.AddWithValue((Text)"@_" + _XX, ITEM.Value); 
+						Cmd.Parameters.AddWithValue((Text)"@_" + _name, ITEM.Value); 
 					}
 
 					_r++;

@@ -634,13 +634,13 @@ namespace lannevik.Database
             TableRows = dt.Rows;
             DataRows = Data.Rows;
 
-            double abc, r1, r2;
+            double total_rows, table_rows, data_rows;
 
-            r1 = TableRows.Count;
-            r2 = DataRows.Count;
+            table_rows = TableRows.Count;
+            data_rows = DataRows.Count;
             // Progress spans both passes. With 300 table rows and 700 data rows there are 1000
             // steps, so the first pass ends near 30 and the second runs from 30 toward 100.
-            abc = r2 + r1;
+            total_rows = data_rows + table_rows;
 
             i = 0;
 
@@ -670,7 +670,7 @@ namespace lannevik.Database
                     }
                 }
 
-                percent_done = n * 100 / abc;
+                percent_done = n * 100 / total_rows;
             }
             // The flush accepts the deletions, so the rowid list built below holds only rows still
             // present.
@@ -713,7 +713,7 @@ namespace lannevik.Database
 
                     R = R && DotNet.UpdateRow(DataRow, TableRow);
                 }
-                percent_done = (n + r1) * 100 / abc;
+                percent_done = (n + table_rows) * 100 / total_rows;
 
                 i++;
                 if (i == 1000)

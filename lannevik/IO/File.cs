@@ -502,11 +502,11 @@ namespace lannevik.IO
                 // CreateNew fails if the target already exists, so Copy never overwrites a file.
                 tfs = File.CreateNew(TargetPathFilename, false);
 
-                int fred = sfs.Read(bytes, 0, 0x2000000); // read 32MB
-                while (fred != 0)
+                int bytes_read = sfs.Read(bytes, 0, 0x2000000); // read 32MB
+                while (bytes_read != 0)
                 {
-                    tfs.Write(bytes, 0, fred);
-                    fred = sfs.Read(bytes, 0, 0x2000000);
+                    tfs.Write(bytes, 0, bytes_read);
+                    bytes_read = sfs.Read(bytes, 0, 0x2000000);
                 }
 
                 tfs.Close();

@@ -50,20 +50,20 @@ namespace lannevik.IO
         public static FileFormats GetFileFormat(string PathFilename)
         {
             FileStream fs = null;
-            var b2 = false;
+            var ok = false;
             var buf = new byte[1024];
             var pfsi = new PathFile(PathFilename, DirectoryItemTypes.File);
             try
             {
                 fs = File.OpenRead(pfsi.PathFilename);
-                b2 = true;
+                ok = true;
             }
             catch (System.Exception)
             {
-                b2 = false;
+                ok = false;
             }
 
-            if (b2)
+            if (ok)
             {
                 int count = fs.Read(buf, 0, 1024);
                 fs.Close();
@@ -76,8 +76,8 @@ namespace lannevik.IO
                 }
                 foreach (string k in known_file_types.Keys)
                 {
-                    b2 = TransformByteArray.ArrayToString(buf, 0, k.Length) == k;
-                    if (b2)
+                    ok = TransformByteArray.ArrayToString(buf, 0, k.Length) == k;
+                    if (ok)
                         return known_file_types[k];
                 }
 
@@ -92,12 +92,12 @@ namespace lannevik.IO
 
             // Reached only when the file could not be opened for reading. An SQLite open attempt
             // then decides between SQLite3 and Unknown.
-            var dbf = new SQLiteConnector(PathFilename, true);
-            b2 = dbf.Open();
-            if (!b2)
+            var sqlite = new SQLiteConnector(PathFilename, true);
+            ok = sqlite.Open();
+            if (!ok)
                 return FileFormats.Unknown;
-            dbf.Close();
-            dbf.Dispose();
+            sqlite.Close();
+            sqlite.Dispose();
             return FileFormats.SQLite3;
         }
 

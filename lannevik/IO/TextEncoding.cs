@@ -117,8 +117,8 @@ namespace lannevik.IO
                 // Only the low byte of the UTF-16 unit is kept and written as "%" plus hex.
                 // Characters above U+00FF therefore lose their high byte.
                 strH = Text.Subtext(StartIndex, 1);
-                byte[] geti = encod.GetBytes(strH);
-                byte geth = geti[0];
+                byte[] char_bytes = encod.GetBytes(strH);
+                byte geth = char_bytes[0];
                 strH = "%" + geth.ToString("X1");
                 encoded.Append(strH);
             }

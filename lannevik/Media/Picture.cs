@@ -164,21 +164,21 @@ namespace lannevik.Media
         {
             // A source width or height of 0 gives an infinite or NaN ratio here, so the returned
             // size is not usable.
-            Double Rotio_Width = ((Double)TargetWidth) / ((Double)SourceWidth);
+            Double Ratio_Width = ((Double)TargetWidth) / ((Double)SourceWidth);
             Double Ratio_Height = ((Double)TargetHeight) / ((Double)SourceHeight);
             // The smaller of the two ratios is used for both sides, so the aspect ratio is kept
             // and the result fits inside the target. For example, a 400x200 source in a 100x100
             // target gives ratios 0.25 and 0.5, so the result is 100x50.
-            if (Rotio_Width > Ratio_Height)
+            if (Ratio_Width > Ratio_Height)
             {
-                Rotio_Width = Ratio_Height;
+                Ratio_Width = Ratio_Height;
             }
             else
             {
-                Ratio_Height = Rotio_Width;
+                Ratio_Height = Ratio_Width;
             }
 
-            return new Size((int)(SourceWidth * Rotio_Width), (int)(SourceHeight * Ratio_Height));
+            return new Size((int)(SourceWidth * Ratio_Width), (int)(SourceHeight * Ratio_Height));
         }
 
         /// <summary>
@@ -228,12 +228,12 @@ namespace lannevik.Media
             // The new canvas always has the requested size. If the image is larger than the
             // canvas, its parts outside the canvas are cut off.
             Bitmap TempImage = new Bitmap(Width, Height);
-            Brush PiinselBackground = new SolidBrush(Backgroundcolor);
+            Brush BackgroundBrush = new SolidBrush(Backgroundcolor);
             using (Graphics Temp = Graphics.FromImage(TempImage))
             {
                 // The whole canvas is painted with the background first, so the free space around
                 // the image takes that colour.
-                Temp.FillRectangle(PiinselBackground, 0, 0, TempImage.Width, TempImage.Height);
+                Temp.FillRectangle(BackgroundBrush, 0, 0, TempImage.Width, TempImage.Height);
                 Temp.DrawImage(Image, X, Y, Image.Width, Image.Height);
             }
 

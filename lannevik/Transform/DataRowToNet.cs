@@ -26,7 +26,7 @@ namespace lannevik.Transform
             object Value;
             string FieldName;
             DataColumn Column;
-            TypeConverter NetXls;
+            TypeConverter converter;
 
             foreach (FieldInfo Field in type.GetFields())
             {
@@ -74,11 +74,11 @@ namespace lannevik.Transform
                 // field unset.
                 try
                 {
-                    NetXls = TypeDescriptor.GetConverter(Field.FieldType);
+                    converter = TypeDescriptor.GetConverter(Field.FieldType);
                     string ValueTemp = (string)Row[FieldName];
                     if (ValueTemp != "")
                     {
-                        Value = NetXls.ConvertFromString(ValueTemp);
+                        Value = converter.ConvertFromString(ValueTemp);
                         Field.SetValue(ret, Value);
                     }
                 }

@@ -18,7 +18,7 @@ namespace lannevik.IO.Email
         private bool smtp_use_ssl;
 
         private string pop3_server;
-        private string poo3_account_name;
+        private string pop3_account_name;
         private string pop3_password;
         private bool pop3_use_ssl;
 
@@ -31,7 +31,7 @@ namespace lannevik.IO.Email
             smtp_account_name = AccountName;
             smtp_password = Password;
             pop3_server = Server;
-            poo3_account_name = AccountName;
+            pop3_account_name = AccountName;
             pop3_password = Password;
             smtp_use_ssl = UseSSL;
             pop3_use_ssl = UseSSL;
@@ -124,7 +124,7 @@ namespace lannevik.IO.Email
 
             try
             {
-                pcmail = new Pop3MimeClient(pop3_server, pop3_port, pop3_use_ssl, poo3_account_name, pop3_password);
+                pcmail = new Pop3MimeClient(pop3_server, pop3_port, pop3_use_ssl, pop3_account_name, pop3_password);
                 // Invalid server certificates cause Connect to fail.
                 pcmail.IgnoreInvalidCertificate = false;
                 pcmail.Connect();

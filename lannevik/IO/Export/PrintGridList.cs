@@ -48,7 +48,7 @@ namespace lannevik.IO.Export {
       /// Layout state for one print job, rebuilt on every Print, so counters and the %pages% entry
       /// start fresh each time.
       /// </summary>
-      public class OD {
+      public class PrintLayout {
         public float
           scale,
           page_with,
@@ -73,7 +73,7 @@ namespace lannevik.IO.Export {
 
         public Dictionary<string, string> dict;
 
-        public OD(PrintDocument PageInfos) {
+        public PrintLayout(PrintDocument PageInfos) {
           lines_margin = new Padding();
           header_margin = new Padding();
 
@@ -99,7 +99,7 @@ namespace lannevik.IO.Export {
       private Font data_font, header_font;
       private ColumnStyle[] columns_styles;
 
-      private OD od;
+      private PrintLayout od;
 
       public SingleSheets() {
         page_padding = new Padding(20, 20, 20, 20);
@@ -135,7 +135,7 @@ namespace lannevik.IO.Export {
       /// Must run after the dialog, because it reads the page size of the chosen printer.
       /// </summary>
       private void Initialize(PrintDocument PageInfos, List<string[]> Data) {
-        this.od = new OD(PageInfos);
+        this.od = new PrintLayout(PageInfos);
 
         od.lines_total = Data.Count;
         od.columns_total = columns_styles.Length;
@@ -165,7 +165,7 @@ namespace lannevik.IO.Export {
           x += columns_styles[c].width;
         }
 
-        // Add throws if the key already exists, which is why OD is new for each job.
+        // Add throws if the key already exists, which is why PrintLayout is new for each job.
         od.dict.Add("%pages%", od.pages_total.ToString());
         od.page_counter = 0;
       }

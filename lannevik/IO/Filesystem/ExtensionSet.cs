@@ -229,10 +229,10 @@ namespace lannevik.IO.Filesystem
                     // The description is cut at the first '(', so a trailing "(*.txt)" is dropped.
                     extension.Filtertext = (string)sets[set].Split('(', false, true, Text.Order.First);
                     var ExtensionNoJokers = sets[set + 1].Split(';', false, true);
-                    foreach (var QextensionNoJoker in ExtensionNoJokers)
+                    foreach (var extension_no_joker in ExtensionNoJokers)
                     {
                         // Strips leading '*' and '.', so "*.txt" is stored as "txt".
-                        QextensionNoJoker.TrimStart(extension_trim_chars);
+                        extension_no_joker.TrimStart(extension_trim_chars);
                     }
                     extension.ExtensionNoJoker.AddRange(ExtensionNoJokers.ToTypedList<Text, string>());
                     this.Add(extension);

@@ -71,8 +71,8 @@ namespace lannevik.IO.Filesystem
 
             // Clones may carry IsDefault from the source, so all are cleared before the first
             // entry is marked.
-            foreach (var Extensi in Extensions)
-                Extensi.IsDefault = false;
+            foreach (var extension_set in Extensions)
+                extension_set.IsDefault = false;
 
             if (Extensions.Count > 0)
                 Extensions[0].IsDefault = true;
@@ -95,8 +95,8 @@ namespace lannevik.IO.Filesystem
                     Extensions.Add((Filesystem.ExtensionSet)Creator.Clone(ExtensionSet));
             }
 
-            foreach (var Extensi in Extensions)
-                Extensi.IsDefault = false;
+            foreach (var extension_set in Extensions)
+                extension_set.IsDefault = false;
 
             if (Extensions.Count > 0)
                 Extensions[0].IsDefault = true;

@@ -76,11 +76,11 @@ namespace lannevik.IO.Http
 					Stream fsr = File.OpenRead(sourcefile.PathFilename);
 					TextReader reader = new StreamReader(fsr, true);
 					TextWriter writer = new StreamWriter(File.OpenWriteOnly(tmpfile.PathFilename, false, false), Encoding.UTF8);
-					int meansure;
+					int chars_read;
 					char[] buffer = new char[1024 * 8];
-					while ((meansure = reader.Read(buffer, 0, 1024 * 8)) != 0)
+					while ((chars_read = reader.Read(buffer, 0, 1024 * 8)) != 0)
 					{
-						writer.Write(buffer, 0, meansure);
+						writer.Write(buffer, 0, chars_read);
 					}
 					fsr.Close();
 
@@ -121,7 +121,7 @@ namespace lannevik.IO.Http
 					progress.Text = Language.Translate["AuditPanel.Uploading"];
 
 				result.CommonStatus = CommonStatus.Running;
-				UploadAssi(tmpfile.PathFilename);
+				UploadFileAsync(tmpfile.PathFilename);
 				Locking.JoinInvertState(ref result, CommonStatus.Running);
 			}
 			catch (Exception)
@@ -157,7 +157,7 @@ namespace lannevik.IO.Http
 		/// Upload Datei via HTTP
 		/// </summary>
 		/// <param name="SourcePathFilename"></param>
-		private static void UploadAssi(string SourcePathFilename)
+		private static void UploadFileAsync(string SourcePathFilename)
 		{
 			UriBuilder builder = new UriBuilder("http", "files.example", 80, "upld.html");
 			Uri uploadaddress = builder.Uri;
