@@ -430,8 +430,7 @@ namespace lannevik.Database
 					doc = GetCollection(Collection).FindOneAs<MongoDB.Bson.BsonDocument>(find);
 
 					if (doc == null) return (lannevik.Universal.CommonStatus.NODATA, default(T));
-					T t = lannevik.Transform.MongoToNet.Get<T>(doc);
-					return (lannevik.Universal.CommonStatus.FINISHED_OK, t);
+					return (lannevik.Universal.CommonStatus.FINISHED_OK, lannevik.Transform.MongoToNet.Get<T>(doc));
 				}
 				catch (System.Exception)
 				{
@@ -441,8 +440,7 @@ namespace lannevik.Database
 						doc = GetCollection(Collection).FindOneAs<MongoDB.Bson.BsonDocument>(find);
 
 						if (doc == null) return (lannevik.Universal.CommonStatus.NODATA, default(T));
-						T t = lannevik.Transform.MongoToNet.Get<T>(doc);
-						return (lannevik.Universal.CommonStatus.FINISHED_OK, t);
+						return (lannevik.Universal.CommonStatus.FINISHED_OK, lannevik.Transform.MongoToNet.Get<T>(doc));
 					}
 					catch(System.Exception)
 					{

@@ -114,8 +114,7 @@ namespace lannevik.Database {
             get {
                 // Every row comes from one cached table, so its columns match the schema.
                 table = AsTable;
-                DataRow row = table.NewRow();
-                return row;
+                return table.NewRow();
             }
         }
 

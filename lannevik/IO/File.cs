@@ -223,8 +223,7 @@ namespace lannevik.IO
         /// </returns>
         public static bool IsType(string PathFilename, File.FileTypes ToCheck)
         {
-            var tc = GetFileType(PathFilename);
-            return tc == ToCheck;
+            return GetFileType(PathFilename) == ToCheck;
         }
 
         #region File routines
@@ -801,8 +800,7 @@ namespace lannevik.IO
             {
                 // The native call takes the new link first and the existing file second; the
                 // parameter names here follow the reverse order.
-                var fred = Native.CreateHardLink(TargetPathFilename, SourcePathFilename, IntPtr.Zero);
-                return fred;
+                return Native.CreateHardLink(TargetPathFilename, SourcePathFilename, IntPtr.Zero);
             }
             catch (Exception)
             {
@@ -827,8 +825,7 @@ namespace lannevik.IO
             {
                 // The same argument order applies: TargetPathFilename is the link that gets
                 // created.
-                var fred = Native.CreateSymbolicLink(TargetPathFilename, SourcePathFilename, TargetType);
-                return fred;
+                return Native.CreateSymbolicLink(TargetPathFilename, SourcePathFilename, TargetType);
             }
             catch (Exception)
             {

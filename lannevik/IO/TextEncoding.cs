@@ -118,8 +118,7 @@ namespace lannevik.IO
                 // Characters above U+00FF therefore lose their high byte.
                 strH = Text.Subtext(StartIndex, 1);
                 byte[] char_bytes = encod.GetBytes(strH);
-                byte geth = char_bytes[0];
-                strH = "%" + geth.ToString("X1");
+                strH = "%" + char_bytes[0].ToString("X1");
                 encoded.Append(strH);
             }
             strH = encoded.ToString();

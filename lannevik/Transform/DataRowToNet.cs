@@ -95,8 +95,7 @@ namespace lannevik.Transform
         /// <returns></returns>
         public static object Get(Type type, DataRow Row)
         {
-            DataRowToNet dr = new DataRowToNet();
-            return dr.RowToNet(type, Row, "");
+            return new DataRowToNet().RowToNet(type, Row, "");
         }
 
         /// <summary>
@@ -107,8 +106,7 @@ namespace lannevik.Transform
         /// <returns></returns>
         public static T Get<T>(DataRow Row)
         {
-            DataRowToNet dr = new DataRowToNet();
-            return (T)dr.RowToNet(typeof(T), Row, "");
+            return (T)new DataRowToNet().RowToNet(typeof(T), Row, "");
         }
 
 

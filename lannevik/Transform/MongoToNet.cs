@@ -43,8 +43,7 @@ namespace lannevik.Transform
             // between calls.
             ClassToInstanceDispatcher<BsonDocument, BsonValue, MongoToInstanceInterface> type_dispatcher = 
                 new ClassToInstanceDispatcher<BsonDocument, BsonValue, MongoToInstanceInterface>(new MongoToInstanceInterface());
-            T X = type_dispatcher.TypeDispatcher<T>(Doc);
-            return X;
+            return type_dispatcher.TypeDispatcher<T>(Doc);
         }
         public object As (Type TypeOf, BsonDocument Doc)
         {// as TypeOf new instance
@@ -69,8 +68,7 @@ namespace lannevik.Transform
             }
             ClassToInstanceDispatcher<BsonDocument, BsonValue, MongoToInstanceInterface> type_dispatcher =
                 new ClassToInstanceDispatcher<BsonDocument, BsonValue, MongoToInstanceInterface>(new MongoToInstanceInterface());
-            object X = type_dispatcher.TypeDispatcher(Doc, TheType);
-            return X;
+            return type_dispatcher.TypeDispatcher(Doc, TheType);
         }
     }
 }

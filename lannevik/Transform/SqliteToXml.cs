@@ -39,8 +39,7 @@ namespace lannevik.Transform
         /// <returns></returns>
         public static XmlNode Get(DataRow Row)
         {
-            SqliteToXml Trans = new SqliteToXml();
-            return Trans.As(Row);
+            return new SqliteToXml().As(Row);
         }
 
     }

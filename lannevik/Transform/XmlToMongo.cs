@@ -157,8 +157,7 @@ namespace lannevik.Transform
         /// <returns></returns>
         public static BsonDocument Get(Xml.XmlNode node)
         {
-            XmlToMongo Value = new XmlToMongo();
-            return Value.As(node);
+            return new XmlToMongo().As(node);
         }
 
     }

@@ -93,8 +93,7 @@ namespace lannevik.IO.Block
 			}
 			set 
 			{
-                long x = value;
-                Interlocked.Exchange(ref written, x);
+                Interlocked.Exchange(ref written, value);
 			}
 		}
 

@@ -71,8 +71,7 @@ namespace lannevik.IO.Block
         if (web_dav != null) {
           // WebDAV finishes through the client, which reports whether the upload was accepted; the
           // stream itself is not closed here.
-          bool r = web_dav.CloseUploadStream();
-          return r;
+          return web_dav.CloseUploadStream();
         }
         else {
           try {

@@ -276,8 +276,7 @@ namespace lannevik.IO.Ftp {
 
     public Stream OpenRead(string PathFilename) { return client.OpenRead(PathFilename); }
     public Stream OpenWrite(string PathFilename) {
-      string PathFilename1 = PreparePathFilename(PathFilename);
-      return client.OpenWrite(PathFilename1);
+      return client.OpenWrite(PreparePathFilename(PathFilename));
     }
 
     public bool Download(string Source, string PathFilename, Action<int, int> ProgressCallback) {
