@@ -500,7 +500,7 @@ namespace lannevik.Database
 			memo_writer.Write(bin, 0, bin.Length);
 			bin = lannevik.Transform.TransformLong.LongToArray(Memo.Length + 1 + 8);
 			memo_writer.Write(bin, 0, bin.Length);
-			bin = TransformString.StringToArray((string)Memo, EncodingTypes.ANSI);
+			bin = TransformString.StringToArray(Memo, EncodingTypes.ANSI);
 			memo_writer.Write(bin, 0, bin.Length);
 
 			// clear the rest of the memo blocks
@@ -578,7 +578,7 @@ namespace lannevik.Database
 								memo_writer.Seek(8, SeekOrigin.Begin);
 								// The file name is padded with NULs and cut to 8 bytes at offset
 								// 8; the block size goes at offset 20.
-								memo_writer.Write((byte[])TransformString.StringToArray((string)(pf.Name + "\0\0\0\0\0\0\0\0").Lefttext(8), EncodingTypes.ANSI), 0, 8);
+								memo_writer.Write(TransformString.StringToArray((pf.Name + "\0\0\0\0\0\0\0\0").Lefttext(8), EncodingTypes.ANSI), 0, 8);
 								// block size
 								memo_writer.Seek(20, SeekOrigin.Begin);
 								memo_writer.Write((UInt16)memo_blocksize);
@@ -799,7 +799,7 @@ namespace lannevik.Database
 						case 'M': // memo struct: ofset in the
 							value = TransformByteArray.ArrayToString(buffer, i, (int)COLUMN.Length);
 							value = value.Trim();
-							if (((string)value).IsEmpty())
+							if (value.IsEmpty())
 							{
 								tp_dataset[column_name] = "";
 							}

@@ -61,8 +61,7 @@ namespace lannevik.IO.Xml
 
                 var parser = new XmlParser(l_input_stream, ParserMode);
                 var node = parser.ParseNode();
-                var o = node.ToInstance<T>();
-                return (CommonStatus.FinishedRight, o as T);
+                return (CommonStatus.FinishedRight, node.ToInstance<T>());
             }
             catch (System.Exception)
             {
