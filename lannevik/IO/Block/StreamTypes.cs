@@ -1,8 +1,7 @@
 namespace lannevik.IO.Block
 {
     /// <summary>
-    /// The device behind a <see cref="BlockDevice"/>. File must stay 0: Transfer tests local files
-    /// with "DeviceType == 0".
+    /// The device behind a <see cref="BlockDevice"/>.
     /// </summary>
     public enum StreamTypes
     {

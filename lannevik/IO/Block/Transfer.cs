@@ -433,11 +433,11 @@ namespace lannevik.IO.Block
 
 			// devices other than local files get a smaller buffer
 			int BufferSize = 1024 * 1024;  // local files
-			if (reader.DeviceType != 0)
+			if (reader.DeviceType != StreamTypes.File)
 				BufferSize = 1024 * 8;
 			if (writer != null)
             {
-				if (writer.DeviceType != 0)
+				if (writer.DeviceType != StreamTypes.File)
 					BufferSize = 1024 * 8;
 			}
 			TransferQueueObject tqo1;
@@ -941,7 +941,7 @@ namespace lannevik.IO.Block
 				transfer_status = transfer_status && readpos == reader.Length;
 			
 			// this section sets the time stamps and attributes of local files
-			if (transfer_status && BlockWriter.DeviceType == 0) 
+			if (transfer_status && BlockWriter.DeviceType == StreamTypes.File) 
 			{
 				if (basic_info != null) 
 				{
@@ -1001,7 +1001,7 @@ namespace lannevik.IO.Block
 			// looks like transfer fail, cleanup, remove the file
 			if (transfer_status == false)
 			{
-				if (writer.DeviceType == 0)
+				if (writer.DeviceType == StreamTypes.File)
 					File.Delete(writer.path_filename);
 				if (writer.DeviceType == StreamTypes.Ftp)
 					writer.ftp.DeleteFile(writer.path_filename);

@@ -12,7 +12,7 @@ namespace lannevik.IO.Xml
         /// Opens the file and always adds SkipByteOrderMask. Any exception, including one from
         /// opening, becomes Failed_Equal with null data.
         /// </summary>
-        public static (CommonStatus Status, T Data) Read<T>(Text PathFilename, Coding Coding = 0, XmlParserMode ParserMode = XmlParserMode.OnlyCostumConverters, string Pwd = null, ContinueProgressDelegate Progress = null) where T : class
+        public static (CommonStatus Status, T Data) Read<T>(Text PathFilename, Coding Coding = Coding.None, XmlParserMode ParserMode = XmlParserMode.OnlyCostumConverters, string Pwd = null, ContinueProgressDelegate Progress = null) where T : class
         {
             Stream l_input_stream = null;
             try
@@ -41,7 +41,7 @@ namespace lannevik.IO.Xml
         /// <param name="Pwd">optional password to decode source</param>
         /// <param name="Progress">optional progress callback provider</param>
         /// <returns>status and the object</returns>
-        public static (CommonStatus Status, T Data) Read<T>(Stream Stream, Coding Coding = 0, XmlParserMode ParserMode = XmlParserMode.OnlyCostumConverters, string Pwd = null, ContinueProgressDelegate Progress = null) where T : class
+        public static (CommonStatus Status, T Data) Read<T>(Stream Stream, Coding Coding = Coding.None, XmlParserMode ParserMode = XmlParserMode.OnlyCostumConverters, string Pwd = null, ContinueProgressDelegate Progress = null) where T : class
         {
             Stream l_input_stream = Stream;
             try
@@ -80,7 +80,7 @@ namespace lannevik.IO.Xml
         /// Unlike the generic overloads, exceptions propagate to the caller and the BOM is not
         /// skipped unless the flag is passed.
         /// </summary>
-        public static object Read(Text PathFilename, System.Type DataType, Coding Coding = 0, string Pwd = null, ContinueProgressDelegate Progress = null)
+        public static object Read(Text PathFilename, System.Type DataType, Coding Coding = Coding.None, string Pwd = null, ContinueProgressDelegate Progress = null)
         {
             Stream l_input_stream = null;
             try
@@ -95,7 +95,7 @@ namespace lannevik.IO.Xml
             }
         }
 
-        public static object Read(Stream Stream, System.Type DataType, Coding Coding = 0, string Pwd = null, ContinueProgressDelegate Progress = null)
+        public static object Read(Stream Stream, System.Type DataType, Coding Coding = Coding.None, string Pwd = null, ContinueProgressDelegate Progress = null)
         {
             Stream l_input_stream = Stream;
             try
