@@ -1321,7 +1321,7 @@ namespace lannevik.Database
         Dictionary<long, int> counters = new Dictionary<long, int>();
         Dictionary<long, long> collection_counters_offsets = new Dictionary<long, long>();
 
-        private object ob = new object();
+        private object id_lock = new object();
 
         // FOR BACKUP and RESTORE
         static public readonly string SchemataCollectionName = "SCHEMATA";
@@ -2207,8 +2207,8 @@ namespace lannevik.Database
         {
             ValueMultiIdMapper<T> sc = indexe.search_indexe[CollectionId][Query.ColumnName] as ValueMultiIdMapper<T>;
 
-            var qsc = sc.Keys.AsQueryable();
-            IQueryable<T> qq = null;
+            var keys = sc.Keys.AsQueryable();
+            IQueryable<T> matches = null;
             switch (Query.CompareType)
             {
                 case QueryCompareType.Equal:
@@ -2222,36 +2222,36 @@ namespace lannevik.Database
                         return new List<long>();
                     }
 
-                case QueryCompareType.Less: qq = qsc.Where(p => (p as IComparable).CompareTo(Query.Value) < 0); break;
-                case QueryCompareType.LessOrEqual: qq = qsc.Where(p => (p as IComparable).CompareTo(Query.Value) <= 0); break;
-                case QueryCompareType.GreaterOrEqual: qq = qsc.Where(p => (p as IComparable).CompareTo(Query.Value) >= 0); break;
-                case QueryCompareType.Greater: qq = qsc.Where(p => (p as IComparable).CompareTo(Query.Value) > 0); break;
-                case QueryCompareType.Like: qq = qsc.Where(p => (p as string).Contains(Query.Value as string)); break;
-                case QueryCompareType.NotEqual: qq = qsc.Where(p => (p as IComparable).CompareTo(Query.Value) != 0); break;
+                case QueryCompareType.Less: matches = keys.Where(p => (p as IComparable).CompareTo(Query.Value) < 0); break;
+                case QueryCompareType.LessOrEqual: matches = keys.Where(p => (p as IComparable).CompareTo(Query.Value) <= 0); break;
+                case QueryCompareType.GreaterOrEqual: matches = keys.Where(p => (p as IComparable).CompareTo(Query.Value) >= 0); break;
+                case QueryCompareType.Greater: matches = keys.Where(p => (p as IComparable).CompareTo(Query.Value) > 0); break;
+                case QueryCompareType.Like: matches = keys.Where(p => (p as string).Contains(Query.Value as string)); break;
+                case QueryCompareType.NotEqual: matches = keys.Where(p => (p as IComparable).CompareTo(Query.Value) != 0); break;
             }
             var ret = new List<long>();
-            foreach (T qqq in qq)
+            foreach (T key in matches)
             {
-                ret.AddRange(sc[qqq]);
+                ret.AddRange(sc[key]);
             }
             return ret;
         }
         internal List<long> QueryIndex(ValueMultiIdMapper<object> MultiIdMapper, object Value, QueryItem Query)
         {
-            IQueryable<KeyValuePair<object, List<long>>> qq = null;
+            IQueryable<KeyValuePair<object, List<long>>> matches = null;
 
             switch (Query.CompareType)
             {
-                case QueryCompareType.Equal: qq = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) == 0); break;
-                case QueryCompareType.Greater: qq = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) > 0); break;
-                case QueryCompareType.GreaterOrEqual: qq = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) >= 0); break;
-                case QueryCompareType.Less: qq = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) < 0); break;
-                case QueryCompareType.LessOrEqual: qq = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) <= 0); break;
-                case QueryCompareType.Like: qq = MultiIdMapper.AsQueryable().Where((p) => (p.Key as string).Contains(Value as string)); break;
+                case QueryCompareType.Equal: matches = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) == 0); break;
+                case QueryCompareType.Greater: matches = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) > 0); break;
+                case QueryCompareType.GreaterOrEqual: matches = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) >= 0); break;
+                case QueryCompareType.Less: matches = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) < 0); break;
+                case QueryCompareType.LessOrEqual: matches = MultiIdMapper.AsQueryable().Where((p) => (p.Key as IComparable).CompareTo((int)Value) <= 0); break;
+                case QueryCompareType.Like: matches = MultiIdMapper.AsQueryable().Where((p) => (p.Key as string).Contains(Value as string)); break;
             }
             List<long> ret = new List<long>();
 
-            foreach (KeyValuePair<object, List<long>> ids_a in qq)
+            foreach (KeyValuePair<object, List<long>> ids_a in matches)
             {
                 foreach (long id in ids_a.Value)
                 {
@@ -2910,7 +2910,7 @@ namespace lannevik.Database
         {
             if (Id <= this.current_id) { return; }
             this.current_id = Id;
-            lock (ob)
+            lock (id_lock)
             {
                 if (WorkingData.NextIdStart < Id)
                 {
@@ -2924,7 +2924,7 @@ namespace lannevik.Database
         {
             if (this.current_id >= WorkingData.NextIdStart)
             {
-                lock (ob)
+                lock (id_lock)
                 {
                     WorkingData.NextIdStart += QuantityWanted;
                     WriteWorkingData();
@@ -2938,7 +2938,7 @@ namespace lannevik.Database
         /// </summary>
         public void PreRequestIDs(int QuantityWanted = 1024)
         {
-            lock (ob)
+            lock (id_lock)
             {
                 WorkingData.NextIdStart += QuantityWanted;
                 WriteWorkingData();
@@ -2948,7 +2948,7 @@ namespace lannevik.Database
         {
             if (this.current_userid >= WorkingData.NextUserIdStart)
             {
-                lock (ob)
+                lock (id_lock)
                 {
                     WorkingData.NextUserIdStart += QuantityWanted;
                     WriteWorkingData();
@@ -4282,12 +4282,12 @@ namespace lannevik.Database
             lock (INVALID_FLAG)
             {
 
-                bool imp = false;
+                bool has_query = false;
                 foreach (QueryItem qi in WhereClauses)
                 {
-                    imp |= (qi != null);
+                    has_query |= (qi != null);
                 }
-                if (!imp) { throw new System.Exception("Queries are all EMPTY!!!!"); }
+                if (!has_query) { throw new System.Exception("Queries are all EMPTY!!!!"); }
 
                 DomosDocument oldDD, dd;
                 DocumentIdPositionMapper CollectionDokumentIndex = null;

@@ -24,15 +24,15 @@ namespace lannevik.Generics
                 return false;
             }
 
-            Type Typ1 = Left.GetType();
-            Type ItemType = Typ1.GetElementType();
+            Type ArrayType = Left.GetType();
+            Type ItemType = ArrayType.GetElementType();
 
             // Both lengths are read through the left array's type, so Right must expose the same
             // Length property.
-            L = (int)Typ1.GetProperty("Length").GetValue(Left, null);
-            R = (int)Typ1.GetProperty("Length").GetValue(Right, null);
+            L = (int)ArrayType.GetProperty("Length").GetValue(Left, null);
+            R = (int)ArrayType.GetProperty("Length").GetValue(Right, null);
 
-            PropertyInfo TypeItems = Typ1.GetProperty("Item");
+            PropertyInfo TypeItems = ArrayType.GetProperty("Item");
 
             if (L != R)
             {
@@ -40,7 +40,7 @@ namespace lannevik.Generics
             }
 
             isEqual = true;
-            MethodInfo GetValue = Typ1.GetMethod("GetValue", new Type[] { typeof(int) });
+            MethodInfo GetValue = ArrayType.GetMethod("GetValue", new Type[] { typeof(int) });
             // Elements are read by index through reflection and compared pairwise; the loop stops
             // at the first mismatch.
             for (z = 0; z < L; z++)

@@ -103,11 +103,11 @@ namespace lannevik.IO {
     /// Pack = 1 layouts below.
     /// </summary>
     internal static byte[] StructToByteArray<T>(T Data) where T : struct {
-      int ql = Marshal.SizeOf(typeof(T));
-      byte[] ba = new byte[ql];
-      IntPtr ptr = Marshal.AllocHGlobal(ql);
+      int size = Marshal.SizeOf(typeof(T));
+      byte[] ba = new byte[size];
+      IntPtr ptr = Marshal.AllocHGlobal(size);
       Marshal.StructureToPtr(Data, ptr, true);
-      Marshal.Copy(ptr, ba, 0, ql);
+      Marshal.Copy(ptr, ba, 0, size);
       Marshal.FreeHGlobal(ptr);
 
       return ba;

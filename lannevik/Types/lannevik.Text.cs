@@ -3082,7 +3082,7 @@ namespace lannevik.Types
         /// </summary>
         public Text ToUpLower()
         {
-            bool wu = true;
+            bool upper_next = true;
             int i;
             char cur;
             int idx = offset;
@@ -3092,10 +3092,10 @@ namespace lannevik.Types
             {
                 cur = text[old];
 
-                if (cur == '_') wu = true;
+                if (cur == '_') upper_next = true;
                 else
                 {
-                    if (wu) { text[idx] = char.ToUpper(cur); wu = false; }
+                    if (upper_next) { text[idx] = char.ToUpper(cur); upper_next = false; }
                     else text[idx] = char.ToLower(cur);
                     idx++;
                 }

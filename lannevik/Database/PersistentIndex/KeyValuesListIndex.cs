@@ -16,8 +16,7 @@ namespace lannevik.Database.PersistentIndex
     public class KeyValuesListIndex<TKey, TValue> : KeyValueIndex
         where TValue : IComparable
     {
-        // the index itself
-        protected Dictionary<TKey, List<Selfie>> a;
+        protected Dictionary<TKey, List<Selfie>> entries;
 
         // this is only for fast lookup from Value -> Key
         protected Dictionary<TValue, TKey> reverse_index;
@@ -42,9 +41,9 @@ namespace lannevik.Database.PersistentIndex
             this.reverse_index = new Dictionary<TValue, TKey>();
 
             if (TKeyComparer != null)
-                this.a = new Dictionary<TKey, List<Selfie>>(TKeyComparer);
+                this.entries = new Dictionary<TKey, List<Selfie>>(TKeyComparer);
             else
-                this.a = new Dictionary<TKey, List<Selfie>>();
+                this.entries = new Dictionary<TKey, List<Selfie>>();
 
             try
             {
@@ -98,8 +97,8 @@ namespace lannevik.Database.PersistentIndex
 
                 base.Dispose();
 
-                a.Clear();
-                a = null;
+                entries.Clear();
+                entries = null;
             }
         }
 
@@ -122,7 +121,7 @@ namespace lannevik.Database.PersistentIndex
 
         public bool ContainsKey(TKey Key)
         {
-            return a.ContainsKey(Key);
+            return entries.ContainsKey(Key);
         }
 
         public List<TValue> this[TKey Key]
@@ -133,7 +132,7 @@ namespace lannevik.Database.PersistentIndex
                 {
                     var res = new List<TValue>();
 
-                    foreach (var v in a[Key])
+                    foreach (var v in entries[Key])
                         res.Add(v.Value);
 
                     return res;
@@ -148,7 +147,7 @@ namespace lannevik.Database.PersistentIndex
                 {
                     var current = new List<TValue>();
 
-                    foreach (var v in a[Key])
+                    foreach (var v in entries[Key])
                         current.Add(v.Value);
 
                     foreach (var v in current)
@@ -161,7 +160,7 @@ namespace lannevik.Database.PersistentIndex
                     // the key, which leaves it empty.
                     current.Clear();
 
-                    if (a.TryGetValue(Key, out var remaining))
+                    if (entries.TryGetValue(Key, out var remaining))
                         foreach (var v in remaining)
                             current.Add(v.Value);
 
@@ -188,13 +187,13 @@ namespace lannevik.Database.PersistentIndex
 
                 List<Selfie> list;
 
-                if (a.ContainsKey(Key))
-                    list = a[Key];
+                if (entries.ContainsKey(Key))
+                    list = entries[Key];
                 else
                 {
                     list = new List<Selfie>();
 
-                    a.Add(Key, list);
+                    entries.Add(Key, list);
                 }
 
                 list.Add(value);
@@ -239,13 +238,13 @@ namespace lannevik.Database.PersistentIndex
             {
                 List<Selfie> list;
 
-                if (a.ContainsKey(Key))
-                    list = a[Key];
+                if (entries.ContainsKey(Key))
+                    list = entries[Key];
                 else
                 {
                     list = new List<Selfie>();
 
-                    a.Add(Key, list);
+                    entries.Add(Key, list);
                 }
 
                 foreach (var v in Value)
@@ -292,7 +291,7 @@ namespace lannevik.Database.PersistentIndex
             {
                 if (persistence_stream != null)
                 {
-                    foreach (var v in a[Key])
+                    foreach (var v in entries[Key])
                     {
                         persistence_stream.Seek(v.SelfPosition, SeekOrigin.Begin);
 
@@ -308,13 +307,13 @@ namespace lannevik.Database.PersistentIndex
                         reverse_index.Remove(v.Value);
                     }
                 }
-                else if (a.TryGetValue(Key, out var removed))
+                else if (entries.TryGetValue(Key, out var removed))
                 {
                     foreach (var v in removed)
                         reverse_index.Remove(v.Value);
                 }
 
-                a.Remove(Key);
+                entries.Remove(Key);
             }
         }
 
@@ -326,7 +325,7 @@ namespace lannevik.Database.PersistentIndex
         {
             lock (this)
             {
-                var list = a[Key];
+                var list = entries[Key];
 
                 foreach (var v in list)
                 {
@@ -354,7 +353,7 @@ namespace lannevik.Database.PersistentIndex
 
                 // An emptied key is dropped, so ContainsKey stays false for keys without values.
                 if (list.Count == 0)
-                    a.Remove(Key);
+                    entries.Remove(Key);
             }
         }
 
@@ -362,7 +361,7 @@ namespace lannevik.Database.PersistentIndex
         {
             lock (this)
             {
-                a.Clear();
+                entries.Clear();
                 reverse_index.Clear();
 
                 if (persistence_stream != null)
@@ -382,7 +381,7 @@ namespace lannevik.Database.PersistentIndex
         {
             get
             {
-                return TransformCollection.CollectionToList<TKey>(a.Keys);
+                return TransformCollection.CollectionToList<TKey>(entries.Keys);
             }
         }
 
@@ -392,7 +391,7 @@ namespace lannevik.Database.PersistentIndex
             {
                 var res = new List<List<TValue>>();
 
-                foreach (var key in a.Values)
+                foreach (var key in entries.Values)
                 {
                     var values = new List<TValue>();
 
@@ -421,7 +420,7 @@ namespace lannevik.Database.PersistentIndex
             Leaks.Clear();
             // The reverse index is not cleared here, so importing twice into the same instance
             // would throw on the first repeated value.
-            a.Clear();
+            entries.Clear();
 
             lock (this)
             {
@@ -458,15 +457,15 @@ namespace lannevik.Database.PersistentIndex
 
                         List<Selfie> list;
 
-                        if (a.ContainsKey(key))
+                        if (entries.ContainsKey(key))
                         {
-                            list = a[key];
+                            list = entries[key];
                         }
                         else
                         {
                             list = new List<Selfie>();
 
-                            a.Add(key, list);
+                            entries.Add(key, list);
                         }
 
                         list.Add(value_with_pos);
@@ -509,7 +508,7 @@ namespace lannevik.Database.PersistentIndex
 
             TKey key;
 
-            foreach (var key_value in a)
+            foreach (var key_value in entries)
             {
                 key = key_value.Key;
 
@@ -564,14 +563,14 @@ namespace lannevik.Database.PersistentIndex
 
         public IQueryable<KeyValuePair<TKey, List<Selfie>>> AsQueryable()
         {
-            return a.AsQueryable();
+            return entries.AsQueryable();
         }
 
         public Expression Expression
         {
             get
             {
-               return a.AsQueryable().Expression;
+               return entries.AsQueryable().Expression;
             }
         }
 
@@ -579,7 +578,7 @@ namespace lannevik.Database.PersistentIndex
         {
             get
             {
-                return a.AsQueryable().ElementType;
+                return entries.AsQueryable().ElementType;
             }
         }
 
@@ -587,13 +586,13 @@ namespace lannevik.Database.PersistentIndex
         {
             get
             {
-                return a.AsQueryable().Provider;
+                return entries.AsQueryable().Provider;
             }
         }
 
         public IEnumerable<KeyValuePair<TKey, List<Selfie>>> Where(Func<KeyValuePair<TKey, List<Selfie>>, bool> Predicate)
         {
-            return a.Where(Predicate);
+            return entries.Where(Predicate);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace lannevik.Database.PersistentIndex
     {
         private const int SLOT_ROUNDING = 16;
 
-        protected Dictionary<TKey, Selfie<TValue>> a;
+        protected Dictionary<TKey, Selfie<TValue>> entries;
 
         private readonly Serializer.ISerializer<TKey> key_serializer;
         private readonly Serializer.ISerializer<TValue> value_serializer;
@@ -23,9 +23,9 @@ namespace lannevik.Database.PersistentIndex
             : base(DebugInfo)
         {
             if (TKeyComparer != null)
-                a = new Dictionary<TKey, Selfie<TValue>>(TKeyComparer);
+                entries = new Dictionary<TKey, Selfie<TValue>>(TKeyComparer);
             else
-                a = new Dictionary<TKey, Selfie<TValue>>();
+                entries = new Dictionary<TKey, Selfie<TValue>>();
 
             if (!Serializers.ContainsKey(typeof(TKey)))
                 throw new Exception($"DoMOS: Serializer missed: {typeof(TKey).ToString()}");
@@ -42,7 +42,7 @@ namespace lannevik.Database.PersistentIndex
 
         public int Count
         {
-            get { return a.Count; }
+            get { return entries.Count; }
         }
 
         public virtual List<TKey> Keys
@@ -51,14 +51,14 @@ namespace lannevik.Database.PersistentIndex
             {
                 lock (this)
                 {
-                    return new List<TKey>(a.Keys);
+                    return new List<TKey>(entries.Keys);
                 }
             }
         }
 
         public bool ContainsKey(TKey Key)
         {
-            return a.ContainsKey(Key);
+            return entries.ContainsKey(Key);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace lannevik.Database.PersistentIndex
         {
             get
             {
-                return a[Key].Value;
+                return entries[Key].Value;
             }
             set
             {
@@ -83,7 +83,7 @@ namespace lannevik.Database.PersistentIndex
         {
             lock (this)
             {
-                if (a.ContainsKey(Key))
+                if (entries.ContainsKey(Key))
                     throw new ArgumentException(debug_info + ": key exists already");
 
                 Store(Key, Value);
@@ -99,7 +99,7 @@ namespace lannevik.Database.PersistentIndex
                 if (persistence_stream != null)
                     payload = Payload(Key, Value);
 
-                if (a.TryGetValue(Key, out var item))
+                if (entries.TryGetValue(Key, out var item))
                 {
                     item.Value = Value;
 
@@ -120,7 +120,7 @@ namespace lannevik.Database.PersistentIndex
                 else
                 {
                     item = new Selfie<TValue>(Value);
-                    a.Add(Key, item);
+                    entries.Add(Key, item);
 
                     if (persistence_stream == null)
                         return;
@@ -138,7 +138,7 @@ namespace lannevik.Database.PersistentIndex
         {
             lock (this)
             {
-                if (!a.TryGetValue(Key, out var item))
+                if (!entries.TryGetValue(Key, out var item))
                     return false;
 
                 if (persistence_stream != null)
@@ -147,7 +147,7 @@ namespace lannevik.Database.PersistentIndex
                     values_count--;
                 }
 
-                return a.Remove(Key);
+                return entries.Remove(Key);
             }
         }
 
@@ -158,7 +158,7 @@ namespace lannevik.Database.PersistentIndex
         {
             lock (this)
             {
-                a.Clear();
+                entries.Clear();
 
                 if (persistence_stream != null)
                     persistence_stream.SetLength(0);
@@ -223,7 +223,7 @@ namespace lannevik.Database.PersistentIndex
                 leaks_count = 0;
                 Leaks.Clear();
 
-                foreach (var entry in a)
+                foreach (var entry in entries)
                 {
                     entry.Value.SelfPosition = NewSlot(Payload(entry.Key, entry.Value.Value));
                     values_count++;
@@ -233,7 +233,7 @@ namespace lannevik.Database.PersistentIndex
 
         private void ImportIndex()
         {
-            a.Clear();
+            entries.Clear();
             values_count = 0;
             leaks_count = 0;
             Leaks.Clear();
@@ -266,7 +266,7 @@ namespace lannevik.Database.PersistentIndex
                 var tkey = key_serializer.Deserialize(key);
 
                 // A key found twice keeps its later slot; the earlier one counts as freed.
-                if (a.TryGetValue(tkey, out var older))
+                if (entries.TryGetValue(tkey, out var older))
                 {
                     Leaks.Add(new LeakIndexItem() { LeakPosition = older.SelfPosition, Size = SlotSize(older.SelfPosition) });
                     leaks_count++;
@@ -274,7 +274,7 @@ namespace lannevik.Database.PersistentIndex
                     persistence_stream.Position = position + 5 + slot_size;
                 }
 
-                a[tkey] = new Selfie<TValue>(value_serializer.Deserialize(value), position);
+                entries[tkey] = new Selfie<TValue>(value_serializer.Deserialize(value), position);
                 values_count++;
             }
         }

@@ -6,8 +6,8 @@ using System.Linq;
 namespace lannevik.PCFW.MathParser
 {
     /// <summary>
-    /// Parses and evaluates a formula over T in one pass. Sub classes fill the functions (v),
-    /// operators (w) and constants (z); "x" stands for the value handed to Parse. Binary operators
+    /// Parses and evaluates a formula over T in one pass. Sub classes fill the functions,
+    /// operators and constants; "x" stands for the value handed to Parse. Binary operators
     /// of one priority are left associative, a higher priority binds tighter; a unary operator
     /// takes the operand of the highest priority (so -2^2 is -4). Numbers use '.' as decimal point,
     /// function arguments are separated by ','.
@@ -51,9 +51,9 @@ namespace lannevik.PCFW.MathParser
             public Constant(string Name, T Value) { this.Name = Name; this.Value = Value; }
         }
 
-        protected Function[] v = new Function[0];
-        protected Operator[] w = new Operator[0];
-        protected Constant[] z = new Constant[0];
+        protected Function[] functions = new Function[0];
+        protected Operator[] operators = new Operator[0];
+        protected Constant[] constants = new Constant[0];
         protected int MaxOpPriority;
 
         public System.Type Type
@@ -63,9 +63,9 @@ namespace lannevik.PCFW.MathParser
 
         public string GetInfo()
         {
-            return "Functions: " + string.Join(", ", v.Select(f => f.Name))
-                + "\r\nOperators: " + string.Join(" ", w.Select(o => o.Name).Distinct())
-                + "\r\nConstants: " + string.Join(", ", z.Select(c => c.Name)) + ", x";
+            return "Functions: " + string.Join(", ", functions.Select(f => f.Name))
+                + "\r\nOperators: " + string.Join(" ", operators.Select(o => o.Name).Distinct())
+                + "\r\nConstants: " + string.Join(", ", constants.Select(c => c.Name)) + ", x";
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace lannevik.PCFW.MathParser
                 SkipBlanks(text, ref pos);
                 if (pos < text.Length && text[pos] == '(')
                     return CallFunction(name, text, ref pos, x);
-                foreach (Constant constant in z)
+                foreach (Constant constant in constants)
                     if (constant.Name == name)
                         return constant.Value;
                 if (name == "x")
@@ -144,7 +144,7 @@ namespace lannevik.PCFW.MathParser
 
         private T CallFunction(string name, string text, ref int pos, T x)
         {
-            Function fct = v.FirstOrDefault(f => f.Name == name);
+            Function fct = functions.FirstOrDefault(f => f.Name == name);
             if (fct == null)
                 throw new FctException("Unknown function", name);
 
@@ -178,13 +178,13 @@ namespace lannevik.PCFW.MathParser
             SkipBlanks(text, ref pos);
             int at = pos;
             Operator found = null;
-            foreach (Operator op in w)
+            foreach (Operator op in operators)
                 if (op.Type == type && string.CompareOrdinal(text, at, op.Name, 0, op.Name.Length) == 0
                     && (found == null || op.Name.Length > found.Name.Length))
                     found = op;
             // A shorter operator inside a longer one ("<" of "<=") belongs to the longer one.
             if (found == null || (priority >= 0 && found.Priority != priority)
-                || w.Any(op => op.Name.Length > found.Name.Length && string.CompareOrdinal(text, at, op.Name, 0, op.Name.Length) == 0))
+                || operators.Any(op => op.Name.Length > found.Name.Length && string.CompareOrdinal(text, at, op.Name, 0, op.Name.Length) == 0))
                 return null;
             pos += found.Name.Length;
             return found;

@@ -12,9 +12,9 @@ namespace lannevik.PCFW.MathParser
         {
             // copy parser features from internal
             // fixed size arrays to variable sized arrays
-            v = Functions;
-            w = Operators;
-            z = Constants;
+            functions = Functions;
+            operators = Operators;
+            constants = Constants;
 
             // Equals the highest priority in Operators (^, # and :); keep it in step when adding a
             // higher level.

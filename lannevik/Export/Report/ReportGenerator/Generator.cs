@@ -20,7 +20,7 @@ namespace lannevik.Export.Report.ReportGenerator
 		Regex regex;
 		PrintDocument print_document;
 		internal static OperatingData od;
-		int MS_TROTTEL_DOOF;
+		int layout_state;
 		Form owner;
 		bool canceled;
 		ProgressDialog progress;
@@ -1109,7 +1109,7 @@ namespace lannevik.Export.Report.ReportGenerator
 
             // 0 marks that the layout has not been generated yet. PrintCallback checks it before
             // drawing anything.
-            MS_TROTTEL_DOOF = 0;
+            layout_state = 0;
 
             // Setze das Owner-Parent.
 			this.owner = Owner;
@@ -1209,9 +1209,9 @@ namespace lannevik.Export.Report.ReportGenerator
 			progress.ShowDialog();
 			// A -1 here means an earlier run already generated the layout. It is moved to 2, which
 			// is not 0, so the layout is not generated again.
-			if (MS_TROTTEL_DOOF == -1)
+			if (layout_state == -1)
 			{
-				MS_TROTTEL_DOOF = 2;
+				layout_state = 2;
 			}
 		}
 
@@ -1247,7 +1247,7 @@ namespace lannevik.Export.Report.ReportGenerator
 
 			/* This is a trick to fool the printEvent which seems to require to be called once, 
 			 * before GenerateOutput():  */
-			if (MS_TROTTEL_DOOF == 0)
+			if (layout_state == 0)
 			{
 				// Do generate output in advance.
 				GenerateOutput();
@@ -1261,7 +1261,7 @@ namespace lannevik.Export.Report.ReportGenerator
 
 				// Setting -1 stops the layout from running again during this print run, and
 				// BeginPrint then turns -1 into 2.
-				MS_TROTTEL_DOOF = -1;
+				layout_state = -1;
 			}
 
 			foreach (PrintingItem pi in od.pages[od.page_index].Items)
@@ -1370,8 +1370,8 @@ namespace lannevik.Export.Report.ReportGenerator
 				return (new ActionResult(false, 0));
 			}
 
-			ActionResult result_stage_4 =  Block(Head); // Render Head.
-			max_height = result_stage_4.used_height;
+			ActionResult part_result =  Block(Head); // Render Head.
+			max_height = part_result.used_height;
 
 			// The head always takes at least its designed height, even when its content is
 			// shorter.
@@ -1397,20 +1397,20 @@ namespace lannevik.Export.Report.ReportGenerator
                     // For rest items, current_data_obj holds the leftover string, not a data row.
                     od.current_data_obj = rti_item.rest;
 
-                    result_stage_4 = SwitchOnItemType(rti_item.rest_ri); // Render rest stuff in row.
+                    part_result = SwitchOnItemType(rti_item.rest_ri); // Render rest stuff in row.
 
-                    if (result_stage_4.used_height > max_height_rci)
+                    if (part_result.used_height > max_height_rci)
                     {
-                        max_height_rci = result_stage_4.used_height;
+                        max_height_rci = part_result.used_height;
                     }
                 }
 
                 od.handle_rest = false;
-                result_stage_4.used_height = max_height_rci;
+                part_result.used_height = max_height_rci;
 
-                od.area.Y = od.area.Y + result_stage_4.used_height;
-                od.area.Height = od.area.Height - result_stage_4.used_height;
-                max_height += result_stage_4.used_height;
+                od.area.Y = od.area.Y + part_result.used_height;
+                od.area.Height = od.area.Height - part_result.used_height;
+                max_height += part_result.used_height;
 
                 // If the leftover text still does not fit, the table stops here, and the rows wait
                 // for the next page.
@@ -1464,10 +1464,10 @@ namespace lannevik.Export.Report.ReportGenerator
                         // removed, and the page ends so the rest is drawn at the top of the next
                         // table part.
                         od.data_objects_done++;
-                        result_stage_4 = SwitchOnItemType(Row);
-                        od.area.Y = od.area.Y + result_stage_4.used_height;
-                        od.area.Height = od.area.Height - result_stage_4.used_height;
-                        max_height += result_stage_4.used_height;
+                        part_result = SwitchOnItemType(Row);
+                        od.area.Y = od.area.Y + part_result.used_height;
+                        od.area.Height = od.area.Height - part_result.used_height;
+                        max_height += part_result.used_height;
 
                         od.current_data_obj = null;
                         data.row_objects.RemoveAt(0);
@@ -1477,10 +1477,10 @@ namespace lannevik.Export.Report.ReportGenerator
 
                     od.data_objects_done++;
 
-                    result_stage_4 = SwitchOnItemType(Row);
-                    od.area.Y = od.area.Y + result_stage_4.used_height;
-                    od.area.Height = od.area.Height - result_stage_4.used_height;
-                    max_height += result_stage_4.used_height;
+                    part_result = SwitchOnItemType(Row);
+                    od.area.Y = od.area.Y + part_result.used_height;
+                    od.area.Height = od.area.Height - part_result.used_height;
+                    max_height += part_result.used_height;
 
                     data.row_objects.RemoveAt(0);
 
@@ -1507,10 +1507,10 @@ namespace lannevik.Export.Report.ReportGenerator
 			}
 
 
-			result_stage_4 =  Block(Foot);
-			od.area.Y = od.area.Y + result_stage_4.used_height;
-			od.area.Height = od.area.Height - result_stage_4.used_height;
-			max_height += result_stage_4.used_height; // Komplett.
+			part_result =  Block(Foot);
+			od.area.Y = od.area.Y + part_result.used_height;
+			od.area.Height = od.area.Height - part_result.used_height;
+			max_height += part_result.used_height; // Komplett.
 		
 			return (new ActionResult(true, max_height));
 		}
