@@ -701,7 +701,7 @@ namespace lannevik.IO {
     Dictionary<short, List<DataBlockInfoStruct>> datablocks=new Dictionary<short, List<DataBlockInfoStruct>>();
     public delegate Stream OpenFileReadWriteDelegate(string PathFilename);
     OpenFileReadWriteDelegate openfile_callback;
-    protected const short UNGUILTY_STREAM_ENTRY_ID=-1;
+    protected const short INVALID_STREAM_ENTRY_ID=-1;
     /// <summary>
     /// Negative IDs are used inside the container, so callers should use non-negative stream IDs.
     /// </summary>
@@ -819,7 +819,7 @@ namespace lannevik.IO {
         }
         // StreamId -1 marks an empty slot. LoadStreamInfos skips these, so -1 cannot be used as a
         // real stream ID.
-        bA = StructToByteArray<StreamInfoStruct>(new StreamInfoStruct() { StreamId=-1 } );
+        bA = StructToByteArray<StreamInfoStruct>(new StreamInfoStruct() { StreamId=INVALID_STREAM_ENTRY_ID } );
         while (i < container_info.MAX_STREAM_COUNT_PER_BLOCK) {
           management_stream.Write(bA, 0, bA.Length);
           i++;
@@ -852,7 +852,7 @@ namespace lannevik.IO {
 
           // Each loaded stream gets an empty block list here, so streams with no blocks still have
           // one.
-          if (si.StreamId != -1) {
+          if (si.StreamId != INVALID_STREAM_ENTRY_ID) {
             StreamInfo s = new StreamInfo(container_info.MetronBlockSize);
             s.Struct = si;
             stream_infos.Add(si.StreamId, s);
