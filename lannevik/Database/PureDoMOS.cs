@@ -2031,11 +2031,11 @@ namespace lannevik.Database
 
         internal void ReadWorkingData()
         {
-            byte[] buff = new byte[1024];
+            byte[] buff = new byte[Firming.WORK_SIZE];
             int ofs = 0;
 
-            db_stream.Position = 1024;
-            db_stream.Read(buff, 0, 1024);
+            db_stream.Position = Firming.WORK_PLACE;
+            db_stream.Read(buff, 0, Firming.WORK_SIZE);
 
             WorkingData.NextIdStart = UnmanagedTransform.Value<Int64>(buff, ref ofs);
             WorkingData.Version = UnmanagedTransform.Value<Int16>(buff, ref ofs);
@@ -2053,7 +2053,7 @@ namespace lannevik.Database
 
         public void WriteWorkingData()
         {
-            byte[] buff = new byte[1024];
+            byte[] buff = new byte[Firming.WORK_SIZE];
             int ofs = 0;
 
 
@@ -2068,7 +2068,7 @@ namespace lannevik.Database
             UnmanagedTransform.Value<Int64>(buff, ref ofs, WorkingData.NextUserIdStart); // 8 46
 
 
-            db_stream.Position = 1024;
+            db_stream.Position = Firming.WORK_PLACE;
             db_stream.Write(buff, 0, buff.Length);
             db_stream.Flush();
         }

@@ -41,7 +41,7 @@ The list of what C# doesn't do is legion!";
             base.CreateNewContainer(MetronBlockSize);
             // Stream ID -3 is reserved for the name list. It must exist before StoreNames, because
             // StoreNames opens it by that ID.
-            base.CreateNewFile(-3);
+            base.CreateNewFile(MAPPING_STREAM_ID);
             StoreNames();
         }
         /// <summary>
@@ -52,7 +52,7 @@ The list of what C# doesn't do is legion!";
         {
             base.OpenExistingContainer();
 
-            Stream NameStream = base.OpenFile(-3);
+            Stream NameStream = base.OpenFile(MAPPING_STREAM_ID);
             // leaveOpen is true, so the stream is closed explicitly after the reader is disposed.
             using (BinaryReader reader = new BinaryReader(NameStream, Encoding.UTF8, true))
             {
@@ -147,7 +147,7 @@ The list of what C# doesn't do is legion!";
         /// </summary>
         private void StoreNames()
         {
-            Stream NameStream = base.OpenFile(-3);
+            Stream NameStream = base.OpenFile(MAPPING_STREAM_ID);
             // leaveOpen is true so disposing the writer does not close the stream; it is closed
             // explicitly afterwards.
             using (BinaryWriter writer = new BinaryWriter(NameStream, Encoding.UTF8, true))

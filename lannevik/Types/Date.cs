@@ -195,7 +195,7 @@ namespace lannevik.Types
 				Month = y - 1;
 				seconds -= acm;
 
-				acm = (value - seconds) / 86400L;
+				acm = (value - seconds) / DateCalculate.SecondsOfADay;
 				Day = ((int)acm) + 1;
 			}
 		}
@@ -507,7 +507,7 @@ namespace lannevik.Types
 			this.Year += Month / 12;
 			this.Month += Month % 12;
 			if (this.Month > 12) { this.Month -= 12; this.Year++; }
-			this.Seconds += Days * 24 * 3600;
+			this.Seconds += Days * TimeCalculate.OneDaySeconds;
 		}
 		public void Sub(int Years, int Month, int Days)
 		{
@@ -515,7 +515,7 @@ namespace lannevik.Types
 			this.Year -= Month / 12;
 			this.Month -= Month % 12;
 			if (this.Month < 1) { this.Month += 12; this.Year--; }
-			this.Seconds -= Days * 24 * 3600;
+			this.Seconds -= Days * TimeCalculate.OneDaySeconds;
 		}
 
 		/// <summary>

@@ -137,8 +137,8 @@ namespace lannevik.Types
 			}
 			set
 			{
-				Hour = (int)(value / 3600);
-				long seconds = value % 3600;
+				Hour = (int)(value / TimeCalculate.OneHourSeconds);
+				long seconds = value % TimeCalculate.OneHourSeconds;
 				Minute = (int)(seconds / 60);
 				Second = (int)(seconds % 60);
 			}
@@ -403,12 +403,12 @@ namespace lannevik.Types
 
 		public void Add(int Hours, int Minutes, int Seconds)
 		{
-			this.Seconds += Hours * 3600 + Minutes * 60 + Seconds;
+			this.Seconds += Hours * TimeCalculate.OneHourSeconds + Minutes * 60 + Seconds;
 		}
 
 		public void Sub(int Hours, int Minutes, int Seconds)
 		{
-			this.Seconds -= Hours * 3600 + Minutes * 60 + Seconds;
+			this.Seconds -= Hours * TimeCalculate.OneHourSeconds + Minutes * 60 + Seconds;
 		}
 
 		/// <summary>
