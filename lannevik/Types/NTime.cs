@@ -31,10 +31,10 @@ namespace lannevik.Types {
             TimeToValues(Int32 Time) {
             // Each step keeps the remainder for the next, so 3,723,004 splits into (1, 2, 3, 4).
             // Negative input gives all-negative parts.
-            Int32 hours   = (Int32)Time / ONE_HOUR  ; Time -= hours*  ONE_HOUR  ;
-            Int32 mins    = (Int32)Time / ONE_MINUTE; Time -= mins *  ONE_MINUTE;
-            Int32 secs    = (Int32)Time / ONE_SECOND; Time -= secs *  ONE_SECOND;
-            Int32 ms      = (Int32)Time             ;
+            Int32 hours   = Time / ONE_HOUR  ; Time -= hours*  ONE_HOUR  ;
+            Int32 mins    = Time / ONE_MINUTE; Time -= mins *  ONE_MINUTE;
+            Int32 secs    = Time / ONE_SECOND; Time -= secs *  ONE_SECOND;
+            Int32 ms      = Time             ;
             return (hours, mins, secs, ms);
         }
         public  (Int32 hour , Int32 min, Int32 sec, Int32 ms)

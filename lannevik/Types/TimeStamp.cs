@@ -239,8 +239,8 @@ namespace lannevik.Types
         // The local shadows the date field, so the fields are read through this. Year, month and
         // day must fit DateTime's ranges, or the constructor throws ArgumentOutOfRangeException.
         // Year 0 and month 0 are rejected.
-        DateTime date = new DateTime((int)this.date.Year, (int)this.date.Month, (int)this.date.Day,
-            (int)time.Hour, (int)time.Minute, (int)time.Second, DateTimeKind.Utc);
+        DateTime date = new DateTime(this.date.Year, this.date.Month, this.date.Day,
+            time.Hour, time.Minute, time.Second, DateTimeKind.Utc);
         return date.Ticks;
       }
     }
