@@ -73,8 +73,7 @@ public class Function
 	private String ParseCommonData(String FunctionText)
 	{
 
-        String tmp = OperatingData.common_data.Parse(FunctionText);
-        return tmp;
+        return OperatingData.common_data.Parse(FunctionText);
 	}
 }
 }

@@ -380,9 +380,7 @@ namespace lannevik.Export.Report.ReportGenerator
 			}
 
 			od.area_stack.Pop();
-			ActionResult rettodo = new ActionResult(true, total_height);
-		
-			return (rettodo);
+			return new ActionResult(true, total_height);
 	}
 
 		SizeF LineHeight(ReportItem RI)
@@ -1088,9 +1086,7 @@ namespace lannevik.Export.Report.ReportGenerator
 			od.area = od.area_stack.Pop();
 			// A finished floating area reports the remaining outer height as used, which fills the
 			// rest of the parent's space.
-			ActionResult rettodo = new ActionResult(true, od.area.Height);
-		
-			return (rettodo);
+			return new ActionResult(true, od.area.Height);
 		}
 
         public Generator()
