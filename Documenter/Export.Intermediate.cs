@@ -95,13 +95,13 @@ namespace Documenter
 
 			// The stored Path is used directly as a prefix, so it must end with a separator for
 			// the python.exe path to resolve.
-			string cmd32 = (string) oKey.GetValue( "Path", "" );
+			string python_path = (string) oKey.GetValue( "Path", "" );
 			oKey.Close();
-			cmd32 += "program\\python.exe";
+			python_path += "program\\python.exe";
 			myProcess = new System.Diagnostics.Process(  );
 			try
 			{
-				myProcess.StartInfo.FileName = cmd32;
+				myProcess.StartInfo.FileName = python_path;
 				myProcess.StartInfo.Arguments = command;
 				myProcess.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
 				myProcess.Start(  );

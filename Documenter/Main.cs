@@ -278,13 +278,13 @@ namespace Documenter
             var Ok = true;
             lannevikStream file;
             XmlNode xml_node;
-            Document xml4;
+            Document document;
             ProgressDialog progress = ProgressDialog.Create();
 
             progress.Title = "Documenter";
             progress.ShowDialog(Setting.MainForm);
 
-            xml4 = new Document();
+            document = new Document();
             // Only the extension "dcm" (in any case) is written compressed. Opening treats every
             // extension except "xml" as possibly compressed.
             Coding Compression = Coding.Text;
@@ -293,21 +293,21 @@ namespace Documenter
                 Compression = Coding.Compressed;
             }
 
-            xml4.Settings = Vars.settings;
+            document.Settings = Vars.settings;
 
             try
             {
                 progress.Text = Language.Translate["OpenSaveProgress.BuildingDataStructure"];
                 var count = Tree.Count;
-                xml4.Root = new TextTreeItem(TextNodeTypes.Article, "Main");
+                document.Root = new TextTreeItem(TextNodeTypes.Article, "Main");
                 // The tree is stored below a synthetic Article root named "Main", which is not
                 // shown in the tree view. OpenFile restores only its SubItems.
-                xml4.Root.SubItems = Tree.AsTree<TextTreeItem>(progress.SetProgress);
+                document.Root.SubItems = Tree.AsTree<TextTreeItem>(progress.SetProgress);
 
-                xml4.Version = Vars.version;
+                document.Version = Vars.version;
 
                 progress.Text = Language.Translate["OpenSaveProgress.PreparingData"];
-                xml_node = NetToXml_5_2.Get(xml4, progress.SetProgress);
+                xml_node = NetToXml_5_2.Get(document, progress.SetProgress);
                 xml_node.Name = "Documenter";
 
                 progress.Text = Language.Translate["OpenSaveProgress.WritingFile"];
@@ -639,8 +639,8 @@ namespace Documenter
 
                     stream = new lannevikFileStream(LUD.PathFilename);
                     stream = new FileReadProgressStream(stream, ProgressDialog.SetProgress);
-                    var stm = new byte[3];
-                    stream.Read(stm, 0, 3);
+                    var header = new byte[3];
+                    stream.Read(header, 0, 3);
                     stream = new DecompressStream(stream);
                     XmlNode = new XmlParser(XmlParserMode.IgnoreDocty).ParseStream(stream);
                     stream.Close();

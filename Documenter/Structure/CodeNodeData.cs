@@ -73,8 +73,8 @@ namespace Documenter.Structure
         public override List<ContentNode> AsIntermediate(ContentNode ParentNode, List<TextTreeItem> SubItems)
         {
             List<ContentNode> r = new List<ContentNode>();
-            List<ContentNode> QQ = new List<ContentNode>();
-            ContentNode p,P;
+            List<ContentNode> parsedNodes = new List<ContentNode>();
+            ContentNode titleNode,codeNode;
 
             // Anything other than exactly Yes exports nothing and returns an empty list.
             if (Export != TickStates.Yes)
@@ -83,32 +83,32 @@ namespace Documenter.Structure
             }
             if (Title.IsNotEmpty())
             {
-                p = new ContentNode(ParentNode,ContentType.Custom);
-                p.Title = Title;
+                titleNode = new ContentNode(ParentNode,ContentType.Custom);
+                titleNode.Title = Title;
                 if (TopicId.IsNotEmpty())
                 {
-                    p.TopicId = TopicId;
+                    titleNode.TopicId = TopicId;
                 }
                 else
                 {
                     // Without a TopicId the current tick count is used, so the ID changes on every
                     // export.
-                    p.TopicId = DateTime.Now.Ticks.ToString();
+                    titleNode.TopicId = DateTime.Now.Ticks.ToString();
                 }
-                r.Add(p);
+                r.Add(titleNode);
             }
 
-            P = new ContentNode(ParentNode,ContentType.Code);
-            QQ.AddRange((parser = parser ?? new EditXmlParser()).ParseRichText(this.RichText, P, ContentType.Code));
-            // All parsed paragraphs are merged into the single code node P. Each one is followed
+            codeNode = new ContentNode(ParentNode,ContentType.Code);
+            parsedNodes.AddRange((parser = parser ?? new EditXmlParser()).ParseRichText(this.RichText, codeNode, ContentType.Code));
+            // All parsed paragraphs are merged into the single code node codeNode. Each one is followed
             // by a code snippet with null text and size 11.
-            foreach (Paragraph p2 in QQ)
+            foreach (Paragraph parsed in parsedNodes)
             {
-                ((Paragraph)P).Snippets.AddRange(p2.Snippets);
+                ((Paragraph)codeNode).Snippets.AddRange(parsed.Snippets);
                 Snippet s = new Snippet(SnippetTypes.Code, FontStyle.Regular, null, 11);
-                ((Paragraph)P).Snippets.Add(s);
+                ((Paragraph)codeNode).Snippets.Add(s);
             }
-            r.Add(P);
+            r.Add(codeNode);
 
             return r;
         }

@@ -265,9 +265,9 @@ namespace lannevik.Edit.Actuator
 			string s2 = caretRun.Text.Substring(caretRun.Text.Length - RunLength, RunLength);
 			caretRun.Text = s1;
 			var newRun = new Run(Text);
-			var newRun2 = new Run(s2);
+			var tailRun = new Run(s2);
 			caretRun.SiblingInlines.InsertAfter(caretRun, newRun);
-			newRun.SiblingInlines.InsertAfter(newRun, newRun2);
+			newRun.SiblingInlines.InsertAfter(newRun, tailRun);
 		}
 
 		public void Insert(string Richtext)

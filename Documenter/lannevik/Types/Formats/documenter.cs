@@ -281,22 +281,22 @@ namespace lannevik.Types.Formats
 
         internal static Text PrepareLinksInText(Text Text, DocumentInfo DocumentInfo, ExportTypes ExportType)
         {
-            Text ot;
+            Text rest;
             int i;
             LinkInfo linkinfo;
             string lnk, id;
 
-            var tt = new Text();
+            var result = new Text();
 
-            ot = Text;
+            rest = Text;
             // Scans for left marker, key, right marker. Text before each marker is copied as is,
             // and the marker and key are replaced by the link.
-            i = ot.IndexOf(Documenter.Structure.Vars.options.LinkMarker.LeftMarker);
+            i = rest.IndexOf(Documenter.Structure.Vars.options.LinkMarker.LeftMarker);
             while (i != -1)
             {
-                tt.Append(ot.Lefttext(i));
-                ot = ot.Subtext(i + Documenter.Structure.Vars.options.LinkMarker.LeftMarker.Length);
-                i = ot.IndexOf(Documenter.Structure.Vars.options.LinkMarker.RightMarker);
+                result.Append(rest.Lefttext(i));
+                rest = rest.Subtext(i + Documenter.Structure.Vars.options.LinkMarker.LeftMarker.Length);
+                i = rest.IndexOf(Documenter.Structure.Vars.options.LinkMarker.RightMarker);
                 if (i == -1)
                 {
                     // When a left marker has no right marker, the text after the left marker is
@@ -304,8 +304,8 @@ namespace lannevik.Types.Formats
                     break;
                 }
 
-                var key = ot.Lefttext(i).ToString();
-                ot = ot.Subtext(i + Documenter.Structure.Vars.options.LinkMarker.RightMarker.Length);
+                var key = rest.Lefttext(i).ToString();
+                rest = rest.Subtext(i + Documenter.Structure.Vars.options.LinkMarker.RightMarker.Length);
                 id = GetLinkId(key);
 
                 // A key with no recorded target produces no output, so the marker and key simply
@@ -395,14 +395,14 @@ namespace lannevik.Types.Formats
                     open = open.Replace("%TITLE%", linkinfo.title);
                     open = open.Replace("%INDEXNAME%", linkinfo.linktype.ToString());
 
-                    tt.Append(open);
+                    result.Append(open);
                 }
 
-                i = ot.IndexOf(Documenter.Structure.Vars.options.LinkMarker.LeftMarker);
+                i = rest.IndexOf(Documenter.Structure.Vars.options.LinkMarker.LeftMarker);
             }
 
-            tt.Append(ot);
-            return tt.Clone();
+            result.Append(rest);
+            return result.Clone();
         }
 
 

@@ -416,8 +416,8 @@ namespace lannevik.Types.Formats.Epub
             tsb.Append(img_tag);
 
             Image image = TransformHex.HexToImage(Snippet.Value);
-            Image image2 = Picture.ScaleImageToSize(image, width, height);
-            png = TransformImage.ToPng(image2, 10);
+            Image scaled_image = Picture.ScaleImageToSize(image, width, height);
+            png = TransformImage.ToPng(scaled_image, 10);
 
             // Merged images go into the tag as base64 PNG data after the PNG type prefix.
             // Otherwise the PNG is written under PathPrefix and only its name goes into the tag.
@@ -469,8 +469,8 @@ namespace lannevik.Types.Formats.Epub
             height = (int)(height * 2 * document_info.image_scaling);
 
             Image image = TransformHex.HexToImage(Snippet.Value);
-            Image image2 = Picture.ScaleImageToSize(image, width, height);
-            png = TransformImage.ToPng(image2, 10);
+            Image scaled_image = Picture.ScaleImageToSize(image, width, height);
+            png = TransformImage.ToPng(scaled_image, 10);
             // PrepareId fills in the figure's anchor id from the chapter file name, so links of
             // type figure can target it.
             string figref = Prepare.PrepareId(document_info.Sequences["FigureOpen"], Figure, ChapterInfo.Filename, document_info, LinkTypes.figure);

@@ -665,11 +665,11 @@ namespace lannevik.Types.Formats.HTML
 			// Sub-entries with an empty filename inherit their parent's filename. This changes the
 			// entries themselves, and it must run before the recursive call so that child links
 			// point at the parent's file.
-			foreach (DirectoryEntry item2 in item.SubDirectoryItems)
+			foreach (DirectoryEntry sub_item in item.SubDirectoryItems)
 			{
-				if (item2.filename == "")
+				if (sub_item.filename == "")
 				{
-					item2.filename = item.filename;
+					sub_item.filename = item.filename;
 				}
 			}
 			sb.Append(CompositeTree(item.SubDirectoryItems, Level + 1));
