@@ -235,7 +235,7 @@ namespace lannevik.Edit.Actuator
 		/// Handles a clipboard Paste event.
 		/// </summary>
 		/// <param name="Text"></param>
-		public void PasteTextT(string Text)
+		public void PasteText(string Text)
 		{
 			Run caretRun = null;
 			TextPointer caret = RTFwpf.CaretPosition;
