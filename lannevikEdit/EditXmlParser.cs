@@ -78,7 +78,7 @@ namespace lannevik.Edit
             String TextAlignmentString = GetAttributeOrDefault(ParagraphNode, "TextAlignment", "Left");
 
             // An unrecognised alignment string is handled however StringToEnum handles it.
-            Paragraph.HorizontalAlignment = (System.Windows.HorizontalAlignment)TransformString.StringToEnum<HorizontalAlignment>(TextAlignmentString);
+            Paragraph.HorizontalAlignment = TransformString.StringToEnum<HorizontalAlignment>(TextAlignmentString);
 
             foreach(XmlNode SubNode in ParagraphNode.SubNodes)
             {

@@ -104,9 +104,9 @@ namespace Documenter.Structure
             // by a code snippet with null text and size 11.
             foreach (Paragraph parsed in parsedNodes)
             {
-                ((Paragraph)codeNode).Snippets.AddRange(parsed.Snippets);
+                codeNode.Snippets.AddRange(parsed.Snippets);
                 Snippet s = new Snippet(SnippetTypes.Code, FontStyle.Regular, null, 11);
-                ((Paragraph)codeNode).Snippets.Add(s);
+                codeNode.Snippets.Add(s);
             }
             r.Add(codeNode);
 

@@ -298,14 +298,14 @@ namespace lannevik.Edit.Actuator
 		{
 			if (Block is Paragraph)
 			{
-				var paragraph = (Paragraph)Block as Paragraph;
+				var paragraph = (Paragraph)Block;
 
 				foreach (Inline item in paragraph.Inlines)
 					FormatFontFamily(item, FontName, NewFontFamily, NewFontSize);
 			}
 			else if (Block is System.Windows.Documents.List)
 			{
-				var items = (System.Windows.Documents.List)Block as System.Windows.Documents.List;
+				var items = (System.Windows.Documents.List)Block;
 
 				foreach (ListItem listitem in items.ListItems)
 				{
@@ -313,7 +313,7 @@ namespace lannevik.Edit.Actuator
 					{
 						if (block is Paragraph)
 						{
-							var paragraph = (Paragraph)block as Paragraph;
+							var paragraph = (Paragraph)block;
 
 							foreach (Inline inline in paragraph.Inlines)
 								FormatFontFamily(inline, FontName, NewFontFamily, NewFontSize);

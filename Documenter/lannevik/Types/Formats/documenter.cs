@@ -198,7 +198,7 @@ namespace lannevik.Types.Formats
             if (x.ContentType == ContentType.Chapter)
             {
                 // Every chapter holds its title as the first snippet.
-                Log.Log("Chapter", ((Paragraph)x).Snippets[0].Value);
+                Log.Log("Chapter", x.Snippets[0].Value);
                 CollectLinkTargets(DocumentInfo, x);
             }
 
@@ -237,7 +237,7 @@ namespace lannevik.Types.Formats
         internal static Text GetLinkId(Text Key)
         {
             // Upper-cased so that a key in a marker matches a stored id whatever its case.
-            return (Text) new Text("L", Key).ToUpper();
+            return new Text("L", Key).ToUpper();
         }
             
         internal static string GetLinkId(ContentNode Paragraph)

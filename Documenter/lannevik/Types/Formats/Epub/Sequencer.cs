@@ -460,7 +460,7 @@ namespace lannevik.Types.Formats.Epub
 
             ChapterInfo.FigureCounter++;
 
-            Snippet Snippet = ((Paragraph)Figure).Snippets[0];
+            Snippet Snippet = Figure.Snippets[0];
             int width = Figure.Width[0];
             int height = Figure.Width[1];
             // The stored size is doubled and then scaled. For example 100 with image_scaling 1.5

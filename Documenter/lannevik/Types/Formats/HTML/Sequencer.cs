@@ -510,7 +510,7 @@ namespace lannevik.Types.Formats.HTML
 		ChapterInfo.FigureCounter++;
 		// The figure node must be a Paragraph whose first snippet holds the hex-encoded image; any
 		// other node type or an empty snippet list throws.
-		Snippet value_snippet = (Snippet)((Paragraph) Figure).Snippets[0];
+		Snippet value_snippet = Figure.Snippets[0];
 		int fig_width = Figure.Width[0];
 		// Width[1] is read as the figure height; both dimensions come from Width, and the Height
 		// member is never consulted here.
