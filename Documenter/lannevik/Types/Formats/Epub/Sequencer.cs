@@ -473,9 +473,7 @@ namespace lannevik.Types.Formats.Epub
             png = TransformImage.ToPng(scaled_image, 10);
             // PrepareId fills in the figure's anchor id from the chapter file name, so links of
             // type figure can target it.
-            string figref = Prepare.PrepareId(document_info.Sequences["FigureOpen"], Figure, ChapterInfo.Filename, document_info, LinkTypes.figure);
-
-            string fig_tag = figref;
+            string fig_tag = Prepare.PrepareId(document_info.Sequences["FigureOpen"], Figure, ChapterInfo.Filename, document_info, LinkTypes.figure);
             fig_tag = fig_tag.Replace("%WIDTH%", width.ToString());
             fig_tag = fig_tag.Replace("%HEIGHT%", height.ToString());
             tsb.Append(fig_tag);
