@@ -654,11 +654,11 @@ namespace Documenter
                     // skips the first step and gets only Fix. If the direct conversion throws, the
                     // V1 to V2 path is used instead.
                     Document = XmlToNet_5_2.Get<Document>(XmlNode, null, XmlToNetMode.IgnoreFormat);
-                    if (XmlNode.FindSubNode("Version") == null || Document.Version < 2)
+                    if (XmlNode.FindSubNode("Version") == null || Document.Version < Structure.Firm.NativeFileVersion002)
                     {
                         Document = new OldVersions.ConvertOld(XmlNode).Convert_V1_V2();
                     }
-                    if (Document.Version < 3)
+                    if (Document.Version < Structure.Firm.NativeFileVersion003)
                     {
                         Document = new OldVersions.Convert_V3(XmlNode).Fix();
                     }

@@ -167,13 +167,13 @@ namespace Documenter.Structure
 		[DefaultValue(typeof(int), "0")]
 		public int ImageCounter
 		{
-			// Bei References gleich 0 zählt das Hauptkapitel für alle Unterkapitel gemeinsam,
+			// Bei References gleich MainMenu zählt das Hauptkapitel für alle Unterkapitel gemeinsam,
 			// sonst zählt jedes Kapitel für sich.
-			get => References == 0 ? MainChapter.image_counter : image_counter;
+			get => References == ChapterItemCounterReferences.MainMenu ? MainChapter.image_counter : image_counter;
 			set
 			{
 				// Der eigene Zähler wird immer mitgeschrieben, auch bei gemeinsamer Zählung.
-				if (References == 0)
+				if (References == ChapterItemCounterReferences.MainMenu)
 					MainChapter.image_counter = value;
 				image_counter = value;
 			}
@@ -184,10 +184,10 @@ namespace Documenter.Structure
 		[DefaultValue(typeof(int), "0")]
 		public int FigureCounter
 		{
-			get => References == 0 ? MainChapter.figure_counter : figure_counter;
+			get => References == ChapterItemCounterReferences.MainMenu ? MainChapter.figure_counter : figure_counter;
 			set
 			{
-				if (References == 0)
+				if (References == ChapterItemCounterReferences.MainMenu)
 					MainChapter.figure_counter = value;
 				figure_counter = value;
 			}
@@ -198,10 +198,10 @@ namespace Documenter.Structure
 		[DefaultValue(typeof(int), "0")]
 		public int TableCounter
 		{
-			get => References == 0 ? MainChapter.table_counter : table_counter;
+			get => References == ChapterItemCounterReferences.MainMenu ? MainChapter.table_counter : table_counter;
 			set
 			{
-				if (References == 0)
+				if (References == ChapterItemCounterReferences.MainMenu)
 					MainChapter.table_counter = value;
 				table_counter = value;
 			}
@@ -216,7 +216,7 @@ namespace Documenter.Structure
 			{
 				// Beispiel: Bei gemeinsamer Zählung ergibt das dritte Bild in 2.4 die Nummer 2.3,
 				// sonst 2.4.3.
-				return (References == 0) ? MainChapter.ChapterNumber + "." + ImageCounter : ChapterNumber + "." + ImageCounter;
+				return (References == ChapterItemCounterReferences.MainMenu) ? MainChapter.ChapterNumber + "." + ImageCounter : ChapterNumber + "." + ImageCounter;
 			}
 		}
 
@@ -227,7 +227,7 @@ namespace Documenter.Structure
 		{
 			get
 			{
-				return (References == 0) ? MainChapter.ChapterNumber + "." + FigureCounter : ChapterNumber + "." + FigureCounter;
+				return (References == ChapterItemCounterReferences.MainMenu) ? MainChapter.ChapterNumber + "." + FigureCounter : ChapterNumber + "." + FigureCounter;
 			}
 		}
 
@@ -238,7 +238,7 @@ namespace Documenter.Structure
 		{
 			get
 			{
-				return (References == 0) ? MainChapter.ChapterNumber + "." + TableCounter : ChapterNumber + "." + TableCounter;
+				return (References == ChapterItemCounterReferences.MainMenu) ? MainChapter.ChapterNumber + "." + TableCounter : ChapterNumber + "." + TableCounter;
 			}
 		}
 

@@ -18,7 +18,7 @@ namespace Documenter.Structure
 		/// <summary>
 		/// Version des Dateiformats, die beim Speichern geschrieben wird.
 		/// </summary>
-		public static int version = 3;
+		public static int version = Firm.CurrentNativeFileVersion;
 
 		/// <summary>
 		/// Andere Formulare.

@@ -54,7 +54,7 @@ namespace Documenter.Structure.V3
 		/// <summary>
 		/// Defaults to 3, unlike the V1 Version field.
 		/// </summary>
-		public int Version=3;
+		public int Version=Firm.NativeFileVersion003;
 
 		}
 	}
