@@ -159,7 +159,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void A3_UploadCarriesTheContactInfoAndZipsLargeFiles()
+		public void UploadCarriesTheContactInfoAndZipsLargeFiles()
 		{
 			File.WriteAllText(Path.Combine(logs, "big.log"), new string('x', 20000));
 			Start();
@@ -192,7 +192,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void A4_CommandLineSelectsAndUploadsTheHandedFile()
+		public void CommandLineSelectsAndUploadsTheHandedFile()
 		{
 			// As the crash handler hands a log over: the path as the program's logger writes it.
 			string handed = SpecialPathes.DocumentsLannevikPath + app + "\\Logs\\crash.log";

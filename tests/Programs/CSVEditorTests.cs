@@ -204,7 +204,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C3_OpenCsv_QuotesCommasAndCommentRows()
+		public void OpenCsv_QuotesCommasAndCommentRows()
 		{
 			Sta(() =>
 			{
@@ -261,7 +261,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C2_NewDocumentIsOneEmptyCell()
+		public void NewDocumentIsOneEmptyCell()
 		{
 			Sta(() =>
 			{
@@ -277,7 +277,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C3_OpenSqliteTableAndDbaseFile()
+		public void OpenSqliteTableAndDbaseFile()
 		{
 			Sta(() =>
 			{
@@ -302,7 +302,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C4_OpenAsDbase()
+		public void OpenAsDbase()
 		{
 			Sta(() =>
 			{
@@ -318,7 +318,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C5_ReopenAndHistory()
+		public void ReopenAndHistory()
 		{
 			Sta(() =>
 			{
@@ -341,7 +341,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C6_SaveCsvReadsBackTheSame()
+		public void SaveCsvReadsBackTheSame()
 		{
 			Sta(() =>
 			{
@@ -362,7 +362,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C9_ExportVcardOneFilePerRow()
+		public void ExportVcardOneFilePerRow()
 		{
 			Sta(() =>
 			{
@@ -383,7 +383,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C15_CommentRowSavedWithCommentChar()
+		public void CommentRowSavedWithCommentChar()
 		{
 			Sta(() =>
 			{
@@ -399,7 +399,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C16_DeleteKeyClearsSelectedCells()
+		public void DeleteKeyClearsSelectedCells()
 		{
 			Sta(() =>
 			{
@@ -415,7 +415,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C17_SearchFirstAndNext()
+		public void SearchFirstAndNext()
 		{
 			Sta(() =>
 			{
@@ -434,7 +434,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C18_SortDescending()
+		public void SortDescending()
 		{
 			Sta(() =>
 			{
@@ -448,7 +448,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C21_HelpMenuAboutAndLicence()
+		public void HelpMenuAboutAndLicence()
 		{
 			Sta(() =>
 			{
@@ -482,7 +482,7 @@ namespace Tests.Programs
 		};
 
 		[Fact]
-		public void C6_SaveAsSqliteAndDbaseReadBack()
+		public void SaveAsSqliteAndDbaseReadBack()
 		{
 			Sta(() =>
 			{
@@ -516,7 +516,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C10_ExportXml()
+		public void ExportXml()
 		{
 			Sta(() =>
 			{
@@ -538,7 +538,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C11_ExportCsvAndDbaseThroughFieldMapping()
+		public void ExportCsvAndDbaseThroughFieldMapping()
 		{
 			Sta(() =>
 			{
@@ -581,7 +581,7 @@ namespace Tests.Programs
 		};
 
 		[Fact]
-		public void C12_UndoCellEditAndNewLine()
+		public void UndoCellEditAndNewLine()
 		{
 			Sta(() =>
 			{
@@ -606,7 +606,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C13_CutCopyPaste()
+		public void CutCopyPaste()
 		{
 			Sta(() =>
 			{
@@ -639,7 +639,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C14_RowsAndColumns()
+		public void RowsAndColumns()
 		{
 			Sta(() =>
 			{
@@ -695,7 +695,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C14_InsertColumnKeepsTheCurrentLineInTheDataView()
+		public void InsertColumnKeepsTheCurrentLineInTheDataView()
 		{
 			Sta(() =>
 			{
@@ -715,7 +715,7 @@ namespace Tests.Programs
 		static Control Named(Control Parent, string Name) => All(Parent).First(c => c.Name == Name);
 
 		[Fact]
-		public void C17_ReplaceOnceThenAll()
+		public void ReplaceOnceThenAll()
 		{
 			Sta(() =>
 			{
@@ -746,7 +746,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C19_MarksTwinsContentLinesAndRemove()
+		public void MarksTwinsContentLinesAndRemove()
 		{
 			Sta(() =>
 			{
@@ -777,7 +777,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void C20_OptionsSplittingZoomFontRegisterLanguage()
+		public void OptionsSplittingZoomFontRegisterLanguage()
 		{
 			Sta(() =>
 			{

@@ -81,7 +81,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void K2_CopiesOnlyNewFilesOfNestedFolders()
+		public void CopiesOnlyNewFilesOfNestedFolders()
 		{
 			using (var form = Start())
 			{
@@ -99,7 +99,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void K2_UnknownDeviceCopiesNothing()
+		public void UnknownDeviceCopiesNothing()
 		{
 			using (var form = Start())
 			{
@@ -111,7 +111,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void K3_StopEndsCopyWithoutPartialFile()
+		public void StopEndsCopyWithoutPartialFile()
 		{
 			string big = Path.Combine(devices, "Cam", "DCIM", "big.mov");
 			File.WriteAllBytes(big, new byte[8 * 1024 * 1024]);
@@ -130,7 +130,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void K2_ReadFailureLeavesNoPartialFile()
+		public void ReadFailureLeavesNoPartialFile()
 		{
 			// A device file whose read throws: reading /proc/self/mem at offset 0 fails with EIO.
 			System.Diagnostics.Process.Start("ln", "-s /proc/self/mem " + Path.Combine(devices, "Cam", "DCIM", "bad.jpg")).WaitForExit();
@@ -146,7 +146,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void K4_BothFoldersKeptAcrossRuns()
+		public void BothFoldersKeptAcrossRuns()
 		{
 			using (var form = Start())
 			{
@@ -162,7 +162,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void K1_K5_HelpMenuAndChecksEndTheProgram()
+		public void HelpMenuAndChecksEndTheProgram()
 		{
 			vars.GetField("application_options", Any).SetValue(null, new Options());
 			var form = new CameraCopier.Main();

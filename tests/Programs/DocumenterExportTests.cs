@@ -118,7 +118,7 @@ namespace Tests.Programs
 		[InlineData(HtmlVariation.OnePerChapter, "AsHtml")]
 		[InlineData(HtmlVariation.SinglePage, "AsHtmlSinglePage")]
 		[InlineData(HtmlVariation.Compact, "AsHtmlCompact")]
-		public void D8_HtmlHoldsEveryChapterTableAndFigure(HtmlVariation Variation, string Method)
+		public void HtmlHoldsEveryChapterTableAndFigure(HtmlVariation Variation, string Method)
 		{
 			settings.HtmlSettings.HtmlVariation = Variation;
 			Export(Method);
@@ -128,7 +128,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D8_HtmlHeadsEachChapterLevelOneBelowItsParent()
+		public void HtmlHeadsEachChapterLevelOneBelowItsParent()
 		{
 			// A chapter in "Details" is the third level: h3, below Details' h2.
 			intro.SubItems[2].SubItems.Add(Item(TextNodeTypes.Chapter, "Tiefer"));
@@ -139,7 +139,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D8_HtmlWritesOnePagePerChapterTreeAndStylesheets()
+		public void HtmlWritesOnePagePerChapterTreeAndStylesheets()
 		{
 			Export("AsHtml");
 			// Chapters are not gathered into a preamble page as well.
@@ -153,7 +153,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D8_HtmlKeepsCellTextAfterAPictureGroup()
+		public void HtmlKeepsCellTextAfterAPictureGroup()
 		{
 			// A cell whose paragraph holds a picture group as WordPad writes it ({\*\shppict{\pict ...}}):
 			// the nested group has no value of its own.
@@ -168,7 +168,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D9_DynamicWritesEveryChapterLevelOnItsOwn()
+		public void DynamicWritesEveryChapterLevelOnItsOwn()
 		{
 			settings.DynamicSettings.LinkPrefix = "doc/";
 			Export("AsDynamic");
@@ -182,7 +182,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D10_TexCompilesToPdfWithoutLogoOrWatermark()
+		public void TexCompilesToPdfWithoutLogoOrWatermark()
 		{
 			settings.Output.OutputTypes = (long)OutputTypes.TEX;
 			// Code before the first chapter (the preamble), its lines ended as CodeNodeData ends them,
@@ -217,7 +217,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D11_ChmCompilesProjectAndContents()
+		public void ChmCompilesProjectAndContents()
 		{
 			Export("AsChm");
 			string compile = root + "compile/";
@@ -236,7 +236,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D12_EpubStartsWithStoredMimetypeAndHoldsOnlyTheBook()
+		public void EpubStartsWithStoredMimetypeAndHoldsOnlyTheBook()
 		{
 			// A file another export left in the shared compile folder.
 			Directory.CreateDirectory(root + "compile");
@@ -250,7 +250,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D12_EpubPacksPagesTocAndPackageFile()
+		public void EpubPacksPagesTocAndPackageFile()
 		{
 			Export("AsEpub");
 			string page = "OEBPS/content/" + intro.ItemData.TopicId.ToLower() + ".html";

@@ -121,7 +121,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D1_EditorZoomIsKeptAcrossStarts()
+		public void EditorZoomIsKeptAcrossStarts()
 		{
 			using (var form = Start())
 			{
@@ -135,7 +135,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D2_OpensPlainAndCompressedProjectsAndListsThemAsRecent()
+		public void OpensPlainAndCompressedProjectsAndListsThemAsRecent()
 		{
 			string xml;
 			using (var form = Start())
@@ -181,7 +181,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D3_SaveKeepsTheOldFileAsNumberedBackup()
+		public void SaveKeepsTheOldFileAsNumberedBackup()
 		{
 			using (var form = Start())
 			{
@@ -200,7 +200,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D4_TreePlacesMovesAndDeletesItems()
+		public void TreePlacesMovesAndDeletesItems()
 		{
 			using (var form = Start())
 			{
@@ -235,7 +235,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D5_TreeItemCopiesAndPastesWithItsChildren()
+		public void TreeItemCopiesAndPastesWithItsChildren()
 		{
 			using (var form = Start())
 			{
@@ -253,7 +253,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D6_SearchFindsTextInTheEditorAndSkipsTables()
+		public void SearchFindsTextInTheEditorAndSkipsTables()
 		{
 			var vars = typeof(Settings).Assembly.GetType("Documenter.Structure.Vars");
 			using (var form = Start())
@@ -304,7 +304,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D7_EditorsWriteTitleTableAndFigureBack()
+		public void EditorsWriteTitleTableAndFigureBack()
 		{
 			using (var form = Start())
 			{
@@ -349,7 +349,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D13_PdfViewerOpensTheTexOutput()
+		public void PdfViewerOpensTheTexOutput()
 		{
 			File.WriteAllText(dir + "viewer", "#!/bin/sh\necho \"$PWD $1\" > " + dir + "shown\n");
 			System.Diagnostics.Process.Start("chmod", "+x " + dir + "viewer").WaitForExit();
@@ -369,7 +369,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D14_ProjectSettingsPanelsKeepTheirValues()
+		public void ProjectSettingsPanelsKeepTheirValues()
 		{
 			var settings = new Settings();
 			settings.Output.OutputTypes = (long)(OutputTypes.HTML | OutputTypes.TEX2PDF | OutputTypes.EPUB);
@@ -439,7 +439,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D15_CommonSettingsKeepPathesAndOptions()
+		public void CommonSettingsKeepPathesAndOptions()
 		{
 			var options = new Options();
 			options.ExePathes.TEX = "/usr/bin/xelatex";
@@ -463,7 +463,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void D16_HelpAndLanguageMenusAreBuilt()
+		public void HelpAndLanguageMenusAreBuilt()
 		{
 			using (var form = Start())
 			{

@@ -119,7 +119,7 @@ namespace Tests.Programs
 		static int Count(string[] Lines, string Key, string Name) => Lines.Count(l => l.StartsWith("FileComparing." + Key) && l.EndsWith(Name));
 
 		[Fact]
-		public void F1_F5_StartShowsTheLastPairAndExitStoresIt()
+		public void StartShowsTheLastPairAndExitStoresIt()
 		{
 			var (s, c) = Trees();
 			Persistence.ApplicationOptions.Save(new CompareProject { SourcePath = s, ComparePath = c });
@@ -149,7 +149,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void F2_ListsEachDifferenceOnce()
+		public void ListsEachDifferenceOnce()
 		{
 			var (s, c) = Trees();
 			Unreadable(s, "locked1"); Unreadable(c, "locked1");
@@ -168,7 +168,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void F3_PauseHoldsTheTreeReadAndResumeFinishesTheRun()
+		public void PauseHoldsTheTreeReadAndResumeFinishesTheRun()
 		{
 			var (s, c) = Trees(40);
 			var dialog = Open(s, c);
@@ -188,7 +188,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void F4_CancelEndsTheRunEarly()
+		public void CancelEndsTheRunEarly()
 		{
 			var (s, c) = Trees(40);
 			var dialog = Open(s, c);
@@ -201,7 +201,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void F4_F5_ClosingDuringARunClosesTheWindowOnceTheRunStops()
+		public void ClosingDuringARunClosesTheWindowOnceTheRunStops()
 		{
 			var (s, c) = Trees(40);
 			var dialog = Open(s, c);
@@ -214,7 +214,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void F4_F5_ClosingAfterCancelClosesTheWindowOnceTheRunStops()
+		public void ClosingAfterCancelClosesTheWindowOnceTheRunStops()
 		{
 			var (s, c) = Trees(40);
 			var dialog = Open(s, c);
@@ -226,7 +226,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void F6_LanguageMenuSetsAndStoresTheLanguage()
+		public void LanguageMenuSetsAndStoresTheLanguage()
 		{
 			var (s, c) = Trees();
 			var dialog = Open(s, c);

@@ -86,7 +86,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P1_MonoServiceStartsOnFirstFreePortAndStopsOnSignal()
+		public void MonoServiceStartsOnFirstFreePortAndStopsOnSignal()
 		{
 			int expected = Discover.GetFreePortNumber(Firm.PUBLISHER_PORTS);
 			string lockFile = Path.Combine(Path.GetTempPath(), "PublisherService" + Guid.NewGuid().ToString("N") + ".lock");
@@ -107,7 +107,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P1_MonoServiceEndsWhenNoPortIsFree()
+		public void MonoServiceEndsWhenNoPortIsFree()
 		{
 			var taken = Firm.PUBLISHER_PORTS.Where(p => !Listening(p)).Select(p => new TcpListener(IPAddress.Any, p)).ToList();
 			taken.ForEach(l => l.Start());
@@ -129,7 +129,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P2_SignInRefusedByTheEnvironmentCheck()
+		public void SignInRefusedByTheEnvironmentCheck()
 		{
 			// Under Mono the WMI query fails, which the check counts as a virtual machine.
 			Assert.True(Setting.Environment().Status);
@@ -139,7 +139,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P3_DatabasePublishedButConnectNeedsTheSignIn()
+		public void DatabasePublishedButConnectNeedsTheSignIn()
 		{
 			Assert.True(client.MakeDatabasePublic("Tests", "Db", 2));
 			Assert.True(client.MakeDatabasePublic("Tests", "Db", 1));
@@ -148,7 +148,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P4_LockHeldByOneAppIsKeptAndExpires()
+		public void LockHeldByOneAppIsKeptAndExpires()
 		{
 			var other = new LockingAppUID("B" + Guid.NewGuid().ToString("N"), "App B");
 			string held = new RecordId("Db", "Items", "1").ToString();
@@ -171,7 +171,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P5_CountersCountFromOneAndStayOnInit()
+		public void CountersCountFromOneAndStayOnInit()
 		{
 			Assert.True(client.InitCounting("Db", "Orders").Ok);
 			Assert.Equal(1, client.Counting("Orders"));
@@ -192,7 +192,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P6_SharedValuesArraysAndObjects()
+		public void SharedValuesArraysAndObjects()
 		{
 			Assert.True(client.MakeKeyValuePublic("Mode", "On"));
 			Assert.True(client.MakeKeyValuePublic("Mode", "Off"));
@@ -219,7 +219,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P7_ServiceFilesStoredRenamedListedAndCleared()
+		public void ServiceFilesStoredRenamedListedAndCleared()
 		{
 			string service = "PubTest" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			string dir = SpecialPathes.CommonDataLannevikPath + service + "\\";
@@ -259,7 +259,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P8_VersionIsTheServicesOwnAndChecksTheClient()
+		public void VersionIsTheServicesOwnAndChecksTheClient()
 		{
 			Version own = typeof(PublisherServer).Assembly.GetName().Version;
 			Assert.NotEqual(new Version(0, 0, 0, 0), own);
@@ -272,7 +272,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void P9_ClientReportsAFailureWhileTheServiceIsGoneAndReconnectsOnResume()
+		public void ClientReportsAFailureWhileTheServiceIsGoneAndReconnectsOnResume()
 		{
 			client.MakeKeyValuePublic("Mode", "On");
 			server.Stop();

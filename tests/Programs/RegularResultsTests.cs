@@ -42,7 +42,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void R1_R2_PatternListsAndColoursMatches_InvalidPatternClears()
+		public void PatternListsAndColoursMatches_InvalidPatternClears()
 		{
 			using (var form = Start())
 			{
@@ -60,7 +60,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void R2_GroupsModeListsGroupsOfFirstMatch()
+		public void GroupsModeListsGroupsOfFirstMatch()
 		{
 			using (var form = Start())
 			{
@@ -72,7 +72,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void R3_SourceModesSwitchLayout()
+		public void SourceModesSwitchLayout()
 		{
 			using (var form = Start())
 			{
@@ -90,7 +90,7 @@ namespace Tests.Programs
 		}
 
 		[Fact]
-		public void R4_ModesKeptAcrossStarts()
+		public void ModesKeptAcrossStarts()
 		{
 			using (var form = Start())
 			{
