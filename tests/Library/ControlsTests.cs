@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L19: progress and log dialogs, search and replace, OkCancel, TickBox.
+	// Progress and log dialogs, search and replace, OkCancel, TickBox.
 	[Collection("Windows Forms")]
 	public class ControlsTests
 	{

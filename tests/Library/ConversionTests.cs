@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L3: value conversions and XML object mapping; L4: the binary serializer.
+	// Value conversions and XML object mapping; the binary serializer.
 	public class ConversionTests
 	{
 		public class Record

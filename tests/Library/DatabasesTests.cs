@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L12 SQLite tables, L13 dBase files, L14 Mongo access (through the MongoDriver stand-in).
+	// SQLite tables, dBase files, Mongo access (through the MongoDriver stand-in).
 	public class DatabasesTests : IDisposable
 	{
 		public class Phrase

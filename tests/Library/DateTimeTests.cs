@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L2: dates and times.
+	// Dates and times.
 	public class DateTimeTests
 	{
 		[Fact]

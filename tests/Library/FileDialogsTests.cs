@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L19: the file dialogs: OpenTextFile, SQLiteOpen, FileFolderSelectionDialog with its pickers,
+	// The file dialogs: OpenTextFile, SQLiteOpen, FileFolderSelectionDialog with its pickers,
 	// PrinterSelectionDialog. Each form is opened under Xvfb and worked through its own controls.
 	[Collection("Windows Forms")]
 	public class FileDialogsTests

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L19: the application frame's dialogs (Choice, InfoDialog, About, first run, the help and
+	// The application frame's dialogs (Choice, InfoDialog, About, first run, the help and
 	// options menus, licence and update check against the web hosts' stand-in, stubs/WebHosts/start).
 	public class FrameTests
 	{

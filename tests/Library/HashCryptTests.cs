@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L5: hashes and crypt.
+	// Hashes and crypt.
 	public class HashCryptTests
 	{
 		[Fact]

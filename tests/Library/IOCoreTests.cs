@@ -14,7 +14,7 @@ using SysFile = System.IO.File;
 
 namespace Tests.Library
 {
-	// L6: files, folders, special paths. L7: the copy and transfer pipeline.
+	// Files, folders, special paths. The copy and transfer pipeline.
 	public class IOCoreTests : IDisposable
 	{
 		readonly string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "iocore-" + Guid.NewGuid().ToString("N"));

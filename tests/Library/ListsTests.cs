@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L19: the shared lists and grids (SelectionList, LogList, TableGrid, TreeViewer, UniControls).
+	// The shared lists and grids (SelectionList, LogList, TableGrid, TreeViewer, UniControls).
 	[Collection("Windows Forms")]
 	public class ListsTests
 	{

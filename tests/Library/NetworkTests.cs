@@ -21,7 +21,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L16: FTP, HTTP (and WebDAV) and e-mail clients; L17: network discovery. Every server runs on 127.0.0.1.
+	// FTP, HTTP (and WebDAV) and e-mail clients; network discovery. Every server runs on 127.0.0.1.
 	public class NetworkTests
 	{
 		static readonly Encoding latin1 = Encoding.GetEncoding("iso-8859-1");

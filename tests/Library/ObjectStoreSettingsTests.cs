@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L10: settings store (Persistence); L11: SeOS object store, backup, restore, compact.
+	// Settings store (Persistence); SeOS object store, backup, restore, compact.
 	public class ObjectStoreSettingsTests
 	{
 		public class Options
@@ -19,7 +19,7 @@ namespace Tests.Library
 
 		static string TempFile(string Name)
 		{
-			string path = Path.Combine(Path.GetTempPath(), "D1-" + Name);
+			string path = Path.Combine(Path.GetTempPath(), "ObjectStoreSettingsTests-" + Name);
 			File.Delete(path);
 			File.Delete(path + ".lck");
 			return path;
@@ -35,20 +35,20 @@ namespace Tests.Library
 		[Fact]
 		public void SettingsSurviveASecondProgramStart()
 		{
-			string file = Path.Combine(Path.GetTempPath(), "D1-recent.csv");
+			string file = Path.Combine(Path.GetTempPath(), "ObjectStoreSettingsTests-recent.csv");
 			Persistence.Initialize();
-			var form = new Form { Name = "D1SettingsForm", StartPosition = FormStartPosition.Manual, Left = 40, Top = 30, Width = 500, Height = 300 };
+			var form = new Form { Name = "SettingsTestForm", StartPosition = FormStartPosition.Manual, Left = 40, Top = 30, Width = 500, Height = 300 };
 			Persistence.FormAndControls.FormPosSave(form);
-			Persistence.ApplicationOptions.Save("D1Options", new Options { Zoom = 150, LastFolder = "/data" });
+			Persistence.ApplicationOptions.Save("SettingsTestOptions", new Options { Zoom = 150, LastFolder = "/data" });
 			var menu = new ToolStripMenuItem();
 			Persistence.RecentUsed.InitRecentUsed(menu, null);
 			Persistence.RecentUsed.PutAsLastUsed(new Persistence.RecentUsedItem(file, default(lannevik.IO.FileFormats)));
 			Persistence.ReleaseSettings();
 
 			Persistence.Initialize();
-			var again = new Form { Name = "D1SettingsForm", StartPosition = FormStartPosition.Manual };
+			var again = new Form { Name = "SettingsTestForm", StartPosition = FormStartPosition.Manual };
 			Persistence.FormAndControls.FormPosRestore(again, Persistence.FormAndControls.FormResizeMode.Enabled);
-			var options = Persistence.ApplicationOptions.Load<Options>("D1Options");
+			var options = Persistence.ApplicationOptions.Load<Options>("SettingsTestOptions");
 			var recent = Persistence.RecentUsed.ListRecentUsedItems();
 			Persistence.ReleaseSettings();
 

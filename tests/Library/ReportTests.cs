@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L15: the formula parser, report layouts (save, load, preview, print) and the table printer.
+	// The formula parser, report layouts (save, load, preview, print) and the table printer.
 	// Printing needs the CUPS PDF queue "PDF" (see .ci/run); cups-pdf writes to ~/PDF.
 	[Collection("Windows Forms")]
 	public class ReportTests

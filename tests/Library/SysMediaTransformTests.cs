@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L3: objects through NetToXml/XmlToNet; L9: user log and crash log; L18: audio and speech.
+	// Objects through NetToXml/XmlToNet; user log and crash log; audio and speech.
 	public class SysMediaTransformTests
 	{
 		public enum Kind { None, Chapter, Article }

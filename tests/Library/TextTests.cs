@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L1: text values, string and CSV helpers.
+	// Text values, string and CSV helpers.
 	public class TextTests
 	{
 		[Fact]

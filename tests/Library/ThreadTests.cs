@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Library
 {
-	// L8: threads and thread loops.
+	// Threads and thread loops.
 	public class ThreadTests
 	{
 		[Fact]

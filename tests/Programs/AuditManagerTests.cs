@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// A1-A4: AuditManager lists the apps' log files and uploads one to the web hosts' stand-in
+	// AuditManager lists the apps' log files and uploads one to the web hosts' stand-in
 	// (stubs/WebHosts/start must run; it stores uploads under $WEBHOSTS_DIR/uploads).
 	public class AuditManagerTests : IDisposable
 	{
@@ -49,7 +49,7 @@ namespace Tests.Programs
 		}
 
 		// The window shown as its start shows it; its Shown handler, which reads this process's
-		// command line (the test host's), is left out: A4 starts the program with its own.
+		// command line (the test host's), is left out: CommandLineSelectsAndUploadsTheHandedFile starts the program with its own.
 		void Start()
 		{
 			form.Shown -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), form, "Main_Shown");

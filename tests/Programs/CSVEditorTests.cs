@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// C2-C6, C9-C21: the table editor's main form, driven through its own handlers behind the
+	// The table editor's main form, driven through its own handlers behind the
 	// licence check (the form is created and loaded, never shown, so OnShownEvent does not run).
 	// Modal dialogs are answered from a timer, as a user would answer them.
 	public class CSVEditorTests
@@ -470,7 +470,7 @@ namespace Tests.Programs
 			});
 		}
 
-		// C6, C10, C11: save as SQLite and dBase, export XML, export CSV and dBase through FieldMapping.
+		// Save as SQLite and dBase, export XML, export CSV and dBase through FieldMapping.
 
 		const string Towns = "Name;City;Zip\r\nAnna;Oslo;0150\r\nCarl;\"Tromsø, north\";9008\r\n";
 
@@ -708,7 +708,7 @@ namespace Tests.Programs
 			});
 		}
 
-		// C17 replace, C19 marks, C20 options.
+		// Replace, marks, options.
 
 		// Text typed into a box as a user types it (a set of Text counts as the program's own).
 		static void Type(Control Box, string Text) => (Box as TextBox ?? All(Box).OfType<TextBox>().First()).SelectedText = Text;

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// K1-K5: the camera copier's form, driven through its own handlers, with a folder-backed device.
+	// The camera copier's form, driven through its own handlers, with a folder-backed device.
 	public class CameraCopierTests : IDisposable
 	{
 		// The programs set the shared credential keys; the other tests expect the library's own.

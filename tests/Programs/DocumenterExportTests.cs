@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// D8-D12: the exports of Documenter, run through its own Export class on a small project made of
+	// The exports of Documenter, run through its own Export class on a small project made of
 	// its own tree items (two chapters, a sub-chapter, a table, a figure), as File > Export does.
 	public class DocumenterExportTests : IDisposable
 	{

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// D1-D16: Documenter's main form, created and driven through its own handlers behind the start checks
+	// Documenter's main form, created and driven through its own handlers behind the start checks
 	// (update, integrity and licence run in DocumenterForm_Shown, which is never called here).
 	// The article and code editors host the WPF box, which Mono lacks: their rich text stays in the editor's field.
 	public class DocumenterTests : IDisposable

@@ -15,7 +15,7 @@ using Engine = lannevik.FileComparing.FileComparer;
 
 namespace Tests.Programs
 {
-	// F1-F6: FileComparer.exe's window (lannevik.Dialog.FileCompareDialog) and its compare engine.
+	// FileComparer.exe's window (lannevik.Dialog.FileCompareDialog) and its compare engine.
 	public class FileComparerTests : IDisposable
 	{
 		static FileComparerTests()

@@ -19,9 +19,9 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// P1-P9: the publisher service. P1 starts PublisherService.exe under mono-service; the other tests
+	// The publisher service. The two MonoService tests start PublisherService.exe under mono-service; the other tests
 	// publish their own PublisherServer and talk to it through a PublisherClient over loopback
-	// remoting. Under Mono the virtual-machine check refuses every sign-in (DESIGN.md 'Checks'); the
+	// remoting. Under Mono the virtual-machine check refuses every sign-in (the check stays in force); the
 	// lock table behind it is reached through the server's own protected members.
 	public class PublisherServiceTests : IDisposable
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-	// R1-R4: the regular-expression tester's form, driven through its own handlers.
+	// The regular-expression tester's form, driven through its own handlers.
 	public class RegularResultsTests : IDisposable
 	{
 		// The programs set the shared credential keys; the other tests expect the library's own.
