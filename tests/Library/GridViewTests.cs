@@ -317,7 +317,7 @@ namespace Tests.Library
 			using (var form = new Form())
 			{
 				var grid = Grid(form, 2, 2);
-				// ColorCommentLine and ColorMarkedLine (CSVEditor_Main.Generated.cs) with the editor's colours.
+				// ColorCommentLine and ColorMarkedLine (Main.DatabasesAndColours.cs) with the editor's colours.
 				grid.ColorLine(0, lannevik.Basic.Colors.Const.GridViewDefaultCommentBackColor, lannevik.Basic.Colors.Const.GridViewDefaultCommentSelectionBackColor);
 				grid.ColorLineHeader(grid.GetRow(0), lannevik.Basic.Colors.Const.GridViewMarkedHeaderBackground, lannevik.Basic.Colors.Const.GridViewMarkedHeaderBackground);
 				var back = grid.DGV.Rows[0].Cells[1].Style.BackColor;
