@@ -56,21 +56,21 @@ namespace CSVEditor{
 		private List<IdentInfo> BuildIdentInfoList(){
 			var Index=0;
 			IdentInfo Info;
-			var Ijl=new List<IdentInfo>();
+			var infos=new List<IdentInfo>();
 			foreach(DataGridViewColumn Dgvc in dataGridLines.Columns){
 				Info=new IdentInfo(Index,Dgvc.HeaderText,Dgvc.HeaderText,"");
-				Ijl.Add(Info);
+				infos.Add(Info);
 				Index++;
 			}
-			return Ijl;
+			return infos;
 		}
 		private List<IdentInfoPair> BuildDefaultInfoPairList(){
-			var Ipl=new List<IdentInfoPair>();
+			var pairs=new List<IdentInfoPair>();
 			foreach(var Left in BuildIdentInfoList()){
 				// By default every column maps to a field of the same name.
-				Ipl.Add(new IdentInfoPair(Left,Left));
+				pairs.Add(new IdentInfoPair(Left,Left));
 			}
-			return Ipl;
+			return pairs;
 		}
 		private void ExportVcard(string Path, List<IdentInfoPair> IdentInfoPairList,GridView.RowsToHandle RowsToHandle){
 			var RowColle=dataGridLines.Rows;
@@ -863,13 +863,13 @@ namespace CSVEditor{
 					return;
 
 				int i,currentrow,currentcol;
-				int sel_x,sel_y,height,width;
-				// The second out value, here called sel_y, is the first selected column, and width
+				int sel_row,sel_column,height,width;
+				// The second out value, sel_column, is the first selected column, and width
 				// is the number of selected columns.
-				if(globals.Lines.GetSelectedArea(out sel_x, out sel_y,out height, out width)==0)
+				if(globals.Lines.GetSelectedArea(out sel_row, out sel_column,out height, out width)==0)
 					return;
 
-				if(sel_y < 1)
+				if(sel_column < 1)
 					return;
 
 				currentcol=globals.Lines.GetCurrentColumnIndex();
@@ -880,11 +880,11 @@ namespace CSVEditor{
 				// to 6 the swaps are (3,4), (4,5) and (5,6), which ends with the old column 3
 				// after the block.
 				for(i=0 ; i<width ; i++){
-					globals.Lines.SwapColumns(i+sel_y-1,i+sel_y,true);
+					globals.Lines.SwapColumns(i+sel_column-1,i+sel_column,true);
 				}
 
 				globals.Lines.SetCurrentColumn(currentcol-1);
-				globals.Lines.SetSelectedArea( sel_x, sel_y-1, height, width );
+				globals.Lines.SetSelectedArea( sel_row, sel_column-1, height, width );
 				BuildDataGrid(currentrow);
 			}
 		}
@@ -899,11 +899,11 @@ namespace CSVEditor{
 					return;
 
 				int i,currentrow,currentcol;
-				int sel_x,sel_y,height,width;
-				if(globals.Lines.GetSelectedArea(out sel_x, out sel_y,out height, out width)==0)
+				int sel_row,sel_column,height,width;
+				if(globals.Lines.GetSelectedArea(out sel_row, out sel_column,out height, out width)==0)
 					return;
 				// The block must have a column to its right.
-				if(sel_y + width +1 > dataGridLines.ColumnCount)
+				if(sel_column + width +1 > dataGridLines.ColumnCount)
 					return;
 
 				currentcol=globals.Lines.GetCurrentColumnIndex();
@@ -913,11 +913,11 @@ namespace CSVEditor{
 				for(i=0 ; i<width ; i++){
 					// The column to the right is moved through the block from its right end. For
 					// columns 4 to 6 the swaps are (6,7), (5,6) and (4,5).
-					globals.Lines.SwapColumns(sel_y+width-1-i,sel_y+width-i,true);
+					globals.Lines.SwapColumns(sel_column+width-1-i,sel_column+width-i,true);
 				}
 
 				globals.Lines.SetCurrentColumn(currentcol+1);
-				globals.Lines.SetSelectedArea(sel_x,sel_y+1,height,width);
+				globals.Lines.SetSelectedArea(sel_row,sel_column+1,height,width);
 				BuildDataGrid(currentrow);
 			}
 		}
@@ -927,7 +927,7 @@ namespace CSVEditor{
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
 		private void MenuEditMoveUp_Click(object sender, System.EventArgs e) {
-			int i,current,currentx;
+			int i,current,currentrow;
 			int y,x,height,width;
 			if(dataGridLines.ContainsFocus){
 				if( dataGridLines.IsCurrentCellInEditMode )
@@ -937,7 +937,7 @@ namespace CSVEditor{
 
 				if(y<1)
 					return;
-				currentx=globals.Lines.GetCurrentRowIndex();
+				currentrow=globals.Lines.GetCurrentRowIndex();
 
 				globals.Lines.StoreSelectedAreaData(false);
 				// The row above the block moves down through it. For rows 2 to 4 the swaps are
@@ -945,7 +945,7 @@ namespace CSVEditor{
 				for(i=0; i<height; i++){
 					globals.Lines.SwapRows(y-1+i,y+i,false,true);
 				}
-				globals.Lines.SetCurrentRow(currentx -1);
+				globals.Lines.SetCurrentRow(currentrow -1);
 				globals.Lines.SetSelectedArea(y-1, x, height, width);
 
 				ColorThem();
@@ -972,7 +972,7 @@ namespace CSVEditor{
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
 		private void MenuEditMoveDown_Click(object sender, System.EventArgs e) {
-			int i,current,currentx;
+			int i,current,currentrow;
 			int y,x,height,width;
 			if(dataGridLines.ContainsFocus){
 				if( dataGridLines.IsCurrentCellInEditMode )
@@ -983,7 +983,7 @@ namespace CSVEditor{
 				// The block must have a row below it.
 				if(y+height >= globals.Lines.RowCount)
 					return;
-				currentx=globals.Lines.GetCurrentRowIndex();
+				currentrow=globals.Lines.GetCurrentRowIndex();
 
 				globals.Lines.StoreSelectedAreaData(false);
 				// Swaps start at the bottom, so for rows 2 to 4 they are (4,5), (3,4) and (2,3),
@@ -991,7 +991,7 @@ namespace CSVEditor{
 				for(i=0; i<height; i++){
 					globals.Lines.SwapRows( y + height -1 -i, y + height -i, false, true );
 				}
-				globals.Lines.SetCurrentRow(currentx +1);
+				globals.Lines.SetCurrentRow(currentrow +1);
 				globals.Lines.SetSelectedArea( y +1, x, height, width);
 				ColorThem();
 			}

@@ -103,18 +103,18 @@ namespace CSVEditor {
                     bool ok = false;
 
                     try {
-                        int re, co, bo, fo;
+                        int rows, columns, row, column;
                         string data;
 
                         data = Clipboard.GetText();
-                        ok = globals.Data.GetInsertRange(data, out re, out co);
-                        bo = globals.Data.GetCurrentRowIndex();
-                        fo = globals.Data.GetCurrentColumnIndex();
+                        ok = globals.Data.GetInsertRange(data, out rows, out columns);
+                        row = globals.Data.GetCurrentRowIndex();
+                        column = globals.Data.GetCurrentColumnIndex();
                         // The block must fit from the current cell onward. For example, 3 rows
                         // pasted at row 8 of 10 fails, because 3 + 8 > 10. The data grid is never
                         // enlarged.
-                        ok = ok && !(re + bo > globals.Data.RowCount);
-                        ok = ok && !(co + fo > globals.Data.ColumnCount);
+                        ok = ok && !(rows + row > globals.Data.RowCount);
+                        ok = ok && !(columns + column > globals.Data.ColumnCount);
 
                         if(ok) {
                             globals.Data.PasteCells(data, false);
@@ -590,8 +590,8 @@ namespace CSVEditor {
         }
 
         private void Find(bool StartAtTop) {
-            bool fo;
-            int ro, co;
+            bool found;
+            int row, column;
             string search = toolStripSearch.Text;
 
             // The search text is added to the history only when it differs from the newest entry,
@@ -611,21 +611,21 @@ namespace CSVEditor {
             }
 
             if(StartAtTop) {
-                ro = 0;
-                co = 0;
+                row = 0;
+                column = 0;
             } else {
-                ro = globals.Lines.GetCurrentRowIndex();
+                row = globals.Lines.GetCurrentRowIndex();
                 // Search Next starts one column after the current cell so it does not find the
                 // same cell again.
-                co = globals.Lines.GetCurrentColumnIndex() + 1;
+                column = globals.Lines.GetCurrentColumnIndex() + 1;
             }
 
             if(search == null) {
                 return;
             }
-            fo = globals.Lines.FindNextText(search, ro, co);
+            found = globals.Lines.FindNextText(search, row, column);
 
-            if(!fo) {
+            if(!found) {
                 // A failed search gives only a warning sound. No dialog is shown.
                 lannevik.Media.Audio.Sound.Warn();
             }

@@ -808,13 +808,13 @@ namespace CSVEditor
 
         public PersistenceFileInfos StorePersitenceFileInfo(PersistenceLastUsed Data)
         {
-            var PW = new PersistenceFileInfos();
+            var infos = new PersistenceFileInfos();
 
-            PW.CodingData = globals.CodingData;
-            PW.ColumnInfos = new List<ColumnInfo>();
+            infos.CodingData = globals.CodingData;
+            infos.ColumnInfos = new List<ColumnInfo>();
             for (var i = 0; i < globals.Lines.DGV.Columns.Count; i++)
             {
-                PW.ColumnInfos.Add(GetColumnInfo(i));
+                infos.ColumnInfos.Add(GetColumnInfo(i));
             }
 
             // The layout file name is a hash of the last-used entry, so each opened file or part
@@ -826,12 +826,12 @@ namespace CSVEditor
             xmlw.Open();
             xmlw.OpenNode("FileInfo", "");
             var nts = new NetToXml();
-            XmlNode xn = nts.As(PW);
+            XmlNode xn = nts.As(infos);
             xmlw.WriteNode(xn);
             xmlw.CloseNode();
             xmlw.Close();
 
-            return PW;
+            return infos;
         }
 
         public PersistenceFileInfos LoadPersitenceFileInfo(PersistenceLastUsed Data)
@@ -841,45 +841,45 @@ namespace CSVEditor
             // No stored layout means null, as does an unreadable file (see the catch below).
             if (!(lannevik.IO.File.FileExists(file))) return null;
 
-            PersistenceFileInfos PW = null;
+            PersistenceFileInfos infos = null;
 
-            var xmlw = new lannevik.IO.Xml.XmlReader(file);
-            xmlw.Open();
+            var xmlr = new lannevik.IO.Xml.XmlReader(file);
+            xmlr.Open();
 
             try
             {
-                XmlNode Node = xmlw.OpenNode("FileInfo");
-                var node = xmlw.ReadNode("");
-                PW = node.Get<PersistenceFileInfos>();
-                xmlw.CloseNode(Node);
+                XmlNode Node = xmlr.OpenNode("FileInfo");
+                var node = xmlr.ReadNode("");
+                infos = node.Get<PersistenceFileInfos>();
+                xmlr.CloseNode(Node);
             }
             catch (Exception)
             {
-                PW = null;
+                infos = null;
             }
-            xmlw.Close();
+            xmlr.Close();
 
-            return PW;
+            return infos;
         }
 
         public void RestorePersitenceFileInfo(PersistenceLastUsed LUD)
         {
             if (LUD == null) return;
-            var PW = LoadPersitenceFileInfo(LUD);
-            if (PW == null) return;
+            var infos = LoadPersitenceFileInfo(LUD);
+            if (infos == null) return;
             // In case of free edit; do not use persistent information
             if (globals.CodingData.CaseCsveditor) return;
 
             // A stored layout is only applied when the column count matches. A single column that
             // fails falls back to width 100.
-            if (globals.Lines.DGV.Columns.Count == PW.ColumnInfos.Count)
+            if (globals.Lines.DGV.Columns.Count == infos.ColumnInfos.Count)
             {
                 var index = 0;
                 foreach (DataGridViewColumn item in globals.Lines.DGV.Columns)
                 {
                     try
                     {
-                        SetColumnInfo(index, PW.ColumnInfos[index]);
+                        SetColumnInfo(index, infos.ColumnInfos[index]);
                     }
                     catch (Exception)
                     {

@@ -90,9 +90,9 @@ namespace CameraCopier
             Vars.state = CommonStatus.Running;
             // The first path segment must equal a device name. The rest becomes the folder path on
             // that device.
-            var s2 = folderSelection_SourcePath.Text.TrimStart('\\').SplitTuple("\\", true);
-            string VirtualPath = s2.Item1;
-            string SubPath = s2.Item2;
+            var device_and_path = folderSelection_SourcePath.Text.TrimStart('\\').SplitTuple("\\", true);
+            string VirtualPath = device_and_path.Item1;
+            string SubPath = device_and_path.Item2;
 
             // The trim above removed the leading separator, and device paths are built from the
             // root, so it is put back.
@@ -181,7 +181,7 @@ namespace CameraCopier
             if(lannevik.IO.File.FileExists(Target)) return;
 
             progressBeam.SetValue(0, 100);
-            var n1 = logList.Add(new UserLogData(LogMsg: "Kopiere Datei: " + Source));
+            var log_line = logList.Add(new UserLogData(LogMsg: "Kopiere Datei: " + Source));
 
             // 1024 * 1024 = 1,048,576 bytes per read.
             byte[] buf = new byte[1024 * 1024];
@@ -209,11 +209,11 @@ namespace CameraCopier
 
                     // For example, 1234567 shows as 1,234,567, using the current culture's group
                     // separator.
-                    logList.Update(n1, new UserLogData(LogMsg: "Kopiere Datei: " + Source + " : " + BytesCount.ToString("###,###,##0") + "/" + TotalBytes.ToString("###,###,##0")));
+                    logList.Update(log_line, new UserLogData(LogMsg: "Kopiere Datei: " + Source + " : " + BytesCount.ToString("###,###,##0") + "/" + TotalBytes.ToString("###,###,##0")));
                     progressBeam.SetValue(BytesCount, TotalBytes);
                 }
 
-                logList.Update(n1, new UserLogData(LogMsg: "Kopiere Datei: " + Source + " : " + BytesCount.ToString("###,###,##0") + "/" + TotalBytes.ToString("###,###,##0")));
+                logList.Update(log_line, new UserLogData(LogMsg: "Kopiere Datei: " + Source + " : " + BytesCount.ToString("###,###,##0") + "/" + TotalBytes.ToString("###,###,##0")));
             }
             catch
             {
@@ -229,7 +229,7 @@ namespace CameraCopier
                 if(CopyError)
                 {
                     lannevik.IO.File.Delete(Target);
-                    logList.Update(n1, new UserLogData(LogMsg: "Unvollständige Datei gelöscht: " + Source, type: MsgLogLevel.Warning));
+                    logList.Update(log_line, new UserLogData(LogMsg: "Unvollständige Datei gelöscht: " + Source, type: MsgLogLevel.Warning));
                 }
 
                 SourceStream.Close();

@@ -23,7 +23,7 @@ namespace PublisherService
             LockingAppUID LockingAppId
         )
         {
-            Text html;
+            Text details;
 
             LockResults state;
             LockState lock_state = null;
@@ -79,8 +79,8 @@ namespace PublisherService
                                 // retrying.
                                 if (!databases.ContainsKey(DatabaseName))
                                 {
-                                     html = new Text(new object[] { "Databasename: ", DatabaseName, " / ", CollectionName, " / ", RecordUID, " / ", LockingAppId });
-                                    Logger.Write(MsgLogLevel.Error, "Lock on database record", "Databasename not exists: " + html);
+                                     details = new Text(new object[] { "Databasename: ", DatabaseName, " / ", CollectionName, " / ", RecordUID, " / ", LockingAppId });
+                                    Logger.Write(MsgLogLevel.Error, "Lock on database record", "Databasename not exists: " + details);
                                     return (LockResults.NotValid, new RecordLock(id, lock_state));
                                 }
 
@@ -109,8 +109,8 @@ namespace PublisherService
 
                 if (state != LockResults.Ok)
                 {
-                    html = new Text(new object[] { "Databasename: ", DatabaseName, " / ", CollectionName, " / ", RecordUID, " / ", LockingAppId });
-                    Logger.Write(MsgLogLevel.Debug4, "Lock on database record", "Failed: State == " + state + " Retry in 250ms: " + html);
+                    details = new Text(new object[] { "Databasename: ", DatabaseName, " / ", CollectionName, " / ", RecordUID, " / ", LockingAppId });
+                    Logger.Write(MsgLogLevel.Debug4, "Lock on database record", "Failed: State == " + state + " Retry in 250ms: " + details);
                     System.Threading.Thread.Sleep(250);
                 }
 

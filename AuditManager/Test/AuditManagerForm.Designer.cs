@@ -42,7 +42,7 @@ namespace Test {
 			// auditManagerPanel
 			// 
 			auditManagerPanel.Location = new System.Drawing.Point (12, 12);
-			auditManagerPanel.Name = "auditManag0erPanel";
+			auditManagerPanel.Name = "auditManagerPanel";
 			auditManagerPanel.Size = new System.Drawing.Size (973, 390);
 			auditManagerPanel.TabIndex = 0;
 			// 
