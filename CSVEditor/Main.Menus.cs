@@ -600,7 +600,7 @@ namespace CSVEditor {
             if(globals.FindItemization.Items.Count == 0 || search != globals.FindItemization.Items[0]) {
                 globals.FindItemization.AddUnique(search);
                 toolStripSearch.Items.Clear();
-                toolStripSearch.Items.AddRange(((object[])(globals.FindItemization.Items.ToArray())));
+                toolStripSearch.Items.AddRange(globals.FindItemization.Items.ToArray());
             }
 
             if(search == null) {

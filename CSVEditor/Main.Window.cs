@@ -789,7 +789,7 @@ namespace CSVEditor
             var dgvc = globals.Lines.DGV.Columns[Index];
             // An existing tag is reused so its other fields survive. Name and width are always
             // refreshed from the grid.
-            var info = (ColumnInfo) globals.Lines.GetColumnTag<ColumnInfo>(Index);
+            var info = globals.Lines.GetColumnTag<ColumnInfo>(Index);
             if (info == null) info = new ColumnInfo();
             info.Name = dgvc.HeaderText;
             info.Width = dgvc.Width;

@@ -57,7 +57,7 @@ namespace lannevik.Actuator.Panels
                 // Logs paths of both.
                 if (dic.ContainsKey(diItem.Name))
                 {
-                    appItem = (AppItem)dic[diItem.Name];
+                    appItem = dic[diItem.Name];
                 }
                 else
                 {
