@@ -746,8 +746,7 @@ namespace CSVEditor
 
 		int RowItemComparer(ComparerRowItem Left,ComparerRowItem Right)
 		{
-			int ret = RowValuesComparerAscending(Left.row,Right.row);
-			return ret;
+			return RowValuesComparerAscending(Left.row,Right.row);
 		}
 
 		/// <summary>

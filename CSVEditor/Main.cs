@@ -841,8 +841,7 @@ namespace CSVEditor
 			int r, c, count_columns;
 			GridViewPrintInfos pi = new GridViewPrintInfos ();
 			pi.Filename = globals.current_using_data.ToString ();
-			string credits = "CSVeditor (C) 2012-2015 Sample Author, www.author.example";
-			pi.Copyright = credits;
+			pi.Copyright = "CSVeditor (C) 2012-2015 Sample Author, www.author.example";
 			pi.Titel = "";
 
 			// "All" prints the grid directly. Otherwise the selected rows are copied, with all

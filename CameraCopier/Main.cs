@@ -99,24 +99,22 @@ namespace CameraCopier
             SubPath = "\\" + SubPath;
 
             bool DeviceFound = false;
-            PortableDevice Device;
             foreach (var device in PortableDevices.List())
             {
                 try
                 {
-                    Device = device;
-                    if(VirtualPath != Device.Name) continue;
+                    if(VirtualPath != device.Name) continue;
                     DeviceFound = true;
 
                     string Target = folderSelection_TargetPath.Value;
                     // Each device gets its own subfolder. The target path is expected to end in a
                     // backslash, as the default does.
-                    if (Device.Name.IsNotEmpty())
-                        Target = Target + Device.Name + "\\";
+                    if (device.Name.IsNotEmpty())
+                        Target = Target + device.Name + "\\";
 
                     // The copy runs on a worker thread. RootStart must therefore reach the UI
                     // through the invoker.
-                    Vars.copy_run = Runner.Action<PortableDevice, string, string>(RootStart, Device, SubPath, Target);
+                    Vars.copy_run = Runner.Action<PortableDevice, string, string>(RootStart, device, SubPath, Target);
                 }
                 catch (Exception) // die ausgewählte Source ist nicht mehr verfügbar
                 {

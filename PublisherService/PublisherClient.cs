@@ -150,9 +150,7 @@ namespace PublisherService
                 {
                     try
                     {
-                        var ret = remote.Lock(DatabaseName, CollectionName, RecordUID, LockerId);
-                        (var lock_result, var lock_state) = ret;
-                        return (lock_result, lock_state);
+                        return remote.Lock(DatabaseName, CollectionName, RecordUID, LockerId);
                     }
                     catch (Exception e)
                     {
