@@ -97,7 +97,7 @@ namespace CSVEditor
 			
 			lannevik.IO.Block.BlockReader block_reader = new lannevik.IO.Block.BlockReader (LUD.PathFilename);
 			block_reader.UsedEncoding = globals.CodingData.EncodingType;
-			lannevik.IO.Coding coding = (lannevik.IO.Coding)(0x200 | 0x040 | 0x010);
+			lannevik.IO.Coding coding = lannevik.IO.Coding.Reader | lannevik.IO.Coding.LineSplit | lannevik.IO.Coding.Buffering;
 			if (LUD.Compressed) {
 				coding |= lannevik.IO.Coding.Zip;
 			}
@@ -158,7 +158,7 @@ namespace CSVEditor
 			try {
 				br = new lannevik.IO.Block.BlockReader (LUD.PathFilename);
 				br.UsedEncoding = globals.CodingData.EncodingType;
-				coding = (lannevik.IO.Coding)(0x200 | 0x040 | 0x010);
+				coding = lannevik.IO.Coding.Reader | lannevik.IO.Coding.LineSplit | lannevik.IO.Coding.Buffering;
 				if (LUD.Compressed) {
 					coding |= lannevik.IO.Coding.Zip;
 				}

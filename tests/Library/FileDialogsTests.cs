@@ -65,7 +65,7 @@ namespace Tests.Library
 		// The first raw lines of a CSV file, read as CSVEditor reads them before the coding dialog.
 		static List<byte[]> RawLines(string PathFilename)
 		{
-			var transfer = new Transfer((lannevik.IO.Coding)(0x200 | 0x040 | 0x010), null);
+			var transfer = new Transfer(lannevik.IO.Coding.Reader | lannevik.IO.Coding.LineSplit | lannevik.IO.Coding.Buffering, null);
 			transfer.AsCSV = true;
 			transfer.GetRawData = true;
 			transfer.OpenReader(new BlockReader(PathFilename));

@@ -83,7 +83,7 @@ namespace Tests.Library
 			Assert.True(write.CloseWriter());
 
 			var reader = new BlockReader(P("table.csv")) { UsedEncoding = EncodingTypes.UTF8, Keycode = "table.csv" };
-			var read = new Transfer((Coding)(0x200 | 0x040 | 0x010) | Coding.Zip | Coding.Encrypt, null) { AsCSV = true, EncloseChar = '"' };
+			var read = new Transfer(Coding.Reader | Coding.LineSplit | Coding.Buffering | Coding.Zip | Coding.Encrypt, null) { AsCSV = true, EncloseChar = '"' };
 			Assert.True(read.OpenReader(reader, 300));
 			var got = new List<string>();
 			string got_line;
