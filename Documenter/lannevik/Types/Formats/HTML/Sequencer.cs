@@ -508,8 +508,7 @@ namespace lannevik.Types.Formats.HTML
 	{
 		Text output_sb = new Text();
 		ChapterInfo.FigureCounter++;
-		// The figure node must be a Paragraph whose first snippet holds the hex-encoded image; any
-		// other node type or an empty snippet list throws.
+		// The figure node's first snippet holds the hex-encoded image; an empty snippet list throws.
 		Snippet value_snippet = Figure.Snippets[0];
 		int fig_width = Figure.Width[0];
 		// Width[1] is read as the figure height; both dimensions come from Width, and the Height
