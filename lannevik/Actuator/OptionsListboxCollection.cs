@@ -30,7 +30,7 @@ namespace lannevik.Actuator
         /// This counter is shared by all instances, so default names run optionsListBoxItem0,
         /// optionsListBoxItem1 and so on across the process.
         /// </summary>
-        static int inno;
+        static int name_counter;
         Control control;
 
         /// <summary>
@@ -42,8 +42,8 @@ namespace lannevik.Actuator
             sub_items = new OptionsListboxItemCollection(this);
             Enabled = true;
             // Names that the designer restores overwrite this default after construction.
-            Name = "optionsListBoxItem" + inno.ToString();
-            inno++;
+            Name = "optionsListBoxItem" + name_counter.ToString();
+            name_counter++;
         }
 
         /// <summary>

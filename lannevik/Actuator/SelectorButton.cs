@@ -52,9 +52,9 @@ namespace lannevik.Actuator
 
 		void ScaleableCheckBox_MouseClick(object sender, MouseEventArgs e)
 		{
-			// evee marks a mouse selection. OnValueChanged fires only when it is set, so a hotkey
+			// user_event marks a mouse selection. OnValueChanged fires only when it is set, so a hotkey
 			// selection raises no ValueChanged.
-			evee = true;
+			user_event = true;
 			SetState();
 		}
 
@@ -92,7 +92,7 @@ namespace lannevik.Actuator
 			int imgsize = s;
 			int len;
 			float tsize = Font.Height * 0.8f;
-			int lan;
+			int dot_size;
 			left = s - 1 + sz;
 			top = sz;
 			len = (int)tsize;
@@ -132,10 +132,10 @@ namespace lannevik.Actuator
 				if (state)
 				{
 					// The inner dot is 60% of the circle and centred in it. Example with len 10:
-					// lan = 6, offset 2.
-					lan = len * 60 / 100;
-					sz = (len - lan) / 2;
-					re = new Rectangle(left + sz, top + sz, lan, lan);
+					// dot_size = 6, offset 2.
+					dot_size = len * 60 / 100;
+					sz = (len - dot_size) / 2;
+					re = new Rectangle(left + sz, top + sz, dot_size, dot_size);
 					e.Graphics.FillEllipse(text_brush, re);
 				}
 			}
@@ -180,17 +180,17 @@ namespace lannevik.Actuator
 		[Category("Action")]
 		public event EventHandler ValueChanged;
 
-		bool evee;
+		bool user_event;
 		int eve;
 
 		void OnValueChanged(EventArgs e)
 		{
-			if (Setting.Designtime || eve != 0 || !evee)
+			if (Setting.Designtime || eve != 0 || !user_event)
 			{
 				return;
 			}
 			// Cleared so that each click yields at most one event.
-			evee = false;
+			user_event = false;
 			if (ValueChanged != null)
 			{
 				ValueChanged(this, e);

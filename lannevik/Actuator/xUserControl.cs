@@ -103,7 +103,7 @@ namespace lannevik.Actuator
 		public override bool Focused => base.Focused;
 
 		protected bool initialized;
-		protected bool evee;
+		protected bool user_event;
 
 		[DefaultValue(xKeys.None)]
 		public xKeys Hotkey { get; protected set; }
@@ -129,7 +129,7 @@ namespace lannevik.Actuator
 			// the focus.
 			if(e.KeyData == Hotkey && e.KeyData != xKeys.None)
             {
-				evee = true;
+				user_event = true;
 				OnHotkeyPressed(new OnKeyPressedEventArgs(key | modifiers));
 				e.Handled = true;
 				this.Focus();
@@ -140,17 +140,17 @@ namespace lannevik.Actuator
 			switch (key)
 			{
 				case xKeys.Return:
-					evee = true;
+					user_event = true;
 					OnReturnKeyPressed(new OnKeyPressedEventArgs(key | modifiers));
 					e.Handled = true;
 					break;
 				case xKeys.Down:
-					evee = true;
+					user_event = true;
 					OnDownKeyPressed(new OnKeyPressedEventArgs(key | modifiers));
 					e.Handled = true;
 					break;
 				case xKeys.Up:
-					evee = true;
+					user_event = true;
 					OnUpKeyPressed(new OnKeyPressedEventArgs(key | modifiers));
 					e.Handled = true;
 					break;

@@ -327,9 +327,9 @@ namespace lannevik.Framework
       if (CID == 0)
         return;
 
-      var rez1 = DoMOS.GetAll<TimedList<RecentUsedItem>.TimedItem>(CID);
+      var old_items = DoMOS.GetAll<TimedList<RecentUsedItem>.TimedItem>(CID);
 
-      if (rez1.Status != PureDoMOS.Success)
+      if (old_items.Status != PureDoMOS.Success)
       {
         Logger.Write(MsgLogLevel.Trouble, "Persistence", "Import failed!");
 
@@ -351,14 +351,14 @@ namespace lannevik.Framework
         // is.
         SeOS.AddCollection(new_collection_name);
 
-        var rez2 = SeOS.GetCollection(new_collection_name);
+        var new_collection = SeOS.GetCollection(new_collection_name);
 
-        if (rez2.Status != SeOS.Success)
+        if (new_collection.Status != SeOS.Success)
           throw new Exception();
 
-        foreach (TimedList<RecentUsedItem>.TimedItem rec in rez1.DataItems)
+        foreach (TimedList<RecentUsedItem>.TimedItem rec in old_items.DataItems)
         {
-          rez2.Collection.Store<TimedList<RecentUsedItem>.TimedItem>(rec);
+          new_collection.Collection.Store<TimedList<RecentUsedItem>.TimedItem>(rec);
         }
       }
       catch (Exception)

@@ -150,7 +150,7 @@ namespace lannevik.Text
 		public static List<string> Dissect(this string Text, char SplittingChar, char EnclosingChar)
 		{
 			char chr;
-			bool cmt, hc;
+			bool inQuotes, quoteJustOpened;
 			int ptr;
 
 			var parts = new List<string>();
@@ -162,9 +162,9 @@ namespace lannevik.Text
 			}
 
 			ptr = 0;
-			cmt = false;
-			hc = false;
-			var txsl = new System.Text.StringBuilder(128 * 1024);
+			inQuotes = false;
+			quoteJustOpened = false;
+			var field = new System.Text.StringBuilder(128 * 1024);
 			while (ptr < Text.Length)
 			{
 				chr = Text[ptr];
@@ -172,21 +172,21 @@ namespace lannevik.Text
 
 				if (chr == EnclosingChar)
 				{
-					// Each enclose char flips the quoted state; hc marks that the quote just
+					// Each enclose char flips the quoted state; quoteJustOpened marks that the quote just
 					// opened.
-					cmt = !cmt;
-					if (cmt)
+					inQuotes = !inQuotes;
+					if (inQuotes)
 					{
-						hc = true;
+						quoteJustOpened = true;
 						continue;
 					}
-					else if (hc)
+					else if (quoteJustOpened)
 					{
 						if (chr == EnclosingChar)
 						{
 							if (ptr == Text.Length)
 							{
-								parts.Add(txsl.ToString());
+								parts.Add(field.ToString());
 								return parts;
 							}
 							else
@@ -195,41 +195,41 @@ namespace lannevik.Text
 								// break can end the record.
 								if (Text[ptr] == TextConstant.CR || Text[ptr] == TextConstant.LF)
 								{
-									hc = false;
+									quoteJustOpened = false;
 									continue;
 								}
 								// Quote then separator ends the field and the separator is
 								// skipped.
 								if (Text[ptr] == SplittingChar)
 								{
-									parts.Add(txsl.ToString());
-									txsl.Clear();
+									parts.Add(field.ToString());
+									field.Clear();
 									ptr++;
-									hc = false;
+									quoteJustOpened = false;
 									continue;
 								}
 								else if (Text[ptr] == SplittingChar)
 								{
-									txsl.Append(EnclosingChar);
+									field.Append(EnclosingChar);
 									ptr++;
-									hc = false;
-									cmt = true;
+									quoteJustOpened = false;
+									inQuotes = true;
 									continue;
 								}
 							}
 						}
-						hc = false;
+						quoteJustOpened = false;
 					}
 				}
 
 				if (chr == SplittingChar)
 				{
-					if (cmt)
-						txsl.Append(chr);
+					if (inQuotes)
+						field.Append(chr);
 					else
 					{
-						parts.Add(txsl.ToString());
-						txsl.Clear();
+						parts.Add(field.ToString());
+						field.Clear();
 					}
 				}
 				else
@@ -241,33 +241,33 @@ namespace lannevik.Text
 							continue;
 
 						case TextConstant.LF:
-							if (cmt)
+							if (inQuotes)
 							{
 								// An LF inside quotes is stored as CRLF.
-								txsl.Append(TextConstant.CRLF);
+								field.Append(TextConstant.CRLF);
 								continue;
 							}
 							else
 							{
-								parts.Add(txsl.ToString());
-								txsl.Clear();
+								parts.Add(field.ToString());
+								field.Clear();
 							}
 							return parts;
 
 						// EOF ends parsing; an empty field collected before it is not added.
 						case TextConstant.EOF:
-							if (txsl.Length > 0)
-								parts.Add(txsl.ToString());
+							if (field.Length > 0)
+								parts.Add(field.ToString());
 
 							return parts;
 					}
-					txsl.Append(chr);
+					field.Append(chr);
 				}
 			}
 
 			// A trailing separator yields a final empty field; "a;" gives ["a", ""].
-			if (Text[Text.Length - 1] == SplittingChar || (txsl.Length > 0))
-				parts.Add(txsl.ToString());
+			if (Text[Text.Length - 1] == SplittingChar || (field.Length > 0))
+				parts.Add(field.ToString());
 
 			return parts;
 		}
@@ -283,38 +283,38 @@ namespace lannevik.Text
 			// Splits on CR, LF or EOF outside double quotes; CRLF counts as one break.
 			var lines = new List<string>();
 
-			bool t = false;
-			int togin = 0;
+			bool inQuotes = false;
+			int lineStart = 0;
 			int i;
 			char tc = '\0';
 			for (i = 0; i < MultipleLines.Length; i++)
 			{
 				tc = MultipleLines[i];
 				if (tc == TextConstant.DOUBLESIGN)
-					t = !t;
+					inQuotes = !inQuotes;
 
-				if (!t)
+				if (!inQuotes)
 				{
 					if ((tc == TextConstant.CR) || (tc == TextConstant.LF) || (tc == TextConstant.EOF))
 					{
-						var text = MultipleLines.Subtext(togin, i - togin);
+						var text = MultipleLines.Subtext(lineStart, i - lineStart);
 						lines.Add(text);
-						togin = i + 1;
+						lineStart = i + 1;
 
 						// Skips the LF after a CR so CRLF does not add an empty line.
-						if ((tc == TextConstant.CR) && (togin < MultipleLines.Length))
-							if (MultipleLines[togin] == TextConstant.LF)
+						if ((tc == TextConstant.CR) && (lineStart < MultipleLines.Length))
+							if (MultipleLines[lineStart] == TextConstant.LF)
 							{
 								i++;
-								togin++;
+								lineStart++;
 							}
 					}
 				}
 			}
 			// The text after the last break becomes a line only if it is not empty.
-			if (togin < i)
+			if (lineStart < i)
 			{
-				var txt = MultipleLines.Subtext(togin, i - togin);
+				var txt = MultipleLines.Subtext(lineStart, i - lineStart);
 				lines.Add(txt);
 			}
 			return lines;

@@ -34,10 +34,10 @@ namespace lannevik.Universal
         /// Only this exact value counts as Ok. Any other state counts as Failed.
         /// </summary>
         const int okay_state = 0b0001000000010000;
-        const int not_found_state = 0b0001000000100111;
+        const int error_state = 0b0001000000100111;
 
         public T Value;
-        int state = not_found_state;
+        int state = error_state;
 
         public Result(int State)
             => state = State;
@@ -46,7 +46,7 @@ namespace lannevik.Universal
             if (State)
                 state = okay_state;
             else
-                state = not_found_state;
+                state = error_state;
         }
         public Result(CommonStatus State)
             => state = State.ToInt32();
@@ -82,14 +82,14 @@ namespace lannevik.Universal
         public bool Failed => (state != okay_state);
 
         /// <summary>
-        /// Status is false only for not_found_state, so any other error state still reads true.
+        /// Status is false only for error_state, so any other error state still reads true.
         /// </summary>
         public bool Status
         { 
-            get => !(state == not_found_state);
+            get => !(state == error_state);
             set
             {
-                state = not_found_state;
+                state = error_state;
                 if (value)
                     state = okay_state;
             }

@@ -122,7 +122,7 @@ namespace lannevik.Generics.Actuator
                     // type mapping below.
                     if (Ctrl is ValueInterface)
                     {
-                        ValueInterface Ctrl1 = Ctrl as ValueInterface;
+                        ValueInterface value_ctrl = Ctrl as ValueInterface;
 
                         Field = Fields.GetFieldValue(DataObj, ctrlname);
 
@@ -131,11 +131,11 @@ namespace lannevik.Generics.Actuator
                             FieldType = Field.GetType();
                             // The value is assigned only on an exact type match or a match on the
                             // direct base type.
-                            if (Ctrl1.ValueType == FieldType || Ctrl1.ValueType == FieldType.BaseType)
+                            if (value_ctrl.ValueType == FieldType || value_ctrl.ValueType == FieldType.BaseType)
                             {
                                 try
                                 {
-                                    Ctrl1.Value = Field;
+                                    value_ctrl.Value = Field;
                                 }
                                 catch (Exception)
                                 { }
