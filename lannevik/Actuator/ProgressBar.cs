@@ -177,18 +177,18 @@ namespace lannevik.Actuator
             // Maps the animated value onto the inner width. With Minimum 0, Maximum 100,
             // soft_value 50 and Width 202, x is 50 / 100 * 200 = 100 pixels. If Maximum equals
             // Minimum, max is zero and the division yields infinity or NaN.
-            x = (float)(((float)val) / (float)max * ((float)(Width - 2)));
+            x = val / max * (float)(Width - 2);
 
             if (x > 0)
                 {
-                RectangleF rect_right = new RectangleF(1, 1, (float)x, Height - 2);
+                RectangleF rect_right = new RectangleF(1, 1, x, Height - 2);
 
                 start_color = Color.White;
 
                 // The fade fraction is the same val / max ratio, so the bar is fully AlertColor
                 // only at Maximum. At half-way it is midway between ProgressColor and AlertColor.
                 if (AlertEnabled == true)
-                    progress_color = ColorAction.Fading(ProgressColor, this.AlertColor, ((float)val) / ((float)max));
+                    progress_color = ColorAction.Fading(ProgressColor, this.AlertColor, val / max);
                 else
                     progress_color = ProgressColor;
 
@@ -300,7 +300,7 @@ namespace lannevik.Actuator
         /// </summary>
         public void SetValue(int NewValue, int Maximum)
             {
-            this.Value = (int) ((((int) ((NewValue + 0.5f) * 100f / ((float) Maximum)))));
+            this.Value = (int) ((NewValue + 0.5f) * 100f / (float) Maximum);
             }
 
         public object Value

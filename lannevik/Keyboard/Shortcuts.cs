@@ -11,7 +11,7 @@ public static class Shortcuts
   {
    int mask = (int)ShortcutKeys & 0xFF; 
 
-   if ((int)e.KeyCode != (int)mask) return false; 
+   if ((int)e.KeyCode != mask) return false; 
 
    mask = (int)ShortcutKeys & filter; 
    int mask2 = (int)e.KeyData & filter; 

@@ -73,7 +73,7 @@ namespace lannevik.Universal
         }
 
         public Tx GetState<Tx>()
-            => ((int)state).IntToEnum<Tx>();
+            => state.IntToEnum<Tx>();
 
         /// <summary>
         /// Ok is true only when the state equals okay_state exactly.
