@@ -74,8 +74,7 @@ namespace lannevik.Actuator
 
             // Succeeds on a match anywhere in the text unless the pattern anchors itself with ^
             // and $.
-            bool result = (reg.Match(adr).Success);
-            return result;
+            return reg.Match(adr).Success;
         }
         public bool IsValid => CheckValue(textBox.Text);
 

@@ -127,8 +127,7 @@ namespace lannevik.Actuator
 
         public Int32 Add(StatusBarItem item)
         {
-            int i = List.Add(item);
-            return i;
+            return List.Add(item);
         }
 
         public void Remove(StatusBarItem item)

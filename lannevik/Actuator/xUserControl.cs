@@ -286,8 +286,7 @@ namespace lannevik.Actuator
 			{
 				char c = Text[i+1];
 				string sc = c.ToString()??"";
-				xKeys key = xKeysConverter.Parse(sc.ToUpper());
-				return key;
+				return xKeysConverter.Parse(sc.ToUpper());
 			}
 			catch(Exception){}
 			return xKeys.None;

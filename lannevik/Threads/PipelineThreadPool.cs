@@ -126,8 +126,7 @@ namespace lannevik.Threads
 				pipelined_counter--;
 			}
 			fill.Release();
-			var tti = (PipelineDataObject)obj;
-			return tti;
+			return (PipelineDataObject)obj;
 		}
 
 		public int PipelineCounter()

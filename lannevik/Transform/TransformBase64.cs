@@ -12,15 +12,13 @@ namespace lannevik.Transform
         public static string Base64ToText(this string Text)
         {
             var Bytes = CleanBase64ToArray(Text);
-            string CT = Encoding.UTF8.GetString(Bytes);
-            return CT;
+            return Encoding.UTF8.GetString(Bytes);
         }
         public static string CleanBase64ToText(this string Text)
         {
             string MimeBase64Encoded = Text.Replace('_', '/');
             byte[] Bytes = CleanBase64ToArray(MimeBase64Encoded);
-            var CT = Encoding.UTF8.GetString(Bytes);
-            return CT;
+            return Encoding.UTF8.GetString(Bytes);
         }
         public static byte[] Base64ToArray(this string Text)
         {
