@@ -80,7 +80,7 @@ namespace lannevik.Actuator
 		void CycleState()
 		{
 			state++;
-			if ((int)state > 2 || (!TriState && (int)state > 1))
+			if (state > TickStates.Undecided || (!TriState && state > TickStates.Checked))
 			{
 				state = TickStates.Uncheked;
 			}

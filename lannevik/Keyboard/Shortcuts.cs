@@ -27,9 +27,9 @@ public static class Shortcuts
 
    //  recognizes only Ctrl, Alt and Shift
    TextBuilder tb = new TextBuilder(); 
-   if ((key & 0x20000) != 0) tb.Append(Language.Translate["Ctrl"], "+"); 
-   if ((key & 0x40000) != 0) tb.Append(Language.Translate["Alt"], "+"); 
-   if ((key & 0x10000) != 0) tb.Append(Language.Translate["Shift"], "+"); 
+   if ((key & (int)Keys.Control) != 0) tb.Append(Language.Translate["Ctrl"], "+"); 
+   if ((key & (int)Keys.Alt) != 0) tb.Append(Language.Translate["Alt"], "+"); 
+   if ((key & (int)Keys.Shift) != 0) tb.Append(Language.Translate["Shift"], "+"); 
    Keys code = (Keys)(key & 0xff);
    if ((code >= Keys.A && code <= Keys.Z) || (code >= Keys.D0 && code <= Keys.D9)) tb.Append((char)code);
    else tb.Append(code.ToString(), "");

@@ -33,8 +33,8 @@ namespace lannevik.Universal
         /// <summary>
         /// Only this exact value counts as Ok. Any other state counts as Failed.
         /// </summary>
-        const int okay_state = 0b0001000000010000;
-        const int error_state = 0b0001000000100111;
+        const int okay_state = (int)CommonStatus.Ok;
+        const int error_state = (int)CommonStatus.FailedOnErrors;
 
         public T Value;
         int state = error_state;
