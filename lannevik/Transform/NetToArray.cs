@@ -81,11 +81,11 @@ namespace lannevik.Transform
                 case "System.Int32":
                     Result = BitConverter.GetBytes((Int32)Value);
                     break;
-                case "Sysem.Long":
+                case "System.Long":
                 case "System.Int64":
                     Result = BitConverter.GetBytes((Int64)Value);
                     break;
-                case "Sysem.ULong":
+                case "System.ULong":
                 case "System.UInt64":
                     Result = BitConverter.GetBytes((UInt64)Value);
                     break;
