@@ -100,7 +100,7 @@ namespace Documenter.Structure
 
             codeNode = new ContentNode(ParentNode,ContentType.Code);
             parsedNodes.AddRange((parser = parser ?? new EditXmlParser()).ParseRichText(this.RichText, codeNode, ContentType.Code));
-            // All parsed paragraphs are merged into the single code node codeNode. Each one is followed
+            // All parsed paragraphs are merged into the single code node, codeNode. Each one is followed
             // by a code snippet with null text and size 11.
             foreach (Paragraph parsed in parsedNodes)
             {
