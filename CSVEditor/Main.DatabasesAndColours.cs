@@ -845,8 +845,8 @@ namespace CSVEditor
 		}
 
 		/// <summary>
-		/// Imports a dBase file as a new document. ret starts as true, so the method returns true
-		/// once GetDataTable and Import complete without throwing.
+		/// Imports a dBase file as a new document. A file that cannot be read as a table leaves an
+		/// empty document, and the method returns false.
 		/// </summary>
 		bool DbaseOpenDoit(lannevik.Framework.PersistenceLastUsed LUD)
 		{
@@ -871,6 +871,7 @@ namespace CSVEditor
 			NewDocument();
 			dbf = new lannevik.Database.dBase(LUD.PathFilename);
 			dt = dbf.ReadDataTable();
+			ret = dt != null;
 
 			// import the data table into our DGV
 			if(ret)

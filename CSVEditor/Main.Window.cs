@@ -691,7 +691,7 @@ namespace CSVEditor
                 sfd.InitialDirectory = lannevik.IO.Directory.GetMinPath(globals.current_using_data.PathFilename);
             }
             sfd.Filter = "XML - eXtended Markup Language|*.xml";
-            sfd.DefaultExt = sfd.Filter;
+            sfd.DefaultExt = "xml";
             sfd.FileName = globals.current_using_data.PathFilename.GetFilenamePure();
             // A part name is appended so exported parts of one source file get different default
             // names.

@@ -742,7 +742,7 @@ namespace lannevik.Actuator
 					item = this[row, column];
 					item.TabIndex = row * columns.Count + column;
 					rect.X = h + HOffset;
-					rect.Width = columns[column].Width - PaddingWidth - PaddingWidth;
+					rect.Width = columns[column].Width;
 
 					DecideVisibility(rect, item);
 					h += columns[column].Width;

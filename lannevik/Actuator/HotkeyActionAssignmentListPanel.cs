@@ -179,6 +179,7 @@ namespace lannevik.Actuator
         private void iconButton_New_Click(object sender, EventArgs e)
         {
             HotkeyActionAssignmentActuator ScriptActuator = new HotkeyActionAssignmentActuator();
+            ScriptActuator.ValueChanged += Assignment_control_ValueChanged;
             verticalScrollPanel.Add(ScriptActuator);
             // Scrolled into view so the new row is visible right away.
             verticalScrollPanel.ScrollControlIntoView(ScriptActuator);

@@ -175,11 +175,9 @@ namespace lannevik.Actuator {
 
       Deactivate();
       tool_tip?.Hide(this);
-      // On focus loss during capture, a key code outside the accepted set is cleared together with
-      // its modifiers.
-      if (IsValidKeyCode(key_code))
-        return;
-
+      // Capture ends with an accepted combination only through the key handler, which deactivates
+      // first; so a combination still held here was refused or is incomplete, and is cleared
+      // together with its modifiers.
       key_code = xKeys.NoKey;
       modifiers = xKeys.NoKey;
       UpdateText();

@@ -1399,10 +1399,10 @@ namespace lannevik.Actuator
 				{
 					last[i].type = FilterValueType.Match;
 
-					last[i].fieldname = Values[i].Lefttext(equal - 1);
-					last[i].value = Values[i].Subtext(equal + 1);
-					// A "!" just before the "=" inverts the match.
+					// A "!" just before the "=" inverts the match, and is not part of the field name.
 					last[i].invert = Values[i].Subtext(equal - 1, 1) == "!";
+					last[i].fieldname = Values[i].Lefttext(last[i].invert ? equal - 1 : equal);
+					last[i].value = Values[i].Subtext(equal + 1);
 
 					// An empty field name or value ends the call before last_values is stored. The
 					// list then stays as it was.
@@ -1691,44 +1691,46 @@ namespace lannevik.Actuator
 			string[] values = new string[column_items.Count];
 			object[] tag_items = new object[column_items.Count];
 
-			for (j = 0; j < values.Length; j++)
+			// A cell text that cannot be made (a Format the value's type does not take) ends in the
+			// catch below, which releases the semaphore again.
+			try
 			{
-				values[j] = "";
-				var tmp = Fields.GetFieldValue(Item, column_items[j].Name);
-				if(tmp != null) 
+				for (j = 0; j < values.Length; j++)
 				{
-					// The raw field value is kept as the cell tag, and SortByColumnTag sorts on
-					// it. A null field leaves an empty text and a null tag.
-					tag_items[j] = tmp;
-				
-					// At design time cell texts stay empty.
-					if (Setting.Runtime)
+					values[j] = "";
+					var tmp = Fields.GetFieldValue(Item, column_items[j].Name);
+					if(tmp != null) 
 					{
-						if (column_items[j].ShowItemsAsImage)
+						// The raw field value is kept as the cell tag, and SortByColumnTag sorts on
+						// it. A null field leaves an empty text and a null tag.
+						tag_items[j] = tmp;
+				
+						// At design time cell texts stay empty.
+						if (Setting.Runtime)
 						{
-							values[j] = tmp.ToString();
-						}
-						else
-						{
-							Translate(tag_items, values, j, tmp);
+							if (column_items[j].ShowItemsAsImage)
+							{
+								values[j] = tmp.ToString();
+							}
+							else
+							{
+								Translate(tag_items, values, j, tmp);
+							}
 						}
 					}
 				}
-			}
 
-			Font d;
-			if (FontStyle != 0)
-			{
-				d = new System.Drawing.Font(Font, FontStyle);
-			}
-			else
-			{
-				d = Font;
-			}
+				Font d;
+				if (FontStyle != 0)
+				{
+					d = new System.Drawing.Font(Font, FontStyle);
+				}
+				else
+				{
+					d = Font;
+				}
 
-			i = 0;
-			try
-			{
+				i = 0;
 				lvi = null;
 
 				for (j = 0; j < values.Length; j++)
@@ -1888,6 +1890,8 @@ namespace lannevik.Actuator
 		public virtual int Add<T>(T Item, Color ForeColor, Color BackColor, FontStyle FontStyle)
 		{
 			ListViewItem lvi = CreateListViewItem(Item, ForeColor, BackColor, FontStyle);
+			if (lvi == null)
+				return -1;
 			eve++;
 			Items.Add(lvi);
 			if (Items.Count == 1)
@@ -1916,7 +1920,8 @@ namespace lannevik.Actuator
 				foreach (T item in ValueList)
 				{
 					lvi = CreateListViewItem(item, ForeColor, BackColor, FontStyle.Regular);
-					lista.Add(lvi);
+					if (lvi != null)
+						lista.Add(lvi);
 				}
 				eve++;
 				Items.AddRange(lista.ToArray());

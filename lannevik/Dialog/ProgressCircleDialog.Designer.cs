@@ -74,6 +74,7 @@ namespace lannevik.Dialog
             this.okCancel.Size = new System.Drawing.Size(523, 24);
             this.okCancel.Style = lannevik.Actuator.OkClickStyles.Cancel;
             this.okCancel.TabIndex = 1024;
+            this.okCancel.Choosen += new lannevik.Actuator.OkCancelChoosen(this.okCancel_Choosen);
             // 
             // label_Text
             // 

@@ -14,8 +14,8 @@ namespace lannevik.Dialog
 
     public partial class ProgressCircleDialog : NonModalForm
     {
-        public event EventHandler<ProgressDialog> ClickedCancel;
-        public event EventHandler<ProgressDialog> ClickedOk;
+        public event EventHandler<ProgressCircleDialog> ClickedCancel;
+        public event EventHandler<ProgressCircleDialog> ClickedOk;
 
         private Text titel;
         private Text text;
@@ -89,6 +89,15 @@ namespace lannevik.Dialog
         {
             get => text;
             set => text = value;
+        }
+
+        private void okCancel_Choosen(OkCancelResults Result)
+        {
+            switch (Result)
+            {
+                case OkCancelResults.Ok: ClickedOk?.Invoke(this, this); break;
+                case OkCancelResults.Cancel: ClickedCancel?.Invoke(this, this); break;
+            }
         }
 
         private void ProgressDialog_Shown(object sender, EventArgs e)

@@ -156,7 +156,8 @@ namespace lannevik.Dialog
             {
                 MenuStrip.Items.Add(help_item);
             }
-            MenuStrip.Items.Add(help_item);
+            else
+                MenuStrip.Items.Add(help_item);
 
             // Extra Tool-Dialog                
             if (SpecialPathes2.NeededFileExists("firstrun.html") != null)

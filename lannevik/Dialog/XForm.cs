@@ -425,8 +425,10 @@ namespace lannevik.Dialog
 
 				// Mono counts the main thread's loop as ended once a modal dialog on it has closed,
 				// and then raises ApplicationExit when a dialog's own loop ends: while the main
-				// form is still shown, the application has not exited.
-				if (Setting.MainForm != null && !Setting.MainForm.IsDisposed && Setting.MainForm.Visible)
+				// form is still shown, the application has not exited. A program whose main form is
+				// a plain Form names it in Handles.MainForm.
+				Form main_form = (Form)Setting.MainForm ?? Handles.MainForm;
+				if (main_form != null && !main_form.IsDisposed && main_form.Visible)
 				{
 					return;
 				}

@@ -145,7 +145,7 @@ namespace lannevik.Framework
       /// </summary>
       public static T LoadValue<T>(string UID, T DefaultValue = default)
       {
-        var wrap = Load<ValueContainer<T>>(UID);
+        var wrap = Load<ValueContainer<T>>(UID, false);
 
         if (wrap == null)
           return DefaultValue;
@@ -1896,10 +1896,17 @@ namespace lannevik.Framework
 
           try
           {
+            // The backup is copied beside the settings file first, so a backup that cannot be read
+            // leaves the settings as they are.
+            string restored = path_filename + ".restore";
+            File.Delete(restored);
+            if (!File.Copy(PathFilename, restored))
+              return FileCopyFailed;
+
             if (!File.Delete(path_filename))
               return FileDeleteFailed;
 
-            if (!File.Copy(PathFilename, path_filename))
+            if (!File.Rename(restored, new PathFile(path_filename).ItemName))
               return FileCopyFailed;
           }
           finally

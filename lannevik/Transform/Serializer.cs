@@ -731,8 +731,8 @@ namespace lannevik.Transform
                 SerializeBuffer ret_val = new SerializeBuffer();
 
                 ret_val.Add(new byte[] { (byte)BufferType.Node });
-                ret_val.Add(new byte[] { (byte)Values.Count });
-                ret_val.Add(new byte[] { (byte)Nodes.Count });
+                ret_val.Add(LengthEncoding.Encode(Values.Count));
+                ret_val.Add(LengthEncoding.Encode(Nodes.Count));
 
                 /*
                  Filling with Names
@@ -791,10 +791,8 @@ namespace lannevik.Transform
                 NodeBuffer ret_val = new NodeBuffer();
 
                 Pos++;
-                int value_length = Bytes[Pos];
-                Pos++;
-                int nodes_length = Bytes[Pos];
-                Pos++;
+                int value_length = LengthEncoding.Decode(Bytes, ref Pos);
+                int nodes_length = LengthEncoding.Decode(Bytes, ref Pos);
 
                 ret_val.Name = SerializeTextUTF8.Deserialize(Bytes, ref Pos);
                 ret_val.Type = LocalSerializer.DeserializeValuesType(Bytes, ref Pos);

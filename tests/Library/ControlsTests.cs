@@ -39,6 +39,20 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void ProgressCircleDialogReportsItsCancel()
+		{
+			var dialog = ProgressCircleDialog.Create("U4c");
+			dialog.DetailsEnabled = OkClickStyles.Cancel;
+			int cancels = 0;
+			dialog.ClickedCancel += (s, d) => cancels++;
+			dialog.Show();
+			Application.DoEvents();
+			Button(dialog, "MenuCancel").PerformClick();
+			Assert.Equal(1, cancels);
+			dialog.Close(true);
+		}
+
+		[Fact]
 		public void ProgressDialogShowsWorkerProgressAndStopsItOnCancel()
 		{
 			var dialog = ProgressDialog.Create("U4");

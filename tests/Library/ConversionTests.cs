@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using lannevik.Transform;
 using lannevik.Types;
 using lannevik.Universal;
@@ -100,6 +101,17 @@ namespace Tests.Library
 			Assert.Equal("n", back.Name);
 			Assert.Equal(3, back.Count);
 			Assert.Equal(new[] { "x", "y" }, serializer.Deserialize<string[]>(serializer.Serialize("Tags", new[] { "x", "y" })));
+			var many = System.Linq.Enumerable.Range(0, 300).Select(n => n.ToString()).ToArray();
+			Assert.Equal(many, serializer.Deserialize<string[]>(serializer.Serialize("Many", many)));
+		}
+
+		[Fact]
+		public void EnumerationSetTurnsTheFlagOnInTheCallersValue()
+		{
+			var style = System.Drawing.FontStyle.Bold;
+			style.Set(System.Drawing.FontStyle.Italic);
+			Assert.True(style.IsSet(System.Drawing.FontStyle.Italic));
+			Assert.True(style.IsSet(System.Drawing.FontStyle.Bold));
 		}
 	}
 }

@@ -76,6 +76,41 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void SelectionListTakesNewRowsAfterOneItsFormatCannotShow()
+		{
+			var list = FileList();
+			list.ColumnItems[0].Format = "N2";   // a name is a string, which has no ToString(string)
+			using (Show(list))
+			{
+				Assert.Equal(-1, list.Add(new LogFile { Name = "a.log" }));
+				list.ColumnItems[0].Format = null;
+				Assert.Equal(0, list.Add(new LogFile { Name = "b.log" }));
+				Assert.Equal(new[] { "b.log" }, list.Tags<LogFile>().Select(f => f.Name));
+			}
+		}
+
+		public class Found
+		{
+			[lannevik.Universal.SearchFieldAttrib(true)] public string Name;
+		}
+
+		[Fact]
+		public void SelectionListFilterMatchesAFieldByName()
+		{
+			var list = new SelectionList();
+			list.ColumnItems.Add(new SelectionListColumnItem { Name = "Name", Text = "Name" });
+			using (Show(list))
+			{
+				list.Add(new List<Found> { new Found { Name = "a.log" }, new Found { Name = "b.log" } });
+				var fields = new FieldIdentifiers(typeof(Found));
+				list.FilterUpdate(new List<Text> { "name=b.log" }, fields);
+				Assert.Equal(new[] { "b.log" }, list.Items.Cast<ListViewItem>().Select(i => ((Found)i.Tag).Name));
+				list.FilterUpdate(new List<Text> { "name!=b.log" }, fields);
+				Assert.Equal(new[] { "a.log" }, list.Items.Cast<ListViewItem>().Select(i => ((Found)i.Tag).Name));
+			}
+		}
+
+		[Fact]
 		public void SelectionListHeadersFallBackToTheColumnTextWithoutTranslation()
 		{
 			var list = FileList();

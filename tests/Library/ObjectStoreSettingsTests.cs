@@ -59,6 +59,22 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void OptionsStayWhenARestoreFailsAndAMissingValueGetsItsDefault()
+		{
+			string backup = TempFile("options-backup");
+			Persistence.Initialize();
+			Persistence.ApplicationOptions.Save("RestoreTestOptions", new Options { Zoom = 120 });
+			Assert.Equal(lannevik.Universal.CommonStatus.Success, Persistence.ApplicationOptions.Backup(backup));
+			Persistence.ApplicationOptions.Save("RestoreTestOptions", new Options { Zoom = 130 });
+			Assert.NotEqual(lannevik.Universal.CommonStatus.Success, Persistence.ApplicationOptions.Restore(TempFile("no-such-backup")));
+			Assert.Equal(130, Persistence.ApplicationOptions.Load<Options>("RestoreTestOptions").Zoom);
+			Assert.Equal(lannevik.Universal.CommonStatus.Success, Persistence.ApplicationOptions.Restore(backup));
+			Assert.Equal(120, Persistence.ApplicationOptions.Load<Options>("RestoreTestOptions").Zoom);
+			Assert.Equal(7, Persistence.ApplicationOptions.LoadValue("NeverSavedValue", 7));
+			Persistence.ReleaseSettings();
+		}
+
+		[Fact]
 		public void OlderApiFillsTheCallersOptionsAndLastUsedFilesAfterRestart()
 		{
 			var options = new Options();

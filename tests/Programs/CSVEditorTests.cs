@@ -313,6 +313,13 @@ namespace Tests.Programs
 					ed.Menu("MenuFileOpenAs_Click", Pick(2), FileName(dbf), Ok);
 					Assert.Equal(new[] { "TOWN" }, ed.Headers());
 					Assert.Equal(new[] { "Oslo", "Bergen", "Tromso" }, ed.Column(0).Select(c => c.Trim()).ToArray());
+
+					// A file that is no dBase table: the error is shown and the grids work again.
+					var broken = ed.Write("broken.dbf", "no table");
+					ed.Menu("MenuFileOpen_Click", FileName(broken), Ok, Ok);
+					Assert.Contains(ed.Seen, d => d.StartsWith("InfoDialog"));
+					Assert.True(ed.Lines.DGV.Enabled);
+					Assert.Equal(0, ed.Globals("in_event"));
 				}
 			});
 		}

@@ -233,6 +233,9 @@ namespace Tests.Programs
 				Assert.Equal(CommonStatus.Ok, client.FileRename(service, "a.bin", "b.bin"));
 				Assert.Equal(CommonStatus.Ok, client.FileExist(dir + "b.bin"));
 				Assert.Equal(CommonStatus.INVALID, client.FileExist(dir + "a.bin"));
+				// Names only: a name that leaves the service's folder is refused.
+				Assert.Equal(CommonStatus.INVALID, client.FileRename(service, "..\\" + service + "\\b.bin", "c.bin"));
+				Assert.Equal(CommonStatus.Ok, client.FileExist(dir + "b.bin"));
 
 				// The service's config files: the ten newest are kept.
 				for (int i = 1; i <= 12; i++)

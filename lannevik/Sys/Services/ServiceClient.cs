@@ -732,10 +732,10 @@ namespace lannevik.Sys.Services
 			{
 				var Properties = new Hashtable();
 				Properties["name"] = ChannelName;
-				Properties["secure"] = false;
+				Properties["secure"] = true;
 
 				BinaryServerFormatterSinkProvider FormatSinkProvider = new BinaryServerFormatterSinkProvider();
-				FormatSinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+				FormatSinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
 				TcpChannel Tcpchannel = new TcpChannel(Properties, null, FormatSinkProvider);
 				ChannelServices.RegisterChannel(Tcpchannel, false);
 			}

@@ -48,6 +48,10 @@ namespace lannevik.Sys.Services
             try
             {
                 Logger.Write(MsgLogLevel.debug, "FileRename", "Renaming file:" + CurrentFilename);
+                // All three are bare names, so the rename stays inside the service's data folder.
+                foreach (string name in new[] { ServiceName, CurrentFilename, NewFullName })
+                    if (name.IndexOfAny(new[] { '\\', '/', ':' }) >= 0 || name.Trim('.') == "")
+                        return CommonStatus.INVALID;
                 Text extendedCurrentFilename = SpecialPathes.CommonDataLannevikPath + ServiceName + "\\" + CurrentFilename;
                 if (File.FileExists(extendedCurrentFilename))
                 {
@@ -373,7 +377,7 @@ namespace lannevik.Sys.Services
                 var properties = new Hashtable();
                 properties["name"] = serverName;
                 properties["port"] = tcpPort;
-                properties["secure"] = (bool)false;
+                properties["secure"] = (bool)true;
                 BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
                 provider.TypeFilterLevel = TypeFilterLevel.Low;
                 ChannelServices.RegisterChannel(new TcpChannel(properties, null, provider), false);

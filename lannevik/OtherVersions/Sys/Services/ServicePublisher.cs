@@ -396,7 +396,7 @@ public class ServicePublisher : MarshalByRefObject
      IDictionary props = new Hashtable();
      props["name"]   = server_name;
      props["port"]   = tcpPort;
-     props["secure"] = false;
+     props["secure"] = true;
 
      BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
      serverProvider.TypeFilterLevel = TypeFilterLevel.Low; 

@@ -393,10 +393,10 @@ namespace lannevik.Sys.Services
 			{
 				System.Collections.IDictionary props = new System.Collections.Hashtable();
 				props["name"] = channel_name;
-				props["secure"] = false;
+				props["secure"] = true;
 
 				var provider = new BinaryServerFormatterSinkProvider();
-				provider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+				provider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
 
 				channel = new TcpChannel(props, null, provider);
 				ChannelServices.RegisterChannel(channel, false);
