@@ -101,7 +101,7 @@ namespace Tests.Library
 			Assert.Equal("n", back.Name);
 			Assert.Equal(3, back.Count);
 			Assert.Equal(new[] { "x", "y" }, serializer.Deserialize<string[]>(serializer.Serialize("Tags", new[] { "x", "y" })));
-			var many = System.Linq.Enumerable.Range(0, 300).Select(n => n.ToString()).ToArray();
+			var many = Enumerable.Range(0, 300).Select(n => n.ToString()).ToArray();
 			Assert.Equal(many, serializer.Deserialize<string[]>(serializer.Serialize("Many", many)));
 		}
 
