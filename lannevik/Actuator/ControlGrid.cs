@@ -410,7 +410,7 @@ namespace lannevik.Actuator
 			// adjustment.
 			if (this[Row, Column].Width >= visible_width)
 			{
-				HOffset = x;
+				HOffset = -x;
 				if (!IsSuspended) Refresh();
 				return;
 			}
@@ -565,12 +565,19 @@ namespace lannevik.Actuator
 				if (value != null)
 				{
 					Control item = (Control)value;
+					// A cell made by CreateControl is wired already; it is unhooked first so that
+					// each handler runs once.
+					item.KeyPress -= new KeyPressEventHandler(this.ControlGrid_KeyPress);
 					item.KeyPress += new KeyPressEventHandler(this.ControlGrid_KeyPress);
+					item.KeyDown -= new KeyEventHandler(this.ControlGrid_KeyDown);
 					item.KeyDown += new KeyEventHandler(this.ControlGrid_KeyDown);
+					item.PreviewKeyDown -= new PreviewKeyDownEventHandler(this.ControlGrid_PreviewKeyDown);
 					item.PreviewKeyDown += new PreviewKeyDownEventHandler(this.ControlGrid_PreviewKeyDown);
+					item.GotFocus -= new EventHandler(this.ControlGrid_GotFocus);
 					item.GotFocus += new EventHandler(this.ControlGrid_GotFocus);
 					if (item is ValueInterface)
 					{
+						(item as ValueInterface).ValueChanged -= this.ControlGrid_ValueChanged;
 						(item as ValueInterface).ValueChanged += this.ControlGrid_ValueChanged;
 					}
 					item.Margin = new Padding(0);

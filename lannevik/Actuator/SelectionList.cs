@@ -2101,7 +2101,7 @@ namespace lannevik.Actuator
 		{
 			if (InvokeRequired)
 			{
-				return (int)Invoke(new Func<string, object, int>(Find<T>), FieldName, CompareItem);
+				return (int)Invoke(new Func<string, object, int>(FindReverse<T>), FieldName, CompareItem);
 			}
 			else
 			{

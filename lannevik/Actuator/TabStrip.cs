@@ -78,14 +78,12 @@ namespace lannevik.Actuator
             {
             get
                 {
-                // The getter and setter both invert, so the public value is the opposite of the
-                // always_active field. The constructor sets the field true, so AlwaysActive starts
-                // as false, not the declared default of true.
-                return !always_active;
+                // The constructor sets the field true, the declared default.
+                return always_active;
                 }
             set
                 {
-                always_active = !value;
+                always_active = value;
                 }
             }
 
@@ -432,8 +430,8 @@ namespace lannevik.Actuator
                         }
                     }
 
-                // When AlwaysActive is false in public terms, Ctrl+Tab works whatever has focus.
-                // Otherwise it works only while a panel has focus.
+                // When AlwaysActive is true, Ctrl+Tab works whatever has focus. Otherwise it works
+                // only while a panel has focus.
                 if (((!always_active) && (Focused)) || (always_active))
                     {
                     // Prefetch Ctrl-tab

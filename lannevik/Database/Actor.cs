@@ -78,7 +78,7 @@ namespace lannevik.Database
         }
         /// <summary>
         /// Commits any pending transaction before releasing the command objects. A failed commit is
-        /// swallowed, so unsaved work can be lost without notice.
+        /// passed on to the caller once they are released, since the batched writes are lost.
         /// </summary>
         public void Dispose()
         {
@@ -90,11 +90,13 @@ namespace lannevik.Database
                     cmd.Transaction.Dispose();
                 }
             }
-            catch (Exception) { }
-            cb.Dispose();
-            da.Dispose();
-            cmd.Dispose();
-            if (self_created_connector) connector.Dispose();
+            finally
+            {
+                cb.Dispose();
+                da.Dispose();
+                cmd.Dispose();
+                if (self_created_connector) connector.Dispose();
+            }
 
         }
         /// <summary>

@@ -19,15 +19,22 @@ namespace lannevik.Database
          { this.CreateTable(); this.Flush(); }
       }
       /// <summary>
-      /// Disposing twice does nothing. The actor is disposed before the connector it uses.
+      /// Disposing twice does nothing. The actor is disposed before the connector it uses, and the
+      /// connector is closed even when the actor's last commit fails.
       /// </summary>
       public void Dispose()
       {
          if (!this.disposed)
          {
             this.disposed = true;
-            this.actor.Dispose();
-            this.connector.Dispose(); 
+            try
+            {
+               this.actor.Dispose();
+            }
+            finally
+            {
+               this.connector.Dispose(); 
+            }
          }
       }
       #endregion

@@ -77,8 +77,8 @@ namespace lannevik.Database
         #region Dispose
 
         /// <summary>
-        /// Closes every open collection, then the state index, the collection list and the
-        /// container. A second call returns at once because of the disposing flag.
+        /// Closes every open collection, then the state index, the collection list, the container
+        /// and the lock file. A second call returns at once because of the disposing flag.
         /// </summary>
         public void Dispose()
         {
@@ -108,6 +108,12 @@ namespace lannevik.Database
                 seos_states.Dispose();
                 collections_list.Dispose();
                 metron_container.Dispose();
+                // A store disposed directly, not through Disconnect, releases its lock as well, so
+                // the next Connect opens it again.
+                counter = 0;
+                connected = false;
+                lck.Close();
+                File.Delete(lock_path_filename);
             }
         }
 
@@ -1877,8 +1883,8 @@ namespace lannevik.Database
         }
 
         /// <summary>
-        /// The string UID is ignored; a new system LUID becomes the storage key. The index
-        /// references use the record's own LUID, which can differ from that key.
+        /// The string UID is ignored. A record with its own LUID is stored under it, as its index
+        /// references are; any other gets a new system LUID as the storage key.
         /// </summary>
         private (ExecState, long) Store(WorkingCollection Working, string UID, object Data)
         {
@@ -1890,7 +1896,7 @@ namespace lannevik.Database
             long identity;
             try
             {
-                identity = system_luid.NextId();
+                identity = Data is LUIDRecordBase record && record.LUID != 0 ? record.LUID : system_luid.NextId();
                 Working.storage.Store(identity, bdata);
 
                 AddIndexReference(Working, Data);
@@ -2492,7 +2498,7 @@ namespace lannevik.Database
 
         /// <summary>
         /// Only the name key changes; files stay under the collection LUID. A collection already
-        /// open keeps its working entry under the old name.
+        /// open moves its working entry to the new name.
         /// </summary>
         public ExecState RenameCollection(string From, string To)
         {
@@ -2513,6 +2519,12 @@ namespace lannevik.Database
                     collections_list.Remove(From);
                     ci.CollectionName = To;
                     collections_list.Add(To, ci);
+                    if (working_collections.TryGetValue(From, out var working))
+                    {
+                        working_collections.Remove(From);
+                        working.CollectionName = To;
+                        working_collections.Add(To, working);
+                    }
 
                     metron_container.Flush();
                     return ExecState.Ok;

@@ -494,15 +494,16 @@ namespace lannevik.Dialog
         }
 
         /// <summary>
-        /// The order matters: the controls and the encoding are read first, because both the line
-        /// decoding and the splitting depend on them. The lines are then decoded again before the
-        /// preview is rebuilt.
+        /// The order matters: the controls are read and checked and the encoding is read first,
+        /// because both the line decoding and the splitting depend on them. The lines are then
+        /// decoded again before the preview is rebuilt.
         /// </summary>
         private void UpdateView()
         {
             Feedback.WaitCursor(true);
 
             GetDialogValues();
+            CheckConditions();
             encoding_type = groupBoxEncoding.GetChecked<EncodingTypes>();
 
             PrepareRawData();

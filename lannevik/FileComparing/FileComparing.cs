@@ -120,9 +120,9 @@ namespace lannevik.FileComparing
                         {
                             _file = new EnhancedDirectoryItem(_directory_item);
                             _matcher.Clear();
-                            // Full-path patterns match against the lowercased RootPath plus Name,
-                            // while the other branch matches the bare name.
-                            _matcher.Append(_file.RootPath, _file.Name);
+                            // Full-path patterns match against the lowercased full path, as for
+                            // folders, while the other branch matches the bare name.
+                            _matcher.Append(_file.PathFilename);
                             _matcher.ToLower();
                             // Every item starts as included; each pattern in list order may flip
                             // the mode, so the last matching pattern wins. An empty list keeps

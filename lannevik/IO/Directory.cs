@@ -275,7 +275,8 @@ public static class Directory {
 	public static DirectoryItem FindHighest(this string Path, string Pattern) {
 		DirectoryItem result = null;
 		Regex regex = new Regex(Pattern);
-		var (_, directoryList) = ListDirectoryItems(Path);
+		// A failed listing gives no items through DirectoryListing.
+		var directoryList = ListDirectoryItems(Path);
 		foreach (DirectoryItem item in directoryList) {
 			if (item.ItemType == DirectoryItemTypes.Dir) {
 				if (item.Name.MatchesPattern(Pattern, false)) {
@@ -299,7 +300,7 @@ public static class Directory {
 	/// <param name="Pattern">Regex Pattern to match.</param>
 	public static List<DirectoryItem> Find(this string Path, string Pattern) {
 		List<DirectoryItem> result = new List<DirectoryItem>();
-		var (_, directoryList) = ListDirectoryItems(Path);
+		var directoryList = ListDirectoryItems(Path);
 		foreach (DirectoryItem item in directoryList) {
 			if (item.ItemType == DirectoryItemTypes.Dir) {
 				if (item.Name.MatchesPattern(Pattern, false)) {
@@ -434,7 +435,8 @@ public static class Directory {
 			return false;
 
 		using (var handle = OpenReparsePoint(JunctionPath, ExtendedFileSystemRights.GenericRead)) {
-			return handle != null;
+			// The handle opens for any folder; only a junction gives a target.
+			return handle != null && GetJunctionTarget(handle) != null;
 		}
 	}
 

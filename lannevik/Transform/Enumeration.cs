@@ -37,9 +37,8 @@ namespace lannevik.Transform
         {
             Value = (EnumName)(object)(Convert.ToInt32(Value) | Convert.ToInt32(BitMask));
         }
-        public static void Unset<EnumName>(this EnumName Value, EnumName BitMask) where EnumName : struct
+        public static void Unset<EnumName>(ref this EnumName Value, EnumName BitMask) where EnumName : struct
         {
-            // Value is passed by value, so the caller's variable is left unchanged.
             Value = (EnumName)(object)(Convert.ToInt32(Value) & ~Convert.ToInt32(BitMask));
         }
     }

@@ -15,11 +15,11 @@ namespace lannevik.Transform {
 			int R, G, B;
 			var Length = Color.Length;
 			// Only the last six characters are read, so "#FF8000" and "FF8000" give the same
-			// colour; shorter input throws. The alpha byte stays 0.
+			// colour; shorter input throws. The colour is opaque.
 			R = ((Color.Substring((Length - 6), 2).HexStringToByte()) << 16);
 			G = ((Color.Substring((Length - 4), 2).HexStringToByte()) << 8);
 			B = ((Color.Substring((Length - 2), 2).HexStringToByte()));
-			return System.Drawing.Color.FromArgb(R | G | B);
+			return System.Drawing.Color.FromArgb(255, System.Drawing.Color.FromArgb(R | G | B));
 		}
 		public static T ToTypeof<T>(this string Text) {
 			var Result = (T)Convert.ChangeType(Text, typeof(T));

@@ -791,9 +791,10 @@ namespace lannevik.Types
 
             if (!CaseSensitive)
             {
-                // For a case-insensitive check, both lists are filled with lower-cased copies.
-                for (i = 0; i < CompareItems.Count; i++) _CompareItems.Add(CompareItems[i].ToLower());
-                for (i = 0; i < Text.Count; i++) _Text.Add(Text[i].ToLower());
+                // For a case-insensitive check, both lists are filled with lower-cased copies;
+                // ToLower works in place, so the caller's texts are copied first.
+                for (i = 0; i < CompareItems.Count; i++) _CompareItems.Add(new Text(CompareItems[i]).ToLower());
+                for (i = 0; i < Text.Count; i++) _Text.Add(new Text(Text[i]).ToLower());
             }
             else
             {
@@ -806,7 +807,7 @@ namespace lannevik.Types
                 item = _CompareItems[i];
                 val = false;
 
-                foreach (var _item in Text)
+                foreach (var _item in _Text)
                 {
                     val = val || _item.Contains(item);
                     if (val) break;

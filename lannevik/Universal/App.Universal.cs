@@ -1,8 +1,8 @@
 namespace lannevik.Universal                                                               /** Method Status Repository **/
 {
     /// <summary>
-    /// Several names share values: None and Undefined are both 0, Failed equals DoneWithWarnings,
-    /// and No equals DoneWithErrors. A value alone cannot tell these apart.
+    /// Several names share values, for example None and Undefined are both 0. A value alone
+    /// cannot tell these apart.
     /// </summary>
     public enum CommonStatus
     {
@@ -25,8 +25,8 @@ namespace lannevik.Universal                                                    
         False = 0x1028,
 
         Warning = 0x1020,
-        DoneWithWarnings = 0x1021,
-        DoneWithErrors = 0x1022,
+        DoneWithWarnings = 0x1023,
+        DoneWithErrors = 0x1024,
         FailedOnErrors = 0x1027,
         FailedWithExecption = 0x1029,
         InvalidData = 0x1030,

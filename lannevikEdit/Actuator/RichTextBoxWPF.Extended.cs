@@ -420,7 +420,9 @@ namespace lannevik.Edit.Actuator
 		public int Find(string SearchFor, int StartIndex, StringComparison StringComparison)
 		{
 			var range = new TextRange(TextPointer(StartIndex), RTFwpf.Document.ContentEnd);
-			return range.Text.IndexOf(SearchFor, StringComparison);
+			// The match is counted from StartIndex, as RichTextBox.Find counts from the text's start.
+			int index = range.Text.IndexOf(SearchFor, StringComparison);
+			return index < 0 ? -1 : StartIndex + index;
 		}
 
 

@@ -53,6 +53,7 @@ namespace Tests.Library
 			Assert.Equal(new byte[] { 0x0A, 0xFF }, "0AFF".HexToArray());
 			Assert.Equal(CommonStatus.NotFound, ((int)CommonStatus.NotFound).IntToEnum<CommonStatus>());
 			Assert.Equal(-17, "-17".StringToInt32());
+			Assert.Equal(System.Drawing.Color.FromArgb(255, 0xFF, 0x80, 0x00), "#FF8000".ToColor());
 		}
 
 		[Fact]
@@ -106,12 +107,15 @@ namespace Tests.Library
 		}
 
 		[Fact]
-		public void EnumerationSetTurnsTheFlagOnInTheCallersValue()
+		public void EnumerationSetAndUnsetChangeTheFlagInTheCallersValue()
 		{
 			var style = System.Drawing.FontStyle.Bold;
 			style.Set(System.Drawing.FontStyle.Italic);
 			Assert.True(style.IsSet(System.Drawing.FontStyle.Italic));
 			Assert.True(style.IsSet(System.Drawing.FontStyle.Bold));
+			style.Unset(System.Drawing.FontStyle.Bold);
+			Assert.False(style.IsSet(System.Drawing.FontStyle.Bold));
+			Assert.True(style.IsSet(System.Drawing.FontStyle.Italic));
 		}
 	}
 }

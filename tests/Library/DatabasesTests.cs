@@ -73,6 +73,28 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void DataPodReportsRowsItCouldNotCommit()
+		{
+			string file = Path.Combine(folder, "locked.sqlite");
+			var pod = new DataPod<Phrase>(file, "Phrases");
+			var connection = typeof(SQLiteConnector).GetField("connection", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pod.Connector);
+			((System.Data.SQLite.SQLiteConnection)connection).DefaultTimeout = 1;
+			pod.Add(new Phrase { Key = "a", Text = "Alpha" });
+			// Another reader of the file keeps the commit from taking its write lock.
+			using (var other = new System.Data.SQLite.SQLiteConnection("Data Source=" + file + ";Version=3;"))
+			{
+				other.Open();
+				using (var read = new System.Data.SQLite.SQLiteCommand("SELECT * FROM sqlite_master", other).ExecuteReader())
+				{
+					Assert.True(read.Read());
+					Assert.ThrowsAny<Exception>(() => pod.Dispose());
+				}
+			}
+			using (var reopened = new DataPod<Phrase>(file, "Phrases"))
+				Assert.Empty(reopened.GetAll());
+		}
+
+		[Fact]
 		public void DataPodReadsBackFieldsNestedTwoLevelsDeep()
 		{
 			string file = Path.Combine(folder, "customers.sqlite");

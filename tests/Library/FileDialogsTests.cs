@@ -123,6 +123,26 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void OpenCsvFileDialogOffersTheCommentCharOnlyWithCommentLines()
+		{
+			byte[] data = Encoding.UTF8.GetBytes("a;b\n1;2\n");
+			using (var owner = new Form())
+			using (var dialog = new OpenCsvFileDialog())
+			{
+				dialog.InitOpen(new TextFileCoding(), data, data.Length);
+				Show(dialog, owner);
+				var comments = Find<TickBox>(dialog, "tickBox_CaseComment");
+				var comment_char = Find<Control>(dialog, "smartComboBox_CharComment");
+				if (!comments.Checked)
+					ClickOn(comments);
+				Assert.True(comment_char.Enabled);
+				ClickOn(comments);
+				Assert.False(comments.Checked);
+				Assert.False(comment_char.Enabled);
+			}
+		}
+
+		[Fact]
 		public void OpenTextFileCancelGivesNoCoding()
 		{
 			using (var owner = new Form())
@@ -267,6 +287,7 @@ namespace Tests.Library
 			var sets = new lannevik.IO.Filesystem.ExtensionSets(new lannevik.IO.Filesystem.ExtensionSet("Programs", new[] { "exe", "bat" }));
 			Assert.Equal("Programs|*.exe;*.bat", sets.AsFilter);
 			Assert.Equal(new[] { "exe", "bat" }, new lannevik.IO.Filesystem.ExtensionSets(sets.AsFilter)[0].ExtensionNoJoker);
+			Assert.Equal(new[] { "exe", "bat" }, new lannevik.IO.Filesystem.ExtensionsSet(sets.AsFilter)[0].ExtensionNoJoker);
 		}
 
 		[Fact]

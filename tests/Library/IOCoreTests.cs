@@ -145,6 +145,8 @@ namespace Tests.Library
 			Assert.Equal(CommonStatus.Success, IODirectory.ListDirectoryItems(tree + @"\Beta\deep").Status);
 			Assert.Empty(IODirectory.ListDirectoryItems(tree + @"\Beta\deep").DirectoryList);
 			Assert.Equal(CommonStatus.ItemNotFound, IODirectory.ListDirectoryItems(tree + @"\missing").Status);
+			Assert.Null(IODirectory.FindHighest(tree + @"\missing", "Beta"));
+			Assert.Empty(IODirectory.Find(tree + @"\missing", "Beta"));
 		}
 
 		[Fact]

@@ -72,6 +72,18 @@ namespace Tests.Library
 				list.Selected = i;
 				Assert.Equal(1, i);
 				Assert.Equal("b.log", list.SelectedItem<LogFile>().Name);
+
+				// From a worker thread the search from the end finds the last of two rows.
+				list.Add(new LogFile { Name = "b.log", Size = 1 });
+				int last = -1;
+				var worker = new Thread(() => last = list.FindReverse<LogFile>("Name", "b.log"));
+				worker.Start();
+				while (worker.IsAlive)
+				{
+					Application.DoEvents();
+					Thread.Sleep(5);
+				}
+				Assert.Equal(3, last);
 			}
 		}
 
@@ -283,6 +295,37 @@ namespace Tests.Library
 				Assert.Equal(new[] { "City", "Name" }, Headers(table));
 				Assert.Equal("Ann", table[0, 1].Text);
 				Assert.Equal(1, table.CurrentColumn);
+			}
+		}
+
+		[Fact]
+		public void ControlGridReportsEachSelectionOfARowAddedFromAnObjectOnce()
+		{
+			var grid = new ControlGrid("Grid");
+			using (Show(grid))
+			{
+				grid.AddColumn(new ControlGridColumnItem(typeof(EditBox).AssemblyQualifiedName) { Name = "Name" });
+				grid.AddRow("Ann", 25);
+				int selections = 0;
+				grid.SelectionChanged += (o, e) => selections++;
+				((Control)grid[0, 0]).Focus();
+				Application.DoEvents();
+				Assert.Equal(1, selections);
+			}
+		}
+
+		[Fact]
+		public void ControlGridScrollsACellWiderThanTheViewToItsLeftEdge()
+		{
+			var grid = new ControlGrid("Grid");
+			using (Show(grid))
+			{
+				grid.AddColumn(new ControlGridColumnItem(text_box, 100));
+				grid.AddColumn(new ControlGridColumnItem(text_box, 2000));
+				grid.AddRow();
+				((Control)grid[0, 1]).Focus();
+				Application.DoEvents();
+				Assert.Equal(-100, typeof(ControlGrid).GetProperty("HOffset", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(grid));
 			}
 		}
 

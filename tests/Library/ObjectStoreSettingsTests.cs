@@ -158,6 +158,30 @@ namespace Tests.Library
 			compacted.Disconnect();
 		}
 
+		[Fact]
+		public void SeOSKeepsRecordsStoredByUidInARenamedCollectionAfterADirectDispose()
+		{
+			string path = TempFile("direct.seos");
+			var seos = new SeOS(path);
+			seos.Connect();
+			seos.AddCollection("Items");
+			seos.AddIndex<SeOS.TestItem>("Items", "Text");
+			var seven = new SeOS.TestItem(seos) { Value = 7, Text = "seven" };
+			Assert.Equal(seven.LUID, seos.Store<SeOS.TestItem>("Items", "uid-7", seven).Item2);
+			Assert.Equal(new List<int> { 7 }, Values(seos.Get<SeOS.TestItem>("Items", new QueryItem("Text", "seven")).Item2));
+
+			Assert.Equal(SeOS.ExecState.Ok, seos.RenameCollection("Items", "Things"));
+			seos.Store<SeOS.TestItem>("Things", new SeOS.TestItem(seos) { Value = 8, Text = "eight" });
+			Assert.Equal(new List<int> { 7 }, Values(seos.Get<SeOS.TestItem>("Things", new QueryItem("Text", "seven")).Item2));
+
+			seos.Dispose();   // as a using block does
+			Assert.False(File.Exists(path + ".lck"));
+			Assert.Equal(SeOS.ExecState.Ok, seos.Connect());
+			Assert.Equal(2, seos.Count("Things"));
+			Assert.Equal(new List<int> { 8 }, Values(seos.Get<SeOS.TestItem>("Things", new QueryItem("Text", "eight")).Item2));
+			seos.Disconnect();
+		}
+
 		static SeOS.ExecState SeOSCompact(string Path)
 		{
 			return new SeOS(Path).Compact();

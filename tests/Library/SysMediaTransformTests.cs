@@ -130,6 +130,7 @@ namespace Tests.Library
 			log.Write(MsgLogLevel.Error, MsgLogResult.CompletedWithError, "disk full", "Copy");
 			log.Write(MsgLogLevel.Info, MsgLogResult.Undefined, "too detailed", "Copy");
 			log.Write(MsgLogLevel.Warning, MsgLogResult.CompletedWithWarnings, "slow", "Copy", new Part { Title = "t" });
+			log.CompletingStatus = MsgLogResult.CompletedWithError;
 			log.CompletingStatus = MsgLogResult.CompletedWithWarnings;
 			log.StoreSetting(new Part { Title = "setting", Level = 4 });
 			log.Close();
@@ -148,6 +149,15 @@ namespace Tests.Library
 			Assert.Equal(MsgLogResult.CompletedWithWarnings, reader.CompletingStatus);
 			Assert.Equal(4, reader.ReadExtended<Part>("Setting").Level);
 			reader.Close();
+
+			// The service opens its log again and numbering goes on.
+			var again = new UserLog(service, 0);
+			Assert.True(again.Open(MsgLogLevel.Warning));
+			again.Write(MsgLogLevel.Error, MsgLogResult.CompletedWithError, "disk full again", "Copy");
+			List<int> indexes = again.ListUserLog().ConvertAll(e => e.Index);
+			indexes.Sort();
+			Assert.Equal(new List<int> { 1, 2, 3 }, indexes);
+			again.Close();
 			File.Delete(log.PathFilename);
 		}
 

@@ -33,6 +33,17 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void ContainsAllIgnoresCaseAndLeavesTheCallersTextsAlone()
+		{
+			var texts = new List<Text> { new Text("Hotkey Save File") };
+			var words = new List<Text> { new Text("SAVE"), new Text("file") };
+			Assert.True(Text.ContainsAll(texts, words, false));
+			Assert.False(Text.ContainsAll(texts, new List<Text> { new Text("Open") }, false));
+			Assert.Equal("SAVE", (string)words[0]);
+			Assert.Equal("Hotkey Save File", (string)texts[0]);
+		}
+
+		[Fact]
 		public void XmlEncodeAndDecodeRoundTrip()
 		{
 			var plain = new Text("a<b & \"c\">'d'");

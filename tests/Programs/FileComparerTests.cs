@@ -168,6 +168,19 @@ namespace Tests.Programs
 		}
 
 		[Fact]
+		public void AFullPathFilePatternLeavesOutTheFilesBelowAFolder()
+		{
+			var (s, _) = Trees();
+			var pattern = new lannevik.IO.IncludeExcludeItem(new lannevik.IO.IncludeExcludeSetting(lannevik.IO.IncludeExcludeMode.Exclude, lannevik.IO.IncludeExcludeType.Path, false, @"*\sub\*"));
+			var tree = new lannevik.FileComparing.EnhancedDirectoryItem();
+			var status = CommonStatus.Running;
+			tree.FlatListDirectoryItems(s, ref status, false, false, null, new System.Collections.Generic.List<lannevik.IO.IncludeExcludeItem> { pattern });
+			var names = tree.SubItems.SelectMany(f => f.SubItems).Select(f => (string)f.Name).ToList();
+			Assert.Contains("size.txt", names);
+			Assert.DoesNotContain("equal.txt", names);
+		}
+
+		[Fact]
 		public void PauseHoldsTheTreeReadAndResumeFinishesTheRun()
 		{
 			var (s, c) = Trees(40);

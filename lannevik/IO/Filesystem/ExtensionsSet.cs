@@ -138,9 +138,10 @@ namespace lannevik.IO.Filesystem
                     // The description keeps only the text before the first "(", so "Images
                     // (*.png)" gives "Images ".
                     Extension.Filtertext = (string)StringParts[f].Split('(', false, true, Text.Order.First);
-                    // Only the text after the last "." of the pattern is kept, so "*.png" stores
-                    // "png".
-                    Extension.ExtensionNoJoker.Add((string)StringParts[f + 1].Split('.', false, true, Text.Order.Last));
+                    // The pattern lists its extensions separated by ";". Of each, only the text
+                    // after the last "." is kept, so "*.png" stores "png".
+                    foreach (var Pattern in StringParts[f + 1].Split(';', false, true))
+                        Extension.ExtensionNoJoker.Add((string)Pattern.Split('.', false, true, Text.Order.Last));
                     Add(Extension);
                 }
             }

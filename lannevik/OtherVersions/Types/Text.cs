@@ -1017,9 +1017,9 @@ namespace lannevik.Types
 			if (!CaseSensitive) 
 			{
 				for (i = 0; i < CompareItems.Count; i++)
-					all_items_for_compare.Add (CompareItems [i].ToLower ());
+					all_items_for_compare.Add (new Text (CompareItems [i]).ToLower ());
 				for (i = 0; i < Text.Count; i++)
-					all_items.Add (Text [i].ToLower ());
+					all_items.Add (new Text (Text [i]).ToLower ());
 			}
 			else
 			{
@@ -1032,7 +1032,7 @@ namespace lannevik.Types
 			{
 				text=all_items_for_compare[i];
 				found=false;
-				foreach(Text item in Text)
+				foreach(Text item in all_items)
 				{
 					found |= item.Contains (text);
 					if (found)

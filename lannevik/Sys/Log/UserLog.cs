@@ -70,6 +70,9 @@ namespace lannevik.Sys.Log
         // false to DataTie where Open(MsgLogLevel) uses the default.
         extended_log = new DataTie<UserLogXML>(sqlite, "Extended", false);
         user_messages_log = new DataTie<UserLogData>(sqlite, "Messages", false);
+        // Numbering goes on after the rows a reopened file already holds.
+        data_index = user_messages_log.CountDocuments();
+        extended_index = extended_log.CountDocuments();
       }
       catch (Exception)
       {
@@ -94,6 +97,8 @@ namespace lannevik.Sys.Log
         // Create & open sqlite tables
         user_messages_log = new DataTie<UserLogData>(sqlite, "Messages");
         extended_log = new DataTie<UserLogXML>(sqlite, "Extended");
+        data_index = user_messages_log.CountDocuments();
+        extended_index = extended_log.CountDocuments();
       }
       catch (Exception)
       {
@@ -166,8 +171,8 @@ namespace lannevik.Sys.Log
       // threshold is Fatal, so until Open(LogLevelToWrite) sets another, anything ranked above
       // Fatal is dropped.
       if (Item.MsgLogLevel > log_level_to_write) return;
-      // The index is incremented before it is assigned, so the first stored message gets 1; a
-      // message rejected by the level check does not use up a number.
+      // The index is incremented before it is assigned, so the first stored message of a new file
+      // gets 1; a message rejected by the level check does not use up a number.
       data_index++;
       Item.Index = data_index;
 
@@ -198,8 +203,8 @@ namespace lannevik.Sys.Log
     public void WriteExtended(UserLogXML Item)
     {
       if (!is_open) return;
-      // Extended entries keep their own counter, separate from the message index, starting at 1
-      // for each UserLog instance.
+      // Extended entries keep their own counter, separate from the message index, going on from
+      // the rows the file already holds.
       extended_index++;
       Item.Index = extended_index;
       
@@ -219,12 +224,13 @@ namespace lannevik.Sys.Log
     {
       try
       {
-        // Only the first entry matching the name is returned, although WriteExtended adds a new
-        // row on every call instead of replacing the old one.
-        UserLogXML item = extended_log.GetOne(new QueryItem[]
+        // WriteExtended adds a new row on every call instead of replacing the old one, so the
+        // last entry matching the name is the latest.
+        List<UserLogXML> items = extended_log.GetAll(null, new QueryItem[]
           {
             new QueryItem("Name", Name)
           } );
+        UserLogXML item = items.Count == 0 ? null : items[items.Count - 1];
         // Every failure, whether a missing row, unparsable XML or a conversion error, yields
         // default(T), so callers cannot tell a missing entry from a broken one.
         if (item == null) return default(T);

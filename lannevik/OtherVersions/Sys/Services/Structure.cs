@@ -216,7 +216,8 @@ namespace lannevik.Sys.Services
 		    }
 		    catch (Exception error)
 		    {
-                result = last_counting;
+                // No number was issued, as PublisherClient.Counting answers.
+                result = -1;
 		    }
 
 			Done("Counting");
