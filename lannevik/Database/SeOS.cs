@@ -108,8 +108,9 @@ namespace lannevik.Database
                 seos_states.Dispose();
                 collections_list.Dispose();
                 metron_container.Dispose();
-                // A store disposed directly, not through Disconnect, releases its lock as well, so
-                // the next Connect opens it again.
+                // The lock file is released only after the container is closed, so that no other
+                // process opens it while it is still being written. A store disposed directly, not
+                // through Disconnect, is then connected again by the next Connect.
                 counter = 0;
                 connected = false;
                 lck.Close();
@@ -193,7 +194,7 @@ namespace lannevik.Database
 
         /// <summary>
         /// Decrements the connection count. While other connections remain it only flushes; the
-        /// last one disposes everything, closes the lock stream and deletes the lock file.
+        /// last one disposes everything, which closes the lock stream and deletes the lock file.
         /// </summary>
         public void Disconnect()
         {
@@ -212,12 +213,8 @@ namespace lannevik.Database
                     return;
                 }
 
-                // Dispose must come before the lock file is released so that no other process
-                // opens the container while it is still being written.
+                // Dispose also releases the lock file.
                 Dispose();
-                connected = false;
-                lck.Close();
-                File.Delete(lock_path_filename);
             }
         }
 
