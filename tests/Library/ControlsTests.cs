@@ -101,6 +101,28 @@ namespace Tests.Library
 			Thread.Sleep(300);
 		}
 
+		// CSVEditor closes its progress window and at once shows an error: under Mono the message,
+		// modal on the owner's thread, disables the progress window as well.
+		[Fact]
+		public void ProgressDialogClosesWhileItsOwnerShowsAModalMessage()
+		{
+			var dialog = new ProgressDialog();
+			dialog.Init(null, "CSVeditor", null);
+			dialog.ShowDialog();
+			var shown = (ProgressDialog)Application.OpenForms.Cast<Form>().Last(f => f is ProgressDialog && f.Visible);
+			using (var message = new Form())
+			{
+				message.Shown += (s, e) =>
+				{
+					dialog.Close();
+					for (int i = 0; i < 100 && !shown.IsDisposed; i++) { Application.DoEvents(); Thread.Sleep(20); }
+					message.Close();
+				};
+				message.ShowDialog();
+			}
+			Assert.True(shown.IsDisposed);
+		}
+
 		// A dialog's Ok handler that waits on its parent's thread (AuditManager's upload result,
 		// Documenter's export log) while that thread orders the dialog over the parent (on an
 		// activation or z-order change): the ordering must not wait on the dialog's thread.

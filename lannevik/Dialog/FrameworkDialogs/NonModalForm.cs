@@ -396,6 +396,18 @@ namespace lannevik.Dialog.FrameworkDialogs {
 				if (state != NonModalDialogStates.Closing && state != NonModalDialogStates.Disposing) {
 
 					base.Close();
+
+					// Mono ignores Close while a modal dialog, on this thread or another, disables
+					// this form or is the active window: the form then closes as Close closes it.
+					if (state == NonModalDialogStates.Working) {
+
+						FormClosingEventArgs closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+						OnFormClosing(closing);
+						if (!closing.Cancel) {
+							OnFormClosed(new FormClosedEventArgs(CloseReason.UserClosing));
+							Dispose();
+						}
+					}
 				}
 			} catch (Exception ex) {
 			}
