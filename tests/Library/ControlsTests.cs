@@ -115,7 +115,7 @@ namespace Tests.Library
 				message.Shown += (s, e) =>
 				{
 					dialog.Close();
-					for (int i = 0; i < 100 && !shown.IsDisposed; i++) { Application.DoEvents(); Thread.Sleep(20); }
+					ProgressDialogs.WaitClosed(2);
 					message.Close();
 				};
 				message.ShowDialog();
