@@ -63,8 +63,11 @@ class Handler(BaseHTTPRequestHandler):
             target, n = os.path.join(folder, 'uploads', name), 1
             while os.path.exists(target):
                 target, n = os.path.join(folder, 'uploads', '%d_%s' % (n, name)), n + 1
-            with open(target, 'wb') as f:
+            # Written under a temporary name and then renamed, so a file seen in "uploads" is whole.
+            partial = os.path.join(folder, 'uploads', '.' + os.path.basename(target) + '.part')
+            with open(partial, 'wb') as f:
                 f.write(part.get_payload(decode=True))
+            os.replace(partial, target)
             stored.append(os.path.basename(target))
         if not stored:
             return self.answer(400, b'error: no file')
