@@ -764,6 +764,7 @@ namespace lannevik.Actuator
 			Graphics graphics = this.CreateGraphics();
 			System.Drawing.Brush b = new System.Drawing.SolidBrush(this.BackColor);
 			graphics.FillRectangle(b, 0, 0, Width, Height);
+			b.Dispose();
 			b = new System.Drawing.SolidBrush(ColorsConst.GridLineColor);
 			Pen pen = new Pen(b, 1.0f);
 			
@@ -804,12 +805,16 @@ namespace lannevik.Actuator
 				}
 			}
             //border lines
+            pen.Dispose();
             pen = new Pen(ColorsConst.GridLineColor, 1.0f);
             // Borders are the docked line controls, shown or hidden here rather than drawn.
             top_line.Visible = (GridBorderStyle & ControlGridBorderStyles.TopBorder) != 0;
             bottom_line.Visible = (GridBorderStyle & ControlGridBorderStyles.BottomBorder) != 0;
             left_line.Visible = (GridBorderStyle & ControlGridBorderStyles.LeftBorder) != 0;
             right_line.Visible = (GridBorderStyle & ControlGridBorderStyles.RightBorder) != 0;
+            pen.Dispose();
+            b.Dispose();
+            graphics.Dispose();
         }
 
         internal Control CreateControl(int ColumnIndex, ControlGridRowItem Row)

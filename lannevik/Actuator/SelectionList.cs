@@ -458,7 +458,7 @@ namespace lannevik.Actuator
 			ListViewItem.ListViewSubItem subItem = lvi.SubItems[e.ColumnIndex];
 			// For image columns the cell text is the key into Images. Selected rows try the key
 			// with invertation_mark added first, then the plain key.
-			if (column_items[e.ColumnIndex].ShowItemsAsImage)
+			if (column_items[column_items.MapActiveColumn(e.ColumnIndex)].ShowItemsAsImage)
 			{
 				Image bmp;
 				if (Selected >= 0 && lvi.Selected)
@@ -848,7 +848,7 @@ namespace lannevik.Actuator
 		public void SortByColumn(int Column, bool Invert)
 		{
 			var column = column_items.MapActiveColumn(Column);
-			column_items[column].sort_invertation = Invert;
+			column_items[Column].sort_invertation = Invert;
 			SortByColumnTag<object>(Column, column_items[column].SortComparer);
 		}
 

@@ -19,6 +19,8 @@ namespace lannevik.Database
             object GetKey(object Value);
 
             void Remove(object Key, object LUID);
+
+            void Clear();
         }
     }
 }

@@ -299,8 +299,8 @@ namespace lannevik.Database
 
 		/// <summary>
 		/// The query is attempted twice, with a reconnect after each failure; a successful attempt
-		/// sets trials to -1 to end the loop. If both attempts fail, "it" stays null and the
-		/// foreach below throws. The cursor is enumerated outside the lock, so the server is
+		/// sets trials to -1 to end the loop. If both attempts fail, the result is NOT_CONNECTED with
+		/// an empty list. The cursor is enumerated outside the lock, so the server is
 		/// actually read at that point. The callback sees each item after it is added, and
 		/// returning false stops the enumeration with that item included.
 		/// </summary>
@@ -371,6 +371,9 @@ namespace lannevik.Database
 					}
 				}
 			}
+
+			if(it == null)
+				return new lannevik.Universal.Result<System.Collections.Generic.List<T>>(list, lannevik.Universal.CommonStatus.NOT_CONNECTED);
 
 			T t;
 			foreach (MongoDB.Bson.BsonDocument doc in it)

@@ -1304,6 +1304,13 @@ namespace lannevik.Database
         long current_userid = 0;
 
         /// <summary>
+        /// Nächste gebuchte ID und UserID dieser Datenbank. Jede Datenbank hat ihre eigenen; <c>WorkingData</c>
+        /// hält die Startwerte einer neuen Datenbank.
+        /// </summary>
+        long next_id_start = WorkingData.NextIdStart;
+        long next_userid_start = WorkingData.NextUserIdStart;
+
+        /// <summary>
         /// Schreibzugriffsart
         /// <c>Save</c> schreibt nach jeder Aktion im Hintergrund
         /// <c>Turbo</c> erfordert ein gezieltes <c>Flush</c> der Zugriffe auf die Datenbank
@@ -1760,8 +1767,8 @@ namespace lannevik.Database
         void CreateNewDatabase()
         {
             Logger.Write(MsgLogLevel.Debug, "CreateNewDatabase", "Initiatializing new database");
-            this.current_id = WorkingData.NextIdStart;
-            this.current_userid = WorkingData.NextUserIdStart;
+            this.current_id = next_id_start;
+            this.current_userid = next_userid_start;
 
             byte[] b = System.Text.Encoding.UTF8.GetBytes(Firming.ID_STRING);
             db_stream.Write(b, 0, b.Length);
@@ -2037,7 +2044,7 @@ namespace lannevik.Database
             db_stream.Position = Firming.WORK_PLACE;
             db_stream.Read(buff, 0, Firming.WORK_SIZE);
 
-            WorkingData.NextIdStart = UnmanagedTransform.Value<Int64>(buff, ref ofs);
+            next_id_start = UnmanagedTransform.Value<Int64>(buff, ref ofs);
             WorkingData.Version = UnmanagedTransform.Value<Int16>(buff, ref ofs);
             WorkingData.SubVersion = UnmanagedTransform.Value<Int16>(buff, ref ofs);
             WorkingData.CollectionsIndexStart = UnmanagedTransform.Value<Int64>(buff, ref ofs);
@@ -2045,10 +2052,10 @@ namespace lannevik.Database
             WorkingData.DataStart = UnmanagedTransform.Value<Int64>(buff, ref ofs);
             WorkingData.Granularity = UnmanagedTransform.Value<Int32>(buff, ref ofs);
             WorkingData.Reserved = UnmanagedTransform.Value<Int32>(buff, ref ofs);
-            WorkingData.NextUserIdStart = UnmanagedTransform.Value<Int64>(buff, ref ofs);
+            next_userid_start = UnmanagedTransform.Value<Int64>(buff, ref ofs);
 
-            current_id = WorkingData.NextIdStart;
-            current_userid = WorkingData.NextUserIdStart;
+            current_id = next_id_start;
+            current_userid = next_userid_start;
         }
 
         public void WriteWorkingData()
@@ -2057,7 +2064,7 @@ namespace lannevik.Database
             int ofs = 0;
 
 
-            UnmanagedTransform.Value<Int64>(buff, ref ofs, WorkingData.NextIdStart); // 8
+            UnmanagedTransform.Value<Int64>(buff, ref ofs, next_id_start); // 8
             UnmanagedTransform.Value<Int16>(buff, ref ofs, WorkingData.Version); // 2 10
             UnmanagedTransform.Value<Int16>(buff, ref ofs, WorkingData.SubVersion); // 2 12
             UnmanagedTransform.Value<Int64>(buff, ref ofs, WorkingData.CollectionsIndexStart); // 8 20
@@ -2065,7 +2072,7 @@ namespace lannevik.Database
             UnmanagedTransform.Value<Int64>(buff, ref ofs, WorkingData.DataStart); // 8 30
             UnmanagedTransform.Value<Int32>(buff, ref ofs, WorkingData.Granularity); // 4 34
             UnmanagedTransform.Value<Int32>(buff, ref ofs, WorkingData.Reserved); // 4 38
-            UnmanagedTransform.Value<Int64>(buff, ref ofs, WorkingData.NextUserIdStart); // 8 46
+            UnmanagedTransform.Value<Int64>(buff, ref ofs, next_userid_start); // 8 46
 
 
             db_stream.Position = Firming.WORK_PLACE;
@@ -2912,9 +2919,9 @@ namespace lannevik.Database
             this.current_id = Id;
             lock (id_lock)
             {
-                if (WorkingData.NextIdStart < Id)
+                if (next_id_start < Id)
                 {
-                    WorkingData.NextIdStart = Id;
+                    next_id_start = Id;
                     WriteWorkingData();
                 }
             }
@@ -2922,11 +2929,11 @@ namespace lannevik.Database
 
         private long NextId(int QuantityWanted = 10)
         {
-            if (this.current_id >= WorkingData.NextIdStart)
+            if (this.current_id >= next_id_start)
             {
                 lock (id_lock)
                 {
-                    WorkingData.NextIdStart += QuantityWanted;
+                    next_id_start += QuantityWanted;
                     WriteWorkingData();
                 }
             }
@@ -2940,17 +2947,17 @@ namespace lannevik.Database
         {
             lock (id_lock)
             {
-                WorkingData.NextIdStart += QuantityWanted;
+                next_id_start += QuantityWanted;
                 WriteWorkingData();
             }
         }
         public long NextUserId(int QuantityWanted = 10)
         {
-            if (this.current_userid >= WorkingData.NextUserIdStart)
+            if (this.current_userid >= next_userid_start)
             {
                 lock (id_lock)
                 {
-                    WorkingData.NextUserIdStart += QuantityWanted;
+                    next_userid_start += QuantityWanted;
                     WriteWorkingData();
                 }
             }

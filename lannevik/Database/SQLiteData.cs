@@ -558,7 +558,7 @@ namespace lannevik.Database
             all = Data.Rows.Count;
             foreach (DataRow A in Data.Rows)
             {
-                AddRow(A, fa);
+                if (AddRow(A, fa) < 0) r = false;
                 i++;
                 // Reopens the connector every 1000 inserts. For example, 2500 rows reopen after
                 // rows 1000 and 2000 and close after row 2500.
@@ -572,7 +572,7 @@ namespace lannevik.Database
             }
             connector.CloseActor();
 
-            // Always true; the results of single inserts, -1 on failure, are not checked.
+            // False when any single insert failed (AddRow gives -1); the other rows are stored.
             return r;
         }
 

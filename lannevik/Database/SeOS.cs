@@ -324,7 +324,7 @@ namespace lannevik.Database
         /// <summary>
         /// Registers a value index with a given LUID and creates its empty file without filling it.
         /// Used by Restore and Clone, which store the records afterwards so the index is filled as
-        /// they come in.
+        /// they come in. An index that the collection already has is kept.
         /// </summary>
         private ExecState AddIndex(string CollectionName, string FieldName, long LUID)
         {
@@ -334,6 +334,10 @@ namespace lannevik.Database
             lock (collections_list)
             {
                 collection_info = collections_list[CollectionName] as CollectionInfo;
+                if (collection_info.IndexInfos.Contains(FieldName))
+                {
+                    return ExecState.Ok;
+                }
                 fieldinfo = new IndexInfo { Fieldname = FieldName, LUID = LUID };
                 collection_info.IndexInfos.Add(fieldinfo);
                 collections_list[CollectionName] = collection_info;
@@ -482,6 +486,10 @@ namespace lannevik.Database
             lock (collections_list)
             {
                 collection_info = collections_list[CollectionName] as CollectionInfo;
+                if (collection_info.TypedIndexInfos.Contains(FieldName))
+                {
+                    return ExecState.Ok;
+                }
                 fieldinfo = new IndexInfo { Fieldname = FieldName, Fieldtype = KeyType, LUID = LUID };
                 collection_info.TypedIndexInfos.Add(fieldinfo);
                 collections_list[CollectionName] = collection_info;
@@ -989,7 +997,8 @@ namespace lannevik.Database
         /// <summary>
         /// Copies the counters, collections, index definitions with their original LUIDs, and all
         /// records into another connected store. Records keep their ids. Writing into a fresh file
-        /// leaves out all freed space, which is what Compact relies on.
+        /// leaves out all freed space, which is what Compact relies on. A record that cannot be
+        /// copied makes it throw after the others are copied.
         /// </summary>
         private void Clone(SeOS TmpSeOS)
         {
@@ -1002,6 +1011,7 @@ namespace lannevik.Database
                 WorkingCollection working, tmpworking;
                 List<long> uids;
                 object obj;
+                bool complete = true;
 
                 foreach (var name in ListCollectionNames())
                 {
@@ -1032,13 +1042,19 @@ namespace lannevik.Database
                             try
                             {
                                 obj = GetObject(working, uid);
-                                TmpSeOS.Store(tmpworking, uid, obj);
+                                complete &= TmpSeOS.Store(tmpworking, uid, obj).Item1 == ExecState.Ok;
                             }
                             catch (Exception)
                             {
+                                complete = false;
                             }
                         }
                     }
+                }
+                // Compact must not replace the store with a clone that lacks records.
+                if (!complete)
+                {
+                    throw new Exception("Not all records could be copied!");
                 }
             }
         }
@@ -1260,8 +1276,16 @@ namespace lannevik.Database
                             var data = Reader.ReadBytes(read);
                             (name, obj) = serializer.DeserializeFull<object>(data);
                             // The record id was written as text and is parsed as int, so ids above
-                            // int.MaxValue throw here.
-                            Store(working, int.Parse(name), obj);
+                            // int.MaxValue throw here. A record the collection already holds is
+                            // replaced together with its index entries.
+                            if ((working.storage.key_index as PagingIndex<long, byte[]>).ContainsKey(int.Parse(name)))
+                            {
+                                Update<object>(working, int.Parse(name), obj);
+                            }
+                            else
+                            {
+                                Store(working, int.Parse(name), obj);
+                            }
                             if (Log != null)
                             {
                                 name = info.CollectionName + " [" + count_of_content.ToString() + "] ";
@@ -1419,7 +1443,11 @@ namespace lannevik.Database
             TKey value;
             foreach (var uid in Ids)
             {
-                value = index.ReversIndex[uid];
+                // A record whose field could not be indexed (AddTypedIndexReference) matches no clause.
+                if (!index.ReversIndex.TryGetValue(uid, out value))
+                {
+                    continue;
+                }
                 switch (Query.CompareType)
                 {
                     case QueryCompareType.Equal:
@@ -2092,8 +2120,8 @@ namespace lannevik.Database
 
         /// <summary>
         /// All clauses must match (AND). A null array or null items count as a match; a null field
-        /// value throws for every compare type. Unequal, Start and End have no case here, so they
-        /// leave the result unchanged.
+        /// value throws for every compare type. Start and End work only for strings, as in
+        /// AskTypedIndex.
         /// </summary>
         public bool QueryCompare(object Value, params QueryItem[] Queries)
         {
@@ -2116,6 +2144,12 @@ namespace lannevik.Database
                         case QueryCompareType.Equal:
                             {
                                 Match = DataValue.Equals(qi.Value);
+                                break;
+                            }
+
+                        case QueryCompareType.Unequal:
+                            {
+                                Match = !DataValue.Equals(qi.Value);
                                 break;
                             }
 
@@ -2152,6 +2186,18 @@ namespace lannevik.Database
                         case QueryCompareType.NotContains:
                             {
                                 Match = !(DataValue.ToString().Contains(qi.Value.ToString()));   // Nur wenn es ein String ist, macht Sinn, da sonst immer false
+                                break;
+                            }
+
+                        case QueryCompareType.Start:
+                            {
+                                Match = (DataValue as String).StartsWith(qi.Value as String);
+                                break;
+                            }
+
+                        case QueryCompareType.End:
+                            {
+                                Match = (DataValue as String).EndsWith(qi.Value as String);
                                 break;
                             }
                     }
@@ -2699,14 +2745,21 @@ namespace lannevik.Database
         }
 
         /// <summary>
-        /// Empties the storage stream and key index only. The value and typed index entries stay as
-        /// they were.
+        /// Empties the storage stream and key index, and the value and typed indexes with it.
         /// </summary>
         private ExecState ClearCollection(WorkingCollection Working)
         {
             lock (Working)
             {
                 Working.storage.Clear();
+                foreach (var index in Working.indexe.Values)
+                {
+                    index.Clear();
+                }
+                foreach (var index in Working.typed_indexe.Values)
+                {
+                    index.Clear();
+                }
             }
             return ExecState.Ok;
         }

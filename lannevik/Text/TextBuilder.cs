@@ -813,7 +813,7 @@ namespace lannevik.Text
 			int p = LastIndexOf (Text, Start);
 
 			if (p == -1)
-				p = 0;
+				return;
 
 			length = p;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Drawing;
 
 namespace lannevik.Transform
@@ -77,10 +78,11 @@ namespace lannevik.Transform
                     Value = Data[pos];
                     break;
                 case "System.Byte[]":
-                    // The byte count comes from the array already in the new instance, so T's
-                    // constructor must allocate it; a null array throws here.
+                    // The byte count comes from the array already in the new instance, which T's
+                    // constructor allocates; a struct has none, so its field's MarshalAs SizeConst gives it.
                     System.Array FV = (System.Array)FI.GetValue(obj);
-                    size = FV.Length;
+                    size = FV != null ? FV.Length
+                        : ((MarshalAsAttribute)Attribute.GetCustomAttribute(FI, typeof(MarshalAsAttribute))).SizeConst;
                     byte[] Array = new byte[size];
                     System.Array.Copy(Data, pos, Array, 0, size);
                     Value = Array;

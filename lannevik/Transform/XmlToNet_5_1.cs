@@ -213,6 +213,16 @@ namespace lannevik.Transform
         {
             //Helper function
 
+            //An object takes the type that its node names, as the items of a list of objects do
+            if( Type == typeof( object ) && node.GetAttribute( "type" ) != null )
+            {
+                Type stored = Creator.GetType( node.GetAttribute( "type" ) );
+                if( stored != null && stored != typeof( object ) )
+                {
+                    return GetValue( stored, node );
+                }
+            }
+
             if( Type.HandleAsStructure() )
             {
                 return GetStructure( Type, node );

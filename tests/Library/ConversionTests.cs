@@ -21,6 +21,14 @@ namespace Tests.Library
 			public Date Day;
 		}
 
+		public struct Header
+		{
+			public byte Version;
+			[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.ByValArray, SizeConst = 3)]
+			public byte[] Day;
+			public int Count;
+		}
+
 		public sealed class SealedRecord
 		{
 			public string Name;
@@ -104,6 +112,15 @@ namespace Tests.Library
 			Assert.Equal(new[] { "x", "y" }, serializer.Deserialize<string[]>(serializer.Serialize("Tags", new[] { "x", "y" })));
 			var many = Enumerable.Range(0, 300).Select(n => n.ToString()).ToArray();
 			Assert.Equal(many, serializer.Deserialize<string[]>(serializer.Serialize("Many", many)));
+		}
+
+		[Fact]
+		public void StructWithAFixedByteArrayIsReadFromItsBytes()
+		{
+			Header header = ArrayToNet<Header>.Get(new byte[] { 3, 24, 12, 17, 5, 0, 0, 0 });
+			Assert.Equal(3, header.Version);
+			Assert.Equal(new byte[] { 24, 12, 17 }, header.Day);
+			Assert.Equal(5, header.Count);
 		}
 
 		[Fact]

@@ -155,6 +155,19 @@ namespace Tests.Library
 		}
 
 		[Fact]
+		public void SQLiteDataStoreReportsRowsItCouldNotInsert()
+		{
+			DataTable people = new DataTable("People");
+			people.Columns.Add("First name", typeof(string));
+			people.Rows.Add("Ann");
+			var cn = new SQLiteConnector(false);
+			cn.ConnectionString = Path.Combine(folder, "people.sqlite");
+			cn.Open();
+			Assert.False(new SQLiteData(cn).Store("People", people));
+			cn.Close();
+		}
+
+		[Fact]
 		public void SQLiteCompareSchemaRejectsAnotherTypeOrAMissingTable()
 		{
 			var cn = new SQLiteConnector(false);
@@ -337,6 +350,39 @@ namespace Tests.Library
 			Assert.Equal(PureDoMOS.Success, connect.Result);
 			db.Disconnect();
 			Assert.False(db.IsConnected);
+		}
+
+		[Fact]
+		public void DomosDatabasesOpenTogetherKeepTheirOwnNextIds()
+		{
+			var other = new PureDoMOS(Path.Combine(folder, "other.domos"));
+			Assert.Equal(PureDoMOS.Success, other.Connect("test"));
+			other.StoreDocument(other.AddCollection("Phrases"), new DomosDocument("", new Phrase { Key = "o" }));
+			other.Disconnect();
+
+			var db = new PureDoMOS(Path.Combine(folder, "ids.domos"));
+			Assert.Equal(PureDoMOS.Success, db.Connect("test"));
+			long col = db.AddCollection("Phrases");
+			var ids = new List<long>();
+			for (int i = 0; i < 25; i++)
+			{
+				var doc = new DomosDocument("", new Phrase { Key = "k" + i });
+				db.StoreDocument(col, doc);
+				ids.Add(doc.Id);
+			}
+			// The other database, open at the same time, must not set the ids this one books.
+			Assert.Equal(PureDoMOS.Success, other.Connect("test"));
+			var late = new DomosDocument("", new Phrase { Key = "late" });
+			db.StoreDocument(col, late);
+			ids.Add(late.Id);
+			other.Disconnect();
+			db.Disconnect();
+
+			Assert.Equal(PureDoMOS.Success, db.Connect("test"));
+			var reopened = new DomosDocument("", new Phrase { Key = "reopened" });
+			db.StoreDocument(col, reopened);
+			db.Disconnect();
+			Assert.DoesNotContain(reopened.Id, ids);
 		}
 
 		[Fact]

@@ -87,6 +87,39 @@ namespace Tests.Library
 			}
 		}
 
+		public class DrawnList : SelectionList
+		{
+			public void Draw(DrawListViewSubItemEventArgs e) { OnDrawSubItem(e); }
+		}
+
+		[Fact]
+		public void SelectionListSortsAndDrawsTheShownColumnBesideAHiddenOne()
+		{
+			var list = new DrawnList { Name = "selectionList_Logfile" };
+			list.ColumnItems.Add(new SelectionListColumnItem { Name = "Name", Text = "File", Visible = false, ShowItemsAsImage = true });
+			list.ColumnItems.Add(new SelectionListColumnItem { Name = "Size", Text = "Size", Width = "99999" });
+			list.ColumnItems[1].SortComparer = (x, y) => BasicComparers.LongAscending(x, y);
+			using (Show(list))
+			{
+				list.Add(new List<LogFile> { new LogFile { Name = "a.log", Size = 9 }, new LogFile { Name = "b.log", Size = 100 }, new LogFile { Name = "c.log", Size = 20 } });
+				list.SortByColumn(0, true);
+				Assert.Equal(new long[] { 100, 20, 9 }, list.Tags<LogFile>().Select(f => f.Size));
+
+				// The shown Size cell is text, not the hidden column's image.
+				var colours = new HashSet<Color>();
+				using (var cell = new Bitmap(60, 20))
+				using (var graphics = Graphics.FromImage(cell))
+				{
+					ListViewItem row = list.Items[0];
+					list.Draw(new DrawListViewSubItemEventArgs(graphics, new Rectangle(0, 0, 60, 20), row, row.SubItems[0], 0, 0, list.Columns[0], 0));
+					for (int x = 0; x < cell.Width; x++)
+						for (int y = 0; y < cell.Height; y++)
+							colours.Add(cell.GetPixel(x, y));
+				}
+				Assert.True(colours.Count > 1);
+			}
+		}
+
 		[Fact]
 		public void SelectionListTakesNewRowsAfterOneItsFormatCannotShow()
 		{

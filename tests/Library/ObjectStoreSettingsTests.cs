@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using lannevik.Database;
 using lannevik.Database.PersistentIndex;
@@ -143,6 +144,8 @@ namespace Tests.Library
 			var restored = new SeOS(copy);
 			restored.Connect();
 			Assert.Equal(SeOS.ExecState.Ok, restored.Restore(null, backup, true));
+			// A second restore merges into the collection and its indexes.
+			Assert.Equal(SeOS.ExecState.Ok, restored.Restore(null, backup, true));
 			Assert.Equal(30, restored.Count("Items"));
 			Assert.Equal(new List<int> { 39 }, Values(restored.Get<SeOS.TestItem>("Items", new QueryItem("Text", "changed")).Item2));
 			restored.Disconnect();
@@ -179,6 +182,68 @@ namespace Tests.Library
 			Assert.Equal(SeOS.ExecState.Ok, seos.Connect());
 			Assert.Equal(2, seos.Count("Things"));
 			Assert.Equal(new List<int> { 8 }, Values(seos.Get<SeOS.TestItem>("Things", new QueryItem("Text", "eight")).Item2));
+			seos.Disconnect();
+		}
+
+		public class Counter : SeOS.LUIDRecord
+		{
+			public long Value;
+			public Counter() { }
+			public Counter(SeOS SeOS) : base(SeOS) { }
+		}
+
+		[Fact]
+		public void SeOSQueriesAnUnindexedFieldARecordOutsideATypedIndexAndAClearedCollection()
+		{
+			string path = TempFile("query.seos");
+			var seos = new SeOS(path);
+			seos.Connect();
+			seos.AddCollection("Items");
+			seos.AddIndex<SeOS.TestItem>("Items", "Text");
+			seos.AddTypedIndex<SeOS.TestItem, int>("Items", "Value");
+			foreach (var text in new[] { "alpha", "beta", "gamma" })
+				seos.Store<SeOS.TestItem>("Items", new SeOS.TestItem(seos) { Value = text.Length, Text = text });
+			seos.AddCollection("Plain");
+			foreach (var text in new[] { "alpha", "beta", "gamma" })
+				seos.Store<SeOS.TestItem>("Plain", new SeOS.TestItem(seos) { Text = text });
+
+			Assert.Equal(2, seos.Get<SeOS.TestItem>("Plain", new QueryItem("Text", "beta", QueryCompareType.Unequal)).Item2.Count);
+			Assert.Equal("gamma", seos.Get<SeOS.TestItem>("Plain", new QueryItem("Text", "ga", QueryCompareType.Start)).Item2.Single().Text);
+			Assert.Equal("beta", seos.Get<SeOS.TestItem>("Plain", new QueryItem("Text", "ta", QueryCompareType.End)).Item2.Single().Text);
+
+			// Its long Value does not fit the int index, so the counter is stored outside it.
+			seos.Store<Counter>("Items", new Counter(seos) { Value = 9 });
+			Assert.Equal(new List<int> { 5, 5 }, Values(seos.Get<SeOS.TestItem>("Items", new QueryItem("Value", 5, QueryCompareType.BiggerEqual)).Item2));
+
+			Assert.Equal(SeOS.ExecState.Ok, seos.ClearCollection("Items"));
+			Assert.Empty(seos.Get<SeOS.TestItem>("Items", new QueryItem("Text", "beta")).Item2);
+			Assert.Empty(seos.Get<SeOS.TestItem>("Items", new QueryItem("Value", 4)).Item2);
+			seos.Disconnect();
+		}
+
+		public class Note
+		{
+			public string Text;
+		}
+
+		[Fact]
+		public void SeOSCompactKeepsTheStoreWhenARecordCannotBeCopied()
+		{
+			string path = TempFile("note.seos");
+			File.Delete(path + ".tmp");
+			var seos = new SeOS(path);
+			seos.Connect();
+			seos.AddCollection("Items");
+			seos.AddIndex<SeOS.TestItem>("Items", "Text");
+			seos.Store<SeOS.TestItem>("Items", new SeOS.TestItem(seos) { Value = 1 });
+			// A note has no LUID field for the index, so it is stored but cannot be copied.
+			seos.Store<Note>("Items", 77, new Note { Text = "note" });
+			Assert.Equal(2, seos.Count("Items"));
+			Assert.Equal(SeOS.ExecState.Failure, seos.Compact());
+			seos.Disconnect();
+
+			seos.Connect();
+			Assert.Equal(2, seos.Count("Items"));
 			seos.Disconnect();
 		}
 

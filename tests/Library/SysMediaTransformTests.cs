@@ -119,6 +119,22 @@ namespace Tests.Library
 			AssertSame(Sample(), XmlToNet_5_2.Get<Document>(node));
 		}
 
+		public class Settings
+		{
+			public Dictionary<string, object> Values;
+			public object Tag;
+		}
+
+		[Fact]
+		public void OlderFormatReadsObjectValuesBackAsTheirStoredTypes()
+		{
+			var settings = new Settings { Values = new Dictionary<string, object> { { "zoom", 150 }, { "folder", "docs" } }, Tag = 2.5 };
+			Settings back = XmlToNet_5_2.Get<Settings>(ThroughText(NetToXml.Get(settings)));
+			Assert.Equal(150, back.Values["zoom"]);
+			Assert.Equal("docs", back.Values["folder"]);
+			Assert.Equal(2.5, back.Tag);
+		}
+
 		[Fact]
 		public void UserLogIsWrittenAndReadBack()
 		{

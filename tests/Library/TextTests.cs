@@ -83,5 +83,15 @@ namespace Tests.Library
 			Assert.True(run.Wait(5000));
 			Assert.Equal("a\r\nb\r\nc", (string)text);
 		}
+
+		[Fact]
+		public void TextBuilderTruncatesAtTheLastMatchAndKeepsATextWithout()
+		{
+			var path = new lannevik.Text.TextBuilder("docs/2024/notes.txt");
+			path.Truncate("/");
+			Assert.Equal("docs/2024", path.ToString());
+			path.Truncate("\\");
+			Assert.Equal("docs/2024", path.ToString());
+		}
 	}
 }
