@@ -1278,13 +1278,14 @@ namespace lannevik.Database
                             // The record id was written as text and is parsed as int, so ids above
                             // int.MaxValue throw here. A record the collection already holds is
                             // replaced together with its index entries.
-                            if ((working.storage.key_index as PagingIndex<long, byte[]>).ContainsKey(int.Parse(name)))
+                            var luid = int.Parse(name);
+                            if (working.storage.key_index.ContainsKey(luid))
                             {
-                                Update<object>(working, int.Parse(name), obj);
+                                Update<object>(working, luid, obj);
                             }
                             else
                             {
-                                Store(working, int.Parse(name), obj);
+                                Store(working, luid, obj);
                             }
                             if (Log != null)
                             {
